@@ -1,0 +1,17 @@
+using System;
+using SimpleEncryption;
+using UnityEditor;
+using UnityEngine;
+
+namespace GalroLio.Assets
+{
+    /// <summary>
+    /// An amount of one sampling data type.
+    /// </summary>
+    [Serializable]
+    public struct SamplingDataAmount
+    {
+        public SamplingDataType Type;
+        public uint Amount;
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using GalroLio.Assets;
+using UnityEngine;
+using UnityEngine.Serialization;
+using Material = UnityEngine.Material;
+using Random = Unity.Mathematics.Random;
+
+namespace GalroLio
+{
+    /// <summary>
+    /// One selectable form factor with its model and icon; the name is a localization id.
+    /// </summary>
+    [Serializable]
+    public struct FormFactorEntry
+    {
+        public string Name_LocaID;
+        public ProductVisualization ModelPrefab;
+        public Sprite Icon;
+    }
+}

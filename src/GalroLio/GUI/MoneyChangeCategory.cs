@@ -1,0 +1,31 @@
+using FlatBuffers;
+using GalroLio.Backend;
+using GalroLio.Console;
+using GalroLio.GoodCompanion;
+using GalroLio.GUI;
+using GalroLio.GUI.GoodCompanion;
+using UnityEditor;
+using UnityEngine;
+using UnityEngine.UI;
+using RemoteSourceObject = ObjectStateMapping<GalroLio.GUI.CategoryChart, galrolio.message.Source, galrolio.message.MoneyStatistics>;
+
+namespace GalroLio.GUI
+{
+    /// <summary>
+    /// Categories of money flow.
+    /// </summary>
+    public enum MoneyChangeCategory
+    {
+        Wages,
+        MaterialPurchases,
+        ModuleSales,
+        ProductSales,
+        FacilityPurchases,
+        Upkeep,
+
+        /// <summary>
+        /// Not a category; equals the number of categories above, so new ones go before it.
+        /// </summary>
+        Count
+    }
+}

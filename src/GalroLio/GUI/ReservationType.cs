@@ -1,0 +1,32 @@
+using System;
+using Cysharp.Threading.Tasks;
+using DarkTonic.MasterAudio;
+using GalroLio.GUI.Portraits;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+namespace GalroLio.GUI
+{
+    /// <summary>
+    /// Bit flags; values combine, and each new one needs an unused bit.
+    /// </summary>
+    [Flags]
+    public enum ReservationType
+    {
+        None = 0,
+        Output = 1 << 0,
+        Input = 1 << 1,
+        Inventory = 1 << 2,
+        Transformation = 1 << 3,
+        Soft = 1 << 4,
+        ServedByLogistics = 1 << 5,
+
+        /// <summary>
+        /// All sets eight bits, more than the six defined, so it still covers two more flags added
+        /// later.
+        /// </summary>
+        All = 0b11111111
+    }
+}

@@ -1,0 +1,66 @@
+namespace GalroLio.LuaScripting
+{
+	public class LuaScriptEnvironment
+	{
+		private NLua.Lua _luaEnv;
+
+		private const string ASSEMBLY_IMPORTS = @"
+			import 'System'
+			import 'UnityEngine'
+			import 'Assembly-CSharp'
+			import 'GalroLio'
+			import 'GalroLio.Console'
+			import 'GalroLio.GUI'";
+
+		public LuaScriptEnvironment () {}
+
+		/// <summary>
+		/// Must run before any other member is used, since _luaEnv stays null until here.
+		/// </summary>
+		public void Initialize()
+		{
+			_luaEnv = new NLua.Lua();
+			// Loading the CLR package first makes 'import' available to the following imports
+			// chunk.
+			_luaEnv.LoadCLRPackage();
+			_luaEnv.DoString(ASSEMBLY_IMPORTS, "chunk");
+		}
+
+		public object[] EvaluateString(string inString, string chunkName = "chunk")
+		{
+			return _luaEnv.DoString(inString, chunkName);
+		}
+
+		public void AddGlobalVariable(string symbol, object obj)
+		{
+			_luaEnv[symbol] = obj;
+		}
+
+		/// <summary>
+		/// Linear scan over all global names; compares by string value.
+		/// </summary>
+		public bool ContainsGlobalVariable(string symbol)
+		{
+			foreach (var val in _luaEnv.Globals)
+			{
+				if (val == symbol)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		public object this [string fullPath]
+		{
+			get
+			{
+				return _luaEnv[fullPath];
+			}
+			set
+			{
+				_luaEnv[fullPath] = value;
+			}
+		}
+	}
+}

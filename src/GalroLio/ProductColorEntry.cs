@@ -1,0 +1,17 @@
+using System;
+using UnityEngine;
+using RemoteSourceObject = ObjectStateMapping<GameState, GalroLio.Source<GalroLio.Data.GameTime>, GalroLio.Data.GameTime>;
+
+namespace GalroLio
+{
+    /// <summary>
+    /// Serializable so Unity can edit and store it; the name field holds a localization id, not
+    /// display text.
+    /// </summary>
+    [Serializable]
+    public struct ProductColorEntry
+    {
+        public string Name_LocaID;
+        public Color[] PaletteColors;
+    }
+}

@@ -1,0 +1,8 @@
+using DarkTonic.MasterAudio;
+using UnityEngine;
+
+[RequireComponent(typeof(MasterAudio))]
+public class SoundSaver : MonoBehaviour
+{
+    public SoundSaveObject SaveObject;
+}
