@@ -13,27 +13,6 @@ namespace UnityEngine
         }
     }
 
-    public partial struct Vector3
-    {
-        public float x;
-        public float y;
-        public float z;
-
-        public Vector3(float x, float y, float z)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-        }
-
-        public Vector3(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-            z = 0f;
-        }
-    }
-
     public partial struct Vector4
     {
         public float x;
@@ -42,22 +21,6 @@ namespace UnityEngine
         public float w;
 
         public Vector4(float x, float y, float z, float w)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
-        }
-    }
-
-    public partial struct Quaternion
-    {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
-
-        public Quaternion(float x, float y, float z, float w)
         {
             this.x = x;
             this.y = y;
