@@ -1,7 +1,4 @@
 using System;
-using UnityEngine;
-using UnityEngine.Serialization;
-
 /// <summary>
 /// Serializable object-translation of the Category Data Asset-Files.
 /// </summary>

@@ -1,7 +1,4 @@
 using System;
-using UnityEngine;
-using UnityEngine.Serialization;
-
 [Serializable]
 public struct BuildablePropertyManifest
 {

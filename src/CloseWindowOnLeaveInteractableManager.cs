@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-
-using UnityEngine;
-
 using GalroLio.GUI;
 
 /// <summary>

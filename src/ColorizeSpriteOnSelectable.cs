@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
-
 /// <summary>
 /// Marker only: sprites carrying this component get recoloured with the theme by list rows.
 /// </summary>

@@ -1,7 +1,4 @@
 using System;
-using UnityEngine;
-using UnityEngine.Serialization;
-
 /// <summary>
 /// Serializable Blueprint for Conveyor-Structures.
 /// </summary>

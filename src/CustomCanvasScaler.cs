@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Serialization;
-
 /// <summary>
 /// Sets the root canvas scale from screen height and the user UI scale setting.
 /// </summary>

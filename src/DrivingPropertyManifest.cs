@@ -1,6 +1,4 @@
 using System;
-using UnityEngine;
-
 /// <summary>
 /// Serializable Blueprint for Driving-Structures.
 /// </summary>

@@ -1,6 +1,4 @@
 using System;
-using UnityEngine;
-
 [Serializable]
 public struct FeatureValueManifest
 {

@@ -1,5 +1,3 @@
-using DebugStuff;
-using InputInternal;
 using UnityEngine;
 
 public interface IInputReceiver

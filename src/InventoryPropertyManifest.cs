@@ -1,6 +1,4 @@
 using System;
-using UnityEngine;
-
 /// <summary>
 /// Serializable Blueprint for IO of World-Structures.
 /// </summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Direction tag for logged traffic: received, sent, or DC.
 /// </summary>

@@ -2,7 +2,6 @@ using FlatBuffers;
 using GalroLio.Backend;
 using System;
 using System.Text;
-using UnityEngine;
 using chatflats;
 using engineflats;
 

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DG.Tweening;
-using DG.Tweening.Core;
-using TMPro;
 using UnityEngine;
 using Sirenix.OdinInspector;
 

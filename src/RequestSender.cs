@@ -1,7 +1,5 @@
 using System.Runtime.CompilerServices;
 using FlatBuffers;
-using UnityEngine;
-
 /// <summary>
 /// Builds FlatBuffer requests in one shared builder and registers a response listener for each
 /// request. The shared builder means calls must not overlap across threads.

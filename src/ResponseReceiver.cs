@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using FlatBuffers;
 using GalroLio.Backend;
-using UnityEngine;
 using Debug = UnityEngine.Debug;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using UnityEngine;
-
 [Serializable]
 public class SuccessTokenDataManifest
 {

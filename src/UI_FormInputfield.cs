@@ -1,8 +1,6 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.Serialization;
-using UnityEngine.UI;
-
 public class UI_FormInputfield: MonoBehaviour
 {
     public GameObject ErrorBubble;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using engineflats;
 using FlatBuffers;
-using JetBrains.Annotations;
 using UnityEngine;
 
 namespace GalroLio

@@ -1,7 +1,5 @@
 using System;
 using engineflats;
-using FlatBuffers;
-using JetBrains.Annotations;
 using UnityEngine;
 
 namespace GalroLio

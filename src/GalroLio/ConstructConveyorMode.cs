@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace GalroLio
 {
     public class ConstructConveyorMode : IConstructionMode

@@ -1,11 +1,5 @@
 using GalroLio.Utilities;
-using UnityEngine;
-using UnityEngine.UI;
-using UnityEngine.EventSystems;
-using TMPro;
 using System.Runtime.CompilerServices;
-using Cysharp.Threading.Tasks;
-using DarkTonic.MasterAudio;
 using GalroLio.Assets;
 
 namespace GalroLio

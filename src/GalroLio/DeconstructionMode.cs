@@ -1,4 +1,3 @@
-using UnityEngine;
 using DarkTonic.MasterAudio;
 
 namespace GalroLio

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Resources;
-using Collections.Pooled;
 using GalroLio.Assets;
 using GalroLio.Backend;
 using GalroLio.Utilities;

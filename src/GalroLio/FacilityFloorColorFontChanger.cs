@@ -2,8 +2,6 @@ using System.Collections;
 using GalroLio.GUI;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
-
 namespace GalroLio
 {
     public class FacilityFloorColorFontChanger : MonoBehaviour

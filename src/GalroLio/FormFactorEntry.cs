@@ -1,7 +1,6 @@
 using System;
 using GalroLio.Assets;
 using UnityEngine;
-using UnityEngine.Serialization;
 using Material = UnityEngine.Material;
 using Random = Unity.Mathematics.Random;
 

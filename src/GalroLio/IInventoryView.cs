@@ -1,11 +1,5 @@
-using FlatBuffers;
 using GalroLio.Assets;
 using GalroLio.Utilities;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
-using TMPro;
-using UnityEngine;
-
 namespace GalroLio
 {
     /// <summary>

@@ -1,10 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using FlatBuffers;
-using TMPro;
-using UnityEngine;
-
-
 namespace GalroLio
 {
     /// <summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using System;
-using DarkTonic.MasterAudio;
-
 namespace GalroLio
 {
     /// <summary>

@@ -1,10 +1,3 @@
-using GalroLio.GoodCompanion.ScriptableObjectsPageBuilder;
-using TMPro;
-using UnityEditor;
-using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
-
 namespace GalroLio
 {
     /// <summary>

@@ -1,10 +1,5 @@
 using GalroLio.Backend;
 using GalroLio.Console;
-using NetMQ;
-using UnityEngine;
-using FlatBuffers;
-using UnityEngine.SceneManagement;
-
 namespace GalroLio
 {
     /// <summary>

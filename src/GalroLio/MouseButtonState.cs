@@ -1,6 +1,4 @@
 using System;
-using UnityEngine;
-
 namespace GalroLio
 {
     /** MouseButtonState stores information about the state of a certain

@@ -1,8 +1,3 @@
-using Cysharp.Threading.Tasks;
-using UnityEngine;
-using UnityEngine.Video;
-using DarkTonic.MasterAudio;
-
 namespace GalroLio
 {
     /// <summary>

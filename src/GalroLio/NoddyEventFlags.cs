@@ -1,9 +1,5 @@
 using System;
-using Collections.Pooled;
 using GalroLio.Backend;
-using UnityEngine;
-using Newtonsoft.Json;
-using RemoteSourceObject = ObjectStateMapping<GalroLio.Source<GalroLio.Data.NoddyMessage>, GalroLio.Data.NoddyMessage>;
 
 namespace GalroLio
 {

@@ -1,10 +1,3 @@
-using Cysharp.Threading.Tasks;
-using FlatBuffers;
-using UnityEngine;
-using UnityEngine.UI;
-using TMPro;
-using UnityEngine.EventSystems;
-using DarkTonic.MasterAudio;
 using GalroLio.Backend;
 
 namespace GalroLio

@@ -1,9 +1,6 @@
 using engineflats;
 
 using FlatBuffers;
-
-using UnityEngine;
-
 namespace GalroLio
 {
     /// <summary>

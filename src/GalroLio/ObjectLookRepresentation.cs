@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Events;
-
 namespace GalroLio
 {
     /// <summary>

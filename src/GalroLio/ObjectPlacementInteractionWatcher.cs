@@ -1,6 +1,3 @@
-using DarkTonic.MasterAudio;
-using FlatBuffers;
-
 namespace GalroLio
 {
     /// <summary>

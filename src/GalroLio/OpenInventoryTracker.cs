@@ -1,6 +1,3 @@
-using FlatBuffers;
-using UnityEngine;
-
 namespace GalroLio
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FlatBuffers;
 using engineflats;
 using GalroLio.GUI;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using FlatBuffers;
-using UnityEngine.Rendering;
 using engineflats;
 using GalroLio;
 using GalroLio.Assets;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using RemoteSourceObject = ObjectStateMapping<GameState, GalroLio.Source<GalroLio.Data.GameTime>, GalroLio.Data.GameTime>;
 
 namespace GalroLio
 {

@@ -1,7 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.Serialization;
-
 namespace GalroLio
 {
     /// <summary>

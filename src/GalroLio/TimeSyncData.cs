@@ -1,8 +1,5 @@
 using GalroLio.Backend;
 using FlatBuffers;
-using UnityEngine;
-using UnityEngine.Serialization;
-
 namespace GalroLio
 {
     /// <summary>

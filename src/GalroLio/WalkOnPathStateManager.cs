@@ -1,6 +1,5 @@
 using engineflats;
 using FlatBuffers;
-using Layout.VisualLayoutEditor;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,8 +2,6 @@ using engineflats;
 using FlatBuffers;
 using System;
 using System.Collections.Generic;
-using UnityEngine;
-
 namespace GalroLio
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using engineflats;
-using Layout.VisualLayoutEditor;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,3 @@
-using FlatBuffers;
-
 namespace engineflats
 {
 using global::System;

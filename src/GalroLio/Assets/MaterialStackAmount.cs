@@ -1,5 +1,3 @@
-using Priority_Queue;
-
 namespace GalroLio.Assets
 {
     /// struct to represent how many stacks of material to add

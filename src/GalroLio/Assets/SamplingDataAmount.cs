@@ -1,8 +1,4 @@
 using System;
-using SimpleEncryption;
-using UnityEditor;
-using UnityEngine;
-
 namespace GalroLio.Assets
 {
     /// <summary>

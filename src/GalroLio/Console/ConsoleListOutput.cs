@@ -1,10 +1,7 @@
-using FlatBuffers;
 using GalroLio.Assets;
 using GalroLio.GUI;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
-
 namespace GalroLio.Console
 {
     public class ConsoleListOutput

@@ -1,5 +1,4 @@
 using GalroLio.LuaScripting;
-using NLua;
 using NLua.Exceptions;
 using System;
 using System.Collections.Generic;

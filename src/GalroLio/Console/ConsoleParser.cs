@@ -1,6 +1,4 @@
 using System.Text;
-using UnityEngine;
-
 namespace GalroLio.Console
 {
     public static class ConsoleParser

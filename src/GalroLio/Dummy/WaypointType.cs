@@ -1,6 +1,4 @@
 using GalroLio.Backend;
-using UnityEngine;
-
 namespace GalroLio.Dummy
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 using Newtonsoft.Json;
 
 namespace GalroLio.EditorUtil

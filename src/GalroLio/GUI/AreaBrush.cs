@@ -1,5 +1,3 @@
-using Communication;
-using Communication.Messages.Detailed;
 using DarkTonic.MasterAudio;
 using GalroLio;
 using UnityEngine;

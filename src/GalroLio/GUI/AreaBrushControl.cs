@@ -1,4 +1,3 @@
-using UnityEngine;
 using engineflats;
 using GalroLio.GUI;
 

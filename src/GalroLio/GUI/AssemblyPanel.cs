@@ -4,7 +4,6 @@ using engineflats;
 using GalroLio.Utilities;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Utilities.Localization;
 

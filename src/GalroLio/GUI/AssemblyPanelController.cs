@@ -1,10 +1,6 @@
 using engineflats;
 using FlatBuffers;
-using GalroLio.Architecture;
 using GalroLio.Assets;
-using GalroLio.Player;
-using GalroLio.States;
-using UnityEngine;
 using Utilities.Localization;
 
 namespace GalroLio.GUI

@@ -1,6 +1,4 @@
 using GalroLio.Backend;
-using GalroLio.Backend.API;
-using GalroLio.States;
 using UnityEngine;
 
 namespace GalroLio.GUI

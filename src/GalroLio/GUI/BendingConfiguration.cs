@@ -1,6 +1,4 @@
 using System;
-using UnityEngine;
-
 namespace GalroLio.GUI {
 	/// <summary>
 	/// Values are bit flags; None is zero, so any combination can also be tested with HasFlags.

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 using Utilities.Localization;
 using GalroLio.Utilities;
 using GalroLio.Assets;

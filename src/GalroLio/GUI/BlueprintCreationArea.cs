@@ -2,7 +2,6 @@ using GalroLio.Assets;
 using TMPro;
 using Utilities.Localization;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace GalroLio.GUI

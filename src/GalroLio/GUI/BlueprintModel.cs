@@ -1,6 +1,5 @@
 using FlatBuffers;
 using GalroLio.Assets;
-using GalroLio.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;

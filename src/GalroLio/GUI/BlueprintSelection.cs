@@ -4,8 +4,6 @@ using engineflats;
 using GalroLio.Assets;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
-
 namespace GalroLio.GUI
 {
     /// <summary>

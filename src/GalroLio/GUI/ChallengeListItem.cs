@@ -4,8 +4,6 @@ using Localizer = Utilities.Localization.Localizer;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
-
 namespace GalroLio.GUI
 {
     /// <summary>

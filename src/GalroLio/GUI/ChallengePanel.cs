@@ -3,7 +3,6 @@ using UnityEngine;
 using TMPro;
 using DarkTonic.MasterAudio;
 using UnityEngine.UI;
-using Exceptions;
 using GalroLio.Utilities;
 
 namespace GalroLio.GUI

@@ -1,7 +1,6 @@
 using TMPro;
 using UnityEngine;
 using Utilities.Localization;
-using GalroLio.Rendering;
 
 namespace GalroLio.GUI {
   [GUIElement(Type = ElementType.Panel)]

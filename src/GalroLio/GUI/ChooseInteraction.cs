@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using TMPro;
-using DarkTonic.MasterAudio;
-
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,7 +1,5 @@
 using TMPro;
 using UnityEngine;
-using GalroLio.GameData;
-using GalroLio.Rendering;
 
 namespace GalroLio.GUI {
 

@@ -1,10 +1,7 @@
 using FlatBuffers;
 using engineflats;
 using GalroLio.Assets;
-using GalroLio.Models;
-using GalroLio.Player;
 using Utilities.Localization;
-using static GalroLio.Utilities.Logger;
 
 namespace GalroLio.GUI
 {

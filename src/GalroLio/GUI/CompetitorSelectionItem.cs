@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using TMPro;
-
 namespace GalroLio.GUI
 {
 	/// <summary>

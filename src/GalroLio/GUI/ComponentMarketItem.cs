@@ -1,4 +1,3 @@
-using dUI.Core.UI;
 using GalroLio.Assets;
 using System;
 using UnityEngine;

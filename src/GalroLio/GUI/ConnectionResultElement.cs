@@ -1,4 +1,3 @@
-using GalroLio.Nexus;
 using Utilities.Localization;
 using TMPro;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Assertions;
 using GalroLio.Assets;
 using GalroLio.Utilities;
 

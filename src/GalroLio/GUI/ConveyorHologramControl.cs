@@ -3,12 +3,8 @@ using DarkTonic.MasterAudio;
 using FlatBuffers;
 using GalroLio;
 using GalroLio.Assets;
-using GalroLio.GUI.RadialWheel;
 using GalroLio.Utilities;
-using GalroLio.Utilities.UI;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Utilities.Localization;
 using UnityUIImage = UnityEngine.UI.Image;
 

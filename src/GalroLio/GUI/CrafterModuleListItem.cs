@@ -1,12 +1,9 @@
 using System;
-using GalroLio.Utilities.UI;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityImage = UnityEngine.UI.Image;
-using UnityEngine.Events;
 using GalroLio.Assets;
 
 

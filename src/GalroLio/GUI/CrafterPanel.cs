@@ -3,18 +3,8 @@ using System.Collections.Generic;
 using System;
 using GalroLio.GUI;
 using Utilities.Localization;
-using GalroLio.Utilities.UIElements;
-using GalroLio.Utilities.XUI;
-using GalroLio.Utilities.UI;
 using GalroLio.Assets;
 using TMPro;
-using FlatBuffers;
-using NetPlatform.Messaging.Remote.Narrative;
-using UnityEngine.Assertions;
-using GalroLio.Responses;
-using GalroLio.Messaging.Remote.Narrative.CommandGeneration;
-using NetPlatform.Session.Messaging.Serialization.Standard;
-using NetPlatform.Session.EntityStateStore;
 
 namespace GalroLio.GUI
 {

@@ -1,6 +1,5 @@
 using FlatBuffers;
 using System;
-using UnityEngine;
 using GalroLio.Assets;
 
 

@@ -1,8 +1,5 @@
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
-
 namespace GalroLio.GUI
 {
 	/// <summary>

@@ -1,10 +1,4 @@
-using DarkTonic.MasterAudio;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
-using UnityEngine.Video;
-using Cysharp.Threading.Tasks;
-
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,11 +1,6 @@
 using System;
 
 using UnityEngine;
-using UnityEngine.UI;
-using UnityEngine.EventSystems;
-using TMPro;
-using Cysharp.Threading.Tasks;
-using Dreamteck.Splines;
 using Image = UnityEngine.UI.Image;
 
 namespace GalroLio.GUI

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GalroLio.Utilities.Extensions;
 
 namespace GalroLio.GUI
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GalroLio.Utilities.Extensions;
 
 namespace GalroLio.GUI
 {

@@ -2,10 +2,7 @@
 namespace GalroLio.GUI {
 
 using engineflats;
-using EmployeePanel.ViewModel;
 using GalroLio;
-using ThroneInterface;
-using ThroneInterface.UI;
 using UnityEngine;
 
 /// <summary>

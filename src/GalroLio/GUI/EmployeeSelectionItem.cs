@@ -2,14 +2,7 @@ namespace GalroLio.GUI {
 
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using ThroneInterface.UI;
-using ThroneInterface;
-using UIUtility;
-using Localization = ThroneInterface.Localization;
-using ItemTextComponent = UIUtility.ItemTextComponent;
-using ItemImageComponent = UIUtility.ItemImageComponent;
 
 /// <summary>
 /// A list row for one employee; its colours depend on both hover and selection, so every handler

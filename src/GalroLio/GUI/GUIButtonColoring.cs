@@ -4,7 +4,6 @@ namespace GalroLio.GUI
     using UnityEngine.UI;
     using UnityEngine.Events;
     using UnityEngine.EventSystems;
-    using TMPro;
     using DG.Tweening;
 
     /// <summary>

@@ -1,4 +1,3 @@
-using DarkTonic.MasterAudio;
 using GalroLio.GUI;
 
 using UnityEngine;

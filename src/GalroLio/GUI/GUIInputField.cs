@@ -1,7 +1,4 @@
-using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
-
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,8 +1,6 @@
 using GalroLio.GoodCompanion;
 using System;
 using UnityEngine;
-using UnityEngine.Events;
-
 namespace GalroLio.GUI
 {
     [GUIElement(Type = ElementType.Misc)]

@@ -1,7 +1,4 @@
-using DG.Tweening;
 using UnityEngine;
-using UnityEngine.UI;
-
 namespace GalroLio.GUI
 {
     /// <summary>

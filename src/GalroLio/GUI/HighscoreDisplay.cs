@@ -1,11 +1,5 @@
 using GalroLio.Backend;
-using GalroLio.GUI.Portraits;
-using TMPro;
-using UnityEditor;
-using UnityEditor.Experimental.GraphView;
 using UnityEngine;
-using UnityEngine.UI;
-using RemoteSourceArray = ObjectStateMapping<GalroLio.HighscoreController, GalroLio.Source<GalroLio.Data.HighscoreArray>, GalroLio.Data.HighscoreArray>;
 
 namespace GalroLio.GUI
 {

@@ -1,7 +1,4 @@
 using GalroLio.Assets;
-using UnityEngine.Events;
-using UnityEngine.EventSystems;
-
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
-
 namespace GalroLio.GUI
 {
     /// <summary>

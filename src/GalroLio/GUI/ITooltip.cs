@@ -1,6 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using DarkTonic.MasterAudio;
-
 namespace GalroLio.GUI
 {
     /// <summary>

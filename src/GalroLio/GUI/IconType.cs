@@ -1,6 +1,3 @@
-using DarkTonic.MasterAudio;
-using UnityEngine;
-
 namespace GalroLio.GUI
 {
     /// <summary>

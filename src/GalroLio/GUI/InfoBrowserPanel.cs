@@ -1,13 +1,8 @@
-using DarkTonic.MasterAudio;
 using GalroLio.Assets;
-using GalroLio.CraftingSimulations;
-using GalroLio.Events;
 using GalroLio.Utilities;
 using System.Collections.Generic;
 using System.Linq;
-using UI.DictionaryUI;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Utilities.Localization;
 

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using DG.Tweening.Core;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,4 +1,3 @@
-using GalroLio.Simulations.Entities;
 using GalroLio.Utilities;
 using System;
 using System.Collections;

@@ -6,7 +6,6 @@ using GalroLio.Assets;
 using GalroLio.Utilities;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Utilities.Localization;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.EventSystems;
-
 namespace GalroLio.GUI
 {
     public class LineChartContainer : MonoBehaviour

@@ -1,8 +1,3 @@
-using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
-using UnityEngine.Rendering;
-
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,8 +1,6 @@
 using GalroLio.Assets;
-using GalroLio.Nexus;
 using GalroLio.Utilities;
 using Utilities.Localization;
-using Sirenix.OdinInspector;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using engineflats;
-using FlatBuffers;
 using GalroLio.Assets;
 using System;
 using UnityEngine;

@@ -1,11 +1,8 @@
 using engineflats;
-using FlatBuffers;
 using GalroLio.Assets;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
-
 namespace GalroLio.GUI
 {
     public static class LogisticsRulesModelBuilder

@@ -4,8 +4,6 @@ using UnityEngine;
 using TMPro;
 using System;
 using System.IO;
-using UnityEngine.UI;
-using UnityEngine.Events;
 using Newtonsoft.Json;
 
 namespace GalroLio.GUI

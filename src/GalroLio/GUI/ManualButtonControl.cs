@@ -1,4 +1,3 @@
-using GalroLio.Translation;
 
 namespace GalroLio.GUI
 {

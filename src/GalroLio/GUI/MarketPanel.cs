@@ -1,4 +1,3 @@
-using dUI.Core.UI;
 using DG.Tweening;
 using GalroLio.Assets;
 using GalroLio.Backend;

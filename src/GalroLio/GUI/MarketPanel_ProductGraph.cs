@@ -1,7 +1,5 @@
 using GalroLio.Utilities;
 using UnityEngine;
-using UnityEngine.UI;
-using TMPro;
 using Utilities.Localization;
 
 namespace GalroLio.GUI {

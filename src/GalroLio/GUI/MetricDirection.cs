@@ -1,8 +1,4 @@
 using GalroLio.GoodCompanion;
-using UnityEngine.UI;
-using TMPro;
-using UnityEngine;
-
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,10 +1,7 @@
 using DG.Tweening;
-using Sirenix.OdinInspector;
 using TMPro;
 using UnityEngine;
-using TMPro.Examples;
 using Utilities.Localization;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace GalroLio.GUI

@@ -1,7 +1,6 @@
 using GalroLio.GUI;
 using JetBrains.Annotations;
 using DG.Tweening;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 

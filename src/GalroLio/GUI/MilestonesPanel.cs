@@ -2,15 +2,12 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using UnityEngine.UI;
-
 using DarkTonic.MasterAudio;
 
 using TMPro;
 using DG.Tweening;
 
 using Utilities.Localization;
-using GalroLio.Data.Db;
 
 using Random = UnityEngine.Random;
 

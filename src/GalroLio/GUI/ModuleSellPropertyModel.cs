@@ -1,4 +1,3 @@
-using FlatBuffers;
 using GalroLio.Assets;
 
 namespace GalroLio.GUI

@@ -1,13 +1,7 @@
-using FlatBuffers;
 using GalroLio.Backend;
 using GalroLio.Console;
 using GalroLio.GoodCompanion;
 using GalroLio.GUI;
-using GalroLio.GUI.GoodCompanion;
-using UnityEditor;
-using UnityEngine;
-using UnityEngine.UI;
-using RemoteSourceObject = ObjectStateMapping<GalroLio.GUI.CategoryChart, galrolio.message.Source, galrolio.message.MoneyStatistics>;
 
 namespace GalroLio.GUI
 {

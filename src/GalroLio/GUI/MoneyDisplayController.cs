@@ -3,8 +3,6 @@ using Utilities.Localization;
 using FlatBuffers;
 
 using engineflats;
-
-using UnityEngine;
 using UnityEngine.Events;
 
 namespace GalroLio.GUI

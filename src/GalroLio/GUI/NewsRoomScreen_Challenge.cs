@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using DG.Tweening;
-using AdvancedCoroutines;
 using TMPro;
 using Utilities.Localization;
 

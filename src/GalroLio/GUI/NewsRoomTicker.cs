@@ -1,8 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
-using DG.Tweening;
-
-
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using engineflats;
-using FlatBuffers;
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using GalroLio.Utilities;
-using GalroLio.Utilities.Debugging;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,5 +1,4 @@
 using engineflats;
-using FlatBuffers;
 using UnityEngine;
 
 namespace GalroLio.GUI

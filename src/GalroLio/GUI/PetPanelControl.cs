@@ -1,9 +1,7 @@
 using engineflats;
 using GalroLio.Assets;
-using GalroLio.Tools;
 using GalroLio.Utilities;
 using UnityEngine;
-using static engineflats.InteractionResult.Types;
 
 namespace GalroLio.GUI
 {

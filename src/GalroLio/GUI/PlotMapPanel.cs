@@ -1,6 +1,3 @@
-using GalroLio.GUI.Blueprints;
-using UnityEngine;
-
 namespace GalroLio.GUI
 {
     /// <summary>

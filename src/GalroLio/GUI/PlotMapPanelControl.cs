@@ -1,4 +1,3 @@
-using GalroLio.GUI.Blueprints;
 
 namespace GalroLio.GUI
 {

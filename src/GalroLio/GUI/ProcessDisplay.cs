@@ -1,8 +1,6 @@
 using GalroLio.GUI;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Serialization;
-
 namespace GalroLio.GUI
 {
     /// <summary>

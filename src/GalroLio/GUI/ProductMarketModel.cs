@@ -1,11 +1,7 @@
 using engineflats;
-using FlatBuffers;
-using GalroLio.Architecture;
 using GalroLio.Assets;
 using System;
 using System.Linq;
-using UnityEngine;
-
 namespace GalroLio.GUI
 {
     /// <summary>

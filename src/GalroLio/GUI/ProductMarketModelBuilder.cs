@@ -1,6 +1,4 @@
 using engineflats;
-using FlatBuffers;
-using GalroLio.Architecture;
 using GalroLio.Assets;
 using UnityEngine;
 

@@ -1,5 +1,3 @@
-using FlatBuffers;
-
 namespace GalroLio.GUI
 {
     public static class ProductPossibilitiesModelBuilder

@@ -1,9 +1,6 @@
 using System;
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
-
 namespace GalroLio.GUI
 {
     /// <summary>

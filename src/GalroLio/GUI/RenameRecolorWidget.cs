@@ -1,6 +1,5 @@
 using System;
 using GalroLio.Utilities;
-using TMPro;
 using UnityEngine;
 
 namespace GalroLio.GUI

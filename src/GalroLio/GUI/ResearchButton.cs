@@ -1,9 +1,7 @@
-using DG.Tweening;
 using FlatBuffers;
 using GalroLio.Utilities;
 using Utilities.Localization;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using TMPro;
 

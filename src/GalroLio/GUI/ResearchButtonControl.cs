@@ -1,5 +1,4 @@
 using GalroLio.GUI;
-using GalroLio.Tools;
 
 namespace GalroLio.GUI
 {

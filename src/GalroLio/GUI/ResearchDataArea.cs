@@ -2,8 +2,6 @@ using System;
 using Utilities.Localization;
 using GalroLio.Assets;
 using UnityEngine;
-using UnityEngine.UI;
-
 namespace GalroLio.GUI
 {
     /// <summary>

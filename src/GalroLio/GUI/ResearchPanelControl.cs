@@ -1,11 +1,8 @@
 using engineflats;
 using FlatBuffers;
 using GalroLio.Assets;
-using GalroLio.Component;
 using GalroLio.Utilities;
 using Utilities.Localization;
-using UnityEngine;
-
 namespace GalroLio.GUI
 {
 	public class ResearchPanelControl : ResearchPanel.IControl

@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using TMPro;
-using Sirenix.OdinInspector;
-using DG.Tweening;
-
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -2,12 +2,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using GalroLio.Assets;
-using GalroLio.Controls;
 using GalroLio.GUI;
 using GalroLio.Utilities;
 using Sirenix.OdinInspector;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace GalroLio.GUI

@@ -1,12 +1,4 @@
 using System;
-using Cysharp.Threading.Tasks;
-using DarkTonic.MasterAudio;
-using GalroLio.GUI.Portraits;
-using TMPro;
-using UnityEngine;
-using UnityEngine.UI;
-using UnityEngine.EventSystems;
-
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,9 +1,4 @@
 using GalroLio.Assets;
-using TMPro;
-using UnityEngine;
-using UnityEngine.UI;
-using UnityEngine.EventSystems;
-
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -2,8 +2,6 @@ using DG.Tweening;
 using System;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
-
 namespace GalroLio.GUI
 {
     [GUIElement(Type = ElementType.Misc)]

@@ -1,9 +1,6 @@
 using GalroLio.Assets;
 using GalroLio.Utilities;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
-
 namespace GalroLio.GUI
 {
 

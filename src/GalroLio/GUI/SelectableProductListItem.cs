@@ -1,6 +1,5 @@
 using System;
 using UnityEngine.UI;
-using TMPro;
 using engineflats;
 using UnityEngine;
 using UnityEngine.EventSystems;

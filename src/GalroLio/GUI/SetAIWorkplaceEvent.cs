@@ -2,8 +2,6 @@ using FlatBuffers;
 using GalroLio.Backend;
 using GalroLio.Console;
 using GalroLio.Utilities;
-using UnityEngine;
-
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TMPro;
 using GalroLio.Utilities;
 using System;
 using System.Collections;

@@ -1,5 +1,3 @@
-using FlatBuffers;
-
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,9 +1,6 @@
 using FlatBuffers;
 
 using engineflats;
-
-using UnityEngine;
-
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,8 +1,5 @@
 using DG.Tweening;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
-
 namespace GalroLio.GUI
 {
 	/// <summary>

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
-using GalroLio.UIToolkit;
 using System;
 namespace GalroLio.GUI
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 namespace GalroLio.GoodCompanion
 {
     public class GoodCompanionElement : MonoBehaviour

@@ -1,7 +1,4 @@
 using System;
-using TMPro;
-using UnityEngine.UI;
-
 namespace GalroLio.GoodCompanion
 {
     [Serializable]

@@ -1,6 +1,4 @@
 using System;
-using Newtonsoft.Json;
-
 namespace GalroLio.GoodCompanion
 {
     /// <summary>

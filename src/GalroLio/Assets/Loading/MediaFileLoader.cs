@@ -1,8 +1,6 @@
 using System.Collections;
 using System.IO;
 using UnityEngine;
-using UnityEngine.Networking;
-
 namespace GalroLio.Assets.Loading
 {
     public static class MediaFileLoader
