@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using GalroLio;
 using GalroLio.Assets;
+using GalroLio.GUI;
 
 public class CharacterIconTest : MonoBehaviour
 {

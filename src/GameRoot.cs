@@ -353,7 +353,7 @@ public class GameRoot : MonoBehaviour
         SessionState.GameStarted += MainMenu.OnSessionStarted;
 
         var setupMode = SessionSetup.Mode.NewConnection;
-        if (mode == MainMenu.StartMode.Local)
+        if (mode != MainMenu.StartMode.Join)
         {
             setupMode = SessionSetup.Mode.NewLocalConnection;
         }

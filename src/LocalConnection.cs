@@ -1,6 +1,7 @@
 using System.Threading;
 using System.Net.Sockets;
 using System;
+using GalroLio.Backend;
 
 /// <summary>
 /// Connection to the in-process backend library; bytes go straight to the native side instead of a
@@ -88,7 +89,7 @@ public class LocalConnection : Connection {
         byte[] flatbuffer = builder.SizedByteArray();
 
         System.Collections.Generic.List<byte> buffer = new System.Collections.Generic.List<byte>();
-        buffer.Add((byte)MessageType.CommunicationFlatBuffer);
+        buffer.Add((byte)MessageType.StartCommunicationPackage);
         byte[] sizes = BitConverter.GetBytes((uint)flatbuffer.Length);
         buffer.AddRange(sizes);
         buffer.AddRange(flatbuffer);

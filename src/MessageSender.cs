@@ -711,7 +711,7 @@ public class MessageSender {
     /// </summary>
     public void SendPauseMessage(bool paused) {
         // The payload is exactly one byte: 0 when paused, 1 when running.
-        this._connection.SendBytePackage(MessageType.FastForwardMessage, new byte[] { (byte)(paused ? 0 : 1) }, 0, 1);
+        this._connection.SendBytePackage(MessageType.SetTimescaleMessage, new byte[] { (byte)(paused ? 0 : 1) }, 0, 1);
     }
 
     /// <summary>
@@ -719,7 +719,7 @@ public class MessageSender {
     /// pause.
     /// </summary>
     public void SendFastForwardMessage(byte timescale) {
-        this._connection.SendBytePackage(MessageType.FastForwardMessage, new byte[]{timescale}, 0, 1);
+        this._connection.SendBytePackage(MessageType.SetTimescaleMessage, new byte[]{timescale}, 0, 1);
     }
 
     public void SendSetPlayerPetStateMessage(string asset, PetBehaviourState behaviour, bool visible) {

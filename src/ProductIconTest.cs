@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using GalroLio;
+using GalroLio.GUI;
 
 public class ProductIconTest : MonoBehaviour
 {

@@ -29,7 +29,7 @@ public class RemoteConnection : Connection {
 				// a four-byte length and then that many content bytes.
 				MessageType type = (MessageType) binRead.ReadByte();
 
-				if (type == MessageType.Ping) {
+				if (type == MessageType.PingPackage) {
 					// The ping is answered before its own length field is read, so the reply goes
 					// out as soon as the type byte arrives; the length is then read and discarded,
 					// so a ping carrying content would leave those bytes to be read as the next
@@ -213,7 +213,7 @@ public class RemoteConnection : Connection {
 		byte[] sizedByteArray = fbb.SizedByteArray();
 
 		lock (_writer) {
-			_writer.Write((byte) MessageType.StartCommunication);
+			_writer.Write((byte) MessageType.StartCommunicationPackage);
 			_writer.Write((uint) sizedByteArray.Length);
 			_writer.Write(sizedByteArray);
 			_writer.Flush();

@@ -199,13 +199,13 @@ public class RequestSender {
 		ushort id = _responses.RegisterListener(receiver);
 		// This request and the next send the raw uint bytes directly rather than going through
 		// SendUIntRequest.
-		_connection.SendRequestPackage(GalroLio.Backend.RequestType.OpenNewLogisticsLink, id, System.BitConverter.GetBytes(workplaceID));
+		_connection.SendRequestPackage(GalroLio.Backend.RequestType.CreateNewLogisticsLinkRequest, id, System.BitConverter.GetBytes(workplaceID));
 		return id;
 	}
 
 	public ushort SendAdvanceBlueprintRequest(ResponseReceiver.Receiver receiver, uint blueprintID) {
 		ushort id = _responses.RegisterListener(receiver);
-		_connection.SendRequestPackage(GalroLio.Backend.RequestType.AdvanceBlueprintRequest, id, System.BitConverter.GetBytes(blueprintID));
+		_connection.SendRequestPackage(GalroLio.Backend.RequestType.AdvanceBlueprintPhaseRequest, id, System.BitConverter.GetBytes(blueprintID));
 		return id;
 	}
 	

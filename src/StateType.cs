@@ -127,9 +127,11 @@ public enum StateType : ushort
     SuccessTokenProgressStateType = 118,
     HandbookStateType = 119,
     InfoStateType = 120,
+    BlueprintRequestsStateType = 121,
+    BlueprintMillStateType = 122,
     /// <summary>
     /// Not a state; one past the highest value, so it can size arrays indexed by state type. New
     /// types go before it and this value grows by one.
     /// </summary>
-    TypeCount = 121,
+    TypeCount = 123,
 }

@@ -16,8 +16,14 @@ public class SuccessTokenDataManifest
         public string MetricUnit;
         public string MetricTitle;
         public string[] ReplacementParams;
-        public byte CadenceType;
+        public EnumCadenceType CadenceType;
         public byte Category;
+
+        public enum EnumCadenceType : byte
+        {
+            monthly,
+            permanent
+        }
     }
 
     [Serializable]

@@ -196,7 +196,7 @@ namespace GalroLio
             return $"<voffset=1.2em><line-height=130%><size=120%>{category.Name.LocalizeAndParse()}</size></line-height></voffset>\n{category.Description.LocalizeAndParse()}";
         }
 
-        public static void AppendCompactMaterialAmountString(StringBuilder sb, MaterialAmount material)
+        public static void AppendCompactMaterialAmountString(StringBuilder sb, GalroLio.Assets.MaterialAmount material)
         {
             sb.AppendFormat("{0}x {1}", material.Amount.ToString(), GetInlineMaterialIconString(material.Material, false));
         }
@@ -305,7 +305,7 @@ namespace GalroLio
                 sb.Append(GetSubsectionHeaderString("research_tooltip_unlocks_buildable".Localize(), "0F0"));
                 for (int i = 0; i < project.UnlocksBuildables.Length; i++)
                 {
-                    var iconProperty = gameDB.Manifest.IconProperties[project.UnlocksBuildables[i]];
+                    var iconProperty = gameDB.Manifest.IconProperties[(int)project.UnlocksBuildables[i]];
                     var sprite = gameDB.Assets.Sprites.Find(iconProperty.IconAssetID);
                     // Find returns the default sprite for unknown ids, so comparing with it
                     // detects a missing icon and substitutes "unknown" instead of splitting an
@@ -319,7 +319,7 @@ namespace GalroLio
                     {
                         sb.Append(GetSpriteString("icons_common", "unknown", false));
                     }
-                    sb.Append(" " + gameDB.Manifest.ObjectTypes[project.UnlocksBuildables[i]].Name + "\n");
+                    sb.Append(" " + gameDB.Manifest.ObjectTypes[(int)project.UnlocksBuildables[i]].Name + "\n");
                 }
             }
             if (project.UnlocksModules.Length > 0)
@@ -384,7 +384,7 @@ namespace GalroLio
             {
                 return "icons_common/checkmark";
             }
-            else if(model.State == ResearchProjectModel.ProjectState.Unlocked)
+            else if(model.State == ResearchProjectModel.ProjectState.InProgress)
             {
                 if(selectedID == model.Project.ID)
                 {

@@ -16,9 +16,9 @@ namespace GalroLio
         /// Returns each needed material that the inventory cannot fully cover. It returns an empty
         /// array for an unknown buildable ID or for materials that are not found in the database.
         /// </summary>
-        public MaterialAmount[] GetMissingMaterialsForConstruction(uint buildableID, InventoryState playerInventory)
+        public GalroLio.Assets.MaterialAmount[] GetMissingMaterialsForConstruction(uint buildableID, InventoryState playerInventory)
         {
-            List<MaterialAmount> missingMaterials = new List<MaterialAmount>();
+            List<GalroLio.Assets.MaterialAmount> missingMaterials = new List<GalroLio.Assets.MaterialAmount>();
             if (_gameDB.Manifest.BuildableProperties.TryGetValue((int)buildableID, out BuildablePropertyManifest buildableProperties))
             {
                 foreach (MaterialAmountManifest material in buildableProperties.NeededMaterials)
@@ -31,7 +31,7 @@ namespace GalroLio
                         {
                             // The entry records the full required amount, not the shortfall. For
                             // example, needing 10 while holding 7 gives 10, not 3.
-                            missingMaterials.Add(new MaterialAmount(craftMaterial, material.Amount));
+                            missingMaterials.Add(new GalroLio.Assets.MaterialAmount(craftMaterial, material.Amount));
                         }
                     }
                 }
@@ -48,7 +48,7 @@ namespace GalroLio
             uint missing = materialAmount;
             for (int i = 0; i < inventory.SlotsLength; i++)
             {
-                InventorySlot slot = inventory.Slots(i).Value;
+                engineflats.InventorySlot slot = inventory.Slots(i).Value;
                 if ((slot.ContentType == InventorySlotContentType.Material) && (slot.ContentMaterialID == materialID))
                 {
                     // This check runs before the subtraction, so the unsigned value never wraps

@@ -102,8 +102,8 @@ namespace GalroLio
                     if (useTransition)
                     {
                         TransitionFX(true);
-                        _camera_Mainmenu.ZoomIn();
-                        _camera_Campaignmap.ZoomIn();
+                        _camera_Mainmenu.ZoomIn(0.5f);
+                        _camera_Campaignmap.ZoomIn(0.5f);
                         // The 0.5 s delay lines up with the white fade peak (0.1 s delay plus 0.4
                         // s fade in), so the environment swap happens while the screen is hidden.
                         DOVirtual.DelayedCall(0.5f, SwitchToMenu);
@@ -124,8 +124,8 @@ namespace GalroLio
                     if (useTransition)
                     {
                         TransitionFX(false);
-                        _camera_Mainmenu.ZoomOut();
-                        _camera_Campaignmap.ZoomOut();
+                        _camera_Mainmenu.ZoomOut(0.5f);
+                        _camera_Campaignmap.ZoomOut(0.5f);
                         DOVirtual.DelayedCall(0.5f, SwitchToMap);
                     }
                     else

@@ -4,7 +4,7 @@ namespace GalroLio
 	/// Construction mode that lets the player click a placed building or conveyor and then drag its
 	/// hologram to a new place.
 	/// </summary>
-	public class MoveBuildableMode : IConstructionMode
+	public class MoveBuildableMode : IConstructionMode, IInputReceiver
 	{
 		private readonly ConstructionModeData _data;
 		private readonly GalroLio.GUI.BuilderHologramController _builderHologram;
@@ -63,7 +63,7 @@ namespace GalroLio
 
 		private void OnMouseUp(MouseState state)
 		{
-			if (state.ClickButton == MouseButton.LeftButton && state.Click && !state.ClickOnUI && state.ClickOnWorldObject)
+			if (state.ClickButton == MouseButton.Left && state.Click && !state.ClickOnUI && state.ClickOnWorldObject)
 			{
 				var tile = state.ClickObject.GetComponentInParent<TileTransformStateRepresentation>();
 				if (tile == null)

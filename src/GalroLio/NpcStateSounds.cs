@@ -44,7 +44,7 @@ namespace GalroLio
             // failing also starts chatter, but only after a delay.
             if (!currentFailstates.ContainsKey(entityId))
             {
-                currentFailstates.Add(entityId, NPCFailState.None);
+                currentFailstates.Add(entityId, NPCFailState.NoFailure);
                 firstRun = true;
             }
 
@@ -54,7 +54,7 @@ namespace GalroLio
 
                 // NoWorkspace causes no chatter. The loop is a coroutine on the character look, so
                 // it stops if that object is destroyed.
-                if (state.FailState != NPCFailState.None && state.FailState != NPCFailState.NoWorkspace)
+                if (state.FailState != NPCFailState.NoFailure && state.FailState != NPCFailState.NoWorkspace)
                 {
                     CharacterLookRepresentation look = _session.CharacterLookManager.GetCharacterLook(entityId);
                     look.StartCoroutine(RepeatedGibberish(entityId, state.FailState, firstRun));

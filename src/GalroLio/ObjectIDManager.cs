@@ -131,7 +131,7 @@ namespace GalroLio
                 _flatbuilder.Finish( msg.Value );
 
                 // ToSizedArray copies only the finished message, not the builder's whole buffer.
-                _connection.SendBytePackage( Backend.MessageType.SetName, _flatbuilder.DataBuffer.ToSizedArray() );
+                _connection.SendBytePackage( Backend.MessageType.SetNameMessage, _flatbuilder.DataBuffer.ToSizedArray() );
             }
         }
 

@@ -97,7 +97,7 @@ namespace GalroLio
                 }
                 
                 // Inventory States need to set up the specific colliders once the model has been set.
-		        var invstaterep = GetComponent<GalroLio.InventoryStateRepresentation>();
+		        var invstaterep = GetComponent<InventoryStateRepresentation>();
 		        if(invstaterep != null)
 		            invstaterep.TryGetInventoryView();
 		

@@ -72,7 +72,7 @@ namespace GalroLio
         /// <summary>
         /// Gets an in value.
         /// </summary>
-        public static int GetIntValue(string key, int defaultValue)
+        public static int GetIntValue(string key, int defaultValue = 0)
         {
             string defaultString = defaultValue.ToString();
             System.IntPtr result = DLLInterface.GetProfileValue(key, defaultValue.ToString());

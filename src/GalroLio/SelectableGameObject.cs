@@ -13,31 +13,6 @@ namespace GalroLio
     }
 
     /// <summary>
-    /// Immutable snapshot of one button's state for a single frame.
-    /// </summary>
-    public struct MouseButtonState
-    {
-        public readonly MouseButtonDownState DownState; // The combined state of the mouse button
-        public readonly Vector2 Delta; // The movement of the mouse since the last frame
-        public readonly float LastDownTime; // The last time the mouse button was down
-        public readonly float LastUpTime; // The last time the mouse button was up
-        /// <summary>
-        /// How long the button has been held; see LastDownTime and LastUpTime for the edge times.
-        /// </summary>
-        public readonly float DownDuration; // The duration the mouse button has been down
-
-        public MouseButtonState(
-            MouseButtonDownState downState, Vector2 delta, float lastDownTime, float lastUpTime, float downDuration)
-        {
-            DownState = downState;
-            Delta = delta;
-            LastDownTime = lastDownTime;
-            LastUpTime = lastUpTime;
-            DownDuration = downDuration;
-        }
-    }
-
-    /// <summary>
     /// Per-button states, one field for each real button; None has no entry.
     /// </summary>
     public struct MouseButtonStates

@@ -157,7 +157,7 @@ namespace GalroLio
             Tooltips = tooltips;
             // Created fresh per Initialize; the setter is kept so the spawn handler can fill it
             // later.
-            PlayerData = Future<global::PlayerData>.Create(out _playerDataSetter);
+            PlayerData = Future<PlayerData>.Create(out _playerDataSetter);
 
             SaveManager = new SaveManager();
             SaveManager.Initialize(this);

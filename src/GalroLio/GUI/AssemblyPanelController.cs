@@ -52,7 +52,7 @@ namespace GalroLio.GUI
             PanelStateWatcher.WatchUpdates(panel, session.Player.ID, stateSync, OnPlayerInventoryChanged, StateType.Inventory);
             PanelStateDependency.Declare(panel, entity, stateSync, new StateType[] { StateType.Assembly, StateType.Assembly });
             PanelStateWatcher.WatchUpdates(panel, entity, stateSync, OnAssemblyUpdated, StateType.Assembly);
-            PanelStateWatcher.WatchUpdates(panel, session.Player.ID, stateSync, OnPlayerTaskQueueChanged, StateType.PlayerTaskQueueState);
+            PanelStateWatcher.WatchUpdates(panel, session.Player.ID, stateSync, OnPlayerTaskQueueChanged, StateType.PlayerTaskQueueStateType);
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace GalroLio.GUI
             int emptyCounter = 0;
             for (int i = 0; i < _currentPlayerInventory.SlotsLength; i++)
             {
-                if (_currentPlayerInventory.Slots(i).Value.ContentType == (byte)InventoryItemType.NONE)
+                if (_currentPlayerInventory.Slots(i).Value.ContentType == InventorySlotContentType.Empty)
                 {
                     emptyCounter++;
                 }

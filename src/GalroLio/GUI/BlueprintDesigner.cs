@@ -285,7 +285,7 @@ namespace GalroLio.GUI
             {
                 // The delete button acts by phase: concept blueprints are removed, production ones
                 // are advanced to the next phase. Other phases do nothing.
-                if ( model.Phase == BlueprintDefinitionPhase.ConceptPhase )
+                if ( model.Phase == BlueprintDefinitionPhase.DesignPhase )
                 {
                     _control.OnBlueprintDeleted();
                 }

@@ -53,9 +53,9 @@ namespace GalroLio.GUI
             _panel.PanelClosed += OnPanelClosed;
 
 
-            PanelStateWatcher.WatchUpdates( panel, session.StateSync, OnBlueprintStateUpdate, StateType.BlueprintStateType );
+            PanelStateWatcher.WatchUpdates( panel, session.StateSync, OnBlueprintStateUpdate, StateType.BlueprintDefinition );
             PanelStateWatcher.WatchUpdates(panel, session.StateSync, OnBlueprintStateUpdate, StateType.BlueprintRequestsStateType);
-            PanelStateWatcher.WatchDeletions( panel, session.StateSync, OnBlueprintStateRemoved, StateType.BlueprintStateType );
+            PanelStateWatcher.WatchDeletions( panel, session.StateSync, OnBlueprintStateRemoved, StateType.BlueprintDefinition );
 
             PanelStateWatcher.WatchUpdates( panel, session.StateSync,
                 OnProductionPossibilitiesUpdated, StateType.ProductionPossibilitiesStateType );

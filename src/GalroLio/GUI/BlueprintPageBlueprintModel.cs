@@ -23,7 +23,7 @@ namespace GalroLio.GUI
         public readonly FeatureState[] Drawbacks;
         public readonly FeatureState[] RemainingFeatures;
         public readonly FeatureState[] RemainingDrawbacks;
-        public readonly MaterialAmount[] Parts;
+        public readonly GalroLio.Assets.MaterialAmount[] Parts;
         public readonly string[] Tags;
         public readonly int FormFactor;
         public readonly int ColorVariance;
@@ -36,7 +36,7 @@ namespace GalroLio.GUI
         public readonly byte MarketShare;
         public readonly float MinFeatureValue;
 
-        public BlueprintModel(uint id, string name, uint ownerCompanyID, ProductType type, Sprite icon, BlueprintDefinitionPhase phase, ModuleOnGrid[] modules, ProductTypeCase caseModule, FeatureState[] features, FeatureState[] drawbacks, FeatureState[] remainingFeatures, FeatureState[] remainingDrawbacks, MaterialAmount[] parts, string[] tags, int formFactor, int colorVariance, ushort price, float marketAppeal, float marketRating, ushort totalSold, uint totalRevenue, string releaseDate, byte marketShare, float minFeatureValue)
+        public BlueprintModel(uint id, string name, uint ownerCompanyID, ProductType type, Sprite icon, BlueprintDefinitionPhase phase, ModuleOnGrid[] modules, ProductTypeCase caseModule, FeatureState[] features, FeatureState[] drawbacks, FeatureState[] remainingFeatures, FeatureState[] remainingDrawbacks, GalroLio.Assets.MaterialAmount[] parts, string[] tags, int formFactor, int colorVariance, ushort price, float marketAppeal, float marketRating, ushort totalSold, uint totalRevenue, string releaseDate, byte marketShare, float minFeatureValue)
         {
             this.ID = id;
             this.Name = name;

@@ -75,7 +75,7 @@ namespace GalroLio.GUI
                     .WithUInt((uint)blueprint.ID, DataField.ID)
                     .WithText(blueprint.Name, DataField.Name)
                     .WithSprite(blueprint.Icon, DataField.Icon)
-                    .WithSprite(blueprint.Phase == BlueprintDefinitionPhase.NewBlueprintPhase ?
+                    .WithSprite(blueprint.Phase == BlueprintDefinitionPhase.DesignPhase ?
                                 _assets.Sprites.Find("icons_common/pen") : _assets.Sprites.Find("icons_common/production"),
                                 DataField.Sub, true));
             }
@@ -100,7 +100,7 @@ namespace GalroLio.GUI
                     existingModel.WithUInt((uint)blueprint.ID, DataField.ID)
                         .WithText(blueprint.Name, DataField.Name)
                         .WithSprite(blueprint.Icon, DataField.Icon)
-                        .WithSprite(blueprint.Phase == BlueprintDefinitionPhase.NewBlueprintPhase ?
+                        .WithSprite(blueprint.Phase == BlueprintDefinitionPhase.DesignPhase ?
                                     _assets.Sprites.Find("icons_common/pen") : _assets.Sprites.Find("icons_common/production"),
                                     DataField.Sub, true);
                 }

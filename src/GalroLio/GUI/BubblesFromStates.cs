@@ -116,7 +116,7 @@ namespace GalroLio.GUI
         {
             var npcState = NPCState.GetRootAsNPCState(stateBuffer);
             // With no failure the bubble is hidden and pooled, not destroyed.
-            if (npcState.FailState == NPCFailState.NoFailState)
+            if (npcState.FailState == NPCFailState.NoFailure)
             {
                 RemoveBubble(objectID);
                 return;

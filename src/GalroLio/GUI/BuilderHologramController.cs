@@ -298,7 +298,7 @@ namespace GalroLio.GUI
         {
             // The primary action places the hologram only when the pointer is not over the UI.
             // Rotate always rotates in one direction.
-            if (action == InputAction.PrimaryInteraction && !_session.MouseInput.Hover.Current.IsOverUI)
+            if (action == InputAction.Place && !_session.MouseInput.Hover.Current.IsOverUI)
             {
                 Place();
                 return true;

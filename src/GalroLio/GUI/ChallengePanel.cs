@@ -28,14 +28,14 @@ namespace GalroLio.GUI
         [Header("MainBar")]    
         [SerializeField] private ChallengeMainBar _mainBar;
 
-        private Dictionary<string, GalroLio.LevelData> _challengeData;
+        private Dictionary<string, LevelData> _challengeData;
         private Future<string> _currentScriptName;
         private Future<string>.Setter _scriptNameSetter;
         private GUIList<ChallengeGoalItem> _goalsList;
         private global::engineflats.ChallengeState _challengeState;
         private InputHandler _inptuHandler;
 
-        public void Initialize(Dictionary<string, GalroLio.LevelData> challengeData, InputHandler inputHandler)
+        public void Initialize(Dictionary<string, LevelData> challengeData, InputHandler inputHandler)
         {
             _challengeData = challengeData;
             _inptuHandler = inputHandler;
@@ -71,14 +71,14 @@ namespace GalroLio.GUI
 
             _scriptNameSetter.Set(scriptName);
             // Throws if the script name is not a key in the challenge data.
-            GalroLio.LevelData data = _challengeData[scriptName];
+            LevelData data = _challengeData[scriptName];
 
             _titleText.text = data.Title;
             _descriptionText.text = data.Description;
 
             Debug.Log($"Initializing challenge: \"{_currentScriptName.Value}\"");
 
-            GalroLio.LevelData challengeData = _challengeData[_currentScriptName.Value];            
+            LevelData challengeData = _challengeData[_currentScriptName.Value];            
            
             // Direction 1 means a lower value is better, and the bars fill in reverse.
             _progress.Reverse = (challengeData.Metrics.Direction == 1);
@@ -97,22 +97,22 @@ namespace GalroLio.GUI
         }
                                                          
         /// <summary>
-        /// Dropped unless the last progress update reported InProgress.
+        /// Dropped unless the last progress update reported Pending.
         /// </summary>
         public void UpdateGoals(global::engineflats.GoalsState goals)
         {
-            if (_challengeState != global::engineflats.ChallengeState.InProgress)
+            if (_challengeState != global::engineflats.ChallengeState.Pending)
             {
                 return;
             }
 
             _currentScriptName.WhenAvailable(scriptName => {
-                GalroLio.LevelData challenge = _challengeData[scriptName];
+                LevelData challenge = _challengeData[scriptName];
                 UpdateGoalsInternal(goals, challenge);
             });
         }
 
-        private void UpdateGoalsInternal(global::engineflats.GoalsState goals, GalroLio.LevelData challenge)
+        private void UpdateGoalsInternal(global::engineflats.GoalsState goals, LevelData challenge)
         {
             // Only logged; the loop follows the state's count, so more state goals than data goals
             // throws an index error.
@@ -194,7 +194,7 @@ namespace GalroLio.GUI
         /// </summary>
         public void UpdateProgress(global::engineflats.ProgressState progress, string levelIdentifier)
         {
-            if (_challengeState != global::engineflats.ChallengeState.InProgress)
+            if (_challengeState != global::engineflats.ChallengeState.Pending)
             {
                 return;
             }
@@ -206,10 +206,10 @@ namespace GalroLio.GUI
 
             switch (_challengeState)
             {
-                case global::engineflats.ChallengeState.InProgress:
+                case global::engineflats.ChallengeState.Pending:
                     if (_currentScriptName.HasValue)
                     {
-                        GalroLio.LevelData challenge = _challengeData[_currentScriptName.Value];
+                        LevelData challenge = _challengeData[_currentScriptName.Value];
                         _progress.UpdateProgress(progress, challenge.Metrics.Unit);
                         _mainBar.UpdateMainBar(progress, challenge.Metrics.Direction == 1);
                     }

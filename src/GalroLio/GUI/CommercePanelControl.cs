@@ -55,9 +55,9 @@ namespace GalroLio.GUI
 
             // Market state is watched without the entity id because prices come from the shared
             // market, not from this entity.
-            PanelStateWatcher.WatchUpdates(panel, stateSync, OnMarketStateUpdate, MarketState.ID);
-            PanelStateWatcher.WatchUpdates(panel, _entity, stateSync, BuyPlaceStateUpdate, BuyPlaceState.ID);
-            PanelStateWatcher.WatchUpdates(panel, _entity, stateSync, SellPlaceStateUpdate, SellPlaceState.ID);
+            PanelStateWatcher.WatchUpdates(panel, stateSync, OnMarketStateUpdate, StateType.Market);
+            PanelStateWatcher.WatchUpdates(panel, _entity, stateSync, BuyPlaceStateUpdate, StateType.BuyPlaceStateType);
+            PanelStateWatcher.WatchUpdates(panel, _entity, stateSync, SellPlaceStateUpdate, StateType.SellPlaceStateType);
 
             PanelStateDependency.Declare(panel, entity, stateSync, StateType.Inventory, StateType.PalletStateType);
             UpdateInventory(openInvController);

@@ -257,7 +257,7 @@ namespace GalroLio.GUI
 
         private void CategoryChanged(uint pCategoryID)
         {
-            this._categoryFilter.SetFilter(pCategoryID);
+            this._categoryFilter.SetFilter(new uint[] { pCategoryID });
             // Clears the search so items from the new category are not hidden by an old name
             // filter.
             this._searchField.text = string.Empty;

@@ -30,7 +30,7 @@ namespace GalroLio.GUI
             // the panel's list.
             _panel.Initialize(this, this._session.GameDB);
 
-            PanelStateWatcher.WatchUpdates(panel, session.Player.ID, this._stateSync, this.PlayerInventoryChanged, StateType.InventoryStateType);
+            PanelStateWatcher.WatchUpdates(panel, session.Player.ID, this._stateSync, this.PlayerInventoryChanged, StateType.Inventory);
             PanelStateWatcher.WatchUpdates(panel,
                 session.Player.CompanyID, 
                 this._stateSync, this.ConstructionPossibilitiesStateChanged, 

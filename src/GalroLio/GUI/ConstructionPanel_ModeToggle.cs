@@ -11,7 +11,7 @@ namespace GalroLio.GUI
     {
 
         public delegate void ToggleAction<ConstructionModes>(ConstructionModes mode);
-        public enum ConstructionModes { place, demolish, move };
+        public enum ConstructionModes { place, demolish, move, nothing };
 
         [SerializeField] private GUIToggle _togglePlace;
         [SerializeField] private GUIToggle _toggleDemolish;

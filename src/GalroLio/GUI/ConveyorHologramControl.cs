@@ -156,7 +156,7 @@ namespace GalroLio.GUI
 
         bool IInputReceiver.HandleInputAction(InputAction action)
         {
-            if (action == InputAction.GameInteraction && _session.MouseInput.Hover.Current.IsOverUI == false)
+            if (action == InputAction.Place && _session.MouseInput.Hover.Current.IsOverUI == false)
             {
                 Place();
                 // The action is consumed here even if Place() ended up doing nothing.

@@ -5,6 +5,7 @@ using GalroLio.GUI;
 using Utilities.Localization;
 using GalroLio.Assets;
 using TMPro;
+using GalroLio.Utilities;
 
 namespace GalroLio.GUI
 {
@@ -425,7 +426,7 @@ namespace GalroLio.GUI
             }
         }
 
-        public void UpdateInventory(UIInventory invInventory)
+        public void UpdateInventory(IInventory invInventory)
         {
             _inputInventory.UpdateState(invInventory);
             _outputInventory.UpdateState(invInventory);

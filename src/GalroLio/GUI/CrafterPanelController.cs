@@ -1,5 +1,6 @@
 using UnityEngine;
 using engineflats;
+using GalroLio.Assets;
 
 namespace GalroLio.GUI
 {
@@ -52,9 +53,9 @@ namespace GalroLio.GUI
 
             // The task queue, player inventory and crafting capabilities are watched on the
             // player's ID, while the crafter state is watched on the crafter entity itself.
-            PanelStateWatcher.WatchUpdates(panel, session.Player.ID, stateSync, PlayerTaskQueueChanged, StateType.PlayerTaskQueueState);
+            PanelStateWatcher.WatchUpdates(panel, session.Player.ID, stateSync, PlayerTaskQueueChanged, StateType.PlayerTaskQueueStateType);
             PanelStateWatcher.WatchUpdates(panel, session.Player.ID, stateSync, PlayerInventoryChanged, StateType.Inventory); // needed for calc amount still craftable
-            PanelStateWatcher.WatchUpdates(panel, _session.Player.ID, stateSync, OnCraftingCapabilitiesUpdated, StateType.CraftingCapabilitiesState);
+            PanelStateWatcher.WatchUpdates(panel, _session.Player.ID, stateSync, OnCraftingCapabilitiesUpdated, StateType.CraftingCapabilitiesStateType);
             PanelStateWatcher.WatchUpdates(panel, entity, stateSync, OnCrafterUpdated, StateType.Crafter);
 
             if (hasInventory)
@@ -199,7 +200,7 @@ namespace GalroLio.GUI
 
             for (int i = 0; i < _currentPlayerInventory.SlotsLength; i++)
             {
-                if (_currentPlayerInventory.Slots(i).Value.ContentType == InventoryContentType.EMPTY)
+                if (_currentPlayerInventory.Slots(i).Value.ContentType == InventorySlotContentType.Empty)
                 {
                     spaceInSlots += stack;
                     continue;

@@ -23,7 +23,7 @@ namespace GalroLio.GUI
 
 		private void OnMouseDown(MouseState state)
 		{
-			if (state.ClickButton == MouseButton.LeftButton)
+			if (state.ClickButton == MouseButton.Left)
 			{
 				TryStartDrag(state.Position.World);
 			}
@@ -31,7 +31,7 @@ namespace GalroLio.GUI
 
 		private void OnMouseUp(MouseState state)
 		{
-			if (state.ClickButton == MouseButton.LeftButton)
+			if (state.ClickButton == MouseButton.Left)
 			{
 				StopDrag();
 			}

@@ -34,7 +34,7 @@ namespace GalroLio.GUI
 
 		private void OnMouseDown(MouseState state)
 		{
-			if (state.ClickButton == MouseButton.LeftButton)
+			if (state.ClickButton == MouseButton.Left)
 			{
 				TryStartDrag(state.Position.World);
 			}
@@ -74,7 +74,7 @@ namespace GalroLio.GUI
 
 		private void OnMouseUp(MouseState state)
 		{
-			if (state.ClickButton == MouseButton.LeftButton)
+			if (state.ClickButton == MouseButton.Left)
 			{
 				StopDrag();
 			}

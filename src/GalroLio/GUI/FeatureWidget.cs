@@ -131,7 +131,7 @@ namespace GalroLio.GUI
 			_valueAccess = feature.BlueprintValue;
 		}
 
-		public void SetData(FeatureState feature, bool isDrawback)
+		public void SetData(FeatureState feature, bool isDrawback = false)
 		{
 			if (feature.Feature == null)
 			{

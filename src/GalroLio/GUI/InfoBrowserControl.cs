@@ -25,10 +25,10 @@ namespace GalroLio.GUI
             _materials = new ObservedList<CraftingMaterial>(32);
             _modules = new ObservedList<Module>(32);
 
-            PanelStateWatcher.WatchUpdates(panel, _stateSync, OnBlueprintDefinitionUpdate, StateType.BlueprintDefinitionStateType);
-            PanelStateWatcher.WatchCreations(panel, _stateSync, OnBlueprintDefinitionCreated, StateType.BlueprintDefinitionStateType);
-            PanelStateWatcher.WatchDeletions(panel, _stateSync, OnBlueprintDefinitionRemoved, StateType.BlueprintDefinitionStateType);
-            PanelStateWatcher.WatchUpdates(panel, _stateSync, OnProductionPossibilitiesUpdated, StateType.ProductionPossibilitiesState);
+            PanelStateWatcher.WatchUpdates(panel, _stateSync, OnBlueprintDefinitionUpdate, StateType.BlueprintDefinition);
+            PanelStateWatcher.WatchCreations(panel, _stateSync, OnBlueprintDefinitionCreated, StateType.BlueprintDefinition);
+            PanelStateWatcher.WatchDeletions(panel, _stateSync, OnBlueprintDefinitionRemoved, StateType.BlueprintDefinition);
+            PanelStateWatcher.WatchUpdates(panel, _stateSync, OnProductionPossibilitiesUpdated, StateType.ProductionPossibilitiesStateType);
         }
 
         ModelContainer<BlueprintModel> InfoBrowserPanel.IControl.AvailableBlueprints

@@ -7,6 +7,7 @@ namespace GalroLio.GUI
             Invalid = 0,
             Material = 1,
             Blueprint = 2,
+            Category = 3,
         }
 
         public readonly ItemType Type;

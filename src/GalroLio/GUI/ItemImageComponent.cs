@@ -171,5 +171,10 @@ namespace GalroLio.GUI
 		{
 			return new Connector<T>(item, component);
 		}
+
+		public Connector<T> DelegateConnections<T>(T item)
+		{
+			return DelegateConnections(item, this);
+		}
 	}
 }

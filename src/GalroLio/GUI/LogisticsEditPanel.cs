@@ -221,7 +221,7 @@ namespace GalroLio.GUI {
             string toEntityName)
         {
             // NothingHappens is not a failure: the rows still render and show the existing links.
-            if (results.Error != engineflats.BatchedConnectionError.OK &&
+            if (results.Error != engineflats.BatchedConnectionError.None &&
                 results.Error != engineflats.BatchedConnectionError.NothingHappens)
             {
                 string error = GetErrorText(results.Error);

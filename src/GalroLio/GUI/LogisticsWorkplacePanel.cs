@@ -164,7 +164,7 @@ namespace GalroLio.GUI
 
             // Watch for updates (employee assignment changes, etc.)
             PanelStateWatcher.WatchUpdates(_panel, entityID, session.StateSync, OnLogisticsWorkplaceUpdated,
-                StateType.AssignedEmployeesStateType);
+                StateType.LogisticsWorkplace);
         }
 
         void OnLogisticsWorkplaceUpdated(uint entityID, ByteBuffer buffer)

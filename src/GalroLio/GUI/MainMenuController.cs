@@ -77,7 +77,7 @@ namespace GalroLio.GUI
             {
                 // Without a session, the load starts directly, hosting multiplayer when
                 // asMultiplayer is set.
-                MainMenu.StartMode type = asMultiplayer ? MainMenu.StartMode.HostMultiplayer : MainMenu.StartMode.Singleplayer;
+                MainMenu.StartMode type = asMultiplayer ? MainMenu.StartMode.Multiplayer : MainMenu.StartMode.Singleplayer;
                 BackendThreadManager.StartParams startParams = new BackendThreadManager.StartParams();
                 startParams.Load = true;
                 startParams.Savegame = savePath;

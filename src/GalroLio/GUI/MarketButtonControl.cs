@@ -51,7 +51,7 @@ namespace GalroLio.GUI
         /// <summary>
         /// The button is enabled when the MarketButton flag is set in the gating state.
         /// </summary>
-        public void SetGating(UIGatingManager.State gatingState) { GUI.SetGating((gatingState & UIGatingManager.State.MarketButton) > 0); }
+        public void SetGating(UIGatingManager.State gatingState) { GUI.SetGating((gatingState & UIGatingManager.State.Market) > 0); }
         
         public void SetVisibility(bool visible) { this.GUI.gameObject.SetActive(visible); }
     }

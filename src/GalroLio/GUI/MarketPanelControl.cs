@@ -51,21 +51,21 @@ namespace GalroLio.GUI {
 
             // fetch initial data
             PanelStateWatcher.WatchUpdates(panel, _session.StateSync,
-                OnCompanyUpdated, StateType.CompanyStateType);
+                OnCompanyUpdated, StateType.Company);
             PanelStateWatcher.WatchDeletions(panel, _session.StateSync,
-                OnCompanyDeleted, StateType.CompanyStateType);
+                OnCompanyDeleted, StateType.Company);
             PanelStateWatcher.WatchUpdates(panel, _session.StateSync,
-                OnBlueprintUpdated, StateType.BlueprintStateType);
+                OnBlueprintUpdated, StateType.BlueprintDefinition);
             PanelStateWatcher.WatchUpdates(panel, _session.StateSync,
                 OnBlueprintUpdated, StateType.BlueprintMillStateType);
             PanelStateWatcher.WatchUpdates(panel, _session.StateSync,
                 OnMarketSegmentUpdated, StateType.MarketSegmentStateType);
             PanelStateWatcher.WatchUpdates(panel, _session.StateSync,
-                OnMarketSegmentExpectationsUpdated, StateType.MarketSegmentExpectationStateType);
+                OnMarketSegmentExpectationsUpdated, StateType.MarketSegmentExpectationsStateType);
             PanelStateWatcher.WatchUpdates(panel, _session.StateSync,
                 OnMarketDiscoveryUpdated, StateType.MarketDiscoveryStateType);
             PanelStateWatcher.WatchDeletions(panel, _session.StateSync,
-                OnBlueprintRemoved, StateType.BlueprintStateType);
+                OnBlueprintRemoved, StateType.BlueprintDefinition);
 
             // The day handler is removed when the panel closes, so a closed panel gets no further
             // day or week callbacks.
@@ -117,7 +117,7 @@ namespace GalroLio.GUI {
             if (blueprintModel.OwnerCompnayID == _session.PlayerData.Value.CompanyID) {
                 // Player blueprints still in the prototype phase are kept out of the list, and one
                 // that returns to prototype is removed if it was listed.
-                if (blueprintModel.Phase != BlueprintPhase.Prototype) {
+                if (blueprintModel.Phase != engineflats.BlueprintDefinitionPhase.DesignPhase) {
                     _playerBlueprints.UpdateOrAdd(blueprintModel);
                 } else {
                     if (_playerBlueprints.FindModel(blueprintModel.ID) != null) {

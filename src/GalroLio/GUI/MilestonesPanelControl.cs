@@ -26,7 +26,7 @@ namespace GalroLio.GUI
 
 			// JSON data arrives first
 			PanelStateWatcher.WatchUpdates(Panel, 1, _session.StateSync, OnMilestonesJsonUpdated,
-					StateType.MilestonesJsonStateType); // 110
+					StateType.MilestoneJsonStateType); // 110
 			// The GlobalState for the company Milestones state arrives next
 			PanelStateWatcher.WatchUpdates(Panel, session.PlayerData.Value.CompanyID, _session.StateSync,
 					OnMilestonesUpdated, StateType.MilestoneStateType); // 109

@@ -123,9 +123,9 @@ namespace GalroLio.GUI
 		{
 			// The flags pick the outcome and which of the three buttons are shown.
 			var success = (flags & NoddyEventFlags.Success) > 0;
-			_continueButton.gameObject.SetActive((flags & NoddyEventFlags.Continue) > 0);
-			_mapButton.gameObject.SetActive((flags & NoddyEventFlags.Back) > 0);
-			_leaveButton.gameObject.SetActive((flags & NoddyEventFlags.Leave) > 0);
+			_continueButton.gameObject.SetActive((flags & NoddyEventFlags.ContinueButton) > 0);
+			_mapButton.gameObject.SetActive((flags & NoddyEventFlags.BackToMapButton) > 0);
+			_leaveButton.gameObject.SetActive((flags & NoddyEventFlags.MainMenuButton) > 0);
 
 			LevelData levelData = null;
 			ProgressState progressState;

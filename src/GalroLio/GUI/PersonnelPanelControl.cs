@@ -36,8 +36,8 @@ namespace GalroLio.GUI
             _applicants.ModelUpdated +=  panel.OnApplicantUpdated;
             panel.SetControl(this);
             
-            PanelStateWatcher.WatchUpdates(panel, _stateSync, OnApplicantStateUpdate, StateType.Applicant);
-            PanelStateWatcher.WatchDeletions(panel, _stateSync, OnApplicantDeleted, StateType.Applicant);
+            PanelStateWatcher.WatchUpdates(panel, _stateSync, OnApplicantStateUpdate, StateType.ApplicantStateType);
+            PanelStateWatcher.WatchDeletions(panel, _stateSync, OnApplicantDeleted, StateType.ApplicantStateType);
         }
 
 

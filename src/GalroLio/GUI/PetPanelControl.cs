@@ -46,7 +46,7 @@ namespace GalroLio.GUI
             PanelStateDependency.Declare(panel, entityID, session.StateSync, new []{StateType.PetStateType});
             // Only pet state updates trigger a rebuild; the buffer is ignored and the model is
             // read again from the session.
-            PanelStateWatcher.WatchUpdates(panel, entityID, session.StateSync, OnPetUpdated, (ushort)StateType.PetStateType);
+            PanelStateWatcher.WatchUpdates(panel, entityID, session.StateSync, OnPetUpdated, StateType.PetStateType);
             // Pushes the current inventory once, so the panel is filled before any change arrives.
             UpdateInventory(_openInventory);
         }
@@ -106,7 +106,7 @@ namespace GalroLio.GUI
         {
             // Applies to the player's pet as a whole, not to _petEntityID; the empty string is
             // passed through as it stands.
-            _session.MsgSender.SendSetPlayerPetStateMessage(string.Empty, petBehaviour, isHomeState: true);
+            _session.MsgSender.SendSetPlayerPetStateMessage(string.Empty, petBehaviour, visible: true);
         }
 
         void PetPanel.IControl.SendPetName(string newName)

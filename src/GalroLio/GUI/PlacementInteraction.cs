@@ -92,7 +92,7 @@ namespace GalroLio.GUI
 
         private void OnMouseUp(MouseState state)
         {
-            if (state.ClickButton == MouseInput.Mouse.Left && state.ClickOnWorld)
+            if (state.ClickButton == MouseButton.Left && state.ClickOnWorld)
             {
                 PlaceObject();
             }

@@ -5,5 +5,8 @@ namespace GalroLio.GUI
     /// </summary>
     public class PlotMapPanel : GUIPanel
     {
+        public interface IControl
+        {
+        }
     }
 }

@@ -50,7 +50,7 @@ namespace GalroLio.GUI
                 _panel.EndTextInput();
             });
 
-            PanelStateWatcher.WatchUpdates(_panel, entityID, session.StateSync, OnNameUpdated, StateType.NameStateType);
+            PanelStateWatcher.WatchUpdates(_panel, entityID, session.StateSync, OnNameUpdated, StateType.Name);
             // Color watching and recoloring are wired only if the entity already has color state
             // at initialization time.
             if(session.StateSync.HasObjectState(entityID, StateType.ColorStateType))

@@ -53,10 +53,10 @@ namespace GalroLio.GUI
 			// Storage, current project and project list are keyed by the company, the station
 			// state by this entity, and the task queue by the local player through the session's
 			// own synchronizer.
-			PanelStateWatcher.WatchUpdates(panel, _companyID, stateSync, OnSamplingDataStorageUpdated, StateType.DataStorageState);
+			PanelStateWatcher.WatchUpdates(panel, _companyID, stateSync, OnSamplingDataStorageUpdated, StateType.SamplingDataStorageStateType);
 			PanelStateWatcher.WatchUpdates(panel, _companyID, stateSync, OnCurrentResearchUpdate, StateType.CurrentResearchProjectStateType);
 			PanelStateWatcher.WatchUpdates(panel, entity, stateSync, OnResearchStationUpdated, StateType.ResearchStationStateType);
-			PanelStateWatcher.WatchUpdates(panel, session.Player.ID, session.StateSync, OnPlayerTaskQueueUpdate, StateType.PlayerTaskQueue);
+			PanelStateWatcher.WatchUpdates(panel, session.Player.ID, session.StateSync, OnPlayerTaskQueueUpdate, StateType.PlayerTaskQueueStateType);
 			PanelStateWatcher.WatchUpdates(panel, _companyID, stateSync, OnResearchProjectsUpdate, StateType.ResearchProjectsStateType);
 		}
 

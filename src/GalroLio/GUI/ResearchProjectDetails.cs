@@ -90,7 +90,7 @@ namespace GalroLio.GUI
 		/// show. A finished project hides progress and the start button. A project that can't be
 		/// started and isn't running or done shows the lock icon and a dimmed image.
 		/// </summary>
-		public void SetProject(ResearchProjectModel model, bool inProgress, bool canBeStarted, bool isFinished)
+		public void SetProject(ResearchProjectModel model, bool inProgress = false, bool canBeStarted = false, bool isFinished = false)
 		{
 			if (model != null)
 			{
@@ -149,10 +149,10 @@ namespace GalroLio.GUI
 			{
 				// Buildable IDs index both the icon properties and the object types manifest, so
 				// each ID must exist in both.
-				IconPropertyManifest iconPropertyManifest = _gameDB.Manifest.IconProperties[project.UnlocksBuildables[i]];
+				IconPropertyManifest iconPropertyManifest = _gameDB.Manifest.IconProperties[(int)project.UnlocksBuildables[i]];
 				Sprite materialSprite = _gameDB.Assets.Sprites.Find(iconPropertyManifest.IconAssetID);
 				_unlockList.Add(false).WithAmount(0, false).WithMaterialSprite(materialSprite)
-					.WithTooltip(_gameDB.Manifest.ObjectTypes[project.UnlocksBuildables[i]].Name);
+					.WithTooltip(_gameDB.Manifest.ObjectTypes[(int)project.UnlocksBuildables[i]].Name);
 			}
 			for (int j = 0; j < project.UnlocksModules.Length; j++)
 			{

@@ -288,13 +288,13 @@ namespace GalroLio.GUI
             int unlocksCounter = 0;
             for (int i = 0; i < project.UnlocksBuildables.Length; i++)
             {
-                IconPropertyManifest objectPropertyData = _session.GameDB.Manifest.IconProperties[project.UnlocksBuildables[i]];
+                IconPropertyManifest objectPropertyData = _session.GameDB.Manifest.IconProperties[(int)project.UnlocksBuildables[i]];
                 Sprite sprite = _session.GameDB.Assets.Sprites.Find(objectPropertyData.IconAssetID);
                 CraftingItem item = _unlockList.Add();
                 item.WithTag(Localizer.Instance["G_New"], true)
                     .WithTextColor(_theme.Warning)
                     .WithMaterialSprite(sprite)
-                    .WithTooltip(_session.GameDB.Manifest.ObjectTypes[project.UnlocksBuildables[i]].Name)
+                    .WithTooltip(_session.GameDB.Manifest.ObjectTypes[(int)project.UnlocksBuildables[i]].Name)
                     .WithFadeInEffect(1.5f + unlocksCounter * 0.3f);
                 unlocksCounter++;
             }

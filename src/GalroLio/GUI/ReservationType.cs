@@ -14,11 +14,20 @@ namespace GalroLio.GUI
         Transformation = 1 << 3,
         Soft = 1 << 4,
         ServedByLogistics = 1 << 5,
+        ExecutionRequest = 1 << 6,
 
         /// <summary>
-        /// All sets eight bits, more than the six defined, so it still covers two more flags added
+        /// All sets eight bits, more than the seven defined, so it still covers one more flag added
         /// later.
         /// </summary>
         All = 0b11111111
+    }
+
+    public static class FlagExtentions
+    {
+        /// <summary>
+        /// True only when every bit in hasFlags is set; asking for None always returns true.
+        /// </summary>
+        public static bool HasFlags(this ReservationType type, ReservationType hasFlags) => (type & hasFlags) == hasFlags;
     }
 }
