@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using engineflats;
 using GalroLio;
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 
 public class InteractableTilesStateManager
 {

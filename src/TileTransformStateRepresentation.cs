@@ -78,7 +78,7 @@ public class TileTransformStateRepresentation : MonoBehaviour
 
         // Rotating about the cell corner flips which side of an axis a cell lies on. The flipped
         // axes round up instead of down.
-        switch (state.Rotation)
+        switch ((TileTransformRotation)state.Rotation)
         {
             case (TileTransformRotation.Degree270):
                 return new Coordinate2(Mathf.FloorToInt(localPos.x), Mathf.CeilToInt(localPos.z));

@@ -1,6 +1,7 @@
 using engineflats;
 
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 
 namespace GalroLio
 {

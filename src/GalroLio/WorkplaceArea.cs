@@ -4,6 +4,7 @@ using GalroLio.GUI;
 using UnityEngine;
 using TMPro;
 using UnityEngine.Serialization;
+using Vector2 = UnityEngine.Vector2;
 
 namespace GalroLio
 {

@@ -2,6 +2,7 @@ using DarkTonic.MasterAudio;
 using GalroLio;
 using UnityEngine;
 using engineflats;
+using Vector2 = UnityEngine.Vector2;
 
 namespace GalroLio.GUI
 {

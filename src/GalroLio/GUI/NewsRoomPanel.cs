@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Utilities.Localization;
+using Vector2 = UnityEngine.Vector2;
 
 namespace GalroLio.GUI
 {

@@ -7,6 +7,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Utilities.Localization;
+using Vector2 = UnityEngine.Vector2;
 
 
 namespace GalroLio.GUI
