@@ -1,9 +1,8 @@
-using Communication;
-using Communication.Messages.Detailed;
 using DarkTonic.MasterAudio;
 using GalroLio;
 using UnityEngine;
 using engineflats;
+using Vector2 = UnityEngine.Vector2;
 
 namespace GalroLio.GUI
 {

@@ -1,10 +1,6 @@
 using engineflats;
 using FlatBuffers;
-using GalroLio.Architecture;
 using GalroLio.Assets;
-using GalroLio.Player;
-using GalroLio.States;
-using UnityEngine;
 using Utilities.Localization;
 
 namespace GalroLio.GUI
@@ -56,7 +52,7 @@ namespace GalroLio.GUI
             PanelStateWatcher.WatchUpdates(panel, session.Player.ID, stateSync, OnPlayerInventoryChanged, StateType.Inventory);
             PanelStateDependency.Declare(panel, entity, stateSync, new StateType[] { StateType.Assembly, StateType.Assembly });
             PanelStateWatcher.WatchUpdates(panel, entity, stateSync, OnAssemblyUpdated, StateType.Assembly);
-            PanelStateWatcher.WatchUpdates(panel, session.Player.ID, stateSync, OnPlayerTaskQueueChanged, StateType.PlayerTaskQueueState);
+            PanelStateWatcher.WatchUpdates(panel, session.Player.ID, stateSync, OnPlayerTaskQueueChanged, StateType.PlayerTaskQueueStateType);
         }
 
         /// <summary>
@@ -153,7 +149,7 @@ namespace GalroLio.GUI
             int emptyCounter = 0;
             for (int i = 0; i < _currentPlayerInventory.SlotsLength; i++)
             {
-                if (_currentPlayerInventory.Slots(i).Value.ContentType == (byte)InventoryItemType.NONE)
+                if (_currentPlayerInventory.Slots(i).Value.ContentType == InventorySlotContentType.Empty)
                 {
                     emptyCounter++;
                 }

@@ -1,10 +1,8 @@
 using System;
 using engineflats;
 using GalroLio.Assets;
-using TMPro;
 using Utilities.Localization;
 using UnityEngine;
-using UnityEngine.Events;
 using Debug = UnityEngine.Debug;
 
 namespace GalroLio.GUI
@@ -287,7 +285,7 @@ namespace GalroLio.GUI
             {
                 // The delete button acts by phase: concept blueprints are removed, production ones
                 // are advanced to the next phase. Other phases do nothing.
-                if ( model.Phase == BlueprintDefinitionPhase.ConceptPhase )
+                if ( model.Phase == BlueprintDefinitionPhase.DesignPhase )
                 {
                     _control.OnBlueprintDeleted();
                 }

@@ -3,12 +3,8 @@ using DarkTonic.MasterAudio;
 using FlatBuffers;
 using GalroLio;
 using GalroLio.Assets;
-using GalroLio.GUI.RadialWheel;
 using GalroLio.Utilities;
-using GalroLio.Utilities.UI;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Utilities.Localization;
 using UnityUIImage = UnityEngine.UI.Image;
 
@@ -160,7 +156,7 @@ namespace GalroLio.GUI
 
         bool IInputReceiver.HandleInputAction(InputAction action)
         {
-            if (action == InputAction.GameInteraction && _session.MouseInput.Hover.Current.IsOverUI == false)
+            if (action == InputAction.Place && _session.MouseInput.Hover.Current.IsOverUI == false)
             {
                 Place();
                 // The action is consumed here even if Place() ended up doing nothing.

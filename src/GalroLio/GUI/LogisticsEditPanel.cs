@@ -1,8 +1,6 @@
 using GalroLio.Assets;
-using GalroLio.Nexus;
 using GalroLio.Utilities;
 using Utilities.Localization;
-using Sirenix.OdinInspector;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -223,7 +221,7 @@ namespace GalroLio.GUI {
             string toEntityName)
         {
             // NothingHappens is not a failure: the rows still render and show the existing links.
-            if (results.Error != engineflats.BatchedConnectionError.OK &&
+            if (results.Error != engineflats.BatchedConnectionError.None &&
                 results.Error != engineflats.BatchedConnectionError.NothingHappens)
             {
                 string error = GetErrorText(results.Error);

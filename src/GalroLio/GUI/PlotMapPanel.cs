@@ -1,6 +1,3 @@
-using GalroLio.GUI.Blueprints;
-using UnityEngine;
-
 namespace GalroLio.GUI
 {
     /// <summary>
@@ -8,5 +5,8 @@ namespace GalroLio.GUI
     /// </summary>
     public class PlotMapPanel : GUIPanel
     {
+        public interface IControl
+        {
+        }
     }
 }
