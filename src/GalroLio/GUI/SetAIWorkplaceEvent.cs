@@ -2,6 +2,7 @@ using FlatBuffers;
 using GalroLio.Backend;
 using GalroLio.Console;
 using GalroLio.Utilities;
+using engineflats;
 namespace GalroLio.GUI
 {
     /// <summary>
