@@ -1,0 +1,54 @@
+// Stand-in for Unity's Debug: messages go to the console, logs to standard output, warnings and errors to
+// standard error.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            Console.Out.WriteLine(message);
+        }
+
+        public static void LogFormat(string format, params object[] args)
+        {
+            Log(string.Format(format, args));
+        }
+
+        public static void LogWarning(object message)
+        {
+            Console.Error.WriteLine("Warning: " + message);
+        }
+
+        public static void LogWarning(object message, Object context)
+        {
+            LogWarning(message);
+        }
+
+        public static void LogWarningFormat(string format, params object[] args)
+        {
+            LogWarning(string.Format(format, args));
+        }
+
+        public static void LogError(object message)
+        {
+            Console.Error.WriteLine("Error: " + message);
+        }
+
+        public static void LogErrorFormat(string format, params object[] args)
+        {
+            LogError(string.Format(format, args));
+        }
+
+        public static void LogException(Exception exception)
+        {
+            Console.Error.WriteLine("Exception: " + exception);
+        }
+
+        // Nothing is drawn.
+        public static void DrawLine(Vector3 start, Vector3 end, Color color)
+        {
+        }
+    }
+}

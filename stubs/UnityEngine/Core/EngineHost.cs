@@ -1,0 +1,113 @@
+// Stand-in only, not Unity's API: the host's handle on the engine stand-in, used by stubs/Player and the tests.
+//   static void RunFrame(float deltaTime)           one frame: Time advances by deltaTime seconds (unscaled); keys
+//                                                   pressed since the last frame go down; Start, Update, coroutines,
+//                                                   queued scene loads, LateUpdate, end-of-frame coroutines, destroys,
+//                                                   and OnApplicationQuit (once) after Application.Quit.
+//   static bool QuitRequested { get; }              Application.Quit was called; the player stops after that frame.
+//   static Action<Scene> SceneBuilder               called by every scene load with the new, empty scene (name and
+//                                                   buildIndex set); objects made during the call go into that scene
+//                                                   and wake (Awake, OnEnable in script order) when it returns.
+//   static string[] SceneNames                      scene names by build index (LoadSceneAsync by index or by name).
+//   static Scene LoadScene(int buildIndex)          loads a scene now, replacing the loaded ones (the player's start).
+//   static void PressKey(KeyCode key)               the key is down (GetKey, GetKeyDown) in the next frame and up
+//                                                   (GetKeyUp) in the one after.
+//   static void SendApplicationFocus(bool hasFocus) sends OnApplicationFocus to the active behaviours.
+//   static string DataPath                          Application.dataPath (streamingAssetsPath is DataPath/StreamingAssets).
+//   static string PersistentDataPath                where PlayerPrefs keeps its file.
+//   static GameObject BuildPrefab(params Type[] componentTypes)
+//                                                   a prefab asset (in no scene; it gets no messages) carrying these
+//                                                   components, its serialized fields filled by the prefab builder.
+//   static void FillSerializedFields(GameObject gameObject)
+//                                                   the prefab builder on an existing object's components (null fields).
+//   static void Reset()                             destroys all objects and forgets all engine state (tests).
+using System;
+using System.IO;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class EngineHost
+    {
+        private static bool s_QuitSent;
+
+        public static Action<Scene> SceneBuilder;
+
+        public static string[] SceneNames = new string[0];
+
+        public static string DataPath = Path.Combine(AppContext.BaseDirectory, "Data");
+
+        public static string PersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "UnityStandIn");
+
+        public static bool QuitRequested
+        {
+            get { return Application.s_QuitRequested; }
+        }
+
+        public static void RunFrame(float deltaTime)
+        {
+            Time.Advance(deltaTime);
+            Input.BeginFrame();
+            Engine.RunStarts();
+            Engine.SendToStarted("Update");
+            Coroutines.ResumeAfterUpdate();
+            SceneRegistry.ProcessQueue();
+            Engine.RunStarts();
+            Engine.SendToStarted("LateUpdate");
+            Coroutines.ResumeAtEndOfFrame();
+            Engine.ProcessDestroyQueue();
+            if (Application.s_QuitRequested && !s_QuitSent)
+            {
+                s_QuitSent = true;
+                Engine.SendToAll("OnApplicationQuit");
+                PlayerPrefs.SaveIfLoaded();
+            }
+        }
+
+        public static Scene LoadScene(int buildIndex)
+        {
+            return SceneRegistry.Load(buildIndex, SceneRegistry.NameOf(buildIndex), LoadSceneMode.Single);
+        }
+
+        public static void PressKey(KeyCode key)
+        {
+            Input.Press(key);
+        }
+
+        public static void SendApplicationFocus(bool hasFocus)
+        {
+            Engine.SendToAll("OnApplicationFocus", hasFocus);
+        }
+
+        public static GameObject BuildPrefab(params Type[] componentTypes)
+        {
+            return PrefabBuilder.Build(componentTypes);
+        }
+
+        public static void FillSerializedFields(GameObject gameObject)
+        {
+            PrefabBuilder.Fill(gameObject);
+        }
+
+        public static void Reset()
+        {
+            foreach (SceneData scene in SceneRegistry.LiveScenes())
+            {
+                foreach (Transform root in scene.m_RootTransforms.ToArray())
+                {
+                    Engine.DestroyNow(root.m_GameObject);
+                }
+            }
+            SceneRegistry.Reset();
+            Engine.Reset();
+            Coroutines.Reset();
+            Time.Reset();
+            Input.Reset();
+            PlayerPrefs.Reset();
+            SceneManager.ClearSceneLoaded();
+            Application.s_QuitRequested = false;
+            s_QuitSent = false;
+            SceneBuilder = null;
+            SceneNames = new string[0];
+        }
+    }
+}
