@@ -43,18 +43,3 @@ namespace UnityEngine
         void OnAfterDeserialize();
     }
 }
-
-namespace UnityEngine.Serialization
-{
-    // Editor and asset loading only: nothing reads it here.
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class FormerlySerializedAsAttribute : Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-            this.oldName = oldName;
-        }
-
-        public string oldName { get; }
-    }
-}
