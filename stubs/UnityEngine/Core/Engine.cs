@@ -17,7 +17,7 @@ namespace UnityEngine
         private static int s_SuspendCount;
         private static readonly List<GameObject> s_Pending = new List<GameObject>();
         private static readonly Dictionary<Type, int> s_Order = new Dictionary<Type, int>();
-        private static readonly Dictionary<string, MethodInfo> s_Messages = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_Messages = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
         internal static void Reset()
         {
@@ -57,9 +57,14 @@ namespace UnityEngine
         // The most derived method of that name and signature, public or not, declared below MonoBehaviour.
         private static MethodInfo FindMessage(Type type, string name, Type[] parameters)
         {
-            string key = type.AssemblyQualifiedName + ":" + name;
+            Dictionary<string, MethodInfo> messages;
+            if (!s_Messages.TryGetValue(type, out messages))
+            {
+                messages = new Dictionary<string, MethodInfo>();
+                s_Messages[type] = messages;
+            }
             MethodInfo method;
-            if (s_Messages.TryGetValue(key, out method))
+            if (messages.TryGetValue(name, out method))
             {
                 return method;
             }
@@ -71,13 +76,8 @@ namespace UnityEngine
                     break;
                 }
             }
-            s_Messages[key] = method;
+            messages[name] = method;
             return method;
-        }
-
-        internal static bool HasMessage(Component component, string name)
-        {
-            return component is MonoBehaviour && FindMessage(component.GetType(), name, Type.EmptyTypes) != null;
         }
 
         // Calls the message if the behaviour has it; an exception is logged, as Unity does, and the caller goes on.
