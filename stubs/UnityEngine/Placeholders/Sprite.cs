@@ -1,0 +1,22 @@
+// Stand-in for Unity's Sprite: a region of a texture; missing art is a blank one.
+namespace UnityEngine
+{
+    public partial class Sprite
+    {
+        private readonly Texture2D m_Texture;
+        private readonly Rect m_Rect;
+
+        // The blank placeholder for art that is not there: a 1x1 clear texture.
+        internal Sprite()
+        {
+            m_Texture = new Texture2D(1, 1);
+            m_Rect = new Rect(0f, 0f, 1f, 1f);
+        }
+
+        public Texture2D texture => m_Texture;
+
+        public Rect rect => m_Rect;
+
+        public Rect textureRect => m_Rect;
+    }
+}

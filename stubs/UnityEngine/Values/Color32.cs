@@ -1,0 +1,31 @@
+// Stand-in for Unity's engine core (UnityEngine.CoreModule): Color32 and its conversions to and from Color.
+namespace UnityEngine
+{
+    public partial struct Color32
+    {
+        public static Color32 Lerp(Color32 a, Color32 b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Color32(
+                (byte)(a.r + (b.r - a.r) * t),
+                (byte)(a.g + (b.g - a.g) * t),
+                (byte)(a.b + (b.b - a.b) * t),
+                (byte)(a.a + (b.a - a.a) * t));
+        }
+
+        public static implicit operator Color32(Color c)
+        {
+            return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
+        }
+
+        public static implicit operator Color(Color32 c)
+        {
+            return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+        }
+
+        private static byte ToByte(float channel)
+        {
+            return (byte)Mathf.Round(Mathf.Clamp01(channel) * 255f);
+        }
+    }
+}
