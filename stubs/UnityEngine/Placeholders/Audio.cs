@@ -10,6 +10,9 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
+        // The playback position in seconds, kept as set.
+        public float time { get; set; }
+
         public void Play()
         {
         }
