@@ -97,7 +97,7 @@ namespace GalroLio
                 sb.Append(GetSubsectionHeaderString(Localizer.Instance["BD_Features"], "FF0"));
                 for (int i = 0; i < module.Features.Length; i++)
                 {
-                    FeatureValue featureValue = module.Features[i];
+                    GalroLio.Assets.FeatureValue featureValue = module.Features[i];
                     // Stored values are in tenths, so 15 shows as "1.5". Negative values are
                     // always yellow; otherwise drawbacks are orange and benefits green.
                     sb.AppendFormat("<sprite=\"{0}\" name=\"{1}\"> {2} <color=#{4}>{3}</color>\n", featureValue.Feature.SpriteSheet.name, featureValue.Feature.SpriteSheetEntry, featureValue.Feature.Name, (featureValue.Value * 0.1f).ToString("0.0"), featureValue.Value < 0 ? "FF0" : featureValue.Feature.IsDrawback ? "FF761A" : "68BCA3");

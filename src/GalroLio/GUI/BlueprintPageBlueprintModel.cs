@@ -132,7 +132,7 @@ namespace GalroLio.GUI
         public sbyte BlueprintValue;
         public sbyte ProductTypeValue;
 
-        public FeatureState(FeatureValue? blueprintValue, FeatureValue? productTypeValue)
+        public FeatureState(GalroLio.Assets.FeatureValue? blueprintValue, GalroLio.Assets.FeatureValue? productTypeValue)
         {
             // At least one of the two values must be present. If both are null, accessing .Value
             // throws.
