@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     // The game's tweens run on the engine's frame loop, which is shared state: these tests run one at a time.
-    [Collection("Unity engine")]
+    [Collection("Engine")]
     public class PluginTests
     {
         private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;

@@ -21,4 +21,10 @@ namespace UnityEngine
         {
         }
     }
+
+    public sealed class AudioClip : Object
+    {
+        // Length in seconds; a blank clip has none.
+        public float length { get; set; }
+    }
 }
