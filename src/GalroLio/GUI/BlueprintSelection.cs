@@ -38,7 +38,7 @@ namespace GalroLio.GUI
 
             // The list mode decides which list event carries user picks; only one handler is
             // hooked, so each pick is reported once.
-            if (_list.Mode == GUILongScrollList.InteractionMode.ItemClicked)
+            if (_list.Mode == GUILongScrollList.InteractionMode.ItemClick)
             {
                 _list.ItemClicked += (itemModel) =>
                 {

@@ -58,7 +58,7 @@ namespace GalroLio.GUI
             // Toggle changes that are not Direct, such as turning a toggle on from SwitchModeTo,
             // are ignored so the mode switch does not run again. Pressing the current mode does
             // nothing.
-            if (arg1 == GUIToggle.ToggleReason.Direct && _currentMode != ConstructionModes.place)
+            if (arg1 == GUIToggle.ToggleReason.ButtonClick && _currentMode != ConstructionModes.place)
             {
                 SwitchModeTo(ConstructionModes.place);
                 // This throws if nothing has subscribed to OnToggleConstructionMode.
@@ -68,7 +68,7 @@ namespace GalroLio.GUI
 
         private void OnToggleDemolishPressed(bool arg0, GUIToggle.ToggleReason arg1)
         {
-            if (arg1 == GUIToggle.ToggleReason.Direct && _currentMode != ConstructionModes.demolish)
+            if (arg1 == GUIToggle.ToggleReason.ButtonClick && _currentMode != ConstructionModes.demolish)
             {
                 SwitchModeTo(ConstructionModes.demolish);
                 OnToggleConstructionMode(ConstructionModes.demolish);
@@ -77,7 +77,7 @@ namespace GalroLio.GUI
 
         private void OnToggleMovePressed(bool arg0, GUIToggle.ToggleReason arg1)
         {
-            if (arg1 == GUIToggle.ToggleReason.Direct && _currentMode != ConstructionModes.move)
+            if (arg1 == GUIToggle.ToggleReason.ButtonClick && _currentMode != ConstructionModes.move)
             {
                 SwitchModeTo(ConstructionModes.move);
                 OnToggleConstructionMode(ConstructionModes.move);

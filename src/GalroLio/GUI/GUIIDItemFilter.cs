@@ -53,6 +53,14 @@ namespace GalroLio.GUI
 		}
 
 		/// <summary>
+		/// Filters by a single ID.
+		/// </summary>
+		public void SetFilter(uint filterID)
+		{
+			SetFilter(new uint[] { filterID });
+		}
+
+		/// <summary>
 		/// An empty filter lets everything through; otherwise ID 0 never passes, so items without
 		/// an ID are hidden whenever a filter is active.
 		/// </summary>

@@ -295,7 +295,7 @@ namespace GalroLio.GUI
         private void OnFriendsFilterToggled(bool toggled, GUIToggle.ToggleReason reason)
         {
             // Only user clicks refetch; changes with any other reason leave the table as it is.
-            if(reason == GUIToggle.ToggleReason.OnClick)
+            if(reason == GUIToggle.ToggleReason.ButtonClick)
             {
                 // Changing the filter always reloads the first 20 entries.
                 _currentHighscoreType = toggled ? (int) Highscores.LeaderboardType.Friends : (int) Highscores.LeaderboardType.Global;

@@ -60,7 +60,7 @@ namespace GalroLio.GUI
         /// </summary>
         private void FollowSwitchChanged(bool arg0, GUIToggle.ToggleReason reason)
         {
-            if( reason == GUIToggle.ToggleReason.Ui ) {
+            if( reason == GUIToggle.ToggleReason.ButtonClick ) {
                 _control.SetPetBehaviour( arg0 ?
                     engineflats.PetBehaviourState.FollowOwner :
                     engineflats.PetBehaviourState.StayPut );
