@@ -1,26 +1,59 @@
-// Stand-in for the game's native backend (DLLInterface): the game-server part, which answers nothing yet.
+// Stand-in for the game's native backend (DLLInterface): the game-server part, serving the local player in-process.
+using System;
+using System.IO;
+
 namespace BackendStandIn
 {
     /// <summary>
     /// The in-process game server behind StartBackend, LocalPlayerConnect/Disconnect, SendToBackend and
-    /// ReceiveFromBackend; frames are [1 byte type][u32 LE length][content] both ways.
+    /// ReceiveFromBackend; frames are [1 byte type][u32 LE length][content] both ways. The world comes from
+    /// the mod's game data under ModsFolder, or from a savegame of Savegames.Folder.
     /// </summary>
     public class GameServer
     {
+        World _world;
+        ClientSession _session;
+
+        public GameServer()
+        {
+            ModsFolder = FindModsFolder();
+        }
+
+        /// <summary>
+        /// The game's Mods folder: game/Mods of the first folder above this assembly that has one.
+        /// </summary>
+        public string ModsFolder { get; set; }
+
+        public World World
+        {
+            get { return _world; }
+        }
+
         public virtual void StartBackend(string savegame, bool singleSave, string mod, bool remote, bool load)
         {
+            _world = load ? World.Load(ModsFolder, savegame) : World.Create(ModsFolder, mod, savegame);
         }
 
         public virtual void CloseBackend()
         {
+            _session = null;
+            _world = null;
         }
 
         public virtual void LocalPlayerConnect()
         {
+            var session = new ClientSession(_world);
+            _world.Attach(session);
+            _session = session;
         }
 
         public virtual void LocalPlayerDisconnect()
         {
+            if (_session != null)
+            {
+                _world.Detach(_session);
+                _session = null;
+            }
         }
 
         /// <summary>
@@ -28,13 +61,32 @@ namespace BackendStandIn
         /// </summary>
         public virtual void SendToBackend(byte[] messages)
         {
+            ClientSession session = _session;
+            if (session != null)
+            {
+                session.Receive(messages);
+            }
         }
 
         /// <summary>
-        /// The frames waiting for the client, concatenated; null or empty when there are none.
+        /// The frames waiting for the client, concatenated; null when there are none.
         /// </summary>
         public virtual byte[] ReceiveFromBackend()
         {
+            ClientSession session = _session;
+            return session == null ? null : session.TakeOutgoing();
+        }
+
+        static string FindModsFolder()
+        {
+            for (var folder = new DirectoryInfo(AppContext.BaseDirectory); folder != null; folder = folder.Parent)
+            {
+                string mods = Path.Combine(folder.FullName, "game", "Mods");
+                if (Directory.Exists(mods))
+                {
+                    return mods;
+                }
+            }
             return null;
         }
     }

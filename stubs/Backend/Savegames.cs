@@ -44,13 +44,33 @@ namespace BackendStandIn
         internal static int StartEnumeration()
         {
             _listed.Clear();
+            _listed.AddRange(List());
+            return _listed.Count;
+        }
+
+        /// <summary>
+        /// The folder's savegames, sorted by name; the game server's savegame list.
+        /// </summary>
+        internal static List<Savegame> List()
+        {
+            var list = new List<Savegame>();
             string[] files = Directory.GetFiles(Folder);
             Array.Sort(files, StringComparer.Ordinal);
             foreach (string file in files)
             {
-                _listed.Add(Read(file));
+                list.Add(Read(file));
             }
-            return _listed.Count;
+            return list;
+        }
+
+        /// <summary>
+        /// What Write was given as content: the file after its header line.
+        /// </summary>
+        public static byte[] ReadContent(string name)
+        {
+            byte[] file = File.ReadAllBytes(Path.Combine(Folder, name));
+            int start = Array.IndexOf(file, (byte)'\n') + 1;
+            return new ReadOnlySpan<byte>(file, start, file.Length - start).ToArray();
         }
 
         internal static Savegame Listed(int index)

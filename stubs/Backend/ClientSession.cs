@@ -1,0 +1,215 @@
+// Stand-in for the game's native backend (DLLInterface): the game server's side of one client connection.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading;
+using FlatBuffers;
+using GalroLio.Backend;
+
+namespace BackendStandIn
+{
+    /// <summary>
+    /// Reads the client's frames and queues the answers: after the handshake the game data (InitGameMessage
+    /// with the manifest JSON), after ClientReadyForGame the time sync, the world's states and the player's
+    /// spawn; requests get a response, a few messages change the world, the rest are ignored.
+    /// </summary>
+    public class ClientSession
+    {
+        readonly World _world;
+        readonly List<byte> _incoming = new List<byte>();
+        readonly MemoryStream _outgoing = new MemoryStream();
+        string _clientName;
+        uint _player;
+
+        public ClientSession(World world)
+        {
+            _world = world;
+        }
+
+        /// <summary>
+        /// Set once the client is ready for the game; only then does it get the world's changes.
+        /// </summary>
+        public bool InGame { get; set; }
+
+        /// <summary>
+        /// Takes bytes as they come: complete frames are handled, a partial one waits for the rest.
+        /// </summary>
+        public void Receive(byte[] bytes)
+        {
+            _incoming.AddRange(bytes);
+            while (_incoming.Count >= 5)
+            {
+                int length = (int)BitConverter.ToUInt32(new byte[] { _incoming[1], _incoming[2], _incoming[3], _incoming[4] }, 0);
+                if (_incoming.Count < 5 + length)
+                {
+                    break;
+                }
+                var type = (MessageType)_incoming[0];
+                byte[] content = _incoming.GetRange(5, length).ToArray();
+                _incoming.RemoveRange(0, 5 + length);
+                Handle(type, content);
+            }
+        }
+
+        public void Queue(byte[] frame)
+        {
+            lock (_outgoing)
+            {
+                _outgoing.Write(frame, 0, frame.Length);
+                Monitor.PulseAll(_outgoing);
+            }
+        }
+
+        /// <summary>
+        /// The queued frames, concatenated, or null when there are none.
+        /// </summary>
+        public byte[] TakeOutgoing()
+        {
+            return WaitOutgoing(0);
+        }
+
+        /// <summary>
+        /// Like TakeOutgoing, waiting up to the given time for a frame to be queued.
+        /// </summary>
+        public byte[] WaitOutgoing(int milliseconds)
+        {
+            lock (_outgoing)
+            {
+                if (_outgoing.Length == 0 && milliseconds > 0)
+                {
+                    Monitor.Wait(_outgoing, milliseconds);
+                }
+                if (_outgoing.Length == 0)
+                {
+                    return null;
+                }
+                byte[] frames = _outgoing.ToArray();
+                _outgoing.SetLength(0);
+                return frames;
+            }
+        }
+
+        void Handle(MessageType type, byte[] content)
+        {
+            var buffer = new ByteBuffer(content);
+            switch (type)
+            {
+                case MessageType.StartCommunicationPackage:
+                    _clientName = communicationflats.StartCommunication.GetRootAsStartCommunication(buffer).Clientname ?? string.Empty;
+                    Queue(Frames.Frame(MessageType.InitGameMessage, Encoding.UTF8.GetBytes(_world.Data.Json)));
+                    break;
+
+                case MessageType.ClientReadyForGameMessage:
+                    _player = _world.Enter(this, _clientName);
+                    break;
+
+                case MessageType.SetTimescaleMessage:
+                    _world.SetTimescale(content[0]);
+                    break;
+
+                case MessageType.BuildMessage:
+                    {
+                        var build = engineflats.BuildMessage.GetRootAsBuildMessage(buffer);
+                        engineflats.Coordinate2 position = build.Position.Value;
+                        _world.Build(_player, position.X, position.Y, build.Rotation, build.BuildableID);
+                    }
+                    break;
+
+                case MessageType.SetNameMessage:
+                    {
+                        var name = engineflats.SetNameMessage.GetRootAsSetNameMessage(buffer);
+                        _world.SetName(name.ObjectID, name.Name);
+                    }
+                    break;
+
+                case MessageType.SetPlayerCharacterLookMessage:
+                    _world.SetCharacterLook(_player, engineflats.SetPlayerCharacterLookMessage.GetRootAsSetPlayerCharacterLookMessage(buffer));
+                    break;
+
+                case MessageType.RequestMessage:
+                    {
+                        var requestType = (RequestType)BitConverter.ToUInt16(content, 0);
+                        ushort requestID = BitConverter.ToUInt16(content, 2);
+                        Queue(Frames.Response(requestID, Answer(requestType, new ByteBuffer(content, 4))));
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The plainest success each request's caller reads: "yes" as one byte (0 where 0 means success),
+        /// new IDs for what the client asks to be made, or a table of defaults.
+        /// </summary>
+        byte[] Answer(RequestType type, ByteBuffer request)
+        {
+            switch (type)
+            {
+                case RequestType.CanBuildRequest:
+                case RequestType.CanEntityBeMovedRequest:
+                case RequestType.CanStartConveyorBeltRequest:
+                case RequestType.AdvanceBlueprintPhaseRequest:
+                    return new byte[] { 0 };
+
+                case RequestType.SaveGameRequest:
+                    {
+                        string file = engineflats.SaveGameRequest.GetRootAsSaveGameRequest(request).SaveFile;
+                        bool saved = !string.IsNullOrEmpty(file) && _world.Save(Path.GetFileName(file));
+                        return new byte[] { (byte)(saved ? 1 : 0) };
+                    }
+
+                case RequestType.GetSavegamesRequest:
+                    return SavegamesAnswer();
+
+                case RequestType.StartConveyorBeltRequest:
+                    return BitConverter.GetBytes(_world.NewEntity());
+
+                case RequestType.MaxAddConveyorSegmentsRequest:
+                    return new byte[] { (byte)Math.Min(engineflats.ConveyorSegments.GetRootAsConveyorSegments(request).Distance, (ushort)byte.MaxValue) };
+
+                case RequestType.HireEmployeeRequest:
+                    {
+                        var builder = new FlatBufferBuilder(16);
+                        return Frames.Finished(builder, engineflats.UIntMessage.CreateUIntMessage(builder, _world.NewEntity()).Value);
+                    }
+
+                case RequestType.InventoryAutoTransferRequest:
+                    {
+                        ushort amount = engineflats.InventoryAutoTransferRequest.GetRootAsInventoryAutoTransferRequest(request).Amount;
+                        var builder = new FlatBufferBuilder(16);
+                        return Frames.Finished(builder, engineflats.InventoryTransferAnswer.CreateInventoryTransferAnswer(builder, amount).Value);
+                    }
+
+                case RequestType.BatchedLogisticsConnectionResult:
+                    {
+                        var builder = new FlatBufferBuilder(16);
+                        builder.StartObject(0);
+                        return Frames.Finished(builder, builder.EndObject());
+                    }
+
+                default:
+                    return new byte[] { 1 };
+            }
+        }
+
+        static byte[] SavegamesAnswer()
+        {
+            List<Savegames.Savegame> savegames = Savegames.List();
+            var names = new StringOffset[savegames.Count];
+            var playtimes = new float[savegames.Count];
+            var saveTimes = new int[savegames.Count];
+            var builder = new FlatBufferBuilder(256);
+            for (int i = 0; i < savegames.Count; i++)
+            {
+                names[i] = builder.CreateString(savegames[i].Name);
+                playtimes[i] = savegames[i].PlaytimeDays;
+                saveTimes[i] = (int)savegames[i].SaveTime;
+            }
+            var answer = engineflats.SavegamesAnswer.CreateSavegamesAnswer(builder,
+                engineflats.SavegamesAnswer.CreateSavegamesVector(builder, names),
+                engineflats.SavegamesAnswer.CreateSavegamesPlaytimeVector(builder, playtimes),
+                engineflats.SavegamesAnswer.CreateSavegamesSaveTimeVector(builder, saveTimes));
+            return Frames.Finished(builder, answer.Value);
+        }
+    }
+}

@@ -1,0 +1,335 @@
+// Stand-in for the game's native backend (DLLInterface): the world the game server keeps, its entities and their states.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Text;
+using System.Text.Json;
+using FlatBuffers;
+using GalroLio.Backend;
+
+namespace BackendStandIn
+{
+    /// <summary>
+    /// Entities are IDs with one finished flatbuffer per state type; entity 1 is the global object (game time).
+    /// Each player has an entity and a company entity of its own, found again by the player's name. Changes are
+    /// sent to every session that is in the game. All members lock the world, as sessions run on several threads.
+    /// </summary>
+    public class World
+    {
+        public const uint GlobalObject = 1;
+
+        public string Mod { get; private set; }
+        public GameData Data { get; private set; }
+
+        /// <summary>
+        /// The savegame the backend was started with: the default name to save under.
+        /// </summary>
+        public string Savegame { get; private set; }
+
+        SortedDictionary<uint, SortedDictionary<ushort, byte[]>> _entities = new SortedDictionary<uint, SortedDictionary<ushort, byte[]>>();
+        Dictionary<string, uint> _players = new Dictionary<string, uint>();
+        uint _nextID = GlobalObject + 1;
+        float _timeBase;
+        byte _timescale = 1;
+        readonly Stopwatch _clock = Stopwatch.StartNew();
+        readonly List<ClientSession> _sessions = new List<ClientSession>();
+
+        public static World Create(string modsFolder, string mod, string savegame)
+        {
+            var world = new World { Mod = mod ?? GameData.DefaultMod, Savegame = savegame };
+            world.Data = GameData.Read(modsFolder, world.Mod);
+            world.SetGameTime();
+            return world;
+        }
+
+        /// <summary>
+        /// Reads a savegame written by Save; the game data comes from the saved mod's manifest file.
+        /// </summary>
+        public static World Load(string modsFolder, string savegame)
+        {
+            var saved = JsonSerializer.Deserialize<SavedWorld>(Savegames.ReadContent(savegame));
+            var world = new World
+            {
+                Mod = saved.Mod,
+                Savegame = savegame,
+                _nextID = saved.NextID,
+                _timeBase = saved.Time,
+                _players = saved.Players
+            };
+            world.Data = GameData.Read(modsFolder, world.Mod);
+            foreach (var entity in saved.Entities)
+            {
+                var states = new SortedDictionary<ushort, byte[]>();
+                foreach (var state in entity.Value)
+                {
+                    states[state.Key] = Convert.FromBase64String(state.Value);
+                }
+                world._entities[entity.Key] = states;
+            }
+            return world;
+        }
+
+        public bool Save(string name)
+        {
+            lock (this)
+            {
+                var saved = new SavedWorld
+                {
+                    Mod = Mod,
+                    Time = Time,
+                    NextID = _nextID,
+                    Players = _players,
+                    Entities = _entities.ToDictionary(
+                        entity => entity.Key,
+                        entity => entity.Value.ToDictionary(state => state.Key, state => Convert.ToBase64String(state.Value)))
+                };
+                byte[] content = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(saved));
+                Savegames.Write(name, Time / Data.SecondsPerDay, DateTime.UtcNow, content);
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Seconds of game time: it runs at the timescale since the last change of it.
+        /// </summary>
+        public float Time
+        {
+            get
+            {
+                lock (this)
+                {
+                    return _timeBase + _timescale * (float)_clock.Elapsed.TotalSeconds;
+                }
+            }
+        }
+
+        public byte[] TimeSync()
+        {
+            lock (this)
+            {
+                return Frames.TimeSync(Time, _timescale);
+            }
+        }
+
+        /// <summary>
+        /// 0 pauses, 1 runs, more runs faster; every session in the game gets the new time sync.
+        /// </summary>
+        public void SetTimescale(byte timescale)
+        {
+            lock (this)
+            {
+                _timeBase = Time;
+                _clock.Restart();
+                _timescale = timescale;
+                SetGameTime();
+                Publish(TimeSync());
+                Publish(GlobalObject);
+            }
+        }
+
+        public void Attach(ClientSession session)
+        {
+            lock (this)
+            {
+                _sessions.Add(session);
+            }
+        }
+
+        public void Detach(ClientSession session)
+        {
+            lock (this)
+            {
+                _sessions.Remove(session);
+            }
+        }
+
+        /// <summary>
+        /// Brings a session into the game: its player (made with a company on first entry) and every entity
+        /// go to it after the time sync, then the spawn of its player; the other sessions get the new entities.
+        /// </summary>
+        public uint Enter(ClientSession session, string playerName)
+        {
+            lock (this)
+            {
+                uint player;
+                if (!_players.TryGetValue(playerName, out player))
+                {
+                    uint company = NewEntity();
+                    player = NewEntity();
+                    _players[playerName] = player;
+                    SetCompanyStates(company);
+                    SetPlayerStates(player, company, playerName);
+                    Publish(company, player);
+                }
+                session.Queue(TimeSync());
+                session.Queue(Frames.StateSync(_entities));
+                session.Queue(Frames.Frame(MessageType.PlayerCharacterSpawnedMessage, BitConverter.GetBytes(player)));
+                session.InGame = true;
+                return player;
+            }
+        }
+
+        public uint NewEntity()
+        {
+            lock (this)
+            {
+                uint id = _nextID++;
+                _entities[id] = new SortedDictionary<ushort, byte[]>();
+                return id;
+            }
+        }
+
+        public void SetState(uint entity, StateType type, byte[] state)
+        {
+            lock (this)
+            {
+                _entities[entity][(ushort)type] = state;
+            }
+        }
+
+        public uint CompanyOf(uint entity)
+        {
+            lock (this)
+            {
+                byte[] state;
+                if (!_entities.TryGetValue(entity, out var states) || !states.TryGetValue((ushort)StateType.PartOfCompanyState, out state))
+                {
+                    return 0;
+                }
+                return engineflats.PartOfCompanyState.GetRootAsPartOfCompanyState(new ByteBuffer(state)).CompanyID;
+            }
+        }
+
+        /// <summary>
+        /// Places the buildable at once, as an entity of the builder's company.
+        /// </summary>
+        public uint Build(uint builder, short x, short y, byte rotation, ushort buildableID)
+        {
+            lock (this)
+            {
+                uint entity = NewEntity();
+                SetState(entity, StateType.TileTransform, TileTransform(x, y, rotation));
+                var look = new FlatBufferBuilder(64);
+                StringOffset model = look.CreateString(Data.Model(buildableID) ?? string.Empty);
+                SetState(entity, StateType.ObjectLook, Frames.Finished(look, engineflats.ObjectLookState.CreateObjectLookState(look, model, true).Value));
+                SetState(entity, StateType.Name, NameState(Data.Name(buildableID) ?? string.Empty));
+                SetState(entity, StateType.PartOfCompanyState, PartOfCompany(CompanyOf(builder)));
+                Publish(entity);
+                return entity;
+            }
+        }
+
+        public void SetName(uint entity, string name)
+        {
+            lock (this)
+            {
+                if (_entities.ContainsKey(entity))
+                {
+                    SetState(entity, StateType.Name, NameState(name));
+                    Publish(entity);
+                }
+            }
+        }
+
+        public void SetCharacterLook(uint player, engineflats.SetPlayerCharacterLookMessage look)
+        {
+            lock (this)
+            {
+                SetState(player, StateType.CharacterLook, CharacterLook(look.CharacterType, look.GetCharacterLookPartsArray() ?? new ushort[0],
+                    look.SkinColor, look.HairColor, look.ColorPalette));
+                Publish(player);
+            }
+        }
+
+        /// <summary>
+        /// Sends the entities' states to every session in the game.
+        /// </summary>
+        void Publish(params uint[] entities)
+        {
+            Publish(Frames.StateSync(entities.Select(id => new KeyValuePair<uint, SortedDictionary<ushort, byte[]>>(id, _entities[id]))));
+        }
+
+        void Publish(byte[] frame)
+        {
+            foreach (ClientSession session in _sessions)
+            {
+                if (session.InGame)
+                {
+                    session.Queue(frame);
+                }
+            }
+        }
+
+        void SetGameTime()
+        {
+            if (!_entities.ContainsKey(GlobalObject))
+            {
+                _entities[GlobalObject] = new SortedDictionary<ushort, byte[]>();
+            }
+            float time = Time;
+            uint day = (uint)(time / Data.SecondsPerDay);
+            var builder = new FlatBufferBuilder(32);
+            var gameTime = engineflats.GameTimeState.CreateGameTimeState(builder, day, Data.SecondsPerDay, day * Data.SecondsPerDay);
+            SetState(GlobalObject, StateType.GameTime, Frames.Finished(builder, gameTime.Value));
+        }
+
+        void SetCompanyStates(uint company)
+        {
+            var builder = new FlatBufferBuilder(64);
+            VectorOffset buildables = engineflats.ConstructionPossibilitiesState.CreatePossibleBuildablesVector(builder, Data.Buildables);
+            var possibilities = engineflats.ConstructionPossibilitiesState.CreateConstructionPossibilitiesState(builder, buildables);
+            SetState(company, StateType.ConstructionPossibilitiesStateType, Frames.Finished(builder, possibilities.Value));
+        }
+
+        void SetPlayerStates(uint player, uint company, string name)
+        {
+            SetState(player, StateType.PartOfCompanyState, PartOfCompany(company));
+            SetState(player, StateType.Name, NameState(name));
+            SetState(player, StateType.TileTransform, TileTransform(0, 0, 0));
+            SetState(player, StateType.CharacterLook, CharacterLook(0, new ushort[0], 0, 0, 0));
+        }
+
+        static byte[] PartOfCompany(uint company)
+        {
+            var builder = new FlatBufferBuilder(16);
+            return Frames.Finished(builder, engineflats.PartOfCompanyState.CreatePartOfCompanyState(builder, company).Value);
+        }
+
+        static byte[] NameState(string name)
+        {
+            var builder = new FlatBufferBuilder(64);
+            StringOffset text = builder.CreateString(name);
+            return Frames.Finished(builder, engineflats.NameState.CreateNameState(builder, text).Value);
+        }
+
+        static byte[] TileTransform(short x, short y, byte rotation)
+        {
+            var builder = new FlatBufferBuilder(32);
+            engineflats.TileTransformState.StartTileTransformState(builder);
+            engineflats.TileTransformState.AddPosition(builder, engineflats.Coordinate2.CreateCoordinate2(builder, x, y));
+            engineflats.TileTransformState.AddRotation(builder, rotation);
+            return Frames.Finished(builder, engineflats.TileTransformState.EndTileTransformState(builder).Value);
+        }
+
+        static byte[] CharacterLook(byte characterType, ushort[] parts, byte skinColor, byte hairColor, byte colorPalette)
+        {
+            var builder = new FlatBufferBuilder(64);
+            VectorOffset partsOffset = engineflats.CharacterLookState.CreateCharacterLookPartsVector(builder, parts);
+            var look = engineflats.CharacterLookState.CreateCharacterLookState(builder, characterType, partsOffset, skinColor, hairColor, colorPalette, true);
+            return Frames.Finished(builder, look.Value);
+        }
+
+        /// <summary>
+        /// The savegame's content after its header line, as JSON.
+        /// </summary>
+        class SavedWorld
+        {
+            public string Mod { get; set; }
+            public float Time { get; set; }
+            public uint NextID { get; set; }
+            public Dictionary<string, uint> Players { get; set; }
+            public Dictionary<uint, Dictionary<ushort, string>> Entities { get; set; }
+        }
+    }
+}
