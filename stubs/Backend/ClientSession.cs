@@ -123,6 +123,10 @@ namespace BackendStandIn
                     }
                     break;
 
+                case MessageType.SetPlayerCompanyMessage:
+                    _world.SetCompany(_player, engineflats.SetPlayerCompanyMessage.GetRootAsSetPlayerCompanyMessage(buffer));
+                    break;
+
                 case MessageType.SetPlayerCharacterLookMessage:
                     _world.SetCharacterLook(_player, engineflats.SetPlayerCharacterLookMessage.GetRootAsSetPlayerCharacterLookMessage(buffer));
                     break;

@@ -16,6 +16,7 @@ namespace BackendStandIn
 
         public string Json { get; private set; }
         public float SecondsPerDay { get; private set; }
+        public int StartingCapital { get; private set; }
         public ushort[] Buildables { get; private set; }
 
         readonly Dictionary<int, string> _models = new Dictionary<int, string>();
@@ -34,7 +35,9 @@ namespace BackendStandIn
             using (JsonDocument document = JsonDocument.Parse(data.Json))
             {
                 JsonElement root = document.RootElement;
-                data.SecondsPerDay = root.GetProperty("TuningValues").GetProperty("SecondsPerDay").GetSingle();
+                JsonElement tuning = root.GetProperty("TuningValues");
+                data.SecondsPerDay = tuning.GetProperty("SecondsPerDay").GetSingle();
+                data.StartingCapital = tuning.GetProperty("StartingCapital").GetInt32();
                 foreach (JsonProperty look in root.GetProperty("ObjectLookProperties").EnumerateObject())
                 {
                     data._models[int.Parse(look.Name)] = look.Value.GetProperty("ModelAssetID").GetString();

@@ -11,7 +11,8 @@ using GalroLio.Backend;
 namespace BackendStandIn
 {
     /// <summary>
-    /// Entities are IDs with one finished flatbuffer per state type; entity 1 is the global object (game time).
+    /// Entities are IDs with one finished flatbuffer per state type; entity 1 is the global object (game time,
+    /// tuning factors).
     /// Each player has an entity and a company entity of its own, found again by the player's name. Changes are
     /// sent to every session that is in the game. All members lock the world, as sessions run on several threads.
     /// </summary>
@@ -40,6 +41,9 @@ namespace BackendStandIn
             var world = new World { Mod = mod ?? GameData.DefaultMod, Savegame = savegame };
             world.Data = GameData.Read(modsFolder, world.Mod);
             world.SetGameTime();
+            var builder = new FlatBufferBuilder(16);
+            var factors = engineflats.TuningFactorsState.CreateTuningFactorsState(builder, 1f);
+            world.SetState(GlobalObject, StateType.TuningFactorsStateType, Frames.Finished(builder, factors.Value));
             return world;
         }
 
@@ -158,7 +162,7 @@ namespace BackendStandIn
                     uint company = NewEntity();
                     player = NewEntity();
                     _players[playerName] = player;
-                    SetCompanyStates(company);
+                    SetCompanyStates(company, playerName);
                     SetPlayerStates(player, company, playerName);
                     Publish(company, player);
                 }
@@ -232,6 +236,20 @@ namespace BackendStandIn
             }
         }
 
+        public void SetCompany(uint player, engineflats.SetPlayerCompanyMessage company)
+        {
+            lock (this)
+            {
+                uint id = CompanyOf(player);
+                var builder = new FlatBufferBuilder(64);
+                StringOffset name = builder.CreateString(company.Name ?? string.Empty);
+                var state = engineflats.CompanyState.CreateCompanyState(builder, name, company.Logo, company.LogoBGShape, company.LogoColor,
+                    company.LogoBGColor, company.TextColor);
+                SetState(id, StateType.Company, Frames.Finished(builder, state.Value));
+                Publish(id);
+            }
+        }
+
         public void SetCharacterLook(uint player, engineflats.SetPlayerCharacterLookMessage look)
         {
             lock (this)
@@ -274,9 +292,14 @@ namespace BackendStandIn
             SetState(GlobalObject, StateType.GameTime, Frames.Finished(builder, gameTime.Value));
         }
 
-        void SetCompanyStates(uint company)
+        void SetCompanyStates(uint company, string playerName)
         {
             var builder = new FlatBufferBuilder(64);
+            StringOffset name = builder.CreateString(playerName);
+            SetState(company, StateType.Company, Frames.Finished(builder, engineflats.CompanyState.CreateCompanyState(builder, name).Value));
+            builder.Clear();
+            SetState(company, StateType.Account, Frames.Finished(builder, engineflats.AccountState.CreateAccountState(builder, Data.StartingCapital).Value));
+            builder.Clear();
             VectorOffset buildables = engineflats.ConstructionPossibilitiesState.CreatePossibleBuildablesVector(builder, Data.Buildables);
             var possibilities = engineflats.ConstructionPossibilitiesState.CreateConstructionPossibilitiesState(builder, buildables);
             SetState(company, StateType.ConstructionPossibilitiesStateType, Frames.Finished(builder, possibilities.Value));
