@@ -1,53 +1,57 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading;
 using BackendStandIn;
 using FlatBuffers;
 using GalroLio.Assets;
 using GalroLio.Backend;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>
-    /// The backend stand-in's game server answering a client: the client's frames are made as the game's
-    /// Connection makes them, with the game's generated tables, and the answers read with the game's code.
+    /// [backend-server]: the backend stand-in's game server answering the game's own connection code, in-process
+    /// through DLLInterface and over TCP from the runner.
     /// </summary>
+    [Collection("Engine")]
     public class BackendServerTests : IDisposable
     {
-        readonly string _folder;
-        readonly GameServer _server;
+        readonly string _folder = Path.Combine(Path.GetTempPath(), "backend-server-" + Guid.NewGuid().ToString("N"));
+        readonly List<BytePackage> _received = new List<BytePackage>();
 
         public BackendServerTests()
         {
-            _folder = Path.Combine(Path.GetTempPath(), "backend-server-tests-" + Guid.NewGuid().ToString("N"));
-            Savegames.Open(Path.Combine(_folder, "savegames"));
-            _server = new GameServer();
+            Backend.Register(_folder);
         }
 
         public void Dispose()
         {
+            EngineHost.Reset();
             Directory.Delete(_folder, true);
         }
 
         [Fact]
         public void HandshakeGetsTheModsGameDataAsInitGameMessage()
         {
-            _server.StartBackend(null, false, BackendThreadManager.StartParams.FREEPLAY_MOD, false, false);
-            _server.LocalPlayerConnect();
+            BackendConnection connection = StartLocal();
 
-            _server.SendToBackend(Handshake("player one"));
-            List<Received> frames = Cut(_server.ReceiveFromBackend());
+            connection.Connect("player one");
+            connection.Update();
 
-            Assert.Single(frames);
-            Assert.Equal(MessageType.InitGameMessage, frames[0].Type);
-            GameDataManifest manifest = GameDataManifest.Deserialize(Encoding.UTF8.GetString(frames[0].Content));
+            Assert.Single(_received);
+            Assert.Equal(MessageType.InitGameMessage, _received[0].Type);
+            GameDataManifest manifest = GameDataManifest.Deserialize(Encoding.UTF8.GetString(_received[0].Content));
             GameDB gameDB = GameDBCreator.CreateGameDB(Assets(), manifest);
             Assert.NotEmpty(manifest.BuildableProperties);
+            Assert.Equal(3f, manifest.TuningValues.InteractionRadius);
             foreach (int module in manifest.Modules.Keys)
             {
                 Assert.True(gameDB.Modules.ContainsKey((ushort)module));
@@ -61,17 +65,20 @@ namespace Tests
         [Fact]
         public void ClientReadyGetsTimeSyncThenThePlayersStatesThenItsSpawn()
         {
-            EnterGame("player one");
-            _server.SendToBackend(Frame(MessageType.ClientReadyForGameMessage, new byte[0]));
-            List<Received> frames = Cut(_server.ReceiveFromBackend());
+            BackendConnection connection = StartLocal();
+            connection.Connect("player one");
+            connection.Update();
+            _received.Clear();
+
+            new MessageSender(connection).SendClientReadyForGameMessage();
+            connection.Update();
 
             Assert.Equal(new[] { MessageType.TimeSyncMessage, MessageType.StateSyncMessage, MessageType.PlayerCharacterSpawnedMessage },
-                frames.ConvertAll(frame => frame.Type));
-            var timeSync = engineflats.TimeSyncMessage.GetRootAsTimeSyncMessage(new ByteBuffer(frames[0].Content));
-            Assert.Equal(1, timeSync.Timescale);
+                _received.ConvertAll(package => package.Type));
+            Assert.Equal(1, engineflats.TimeSyncMessage.GetRootAsTimeSyncMessage(new ByteBuffer(_received[0].Content)).Timescale);
             var states = new StateSynchronizer();
-            states.ReceiveStateSyncPacket(frames[1].Content);
-            uint player = BitConverter.ToUInt32(frames[2].Content, 0);
+            states.ReceiveStateSyncPacket(_received[1].Content);
+            uint player = BitConverter.ToUInt32(_received[2].Content, 0);
             ByteBuffer state;
             Assert.True(states.TryGetStateOfObject(player, StateType.PartOfCompanyState, out state));
             uint company = engineflats.PartOfCompanyState.GetRootAsPartOfCompanyState(state).CompanyID;
@@ -93,30 +100,22 @@ namespace Tests
         [Fact]
         public void CanBuildIsAnsweredYesAndBuildMakesTheEntity()
         {
-            uint player = EnterGame("player one");
+            BackendConnection connection = StartLocal();
+            var sender = new MessageSender(connection);
+            uint player = EnterGame(connection, sender, "player one");
 
-            var builder = new FlatBufferBuilder(64);
-            engineflats.CanBuildRequest.StartCanBuildRequest(builder);
-            engineflats.CanBuildRequest.AddPosition(builder, engineflats.Coordinate2.CreateCoordinate2(builder, 4, 5));
-            engineflats.CanBuildRequest.AddBuildableID(builder, 100);
-            builder.Finish(engineflats.CanBuildRequest.EndCanBuildRequest(builder).Value);
-            _server.SendToBackend(Request(RequestType.CanBuildRequest, 7, builder.SizedByteArray()));
-            List<Received> frames = Cut(_server.ReceiveFromBackend());
-            Assert.Equal(MessageType.ResponseMessage, frames[0].Type);
-            Assert.Equal(new byte[] { 7, 0, (byte)GalroLio.GUI.BuildableRequestResult.Success }, frames[0].Content);
+            var answers = new List<byte>();
+            sender.Requests.SendCanBuild((id, content, offset) => answers.Add(content[offset]), new Coordinate2(4, 5), 0, 100);
+            connection.Update();
+            Assert.Equal(new[] { (byte)GalroLio.GUI.BuildableRequestResult.Success }, answers);
 
-            builder.Clear();
-            engineflats.BuildMessage.StartBuildMessage(builder);
-            engineflats.BuildMessage.AddPosition(builder, engineflats.Coordinate2.CreateCoordinate2(builder, 4, 5));
-            engineflats.BuildMessage.AddRotation(builder, 2);
-            engineflats.BuildMessage.AddBuildableID(builder, 100);
-            builder.Finish(engineflats.BuildMessage.EndBuildMessage(builder).Value);
-            _server.SendToBackend(Frame(MessageType.BuildMessage, builder.SizedByteArray()));
-            frames = Cut(_server.ReceiveFromBackend());
+            _received.Clear();
+            sender.SendBuildMessage(new Coordinate2(4, 5), 2, 100);
+            connection.Update();
 
-            Assert.Equal(MessageType.StateSyncMessage, frames[0].Type);
+            Assert.Equal(MessageType.StateSyncMessage, _received[0].Type);
             var states = new StateSynchronizer();
-            states.ReceiveStateSyncPacket(frames[0].Content);
+            states.ReceiveStateSyncPacket(_received[0].Content);
             uint entity = player + 1;
             ByteBuffer state;
             Assert.True(states.TryGetStateOfObject(entity, StateType.TileTransform, out state));
@@ -133,64 +132,104 @@ namespace Tests
         [Fact]
         public void PauseAndFastForwardAreAnsweredWithATimeSync()
         {
-            EnterGame("player one");
+            BackendConnection connection = StartLocal();
+            var sender = new MessageSender(connection);
+            EnterGame(connection, sender, "player one");
+            _received.Clear();
 
-            _server.SendToBackend(Frame(MessageType.SetTimescaleMessage, new byte[] { 0 }));
-            List<Received> frames = Cut(_server.ReceiveFromBackend());
-            Assert.Equal(MessageType.TimeSyncMessage, frames[0].Type);
-            Assert.Equal(0, engineflats.TimeSyncMessage.GetRootAsTimeSyncMessage(new ByteBuffer(frames[0].Content)).Timescale);
+            sender.SendPauseMessage(true);
+            connection.Update();
+            sender.SendFastForwardMessage(3);
+            connection.Update();
 
-            _server.SendToBackend(Frame(MessageType.SetTimescaleMessage, new byte[] { 3 }));
-            frames = Cut(_server.ReceiveFromBackend());
-            Assert.Equal(3, engineflats.TimeSyncMessage.GetRootAsTimeSyncMessage(new ByteBuffer(frames[0].Content)).Timescale);
+            List<BytePackage> timeSyncs = _received.FindAll(package => package.Type == MessageType.TimeSyncMessage);
+            Assert.Equal(2, timeSyncs.Count);
+            Assert.Equal(0, engineflats.TimeSyncMessage.GetRootAsTimeSyncMessage(new ByteBuffer(timeSyncs[0].Content)).Timescale);
+            Assert.Equal(3, engineflats.TimeSyncMessage.GetRootAsTimeSyncMessage(new ByteBuffer(timeSyncs[1].Content)).Timescale);
         }
 
         [Fact]
         public void SaveWritesTheWorldWhichTheSavegameListAndALoadGiveBack()
         {
-            uint player = EnterGame("player one");
+            BackendConnection connection = StartLocal();
+            var sender = new MessageSender(connection);
+            uint player = EnterGame(connection, sender, "player one");
 
-            var builder = new FlatBufferBuilder(64);
-            StringOffset file = builder.CreateString("FRP_test.sav");
-            engineflats.SaveGameRequest.StartSaveGameRequest(builder);
-            engineflats.SaveGameRequest.AddSaveFile(builder, file);
-            builder.Finish(engineflats.SaveGameRequest.EndSaveGameRequest(builder).Value);
-            _server.SendToBackend(Request(RequestType.SaveGameRequest, 1, builder.SizedByteArray()));
-            _server.SendToBackend(Request(RequestType.GetSavegamesRequest, 2, new byte[0]));
-            List<Received> frames = Cut(_server.ReceiveFromBackend());
+            var saved = new List<bool>();
+            var savegames = new List<string>();
+            sender.Requests.SendSaveGameRequest((id, content, offset) => saved.Add(content[offset] == 1), "FRP_test.sav");
+            sender.Requests.SendGetSavegamesRequest((id, content, offset) =>
+            {
+                var answer = engineflats.SavegamesAnswer.GetRootAsSavegamesAnswer(new ByteBuffer(content, offset));
+                for (int i = 0; i < answer.SavegamesLength; i++)
+                {
+                    savegames.Add(answer.Savegames(i));
+                }
+            });
+            connection.Update();
 
-            Assert.Equal(new byte[] { 1, 0, 1 }, frames[0].Content);
-            Assert.Equal(2, BitConverter.ToUInt16(frames[1].Content, 0));
-            var answer = engineflats.SavegamesAnswer.GetRootAsSavegamesAnswer(new ByteBuffer(frames[1].Content, 2));
-            Assert.Equal(1, answer.SavegamesLength);
-            Assert.Equal("FRP_test.sav", answer.Savegames(0));
+            Assert.Equal(new[] { true }, saved);
+            Assert.Equal(new[] { "FRP_test.sav" }, savegames);
+            Assert.True(DLLInterface.SavegameExists("FRP_test.sav"));
 
-            _server.CloseBackend();
-            _server.StartBackend("FRP_test.sav", false, null, false, true);
-            Assert.Equal(player, EnterGame("player one"));
+            DLLInterface.CloseBackend();
+            DLLInterface.StartBackend(new BackendThreadManager.StartParams { Load = true, Savegame = "FRP_test.sav" });
+            connection = new BackendConnection();
+            Assert.Equal(player, EnterGame(connection, new MessageSender(connection), "player one"));
+            DLLInterface.CloseBackend();
         }
 
         [Fact]
-        public void RunnerServesTheSameOverTcpWithPings()
+        public void RemoteConnectionToTheRunnerGetsTheGameAndAnswers()
         {
             int port = FreePort();
-            Process runner = StartRunner(port);
+            Process runner = StartRunner("port=" + port, port);
             try
             {
-                using (var client = Connect(port))
+                Dispatcher();
+                var connection = new RemoteConnection();
+                connection.OnPackagesArrived += packages => _received.AddRange(packages);
+                var sender = new MessageSender(connection);
+                connection.RemoteConnect("player one", "127.0.0.1", port);
+
+                RunFramesUntil(connection, () => _received.Count > 0);
+                Assert.Equal(MessageType.InitGameMessage, _received[0].Type);
+                Assert.Equal(60f, GameDataManifest.Deserialize(Encoding.UTF8.GetString(_received[0].Content)).TuningValues.SecondsPerDay);
+
+                // Idle past the runner's ping interval: the pings are answered and keep nothing else from coming.
+                RunFramesFor(connection, 1500);
+                sender.SendClientReadyForGameMessage();
+                RunFramesUntil(connection, () => _received.Exists(package => package.Type == MessageType.PlayerCharacterSpawnedMessage));
+                Assert.Equal(new[] { MessageType.InitGameMessage, MessageType.TimeSyncMessage, MessageType.StateSyncMessage, MessageType.PlayerCharacterSpawnedMessage },
+                    _received.ConvertAll(package => package.Type));
+
+                var saved = new List<bool>();
+                sender.Requests.SendSaveGameRequest((id, content, offset) => saved.Add(content[offset] == 1), "FRP_remote.sav");
+                RunFramesUntil(connection, () => saved.Count > 0);
+                Assert.Equal(new[] { true }, saved);
+                Assert.True(File.Exists(Path.Combine(_folder, "savegames", "FRP_remote.sav")));
+
+                connection.Disconnect();
+            }
+            finally
+            {
+                runner.Kill();
+                runner.Dispose();
+            }
+        }
+
+        [Fact]
+        public void TestConnectionsPlayModeTestPassesAgainstTheRunner()
+        {
+            Process runner = StartRunner("", 9090);
+            try
+            {
+                Dispatcher();
+                IEnumerator test = new TestConnection().TestConnectionWithEnumeratorPasses();
+                while (test.MoveNext())
                 {
-                NetworkStream stream = client.GetStream();
-                byte[] handshake = Handshake("player one");
-                stream.Write(handshake, 0, handshake.Length);
-                var reader = new BinaryReader(stream);
-
-                var type = (MessageType)reader.ReadByte();
-                byte[] content = reader.ReadBytes((int)reader.ReadUInt32());
-                Assert.Equal(MessageType.InitGameMessage, type);
-                Assert.NotNull(GameDataManifest.Deserialize(Encoding.UTF8.GetString(content)).TuningValues);
-
-                Assert.Equal(MessageType.PingPackage, (MessageType)reader.ReadByte());
-                Assert.Equal(0u, reader.ReadUInt32());
+                    EngineHost.RunFrame(0.02f);
+                    Thread.Sleep(20);
                 }
             }
             finally
@@ -201,91 +240,151 @@ namespace Tests
         }
 
         /// <summary>
-        /// Handshake and ClientReady, then the frames up to there are dropped; gives the player's ID.
+        /// What LocalConnection does (SendBuffer, handshake), with the receive step it still lacks: the frames
+        /// ReceiveFromBackend gives are cut into BytePackages and handed out by Connection.DoUpdate.
         /// </summary>
-        uint EnterGame(string playerName)
+        class BackendConnection : Connection
         {
-            if (_server.World == null)
+            public BackendConnection()
             {
-                _server.StartBackend(null, false, BackendThreadManager.StartParams.FREEPLAY_MOD, false, false);
+                _connectionType = Type.Local;
+                ServerName = "127.0.0.1";
             }
-            _server.LocalPlayerConnect();
-            _server.SendToBackend(Handshake(playerName));
-            _server.SendToBackend(Frame(MessageType.ClientReadyForGameMessage, new byte[0]));
-            List<Received> frames = Cut(_server.ReceiveFromBackend());
-            return BitConverter.ToUInt32(frames[frames.Count - 1].Content, 0);
-        }
 
-        /// <summary>
-        /// The handshake as LocalConnection and RemoteConnection send it.
-        /// </summary>
-        static byte[] Handshake(string clientName)
-        {
-            var builder = new FlatBufferBuilder(128);
-            StringOffset name = builder.CreateString(clientName);
-            var start = communicationflats.StartCommunication.CreateStartCommunication(builder, 0u, communicationflats.ClientType.Unity, name);
-            builder.Finish(start.Value);
-            return Frame(MessageType.StartCommunicationPackage, builder.SizedByteArray());
-        }
-
-        /// <summary>
-        /// A frame as Connection.SendBytePackage writes it.
-        /// </summary>
-        static byte[] Frame(MessageType type, byte[] content)
-        {
-            var frame = new List<byte> { (byte)type };
-            frame.AddRange(BitConverter.GetBytes((uint)content.Length));
-            frame.AddRange(content);
-            return frame.ToArray();
-        }
-
-        /// <summary>
-        /// A request frame as Connection.SendRequestPackage writes it.
-        /// </summary>
-        static byte[] Request(RequestType type, ushort id, byte[] payload)
-        {
-            var content = new List<byte>();
-            content.AddRange(BitConverter.GetBytes((ushort)type));
-            content.AddRange(BitConverter.GetBytes(id));
-            content.AddRange(payload);
-            return Frame(MessageType.RequestMessage, content.ToArray());
-        }
-
-        static List<Received> Cut(byte[] bytes)
-        {
-            var packages = new List<Received>();
-            int position = 0;
-            while (bytes != null && position < bytes.Length)
+            public void Connect(string playerName)
             {
-                int length = (int)BitConverter.ToUInt32(bytes, position + 1);
-                packages.Add(new Received { Type = (MessageType)bytes[position], Content = new ReadOnlySpan<byte>(bytes, position + 5, length).ToArray() });
-                position += 5 + length;
+                ClientName = playerName;
+                DLLInterface.LocalPlayerConnect();
+                SendStartCommunicationPackage();
             }
-            return packages;
+
+            public unsafe void Update()
+            {
+                byte* buffer;
+                int size;
+                DLLInterface.ReceiveFromBackend(&buffer, &size);
+                byte[] bytes = new ReadOnlySpan<byte>(buffer, size).ToArray();
+                for (int position = 0; position < bytes.Length;)
+                {
+                    int length = (int)BitConverter.ToUInt32(bytes, position + 1);
+                    _backPackages.Add(new BytePackage { Type = (MessageType)bytes[position], Content = bytes[(position + 5)..(position + 5 + length)] });
+                    position += 5 + length;
+                }
+                DoUpdate();
+            }
+
+            public override bool Connected()
+            {
+                return true;
+            }
+
+            public override void Disconnect()
+            {
+                DLLInterface.LocalPlayerDisconnect();
+            }
+
+            protected override void SendBuffer(byte[] buffer)
+            {
+                IntPtr copy = Marshal.AllocHGlobal(buffer.Length);
+                Marshal.Copy(buffer, 0, copy, buffer.Length);
+                DLLInterface.SendToBackend(copy, buffer.Length);
+                Marshal.FreeHGlobal(copy);
+            }
+
+            protected override void SendStartCommunicationPackage()
+            {
+                var builder = new FlatBufferBuilder(128);
+                StringOffset name = builder.CreateString(ClientName);
+                builder.Finish(communicationflats.StartCommunication.CreateStartCommunication(builder, 0u, communicationflats.ClientType.Unity, name).Value);
+                SendBytePackage(MessageType.StartCommunicationPackage, builder.SizedByteArray());
+            }
         }
 
         /// <summary>
-        /// A frame cut out of what the server sent.
+        /// The backend started as GameRoot starts it for a freeplay game, and a connection whose packages are kept.
         /// </summary>
-        class Received
+        BackendConnection StartLocal()
         {
-            public MessageType Type;
-            public byte[] Content;
+            DLLInterface.StartBackend(new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD });
+            var connection = new BackendConnection();
+            connection.OnPackagesArrived += packages => _received.AddRange(packages);
+            return connection;
+        }
+
+        /// <summary>
+        /// Handshake and ClientReady; gives the ID of the spawned player.
+        /// </summary>
+        static uint EnterGame(BackendConnection connection, MessageSender sender, string playerName)
+        {
+            uint player = 0;
+            connection.OnPackagesArrived += packages =>
+            {
+                foreach (BytePackage package in packages)
+                {
+                    if (package.Type == MessageType.PlayerCharacterSpawnedMessage)
+                    {
+                        player = BitConverter.ToUInt32(package.Content, 0);
+                    }
+                }
+            };
+            connection.Connect(playerName);
+            sender.SendClientReadyForGameMessage();
+            connection.Update();
+            return player;
+        }
+
+        static void RunFramesUntil(Connection connection, Func<bool> done)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(watch.ElapsedMilliseconds < 10000, "nothing came within 10 s");
+                RunFrame(connection);
+            }
+        }
+
+        static void RunFramesFor(Connection connection, int milliseconds)
+        {
+            var watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < milliseconds)
+            {
+                RunFrame(connection);
+            }
+        }
+
+        static void RunFrame(Connection connection)
+        {
+            EngineHost.RunFrame(0.02f);
+            connection.DoUpdate();
+            Thread.Sleep(10);
+        }
+
+        /// <summary>
+        /// RemoteConnection raises its events through U3D's main-thread dispatcher.
+        /// </summary>
+        static void Dispatcher()
+        {
+            EngineHost.Reset();
+            U3D.Threading.Dispatcher.Initialize();
         }
 
         static AssetCollection Assets()
         {
-            var assets = UnityEngine.ScriptableObject.CreateInstance<AssetCollection>();
-            assets.Sprites = List<SpriteAssetList>();
-            assets.TextSpriteSheets = List<TextSpriteAssetList>();
-            assets.Models = List<ModelAssetList>();
+            var assets = ScriptableObject.CreateInstance<AssetCollection>();
+            assets.Sprites = AssetList<SpriteAssetList>();
+            assets.TextSpriteSheets = AssetList<TextSpriteAssetList>();
+            assets.Models = AssetList<ModelAssetList>();
             return assets;
         }
 
-        static T List<T>() where T : UnityEngine.ISerializationCallbackReceiver, new()
+        /// <summary>
+        /// An empty asset list, as Unity deserializes it.
+        /// </summary>
+        static T AssetList<T>() where T : ISerializationCallbackReceiver, new()
         {
             var list = new T();
-            typeof(T).GetField("Assets").SetValue(list, Activator.CreateInstance(typeof(T).GetField("Assets").FieldType));
+            var assets = typeof(T).GetField("Assets");
+            assets.SetValue(list, Activator.CreateInstance(assets.FieldType));
             list.OnAfterDeserialize();
             return list;
         }
@@ -300,31 +399,29 @@ namespace Tests
         }
 
         /// <summary>
-        /// The runner as the console's server_start starts it: game/backend/runner.exe, run from game/backend.
+        /// The runner as the console's server_start starts it: game/backend/runner.exe, run from game/backend,
+        /// here with the test's savegames folder; waits until it takes connections.
         /// </summary>
-        Process StartRunner(int port)
+        Process StartRunner(string arguments, int port)
         {
-            string backend = Path.GetFullPath(Path.Combine(_server.ModsFolder, "..", "backend"));
-            var start = new ProcessStartInfo(Path.Combine(backend, "runner.exe"), "port=" + port + " folder=\"" + _folder + "\"")
+            string backend = Path.GetFullPath(Path.Combine(Backend.Server.ModsFolder, "..", "backend"));
+            var start = new ProcessStartInfo(Path.Combine(backend, "runner.exe"), arguments + " folder=\"" + _folder + "\"")
             {
                 WorkingDirectory = backend,
                 UseShellExecute = false
             };
-            return Process.Start(start);
-        }
-
-        static TcpClient Connect(int port)
-        {
+            Process runner = Process.Start(start);
             var watch = Stopwatch.StartNew();
             while (true)
             {
                 try
                 {
-                    return new TcpClient("127.0.0.1", port);
+                    new TcpClient("127.0.0.1", port).Dispose();
+                    return runner;
                 }
                 catch (SocketException) when (watch.ElapsedMilliseconds < 10000)
                 {
-                    System.Threading.Thread.Sleep(50);
+                    Thread.Sleep(50);
                 }
             }
         }
