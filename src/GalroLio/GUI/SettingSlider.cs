@@ -50,7 +50,8 @@ namespace GalroLio.GUI
         }
 
         /// <summary>
-        /// Sets label, range and value; may be called again to change them.
+        /// Sets label, range and value; may be called again to change them. A move of the slider
+        /// while doing so raises the "is changing" events only.
         /// </summary>
         public void Initialize(string label, float minValue, float maxValue, int stepsPerUnit, float displayFactor, float value, string format = "F0", string suffix = "")
         {
@@ -65,6 +66,8 @@ namespace GalroLio.GUI
             _slider.maxValue = Mathf.Round(maxValue * stepsPerUnit);
             SetSliderValue(value);
             UpdateValueText();
+            // Setting the slider up is not a change to report once the mouse is up.
+            _changePending = false;
         }
 
         /// <summary>
