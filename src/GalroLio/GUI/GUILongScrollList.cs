@@ -76,6 +76,8 @@ namespace GalroLio.GUI
             _spawnView = () => views.Instantiate(_scrollRect.content);
             _releaseView = view => views.Release((TView)view);
             _itemHeight = viewPrefab.GetHeight();
+            // A new list shows its start.
+            _scrollRect.verticalNormalizedPosition = 1f;
 
             Selection = new GUISelection<ILongListItemModel>();
             StringFilter = new GUIStringItemFilter();
