@@ -36,6 +36,11 @@ namespace UnityEngine
             Console.Error.WriteLine("Error: " + message);
         }
 
+        public static void LogError(object message, Object context)
+        {
+            LogError(message);
+        }
+
         public static void LogErrorFormat(string format, params object[] args)
         {
             LogError(string.Format(format, args));

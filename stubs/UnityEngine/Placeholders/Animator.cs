@@ -52,7 +52,7 @@ namespace UnityEngine
             return -1;
         }
 
-        public void Play(string stateName, int layer, float normalizedTime)
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             Play(StringToHash(stateName), layer, normalizedTime);
         }
