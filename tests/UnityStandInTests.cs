@@ -1,0 +1,232 @@
+using System;
+using System.Collections.Generic;
+using GalroLio.GUI;
+using GalroLio.Utilities;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The engine behaviour the game's own classes rely on, seen through those classes. The engine's state is static,
+    /// so every test class touching it is in the "Engine" collection and the tests do not run at the same time.
+    /// </summary>
+    [Collection("Engine")]
+    public class UnityStandInTests : IDisposable
+    {
+        public UnityStandInTests()
+        {
+            EngineHost.Reset();
+        }
+
+        public void Dispose()
+        {
+            EngineHost.Reset();
+        }
+
+        // A blank sprite, as the prefab builder gives an Image whose art is missing.
+        private static Sprite BlankSprite()
+        {
+            return EngineHost.BuildPrefab(typeof(Image)).GetComponent<Image>().sprite;
+        }
+
+        // What the input module does when the left button is pressed and released over an object.
+        private static void Click(GameObject target)
+        {
+            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+            foreach (IPointerDownHandler handler in target.GetComponents<IPointerDownHandler>())
+            {
+                handler.OnPointerDown(data);
+            }
+            foreach (IPointerUpHandler handler in target.GetComponents<IPointerUpHandler>())
+            {
+                handler.OnPointerUp(data);
+            }
+            foreach (IPointerClickHandler handler in target.GetComponents<IPointerClickHandler>())
+            {
+                handler.OnPointerClick(data);
+            }
+        }
+
+        [Fact]
+        public void FrameCyclerAwakensOnAddAndStartsOnTheFirstFrame()
+        {
+            var go = new GameObject("Cycler");
+            Image image = go.AddComponent<Image>();
+            var cycler = go.AddComponent<FrameCycler>();
+            Sprite[] frames = { BlankSprite(), BlankSprite(), BlankSprite() };
+            cycler.FramesList = frames;
+            cycler.AutoPlay = true;
+
+            Assert.Null(image.sprite);
+
+            // Start plays the first step of the cycle with the Image that Awake fetched.
+            EngineHost.RunFrame(0.1f);
+            Assert.Same(frames[1], image.sprite);
+        }
+
+        [Fact]
+        public void FrameCyclerWaitsFrameTimeAcrossFrames()
+        {
+            var go = new GameObject("Cycler");
+            Image image = go.AddComponent<Image>();
+            var cycler = go.AddComponent<FrameCycler>();
+            Sprite[] frames = { BlankSprite(), BlankSprite(), BlankSprite() };
+            cycler.FramesList = frames;
+            cycler.FrameTime = 0.5f;
+            cycler.StartCycling();
+            Assert.Same(frames[1], image.sprite);
+
+            for (int i = 0; i < 4; i++)
+            {
+                EngineHost.RunFrame(0.1f);
+            }
+            Assert.Same(frames[1], image.sprite);
+
+            EngineHost.RunFrame(0.2f);
+            Assert.Same(frames[2], image.sprite);
+        }
+
+        [Fact]
+        public void LoopSpawnerCoroutineStartSpawnsAfterItsDelays()
+        {
+            GameObject prefab = EngineHost.BuildPrefab(typeof(ErrorBubble));
+            var spawner = new GameObject("Spawner").AddComponent<LoopSpawner>();
+            spawner.SpawnPrefab = prefab;
+            spawner.SpawnDelay = 1f;
+            spawner.SpawnEverySeconds = 2f;
+
+            // Start begins waiting at the first frame (0.1 s): the first spawn is due at 1.1 s, the next at 3.1 s.
+            EngineHost.RunFrame(0.1f);
+            EngineHost.RunFrame(0.5f);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<ErrorBubble>());
+
+            EngineHost.RunFrame(0.6f);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<ErrorBubble>());
+
+            EngineHost.RunFrame(1f);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<ErrorBubble>());
+
+            EngineHost.RunFrame(1.1f);
+            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<ErrorBubble>().Length);
+        }
+
+        [Fact]
+        public void InstantiatedFormInputFieldUsesItsOwnChildren()
+        {
+            GameObject prefab = EngineHost.BuildPrefab(typeof(UI_FormInputfield));
+            GameObject clone = UnityEngine.Object.Instantiate(prefab);
+            var form = clone.GetComponent<UI_FormInputfield>();
+
+            form.Text = "abc";
+            form.HideError();
+
+            Assert.Equal("abc", clone.GetComponentInChildren<TMP_InputField>().text);
+            Assert.Equal("", prefab.GetComponentInChildren<TMP_InputField>().text);
+            Assert.Same(clone.transform, form.ErrorBubble.transform.parent);
+            Assert.False(form.ErrorBubble.activeSelf);
+            Assert.True(prefab.GetComponent<UI_FormInputfield>().ErrorBubble.activeSelf);
+        }
+
+        [Fact]
+        public void ReleasedPrototypeCloneIsNullAfterTheFrame()
+        {
+            GameObject prototype = EngineHost.BuildPrefab(typeof(ErrorBubble));
+            ILifetimeManager<ErrorBubble> spawner = new PrototypeSpawner<ErrorBubble>(prototype.GetComponent<ErrorBubble>());
+            var parent = new GameObject("Parent").transform;
+
+            ErrorBubble bubble = spawner.Instantiate(parent);
+            Assert.Same(parent, bubble.transform.parent);
+
+            spawner.Release(bubble);
+            Assert.True(bubble != null);
+
+            EngineHost.RunFrame(0.1f);
+            Assert.True(bubble == null);
+            Assert.Equal(0, parent.childCount);
+        }
+
+        [Fact]
+        public void ErrorBubbleSpawnerUpdateHidesTheBubbleOnAKeyPress()
+        {
+            GameObject prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(ErrorBubbleSpawner));
+            var spawner = UnityEngine.Object.Instantiate(prefab).GetComponent<ErrorBubbleSpawner>();
+
+            spawner.ShowError("No room");
+            TextMeshProUGUI message = Array.Find(spawner.GetComponentsInChildren<TextMeshProUGUI>(), t => t.text == "No room");
+            Assert.True(message.gameObject.activeInHierarchy);
+
+            EngineHost.RunFrame(0.1f);
+            Assert.True(message.gameObject.activeInHierarchy);
+
+            EngineHost.PressKey(KeyCode.Tab);
+            EngineHost.RunFrame(0.1f);
+            Assert.False(message.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void BandwidthWidgetButtonsRaiseItsEventsWhileInteractable()
+        {
+            GameObject prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(LogisticsBandwidthWidget));
+            var widget = UnityEngine.Object.Instantiate(prefab).GetComponent<LogisticsBandwidthWidget>();
+            widget.Initialize();
+            int increased = 0;
+            int decreased = 0;
+            widget.IncreasePressed += () => increased++;
+            widget.DecreasePressed += () => decreased++;
+            Button[] buttons = widget.GetComponentsInChildren<Button>();
+            GameObject increase = Array.Find(buttons, b => b.name == "_increaseButton").gameObject;
+            GameObject decrease = Array.Find(buttons, b => b.name == "_decreaseButton").gameObject;
+
+            Click(increase);
+            Click(increase);
+            Click(decrease);
+            Assert.Equal(2, increased);
+            Assert.Equal(1, decreased);
+
+            // No selected slot: both buttons are not interactable and ignore clicks.
+            widget.SetState(new List<int>(), -1);
+            Click(increase);
+            Click(decrease);
+            Assert.Equal(2, increased);
+            Assert.Equal(1, decreased);
+
+            widget.SetState(new List<int>(), 0);
+            Click(increase);
+            Assert.Equal(3, increased);
+        }
+
+        [Fact]
+        public void FormInputFieldReportsValueChangesAndEndOfEditOnReturn()
+        {
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            GameObject prefab = EngineHost.BuildPrefab(typeof(UI_FormInputfield));
+            var form = UnityEngine.Object.Instantiate(prefab).GetComponent<UI_FormInputfield>();
+            var changes = new List<string>();
+            var endEdits = new List<string>();
+            form.OnValueChanged.AddListener(changes.Add);
+            form.OnEndEdit.AddListener(endEdits.Add);
+
+            form.Text = "Factory";
+            Assert.Equal(new[] { "Factory" }, changes);
+
+            TMP_InputField field = form.GetComponentInChildren<TMP_InputField>();
+            field.ActivateInputField();
+            EngineHost.RunFrame(0.1f);
+            Assert.True(field.isFocused);
+            Assert.Same(field.gameObject, EventSystem.current.currentSelectedGameObject);
+
+            EngineHost.PressKey(KeyCode.Return);
+            EngineHost.RunFrame(0.1f);
+            Assert.Equal(new[] { "Factory" }, endEdits);
+            Assert.False(field.isFocused);
+
+            form.Clear();
+            Assert.Equal(new[] { "Factory", "" }, changes);
+            Assert.False(form.ErrorBubble.activeSelf);
+        }
+    }
+}
