@@ -200,6 +200,44 @@ namespace Tests
         }
 
         [Fact]
+        public void GUIButtonColoursAndClicksFollowItsSelectableState()
+        {
+            GameObject prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(Image), typeof(GUIButton));
+            // The outline ripple is an Image in the game's button prefab.
+            prefab.transform.Find("_outlineBorderRect").gameObject.AddComponent<Image>();
+            GameObject go = UnityEngine.Object.Instantiate(prefab);
+            var button = go.GetComponent<GUIButton>();
+            // The prefab builder filled _buttonBGOverride, so that Image takes the background colour.
+            Image background = go.transform.Find("_buttonBGOverride").GetComponent<Image>();
+            UITheme theme = button.GetTheme();
+            int clicks = 0;
+            int rightClicks = 0;
+            button.OnClick.AddListener(() => clicks++);
+            button.OnRightClick.AddListener(() => rightClicks++);
+
+            // Awake (GUIButton's override of Selectable's) set the resting colour.
+            Assert.Equal(theme.Dark, background.color);
+
+            button.OnPointerEnter(new PointerEventData(EventSystem.current));
+            Assert.Equal(theme.Highlight, background.color);
+
+            Click(go);
+            Assert.Equal(1, clicks);
+            button.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right });
+            Assert.Equal(1, rightClicks);
+            button.OnPointerExit(new PointerEventData(EventSystem.current));
+            Assert.Equal(theme.Dark, background.color);
+
+            button.interactable = false;
+            Assert.Equal(theme.Disabled, background.color);
+            Click(go);
+            Assert.Equal(1, clicks);
+
+            button.interactable = true;
+            Assert.Equal(theme.Dark, background.color);
+        }
+
+        [Fact]
         public void FormInputFieldReportsValueChangesAndEndOfEditOnReturn()
         {
             new GameObject("EventSystem").AddComponent<EventSystem>();
