@@ -2,7 +2,6 @@ using System;
 using GalroLio.Assets;
 using UnityEngine;
 using Material = UnityEngine.Material;
-using Random = Unity.Mathematics.Random;
 
 namespace GalroLio
 {
