@@ -95,7 +95,7 @@ namespace GalroLio
         /// <summary>
         /// Gets the setting float.
         /// </summary>
-        public static float GetFloatValue(string key, float defaultValue)
+        public static float GetFloatValue(string key, float defaultValue = 0)
         {
             string defaultString = defaultValue.ToString();
             System.IntPtr result = DLLInterface.GetProfileValue(key, defaultValue.ToString());
