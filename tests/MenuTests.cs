@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using FlatBuffers;
 using GalroLio.GUI;
 using TMPro;
 using UnityEngine;
@@ -107,6 +108,34 @@ namespace Tests
             ticker.Initialize("nosuchfile.json");
 
             Assert.Equal(" +++ Bad news, everyone: newsticker.json unreadable. +++ ", text.text);
+        }
+
+        private static engineflats.ProgressState Progress(float currentProgress, params float[] tiers)
+        {
+            byte[] table = StatePackets.Table(builder => engineflats.ProgressState.CreateProgressState(builder,
+                engineflats.ProgressState.CreateTiersVector(builder, tiers), currentProgress));
+            return engineflats.ProgressState.GetRootAsProgressState(new ByteBuffer(table));
+        }
+
+        [Fact]
+        public void ChallengeMainBarColoursTheTrophiesOfTheReachedTiers()
+        {
+            ChallengeMainBar bar = Instantiate<ChallengeMainBar>();
+            bar.Initialize();
+            var trophies = new[] { "_mainBarItemTier1", "_mainBarItemTier2", "_mainBarItemTier3" };
+            Func<int, bool> coloured = tier =>
+            {
+                var trophy = Field<ChallengeTrophyItem>(bar, trophies[tier]);
+                return Field<UnityEngine.UI.Image>(trophy, "_trophy").sprite == Field<Sprite>(trophy, "_trophySpriteColored");
+            };
+            Assert.False(coloured(0));
+
+            bar.UpdateMainBar(Progress(150f, 100f, 200f, 300f), false);
+            Assert.Equal(new[] { true, false, false }, new[] { coloured(0), coloured(1), coloured(2) });
+
+            // Lower is better: tiers 100, 60, 30 and a value of 45, sent as its distance below the first tier.
+            bar.UpdateMainBar(Progress(100f - 45f, 100f, 60f, 30f), true);
+            Assert.Equal(new[] { true, true, false }, new[] { coloured(0), coloured(1), coloured(2) });
         }
     }
 }
