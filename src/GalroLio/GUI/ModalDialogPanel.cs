@@ -27,7 +27,7 @@ namespace GalroLio.GUI
 		}
 
 		public void ShowDialog(string title, Sprite icon, string message, UnityAction[] buttonCallbacks,
-			string[] buttonTexts, UnityAction closeCallback, bool withBlurredBackground = true)
+			string[] buttonTexts, UnityAction closeCallback = null, bool withBlurredBackground = true)
 		{
 			_title.text = title;
 			_icon.sprite = icon;
