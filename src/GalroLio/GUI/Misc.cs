@@ -1,0 +1,10 @@
+namespace GalroLio.GUI
+{
+    /// <summary>
+    /// Variant indices in the GUI elements' Misc list.
+    /// </summary>
+    public enum Misc
+    {
+        RisingTextInfo
+    }
+}
