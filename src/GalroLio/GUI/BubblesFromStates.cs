@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using FlatBuffers;
 using GalroLio.Assets;
 using GalroLio.Backend;
+using GalroLio.Utilities;
 using engineflats;
 using UnityEngine;
 using chatflats;
