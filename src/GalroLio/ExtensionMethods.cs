@@ -164,7 +164,7 @@ namespace GalroLio
         /// </summary>
         public static string ToDateString(this uint day)
         {
-            return Localizer.Instance["G_Day"] + " " + (day + 1);
+            return Localizer.Instance["G_Day"] + " " + ((ulong)day + 1);
         }
 
         /// <summary>
