@@ -6,6 +6,7 @@ using GalroLio.Assets;
 using GalroLio.GUI;
 using Xunit;
 using static Tests.StatePackets;
+using InventorySlot = engineflats.InventorySlot;
 
 namespace Tests
 {
