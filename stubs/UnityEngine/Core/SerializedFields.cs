@@ -95,7 +95,8 @@ namespace UnityEngine
             }
             if (type.IsValueType)
             {
-                return type.Assembly == s_EngineAssembly || type.IsDefined(typeof(SerializableAttribute), false);
+                // Unity does not serialize Nullable<T>, though the runtime marks it [Serializable].
+                return type.Assembly == s_EngineAssembly || (type.IsDefined(typeof(SerializableAttribute), false) && Nullable.GetUnderlyingType(type) == null);
             }
             return type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly;
         }
