@@ -32,6 +32,49 @@ public class LocalConnection : Connection {
         }
     }
 
+    /// <summary>
+    /// Takes what the backend holds for this client and cuts the complete frames
+    /// ([type][u32 LE length][content]) out of the bytes received so far; a frame not yet complete
+    /// waits in _receivedBytes for the rest. Empty content stays null, as on the remote connection.
+    /// </summary>
+    unsafe void ReceiveMessages() {
+        byte* buffer;
+        int size;
+        DLLInterface.ReceiveFromBackend(&buffer, &size);
+        if (size <= 0) {
+            return;
+        }
+
+        byte[] bytes = new byte[size];
+        System.Runtime.InteropServices.Marshal.Copy((IntPtr)buffer, bytes, 0, size);
+        _receivedBytes.AddRange(bytes);
+
+        int position = 0;
+        while (_receivedBytes.Count - position >= 5) {
+            int length = _receivedBytes[position + 1]
+                       | _receivedBytes[position + 2] << 8
+                       | _receivedBytes[position + 3] << 16
+                       | _receivedBytes[position + 4] << 24;
+            if (_receivedBytes.Count - position - 5 < length) {
+                break;
+            }
+
+            BytePackage pkg = new BytePackage {
+                Type = (MessageType) _receivedBytes[position]
+            };
+            if (length > 0) {
+                pkg.Content = _receivedBytes.GetRange(position + 5, length).ToArray();
+            }
+            pkg.ReceivedAt = GetConnectionTime();
+
+            lock (this) {
+                _backPackages.Add(pkg);
+            }
+            position += 5 + length;
+        }
+        _receivedBytes.RemoveRange(0, position);
+    }
+
     public override void LocalConnect(string playername) {
         ClientName = playername;
         _connectionStopwatch.Reset();
