@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using BackendStandIn;
+using GalroLio;
+using GalroLio.Backend;
+using GalroLio.GUI;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// [session]: the client side of the session: LocalConnection's receive loop against the backend stand-in,
+    /// the text input handler on the game's input handler, the login window.
+    /// </summary>
+    [Collection("Engine")]
+    public class SessionTests : IDisposable
+    {
+        readonly string _folder = Path.Combine(Path.GetTempPath(), "session-" + Guid.NewGuid().ToString("N"));
+        readonly List<BytePackage> _received = new List<BytePackage>();
+
+        public SessionTests()
+        {
+            Backend.Register(_folder);
+        }
+
+        public void Dispose()
+        {
+            DLLInterface.CloseBackend();
+            EngineHost.Reset();
+            Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public void LocalConnectionGetsTheGameDataThenAfterClientReadyTheGame()
+        {
+            DLLInterface.StartBackend(new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD });
+            var connection = new LocalConnection();
+            connection.OnPackagesArrived += packages => _received.AddRange(packages);
+            bool established = false;
+            connection.OnConnectionEstablished += () => established = true;
+
+            connection.LocalConnect("player one");
+            Assert.True(established);
+            Assert.True(connection.Connected());
+            UpdateUntil(connection, () => _received.Count > 0);
+
+            Assert.Single(_received);
+            Assert.Equal(MessageType.InitGameMessage, _received[0].Type);
+            GameDataManifest manifest = GameDataManifest.Deserialize(Encoding.UTF8.GetString(_received[0].Content));
+            Assert.Equal(3f, manifest.TuningValues.InteractionRadius);
+
+            new MessageSender(connection).SendClientReadyForGameMessage();
+            UpdateUntil(connection, () => _received.Exists(package => package.Type == MessageType.PlayerCharacterSpawnedMessage));
+
+            Assert.Equal(new[] { MessageType.InitGameMessage, MessageType.TimeSyncMessage, MessageType.StateSyncMessage, MessageType.PlayerCharacterSpawnedMessage },
+                _received.ConvertAll(package => package.Type));
+            var states = new StateSynchronizer();
+            states.ReceiveStateSyncPacket(_received[2].Content);
+            uint player = BitConverter.ToUInt32(_received[3].Content, 0);
+            FlatBuffers.ByteBuffer name;
+            Assert.True(states.TryGetStateOfObject(player, StateType.Name, out name));
+            Assert.Equal("player one", engineflats.NameState.GetRootAsNameState(name).Name);
+            Assert.True(_received[3].ReceivedAt >= _received[0].ReceivedAt);
+
+            connection.Disconnect();
+            Assert.False(connection.Connected());
+        }
+
+        [Fact]
+        public void LocalConnectionPutsTogetherFramesThatComeInPieces()
+        {
+            DLLInterface.StartBackend(new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD });
+            var server = new DribblingServer(Backend.Server);
+            Backend.Server = server;
+            var connection = new LocalConnection();
+            connection.OnPackagesArrived += packages => _received.AddRange(packages);
+
+            connection.LocalConnect("player one");
+            new MessageSender(connection).SendClientReadyForGameMessage();
+            UpdateUntil(connection, () => _received.Exists(package => package.Type == MessageType.PlayerCharacterSpawnedMessage));
+            connection.Disconnect();
+
+            Assert.True(server.Pieces > 4);
+            Assert.Equal(new[] { MessageType.InitGameMessage, MessageType.TimeSyncMessage, MessageType.StateSyncMessage, MessageType.PlayerCharacterSpawnedMessage },
+                _received.ConvertAll(package => package.Type));
+            Assert.Equal(server.Sent, Frames(_received));
+        }
+
+        [Fact]
+        public void TextInputTakesTheKeysFromTheGameUntilItEnds()
+        {
+            var bindings = ScriptableObject.CreateInstance<KeyBindingAsset>();
+            bindings.ActionBindings.Add(new KeyBindingAsset.ActionBinding { Key = KeyCode.Tab, Type = InputActionTrigger.Down, Action = InputAction.Use });
+            bindings.StateBindings.Add(new KeyBindingAsset.StateBinding { Key = KeyCode.UpArrow, State = InputState.MoveUp });
+            var input = new InputHandler(bindings);
+            var game = new RecordingReceiver();
+            input.PushReceiver(game);
+            var textInput = new TextInputHandler(input);
+
+            Press(input, KeyCode.Tab);
+            textInput.StartTextInput();
+            Press(input, KeyCode.Tab);
+            Press(input, KeyCode.UpArrow);
+            textInput.EndTextInput();
+            Press(input, KeyCode.UpArrow);
+
+            Assert.Equal(new[] { InputAction.Use }, game.Actions);
+            Assert.Equal(new[] { InputState.MoveUp, InputState.MoveUp }, game.States);
+            Assert.Equal("RecordingReceiver", input.GetCurrentReceiverName());
+        }
+
+        [Fact]
+        public void LoginWindowAsksForTheServerThenShowsTheConnection()
+        {
+            var window = UnityEngine.Object.Instantiate(EngineHost.BuildPrefab(typeof(LoginWindow))).GetComponent<LoginWindow>();
+            var fields = window.GetComponentsInChildren<TMP_InputField>();
+            var logins = new List<string>();
+            window.LoginRequested += (user, host, port) => logins.Add(user + "@" + host + ":" + port);
+            window.ChangeState(LoginWindow.WindowState.EnterCredentials);
+            fields[0].text = "player one";
+            fields[1].text = "127.0.0.1";
+            fields[2].text = "9090";
+
+            fields[2].onSubmit.Invoke(fields[2].text);
+            window.GetComponentInChildren<GUIButton>().OnClick.Invoke();
+            window.ChangeState(LoginWindow.WindowState.Connecting);
+
+            Assert.Equal(new[] { "player one@127.0.0.1:9090", "player one@127.0.0.1:9090" }, logins);
+        }
+
+        /// <summary>
+        /// Hands out the frames the stand-in's game server queues a few bytes at a time.
+        /// </summary>
+        class DribblingServer : GameServer
+        {
+            readonly GameServer _server;
+            readonly List<byte> _pending = new List<byte>();
+
+            public DribblingServer(GameServer server)
+            {
+                _server = server;
+            }
+
+            public List<byte> Sent { get; } = new List<byte>();
+            public int Pieces { get; private set; }
+
+            public override void LocalPlayerConnect() { _server.LocalPlayerConnect(); }
+            public override void LocalPlayerDisconnect() { _server.LocalPlayerDisconnect(); }
+            public override void SendToBackend(byte[] messages) { _server.SendToBackend(messages); }
+            public override void CloseBackend() { _server.CloseBackend(); }
+
+            public override byte[] ReceiveFromBackend()
+            {
+                lock (_pending)
+                {
+                    byte[] frames = _server.ReceiveFromBackend();
+                    if (frames != null)
+                    {
+                        _pending.AddRange(frames);
+                        Sent.AddRange(frames);
+                    }
+                    if (_pending.Count == 0)
+                    {
+                        return null;
+                    }
+                    byte[] piece = _pending.GetRange(0, Math.Min(3, _pending.Count)).ToArray();
+                    _pending.RemoveRange(0, piece.Length);
+                    Pieces++;
+                    return piece;
+                }
+            }
+        }
+
+        class RecordingReceiver : IInputReceiver
+        {
+            public readonly List<InputAction> Actions = new List<InputAction>();
+            public readonly List<InputState> States = new List<InputState>();
+
+            public bool HandleInputAction(InputAction action)
+            {
+                Actions.Add(action);
+                return true;
+            }
+
+            public void HandleStateChange(InputStateData state)
+            {
+                States.Add(state.InputState);
+            }
+
+            public void OnFocusLost(InputStates states, FocusLostReason reason) { }
+            public void OnFocus(InputStates states, FocusReason reason) { }
+            public bool BlocksState(InputState state) { return false; }
+        }
+
+        /// <summary>
+        /// The key goes down in one frame and up in the next.
+        /// </summary>
+        static void Press(InputHandler input, KeyCode key)
+        {
+            EngineHost.PressKey(key);
+            EngineHost.RunFrame(0.02f);
+            input.DoUpdate();
+            EngineHost.RunFrame(0.02f);
+            input.DoUpdate();
+        }
+
+        static List<byte> Frames(List<BytePackage> packages)
+        {
+            var bytes = new List<byte>();
+            foreach (BytePackage package in packages)
+            {
+                int length = package.Content == null ? 0 : package.Content.Length;
+                bytes.Add((byte)package.Type);
+                bytes.AddRange(BitConverter.GetBytes((uint)length));
+                if (package.Content != null)
+                {
+                    bytes.AddRange(package.Content);
+                }
+            }
+            return bytes;
+        }
+
+        static void UpdateUntil(Connection connection, Func<bool> done)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(watch.ElapsedMilliseconds < 10000, "nothing came within 10 s");
+                connection.DoUpdate();
+                Thread.Sleep(5);
+            }
+        }
+    }
+}
