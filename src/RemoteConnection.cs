@@ -65,6 +65,7 @@ public class RemoteConnection : Connection {
 				}
 			} catch (IOException) {
 				Task.RunInMainThread(() => { Debug.Log("IO Exception in the socket read loop! The connection was probably closed."); });
+				break;
 			}
 		}
 	}
