@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 namespace GalroLio.GUI
 {
@@ -19,6 +21,17 @@ namespace GalroLio.GUI
         public static readonly float WidthHeightRatio = 1280 / 1023f;
 
         /// <summary>
+        /// Pixel size of one generated image.
+        /// </summary>
+        private static readonly int ImageHeight = 128;
+        private static readonly int ImageWidth = Mathf.RoundToInt(ImageHeight * WidthHeightRatio);
+
+        /// <summary>
+        /// One generator per prefab, made on the first request and shared by every caller after.
+        /// </summary>
+        private static readonly Dictionary<DynamicImageGenerator, DynamicImageGenerator> s_generators = new Dictionary<DynamicImageGenerator, DynamicImageGenerator>();
+
+        /// <summary>
         /// Whether or not this is being used for a DynamicImageCarousel or a DynamicLongList
         /// </summary>
         private bool _usedForCarousel = true;
@@ -26,16 +39,238 @@ namespace GalroLio.GUI
         /// <summary>
         /// The character visualization used as a handle for generating character images.
         /// </summary>
-        private CharacterVisualization _handle;
+        [SerializeField] private CharacterVisualization _handle;
 
         /// <summary>
         /// Reference to pooled cameras used to render different character looks.
         /// </summary>
-        private CameraPoses _cameras;
+        [SerializeField] private CameraPoses _cameras;
 
         /// <summary>
         /// Assets needed to construct character data.
         /// </summary>
         private GameAssetDB _assets;
+
+        /// <summary>
+        /// Every image asked for, by what it shows: asking again for the same look gives the same
+        /// sprite, drawn once.
+        /// </summary>
+        private readonly Dictionary<(UnityEngine.Object, string), Sprite> _images = new Dictionary<(UnityEngine.Object, string), Sprite>();
+        private readonly Queue<PendingImage> _pending = new Queue<PendingImage>();
+
+        /// <summary>
+        /// The texture the images of the current chunk are drawn into, side by side.
+        /// </summary>
+        private Texture2D _chunk;
+        private int _chunkUsed;
+        private RenderTexture _imageTarget;
+
+        /// <summary>
+        /// The model shown live into a render texture (SetImage / SetRenderTexture), if any.
+        /// </summary>
+        private GameObject _liveModel;
+        private RenderTexture _liveTarget;
+
+        /// <summary>
+        /// Raised whenever the live model is placed or turned.
+        /// </summary>
+        public event Action OnMove = delegate { };
+
+        private struct PendingImage
+        {
+            public Sprite Sprite;
+            /// <summary>
+            /// Puts the subject in front of the camera; returns the object to remove after drawing,
+            /// or null for the character handle, which is kept.
+            /// </summary>
+            public Func<GameObject> Stage;
+        }
+
+        public static DynamicImageGenerator GetGenerator(DynamicImageGenerator prefab)
+        {
+            DynamicImageGenerator generator;
+            if (!s_generators.TryGetValue(prefab, out generator) || generator == null)
+            {
+                generator = Instantiate(prefab);
+                DontDestroyOnLoad(generator.gameObject);
+                s_generators[prefab] = generator;
+            }
+            return generator;
+        }
+
+        private void Awake()
+        {
+            _imageTarget = new RenderTexture(ImageWidth, ImageHeight, 16);
+            // The camera draws only when asked: for queued images, or live once a render texture is set.
+            _cameras.Camera.enabled = false;
+            _handle.gameObject.SetActive(false);
+        }
+
+        public Sprite GetImage(DynamicCharacterImage image)
+        {
+            var key = ((UnityEngine.Object)image.BackgroundPrefab, $"character {image.Model} {image.SkinColor} {image.HairColor} {image.ClothingPalette} [{string.Join(",", image.LookPartIds)}] {image.AnimationName} {image.AnimationTime}");
+            return GetImage(key, () =>
+            {
+                if (_assets != image.AssetDB)
+                {
+                    _assets = image.AssetDB;
+                    _handle.Initialize(_assets);
+                }
+                _handle.gameObject.SetActive(true);
+                _handle.Show(image);
+                _cameras.TakePortraitPose();
+                return null;
+            });
+        }
+
+        public Sprite GetImage(DynamicPetImage image)
+        {
+            var key = ((UnityEngine.Object)null, "pet " + image.AssetName);
+            return GetImage(key, () =>
+            {
+                GameObject pet = Instantiate(image.AssetCollection.Models.Find(image.AssetName), transform);
+                _cameras.TakeObjectPose();
+                return pet;
+            });
+        }
+
+        public Sprite GetImage(DynamicProductVisualizationImage image)
+        {
+            var key = ((UnityEngine.Object)image.Prefab, $"product [{string.Join(",", image.Tags)}] {image.ColorVariance} {image.Rotation} {image.Scale}");
+            return GetImage(key, () => StageProduct(image));
+        }
+
+        /// <summary>
+        /// Shows the product live (see SetRenderTexture) in place of the one shown before.
+        /// </summary>
+        public void SetImage(DynamicProductVisualizationImage image)
+        {
+            if (_liveModel != null)
+            {
+                Destroy(_liveModel);
+            }
+            _liveModel = StageProduct(image);
+            OnMove();
+        }
+
+        /// <summary>
+        /// The camera draws into the texture every frame from now on.
+        /// </summary>
+        public void SetRenderTexture(RenderTexture renderTexture)
+        {
+            _liveTarget = renderTexture;
+            _cameras.Camera.targetTexture = renderTexture;
+            _cameras.Camera.enabled = true;
+        }
+
+        public void StopRendering()
+        {
+            _cameras.Camera.enabled = false;
+            _cameras.Camera.targetTexture = null;
+            _liveTarget = null;
+            if (_liveModel != null)
+            {
+                Destroy(_liveModel);
+                _liveModel = null;
+            }
+        }
+
+        /// <summary>
+        /// Turns the live model: sideways movement around the vertical axis, upward movement around
+        /// the horizontal one.
+        /// </summary>
+        public void Rotate(float x, float y)
+        {
+            if (_liveModel == null)
+            {
+                return;
+            }
+            Transform model = _liveModel.transform;
+            model.rotation = Quaternion.AngleAxis(-x, Vector3.up) * Quaternion.AngleAxis(y, Vector3.right) * model.rotation;
+            OnMove();
+        }
+
+        public Matrix4x4 GetModelMatrix()
+        {
+            return _liveModel.transform.localToWorldMatrix;
+        }
+
+        /// <summary>
+        /// The sprite is handed out at once and its pixels are drawn when the request's turn comes.
+        /// </summary>
+        private Sprite GetImage((UnityEngine.Object, string) key, Func<GameObject> stage)
+        {
+            Sprite sprite;
+            if (_images.TryGetValue(key, out sprite))
+            {
+                return sprite;
+            }
+
+            if (_chunk == null || _chunkUsed == NumImagesInChunk)
+            {
+                _chunk = new Texture2D(ImageWidth * NumImagesInChunk, ImageHeight);
+                _chunkUsed = 0;
+            }
+            sprite = Sprite.Create(_chunk, new Rect(ImageWidth * _chunkUsed, 0, ImageWidth, ImageHeight), new Vector2(0.5f, 0.5f));
+            _chunkUsed++;
+
+            _images[key] = sprite;
+            _pending.Enqueue(new PendingImage { Sprite = sprite, Stage = stage });
+            return sprite;
+        }
+
+        private GameObject StageProduct(DynamicProductVisualizationImage image)
+        {
+            ProductVisualization product = Instantiate(image.Prefab, transform);
+            product.SetActiveTags(image.Tags);
+            product.SetColorVariance(image.ColorVariance);
+            product.transform.localRotation = image.Rotation;
+            product.transform.localScale = Vector3.one * image.Scale;
+            _cameras.TakeObjectPose();
+            return product.gameObject;
+        }
+
+        /// <summary>
+        /// Draws up to one chunk of queued images per frame, each into its place in its chunk.
+        /// </summary>
+        private void LateUpdate()
+        {
+            if (_pending.Count == 0)
+            {
+                return;
+            }
+
+            Camera camera = _cameras.Camera;
+            if (_liveModel != null)
+            {
+                _liveModel.SetActive(false);
+            }
+            camera.targetTexture = _imageTarget;
+            RenderTexture.active = _imageTarget;
+
+            for (int i = 0; i < NumImagesInChunk && _pending.Count > 0; i++)
+            {
+                PendingImage image = _pending.Dequeue();
+                GameObject subject = image.Stage();
+                camera.Render();
+
+                Rect cell = image.Sprite.rect;
+                image.Sprite.texture.ReadPixels(new Rect(0, 0, cell.width, cell.height), (int)cell.x, (int)cell.y);
+                image.Sprite.texture.Apply();
+
+                if (subject != null)
+                {
+                    DestroyImmediate(subject);
+                }
+            }
+
+            RenderTexture.active = null;
+            camera.targetTexture = _liveTarget;
+            _handle.gameObject.SetActive(false);
+            if (_liveModel != null)
+            {
+                _liveModel.SetActive(true);
+            }
+        }
     }
 }

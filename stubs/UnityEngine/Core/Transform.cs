@@ -114,7 +114,7 @@ namespace UnityEngine
                 m_LocalScale.z == 0f ? 0f : v.z / m_LocalScale.z);
         }
 
-        internal Matrix4x4 localToWorldMatrix
+        public Matrix4x4 localToWorldMatrix
         {
             get
             {

@@ -50,6 +50,11 @@ namespace UnityEngine
 
         public RenderTexture targetTexture { get; set; }
 
+        // Renders the camera's view into its target now; nothing is drawn.
+        public void Render()
+        {
+        }
+
         // Like Unity's, this also moves this camera onto the other one.
         public void CopyFrom(Camera other)
         {

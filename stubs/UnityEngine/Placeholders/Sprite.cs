@@ -13,6 +13,18 @@ namespace UnityEngine
             m_Rect = new Rect(0f, 0f, 1f, 1f);
         }
 
+        private Sprite(Texture2D texture, Rect rect)
+        {
+            m_Texture = texture;
+            m_Rect = rect;
+        }
+
+        // The pivot only places the sprite in a scene, which nothing draws.
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite(texture, rect);
+        }
+
         public Texture2D texture => m_Texture;
 
         public Rect rect => m_Rect;

@@ -147,6 +147,11 @@ namespace UnityEngine
         public void Apply()
         {
         }
+
+        // Copies from RenderTexture.active, into which nothing is ever drawn: no pixel changes.
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+        }
     }
 
     public class RenderTexture : Texture
@@ -166,6 +171,9 @@ namespace UnityEngine
         {
             return true;
         }
+
+        // The render texture that ReadPixels reads from.
+        public static RenderTexture active { get; set; }
     }
 
     public static class ImageConversion

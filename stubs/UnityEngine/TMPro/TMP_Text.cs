@@ -8,7 +8,9 @@ namespace TMPro
     public enum TextAlignmentOptions
     {
         TopLeft = 0x101,
-        Center = 0x202
+        Left = 0x201,
+        Center = 0x202,
+        Right = 0x204
     }
 
     [System.Flags]
