@@ -39,7 +39,7 @@ namespace PlayerStandIn
             TimeSpan frameLength = TimeSpan.FromSeconds(FrameTime);
             TimeSpan next = TimeSpan.Zero;
             bool typedLastFrame = false;
-            while (!EngineHost.QuitRequested && !Scenes.EndRequested)
+            while (!EngineHost.QuitRequested)
             {
                 // A line every other frame, so that Return goes up between two lines.
                 typedLastFrame = !typedLastFrame && TypeLine();
