@@ -2,6 +2,7 @@
 // Application.Quit and types the lines of standard input as the keyboard.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -83,13 +84,35 @@ namespace PlayerStandIn
             }
         }
 
-        // The next line goes into the focused input field, if one is, and Return is pressed for one frame.
+        // The next line: "<Key>" presses that key (a KeyCode name, for the keys a line can't type: Escape, F1, ...);
+        // ">path" clicks the active object whose hierarchy path ends with path, as the pointer would; "?" lists
+        // what can be clicked. Any other line goes into the focused input field, if one is, and Return is pressed
+        // for one frame.
         private static bool TypeLine()
         {
             string line;
             if (!s_Lines.TryDequeue(out line))
             {
                 return false;
+            }
+            KeyCode key;
+            if (line.Length > 2 && line.StartsWith("<") && line.EndsWith(">") && Enum.TryParse(line.Substring(1, line.Length - 2), true, out key))
+            {
+                EngineHost.PressKey(key);
+                return true;
+            }
+            if (line.StartsWith(">"))
+            {
+                Click(line.Substring(1).Trim());
+                return true;
+            }
+            if (line == "?")
+            {
+                foreach (MonoBehaviour clickable in Clickables())
+                {
+                    Console.WriteLine("Player: >" + PathOf(clickable.transform));
+                }
+                return true;
             }
             EventSystem eventSystem = EventSystem.current;
             GameObject selected = eventSystem == null ? null : eventSystem.currentSelectedGameObject;
@@ -100,6 +123,42 @@ namespace PlayerStandIn
             }
             EngineHost.PressKey(KeyCode.Return);
             return true;
+        }
+
+        private static void Click(string path)
+        {
+            foreach (MonoBehaviour clickable in Clickables())
+            {
+                string clickablePath = PathOf(clickable.transform);
+                if (clickablePath == path || clickablePath.EndsWith("/" + path))
+                {
+                    Console.WriteLine("Player: click " + clickablePath);
+                    PointerEventData pointer = new PointerEventData(EventSystem.current);
+                    pointer.button = PointerEventData.InputButton.Left;
+                    ((IPointerClickHandler)clickable).OnPointerClick(pointer);
+                    return;
+                }
+            }
+            Console.WriteLine("Player: nothing to click at " + path + " (\"?\" lists what can be clicked)");
+        }
+
+        // The active and enabled behaviours that take a pointer click.
+        private static List<MonoBehaviour> Clickables()
+        {
+            List<MonoBehaviour> clickables = new List<MonoBehaviour>();
+            foreach (MonoBehaviour behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+            {
+                if (behaviour is IPointerClickHandler && behaviour.isActiveAndEnabled)
+                {
+                    clickables.Add(behaviour);
+                }
+            }
+            return clickables;
+        }
+
+        private static string PathOf(Transform transform)
+        {
+            return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
         }
     }
 }
