@@ -3,6 +3,7 @@ using System.IO;
 using BackendStandIn;
 using PlayerStandIn;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Utilities.Localization;
 using Xunit;
 
@@ -38,13 +39,13 @@ namespace Tests
             Scenes.Install();
             EngineHost.LoadScene(0);
             int frames = 0;
-            while (!Scenes.EndRequested && frames < 600)
+            while (!SceneManager.GetSceneByName("GameRoot").IsValid() && frames < 600)
             {
                 EngineHost.RunFrame(1f / 60f);
                 frames++;
             }
 
-            Assert.True(Scenes.EndRequested);
+            Assert.True(SceneManager.GetSceneByName("GameRoot").IsValid());
             Assert.Equal("en", Localizer.Instance.CurrentLanguage);
             Assert.Equal("Master volume", Localizer.Instance["SET_Master"]);
             Assert.Equal("HELLO", Localizer.Instance["HELLO"]);
