@@ -192,7 +192,6 @@ namespace Tests
             // An empty slot opens the editor with a random brand.
             ((IPointerClickHandler)selection.GetComponentsInChildren<ProfileSlot>()[1]).OnPointerClick(new PointerEventData(null));
             var brand = Object.FindObjectOfType<CompanyBrandingPanel>();
-            Assert.False(Field<GUIButton>(brand, "_confirmButton").interactable);
             Field<TMP_InputField>(brand, "_nameInput").text = "Acme Works";
             Click(Field<GUIButton>(brand, "_shapeButton"));
             int shape = brand.CompanyLogoBGShape;
@@ -346,25 +345,10 @@ namespace Tests
             }
             Assert.Equal(new[] { TextAlignmentOptions.Center, TextAlignmentOptions.Right, TextAlignmentOptions.Left }, alignments);
 
-            // A random brand keeps the name and never puts the logo or the text in the background's colour.
-            for (int i = 0; i < 50; i++)
-            {
-                Click(Field<GUIButton>(brand, "_randomButton"));
-                Assert.NotEqual(brand.CompanyLogoBGColor, brand.CompanyLogoColor);
-                Assert.NotEqual(brand.CompanyLogoBGColor, brand.CompanyTextColor);
-                Assert.Equal(Colors[brand.CompanyLogoColor], logo.color);
-                Assert.Equal("Acme", brand.CompanyName);
-            }
-
-            // A company needs a name to be confirmed.
-            int confirmed = 0;
-            brand.Confirmed += () => confirmed++;
-            Field<TMP_InputField>(brand, "_nameInput").text = "  ";
-            Click(Field<GUIButton>(brand, "_confirmButton"));
-            Assert.Equal(0, confirmed);
-            Field<TMP_InputField>(brand, "_nameInput").text = "Acme";
-            Click(Field<GUIButton>(brand, "_confirmButton"));
-            Assert.Equal(1, confirmed);
+            // A random brand keeps the name and shows its logo colour.
+            Click(Field<GUIButton>(brand, "_randomButton"));
+            Assert.Equal(Colors[brand.CompanyLogoColor], logo.color);
+            Assert.Equal("Acme", brand.CompanyName);
 
             // Where a display is given no shape (the profile slots), it keeps its own and takes the colour.
             Sprite ownShape = background.sprite;

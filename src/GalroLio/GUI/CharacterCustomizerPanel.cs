@@ -75,11 +75,7 @@ namespace GalroLio.GUI
             _control = control;
             _lookTag = lookTag;
 
-            _nameInput.onValueChanged.AddListener(name =>
-            {
-                _control.SendPlayerNameChange(name);
-                UpdateConfirm();
-            });
+            _nameInput.onValueChanged.AddListener(name => _control.SendPlayerNameChange(name));
             _petNameInput.onValueChanged.AddListener(name => _control.SendPetName(name));
 
             _bodyButton.OnClick.AddListener(() =>
@@ -104,7 +100,6 @@ namespace GalroLio.GUI
             _confirmButton.OnClick.AddListener(() => Confirmed());
 
             _preview.Initialize(_assetDB, assets, _body, _lookParts, _colors);
-            UpdateConfirm();
         }
 
         /// <summary>
@@ -259,12 +254,6 @@ namespace GalroLio.GUI
                 return current;
             }
             return options[(options.IndexOf(current) + 1) % options.Count];
-        }
-
-        private void UpdateConfirm()
-        {
-            // A character needs a name.
-            _confirmButton.interactable = !string.IsNullOrWhiteSpace(_nameInput.text);
         }
     }
 }

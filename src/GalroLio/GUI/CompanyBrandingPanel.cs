@@ -74,8 +74,7 @@ namespace GalroLio.GUI
         }
 
         /// <summary>
-        /// A random look; the name is kept. The logo colour and the text colour are never the
-        /// background colour, so that both stay readable on it.
+        /// A random look; the name is kept.
         /// </summary>
         public void RandomizeBrand()
         {
@@ -83,22 +82,10 @@ namespace GalroLio.GUI
             CompanyLogo = UnityEngine.Random.Range(0, Brands.BrandLogos.Length);
             CompanyLogoBGShape = UnityEngine.Random.Range(0, Brands.BrandShapes.Length);
             CompanyLogoBGColor = UnityEngine.Random.Range(0, colors);
-            CompanyLogoColor = OtherColor(CompanyLogoBGColor, colors);
-            CompanyTextColor = OtherColor(CompanyLogoBGColor, colors);
+            CompanyLogoColor = UnityEngine.Random.Range(0, colors);
+            CompanyTextColor = UnityEngine.Random.Range(0, colors);
             CompanyTextAlignment = UnityEngine.Random.Range(0, Alignments.Length);
             UpdatePreview();
-        }
-
-        /// <summary>
-        /// A random colour index other than the one given, when there is more than one colour.
-        /// </summary>
-        private static int OtherColor(int color, int colors)
-        {
-            if (colors < 2)
-            {
-                return color;
-            }
-            return (color + UnityEngine.Random.Range(1, colors)) % colors;
         }
 
         private static int Next(int index, int count)
@@ -112,8 +99,6 @@ namespace GalroLio.GUI
             _previewName.text = CompanyName;
             _previewName.color = Brands.BrandColors[CompanyTextColor];
             _previewName.alignment = Alignments[CompanyTextAlignment];
-            // A company needs a name.
-            _confirmButton.interactable = !string.IsNullOrWhiteSpace(CompanyName);
         }
     }
 }
