@@ -451,7 +451,7 @@ namespace GalroLio.GUI
                 for (int i = 0; i < value.Count; i++)
                 {
                     int inventoryIndex = value[i];
-                    InventorySlot invSlot = inventory[inventoryIndex];
+                    GalroLio.InventorySlot invSlot = inventory[inventoryIndex];
 
                     // The total is an unsigned sum with no overflow check.
                     totalAmount += invSlot.Data.Amount;

@@ -87,5 +87,12 @@ namespace GalroLio.GUI
 		{
 			Panel.gameObject.SetActive(visible);
 		}
+
+		/// <summary>
+		/// The panel does not report display results yet, so nothing follows from one.
+		/// </summary>
+		void MilestonesPanel.IControl.NotifyContentDisplayResult(ContentDisplayResult result)
+		{
+		}
 	}
 }

@@ -183,7 +183,7 @@ namespace GalroLio.GUI
                 // The mode bar is told about the panel only on first open; a reopen keeps the
                 // panel it already knows.
                 GUI.ModeBar.SetCurrentPanel(panel);
-                ConstructionModeUI constructionModeUI = _session.GameState.MainGame.InteractionState.Construction.ConstructionModeData;
+                ConstructionModeData constructionModeUI = _session.GameState.MainGame.InteractionState.Construction.ConstructionModeData;
                 new ConstructionPanelController(constructionModeUI, panel, _session.StateSync, _session);
             }
         }
