@@ -1,0 +1,235 @@
+using System.Collections.Generic;
+using System.Reflection;
+using FlatBuffers;
+using GalroLio;
+using GalroLio.GUI;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    // The in-game HUD pieces on the engine's objects, which are shared state: these tests run one at a time.
+    [Collection("Engine")]
+    public class HudTests
+    {
+        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, Private).GetValue(owner);
+        }
+
+        private static void SetField(object owner, string name, object value)
+        {
+            owner.GetType().GetField(name, Private).SetValue(owner, value);
+        }
+
+        private static T Build<T>() where T : Component
+        {
+            return Object.Instantiate(EngineHost.BuildPrefab(typeof(RectTransform), typeof(T))).GetComponent<T>();
+        }
+
+        private static ByteBuffer Buffer<T>(System.Func<FlatBufferBuilder, Offset<T>> build) where T : struct
+        {
+            return new ByteBuffer(StatePackets.Table(build));
+        }
+
+        private static byte[] TimeSync(float time)
+        {
+            // A time scale of 0 holds the clock at the given time.
+            return StatePackets.Table(b => engineflats.TimeSyncMessage.CreateTimeSyncMessage(b, time, 0));
+        }
+
+        private static engineflats.ProcessState Process(byte state)
+        {
+            return engineflats.ProcessState.GetRootAsProcessState(Buffer(b => engineflats.ProcessState.CreateProcessState(b, state)));
+        }
+
+        // Art comes from the prefab builder: a serialized sprite field gets the blank placeholder.
+        public class SpriteHolder : MonoBehaviour
+        {
+            public Sprite Sprite;
+        }
+
+        private static Sprite BlankSprite()
+        {
+            return EngineHost.BuildPrefab(typeof(SpriteHolder)).GetComponent<SpriteHolder>().Sprite;
+        }
+
+        private class CancelCounter : IInputReceiver
+        {
+            public int Cancels;
+
+            public bool HandleInputAction(InputAction action)
+            {
+                if (action == InputAction.Cancel)
+                {
+                    Cancels++;
+                }
+                return true;
+            }
+
+            public void HandleStateChange(InputStateData state) { }
+            public void OnFocusLost(InputStates states, FocusLostReason reason) { }
+            public void OnFocus(InputStates states, FocusReason reason) { }
+            public bool BlocksState(InputState state) { return false; }
+        }
+
+        // Escape pressed for one frame, read by the input handler as the game does each frame.
+        private static void PressCancel(InputHandler input)
+        {
+            EngineHost.PressKey(KeyCode.Escape);
+            EngineHost.RunFrame(0.1f);
+            input.DoUpdate();
+            EngineHost.RunFrame(0.1f);
+        }
+
+        [Fact]
+        public void CancelClosesTheFrontWindowFirstAndFallsThroughOnceNoneIsOpen()
+        {
+            EngineHost.Reset();
+            var group = Build<WindowGroup>();
+            group.Initialize();
+            var closed = new List<string>();
+            foreach (var title in new[] { "back", "front" })
+            {
+                var window = Build<GUIWindow>();
+                window.name = title;
+                window.transform.SetParent(group.transform, false);
+                window.Initialize(null, group, false, true, true, true, true, title);
+                // As the window manager does: a closed window is destroyed.
+                window.WindowClosed += w => { closed.Add(w.name); Object.Destroy(w.gameObject); };
+            }
+
+            var bindings = ScriptableObject.CreateInstance<KeyBindingAsset>();
+            bindings.ActionBindings.Add(new KeyBindingAsset.ActionBinding { Key = KeyCode.Escape, Type = InputActionTrigger.Down, Action = InputAction.Cancel });
+            var input = new InputHandler(bindings);
+            var below = new CancelCounter();
+            input.PushReceiver(below);
+            input.PushReceiver(new WindowCloserInputHandler(group));
+            input.DoUpdate();
+
+            PressCancel(input);
+            Assert.Equal(new[] { "front" }, closed);
+
+            PressCancel(input);
+            Assert.Equal(new[] { "front", "back" }, closed);
+            Assert.Equal(0, below.Cancels);
+
+            PressCancel(input);
+            Assert.Equal(1, below.Cancels);
+        }
+
+        [Fact]
+        public void AWorkingObjectShowsItsProcessDisplayFillingOverTimeUntilItStops()
+        {
+            EngineHost.Reset();
+            var time = new TimeManager();
+            time.HandleTimeSyncMessage(TimeSync(10f), 0);
+            var displayPrefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(ProcessDisplay)).GetComponent<ProcessDisplay>();
+            var bubbles = new GameObject("bubbles layer").transform;
+            var camera = new GameObject("camera").AddComponent<Camera>();
+            var crafter = new GameObject("crafter").AddComponent<ProcessRepresentation>();
+            crafter.Initialize(time, displayPrefab, bubbles, camera);
+            var icon = BlankSprite();
+
+            crafter.UpdateProcessState(Process(1), icon, null);
+            var display = bubbles.GetComponentInChildren<ProcessDisplay>(true);
+            var fill = Field<Image>(display, "_processImage");
+            Assert.True(display.gameObject.activeSelf);
+            Assert.Same(icon, fill.sprite);
+
+            time.HandleTimeSyncMessage(TimeSync(10.25f), 0);
+            crafter.DoLateUpdate();
+            Assert.Equal(0.25f, fill.fillAmount, 3);
+
+            // A finished run starts the next one empty.
+            crafter.FinishProcess();
+            crafter.DoLateUpdate();
+            Assert.Equal(0f, fill.fillAmount, 3);
+
+            crafter.ShowProgressDisplay = false;
+            Assert.False(display.gameObject.activeSelf);
+            crafter.ShowProgressDisplay = true;
+            Assert.True(display.gameObject.activeSelf);
+
+            crafter.UpdateProcessState(Process(0), null, null);
+            Assert.False(display.gameObject.activeSelf);
+
+            crafter.CancelProcessDisplay();
+            EngineHost.RunFrame(0.1f);
+            Assert.True(display == null);
+        }
+
+        [Fact]
+        public void ModeButtonsSwitchAndCollapseTheModeAndGatingHidesTheLockedOnes()
+        {
+            EngineHost.Reset();
+            var modebar = Build<Modebar>();
+            SetField(modebar, "_employeeCountText", new GameObject("count", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            modebar.Initialize();
+            var modes = new List<Modebar.ModeBarState>();
+            modebar.ModeChanged += modes.Add;
+            var construction = Field<GUIButton>(modebar, "_constructionButton");
+            var logistics = Field<GUIButton>(modebar, "_logisticsButton");
+            var employees = Field<GUIButton>(modebar, "_employeesButton");
+
+            construction.OnClick.Invoke();
+            logistics.OnClick.Invoke();
+            logistics.OnClick.Invoke();
+            Assert.Equal(new[] { Modebar.ModeBarState.construction, Modebar.ModeBarState.logistics, Modebar.ModeBarState.collapsed }, modes);
+
+            // Setting the state from outside changes the look only.
+            modebar.SetState(Modebar.ModeBarState.employees, true);
+            Assert.Equal(3, modes.Count);
+            Assert.True(Field<GameObject>(modebar, "_employeesActive").activeSelf);
+            Assert.False(Field<GameObject>(modebar, "_logisticsActive").activeSelf);
+
+            modebar.SetGating(UIGatingManager.State.Construction | UIGatingManager.State.Research);
+            Assert.True(construction.gameObject.activeSelf);
+            Assert.False(logistics.gameObject.activeSelf);
+            Assert.False(employees.gameObject.activeSelf);
+
+            modebar.CurrentEmployeeCount = 4;
+            Assert.Equal("4", Field<TextMeshProUGUI>(modebar, "_employeeCountText").text);
+        }
+
+        [Fact]
+        public void TheModePanelCollapsesTheBarWhenClosedButNotWhenAnotherModeReplacesIt()
+        {
+            EngineHost.Reset();
+            var modebar = Build<Modebar>();
+            SetField(modebar, "_employeeCountText", new GameObject("count", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            modebar.Initialize();
+            var modes = new List<Modebar.ModeBarState>();
+            modebar.ModeChanged += modes.Add;
+            var constructionActive = Field<GameObject>(modebar, "_constructionActive");
+            var logisticsActive = Field<GameObject>(modebar, "_logisticsActive");
+
+            // The status bar opens the mode's panel when the mode changes, closing the one before.
+            GUIPanel open = null;
+            modebar.ModeChanged += state =>
+            {
+                if (open != null)
+                {
+                    open.Close();
+                }
+                open = Build<InventoryPanel>();
+                modebar.SetCurrentPanel(open);
+            };
+
+            Field<GUIButton>(modebar, "_constructionButton").OnClick.Invoke();
+            Field<GUIButton>(modebar, "_logisticsButton").OnClick.Invoke();
+            Assert.True(logisticsActive.activeSelf);
+
+            open.Close();
+            Assert.False(logisticsActive.activeSelf);
+            Assert.False(constructionActive.activeSelf);
+            // Collapsing after a closed panel raises no mode change.
+            Assert.Equal(new[] { Modebar.ModeBarState.construction, Modebar.ModeBarState.logistics }, modes);
+        }
+    }
+}
