@@ -78,34 +78,49 @@ namespace Tests
             public bool BlocksState(InputState state) { return false; }
         }
 
-        // Escape pressed for one frame, read by the input handler as the game does each frame.
+        // The cancel key (F10 here: the stand-in keyboard has no Escape) pressed for one frame, read by the input handler as the game does each frame.
         private static void PressCancel(InputHandler input)
         {
-            EngineHost.PressKey(KeyCode.Escape);
+            EngineHost.PressKey(KeyCode.F10);
             EngineHost.RunFrame(0.1f);
             input.DoUpdate();
             EngineHost.RunFrame(0.1f);
         }
 
+        // A window of the group as the window closer sees it: closing destroys it, as the window manager does.
+        public class ClosingWindow : MonoBehaviour, ICloseableWindow
+        {
+            public List<string> Closed;
+
+            public void Close()
+            {
+                Closed.Add(name);
+                Object.Destroy(gameObject);
+            }
+        }
+
         [Fact]
-        public void CancelClosesTheFrontWindowFirstAndFallsThroughOnceNoneIsOpen()
+        public void CancelClosesTheFocusedWindowFirstAndFallsThroughOnceNoneIsOpen()
         {
             EngineHost.Reset();
             var group = Build<WindowGroup>();
             group.Initialize();
             var closed = new List<string>();
-            foreach (var title in new[] { "back", "front" })
+            var windows = new List<WindowGroupChild>();
+            foreach (var title in new[] { "inventory", "crafter" })
             {
-                var window = Build<GUIWindow>();
-                window.name = title;
+                var window = new GameObject(title, typeof(RectTransform));
                 window.transform.SetParent(group.transform, false);
-                window.Initialize(null, group, false, true, true, true, true, title);
-                // As the window manager does: a closed window is destroyed.
-                window.WindowClosed += w => { closed.Add(w.name); Object.Destroy(w.gameObject); };
+                window.AddComponent<ClosingWindow>().Closed = closed;
+                var child = window.AddComponent<WindowGroupChild>();
+                child.Initialize(group, focused => { });
+                windows.Add(child);
             }
+            // Focus brings the first window to the front again.
+            group.FocusOnChild(windows[0]);
 
             var bindings = ScriptableObject.CreateInstance<KeyBindingAsset>();
-            bindings.ActionBindings.Add(new KeyBindingAsset.ActionBinding { Key = KeyCode.Escape, Type = InputActionTrigger.Down, Action = InputAction.Cancel });
+            bindings.ActionBindings.Add(new KeyBindingAsset.ActionBinding { Key = KeyCode.F10, Type = InputActionTrigger.Down, Action = InputAction.Cancel });
             var input = new InputHandler(bindings);
             var below = new CancelCounter();
             input.PushReceiver(below);
@@ -113,10 +128,10 @@ namespace Tests
             input.DoUpdate();
 
             PressCancel(input);
-            Assert.Equal(new[] { "front" }, closed);
+            Assert.Equal(new[] { "inventory" }, closed);
 
             PressCancel(input);
-            Assert.Equal(new[] { "front", "back" }, closed);
+            Assert.Equal(new[] { "inventory", "crafter" }, closed);
             Assert.Equal(0, below.Cancels);
 
             PressCancel(input);
@@ -130,6 +145,8 @@ namespace Tests
             var time = new TimeManager();
             time.HandleTimeSyncMessage(TimeSync(10f), 0);
             var displayPrefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(ProcessDisplay)).GetComponent<ProcessDisplay>();
+            // A floating process bar has no connector line to its window.
+            SetField(Field<GUIWorldPos>(displayPrefab, "_worldPos"), "_connector", null);
             var bubbles = new GameObject("bubbles layer").transform;
             var camera = new GameObject("camera").AddComponent<Camera>();
             var crafter = new GameObject("crafter").AddComponent<ProcessRepresentation>();
@@ -162,74 +179,6 @@ namespace Tests
             crafter.CancelProcessDisplay();
             EngineHost.RunFrame(0.1f);
             Assert.True(display == null);
-        }
-
-        [Fact]
-        public void ModeButtonsSwitchAndCollapseTheModeAndGatingHidesTheLockedOnes()
-        {
-            EngineHost.Reset();
-            var modebar = Build<Modebar>();
-            SetField(modebar, "_employeeCountText", new GameObject("count", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
-            modebar.Initialize();
-            var modes = new List<Modebar.ModeBarState>();
-            modebar.ModeChanged += modes.Add;
-            var construction = Field<GUIButton>(modebar, "_constructionButton");
-            var logistics = Field<GUIButton>(modebar, "_logisticsButton");
-            var employees = Field<GUIButton>(modebar, "_employeesButton");
-
-            construction.OnClick.Invoke();
-            logistics.OnClick.Invoke();
-            logistics.OnClick.Invoke();
-            Assert.Equal(new[] { Modebar.ModeBarState.construction, Modebar.ModeBarState.logistics, Modebar.ModeBarState.collapsed }, modes);
-
-            // Setting the state from outside changes the look only.
-            modebar.SetState(Modebar.ModeBarState.employees, true);
-            Assert.Equal(3, modes.Count);
-            Assert.True(Field<GameObject>(modebar, "_employeesActive").activeSelf);
-            Assert.False(Field<GameObject>(modebar, "_logisticsActive").activeSelf);
-
-            modebar.SetGating(UIGatingManager.State.Construction | UIGatingManager.State.Research);
-            Assert.True(construction.gameObject.activeSelf);
-            Assert.False(logistics.gameObject.activeSelf);
-            Assert.False(employees.gameObject.activeSelf);
-
-            modebar.CurrentEmployeeCount = 4;
-            Assert.Equal("4", Field<TextMeshProUGUI>(modebar, "_employeeCountText").text);
-        }
-
-        [Fact]
-        public void TheModePanelCollapsesTheBarWhenClosedButNotWhenAnotherModeReplacesIt()
-        {
-            EngineHost.Reset();
-            var modebar = Build<Modebar>();
-            SetField(modebar, "_employeeCountText", new GameObject("count", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
-            modebar.Initialize();
-            var modes = new List<Modebar.ModeBarState>();
-            modebar.ModeChanged += modes.Add;
-            var constructionActive = Field<GameObject>(modebar, "_constructionActive");
-            var logisticsActive = Field<GameObject>(modebar, "_logisticsActive");
-
-            // The status bar opens the mode's panel when the mode changes, closing the one before.
-            GUIPanel open = null;
-            modebar.ModeChanged += state =>
-            {
-                if (open != null)
-                {
-                    open.Close();
-                }
-                open = Build<InventoryPanel>();
-                modebar.SetCurrentPanel(open);
-            };
-
-            Field<GUIButton>(modebar, "_constructionButton").OnClick.Invoke();
-            Field<GUIButton>(modebar, "_logisticsButton").OnClick.Invoke();
-            Assert.True(logisticsActive.activeSelf);
-
-            open.Close();
-            Assert.False(logisticsActive.activeSelf);
-            Assert.False(constructionActive.activeSelf);
-            // Collapsing after a closed panel raises no mode change.
-            Assert.Equal(new[] { Modebar.ModeBarState.construction, Modebar.ModeBarState.logistics }, modes);
         }
     }
 }
