@@ -95,16 +95,22 @@ namespace PlayerStandIn
             {
                 return false;
             }
+            Type(line);
+            return true;
+        }
+
+        public static void Type(string line)
+        {
             KeyCode key;
             if (line.Length > 2 && line.StartsWith("<") && line.EndsWith(">") && Enum.TryParse(line.Substring(1, line.Length - 2), true, out key))
             {
                 EngineHost.PressKey(key);
-                return true;
+                return;
             }
             if (line.StartsWith(">"))
             {
                 Click(line.Substring(1).Trim());
-                return true;
+                return;
             }
             if (line == "?")
             {
@@ -112,7 +118,7 @@ namespace PlayerStandIn
                 {
                     Console.WriteLine("Player: >" + PathOf(clickable.transform));
                 }
-                return true;
+                return;
             }
             EventSystem eventSystem = EventSystem.current;
             GameObject selected = eventSystem == null ? null : eventSystem.currentSelectedGameObject;
@@ -122,7 +128,6 @@ namespace PlayerStandIn
                 field.text = line;
             }
             EngineHost.PressKey(KeyCode.Return);
-            return true;
         }
 
         private static void Click(string path)
@@ -132,24 +137,37 @@ namespace PlayerStandIn
                 string clickablePath = PathOf(clickable.transform);
                 if (clickablePath == path || clickablePath.EndsWith("/" + path))
                 {
+                    // As the input module: the press selects what can be selected there (an input field gets focus),
+                    // the release clicks.
                     Console.WriteLine("Player: click " + clickablePath);
-                    PointerEventData pointer = new PointerEventData(EventSystem.current);
+                    EventSystem eventSystem = EventSystem.current;
+                    GameObject target = clickable.gameObject;
+                    if (eventSystem != null)
+                    {
+                        eventSystem.SetSelectedGameObject(target.GetComponent<ISelectHandler>() != null ? target : null);
+                    }
+                    PointerEventData pointer = new PointerEventData(eventSystem);
                     pointer.button = PointerEventData.InputButton.Left;
-                    ((IPointerClickHandler)clickable).OnPointerClick(pointer);
+                    foreach (IPointerClickHandler handler in target.GetComponents<IPointerClickHandler>())
+                    {
+                        handler.OnPointerClick(pointer);
+                    }
                     return;
                 }
             }
             Console.WriteLine("Player: nothing to click at " + path + " (\"?\" lists what can be clicked)");
         }
 
-        // The active and enabled behaviours that take a pointer click.
+        // The active and enabled behaviours that take a pointer click or can be selected, one per object.
         private static List<MonoBehaviour> Clickables()
         {
             List<MonoBehaviour> clickables = new List<MonoBehaviour>();
+            List<GameObject> seen = new List<GameObject>();
             foreach (MonoBehaviour behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
             {
-                if (behaviour is IPointerClickHandler && behaviour.isActiveAndEnabled)
+                if ((behaviour is IPointerClickHandler || behaviour is ISelectHandler) && behaviour.isActiveAndEnabled && !seen.Contains(behaviour.gameObject))
                 {
+                    seen.Add(behaviour.gameObject);
                     clickables.Add(behaviour);
                 }
             }
