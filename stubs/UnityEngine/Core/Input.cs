@@ -9,12 +9,22 @@ namespace UnityEngine
         None = 0,
         Tab = 9,
         Return = 13,
+        Escape = 27,
+        Space = 32,
+        BackQuote = 96,
+        A = 97,
+        D = 100,
+        E = 101,
+        R = 114,
+        S = 115,
+        W = 119,
         KeypadEnter = 271,
         UpArrow = 273,
         DownArrow = 274,
         Home = 278,
         PageUp = 280,
         PageDown = 281,
+        F1 = 282,
         F9 = 290,
         F10 = 291,
         RightShift = 303,
@@ -22,7 +32,8 @@ namespace UnityEngine
         RightControl = 305,
         LeftControl = 306,
         RightAlt = 307,
-        LeftAlt = 308
+        LeftAlt = 308,
+        Mouse0 = 323
     }
 
     public static class Input

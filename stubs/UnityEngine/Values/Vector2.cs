@@ -26,6 +26,11 @@ namespace UnityEngine
             }
         }
 
+        public void Normalize()
+        {
+            this = normalized;
+        }
+
         public static float Distance(Vector2 a, Vector2 b)
         {
             return (a - b).magnitude;
