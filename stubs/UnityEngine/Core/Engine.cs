@@ -28,7 +28,8 @@ namespace UnityEngine
             s_Pending.Clear();
         }
 
-        // The int of a [ScriptOrder(n)] attribute (a class of the game, found by name), else 0.
+        // The int of a [ScriptOrder(n)] attribute (a class of the game, found by name), else 0; the EventSystem at
+        // -1000, where a new Unity project's script execution order puts it.
         internal static int OrderOf(Type type)
         {
             int order;
@@ -36,7 +37,7 @@ namespace UnityEngine
             {
                 return order;
             }
-            order = 0;
+            order = type == typeof(EventSystems.EventSystem) ? -1000 : 0;
             foreach (object attribute in type.GetCustomAttributes(true))
             {
                 Type attributeType = attribute.GetType();

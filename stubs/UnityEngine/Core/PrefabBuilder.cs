@@ -142,7 +142,7 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject))
             {
-                return NewChild(owner, name, false);
+                return NewChild(owner, name, owner.transform is RectTransform);
             }
             if (typeof(Transform).IsAssignableFrom(type))
             {
