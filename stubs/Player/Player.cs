@@ -150,7 +150,14 @@ namespace PlayerStandIn
                     pointer.button = PointerEventData.InputButton.Left;
                     foreach (IPointerClickHandler handler in target.GetComponents<IPointerClickHandler>())
                     {
-                        handler.OnPointerClick(pointer);
+                        try
+                        {
+                            handler.OnPointerClick(pointer);
+                        }
+                        catch (Exception e)
+                        {
+                            UnityEngine.Debug.LogException(e);
+                        }
                     }
                     return;
                 }
