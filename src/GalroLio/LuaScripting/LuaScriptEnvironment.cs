@@ -23,7 +23,12 @@ namespace GalroLio.LuaScripting
 			// Loading the CLR package first makes 'import' available to the following imports
 			// chunk.
 			_luaEnv.LoadCLRPackage();
-			_luaEnv.DoString(ASSEMBLY_IMPORTS, "chunk");
+			// Each import is its own chunk: a namespace that is no assembly fails to load inside import, and
+			// a second such failure within one chunk aborts the process (NLua on .NET).
+			foreach (string import in ASSEMBLY_IMPORTS.Split('\n'))
+			{
+				_luaEnv.DoString(import, "chunk");
+			}
 		}
 
 		public object[] EvaluateString(string inString, string chunkName = "chunk")
