@@ -75,6 +75,10 @@ namespace GalroLio.GUI
 		{
 		}
 
+		public void NotifyContentDisplayResult(ContentDisplayResult result)
+		{
+		}
+
 		/// <summary>
 		/// Shows the panel in expanded state
 		/// </summary>
