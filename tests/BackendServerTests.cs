@@ -243,7 +243,7 @@ namespace Tests
         /// What LocalConnection does (SendBuffer, handshake), with the receive step it still lacks: the frames
         /// ReceiveFromBackend gives are cut into BytePackages and handed out by Connection.DoUpdate.
         /// </summary>
-        class BackendConnection : Connection
+        internal class BackendConnection : Connection
         {
             public BackendConnection()
             {

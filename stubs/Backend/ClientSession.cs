@@ -186,9 +186,13 @@ namespace BackendStandIn
 
                 case RequestType.BatchedLogisticsConnectionResult:
                     {
-                        var builder = new FlatBufferBuilder(16);
-                        builder.StartObject(0);
-                        return Frames.Finished(builder, builder.EndObject());
+                        // The connection is possible as asked: its two slots, no new reservations.
+                        var connection = engineflats.CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(request).Connection.Value;
+                        var builder = new FlatBufferBuilder(32);
+                        VectorOffset fromSlots = engineflats.BatchedConnectionResults.CreateFromSlotsVector(builder, new[] { connection.From.Slot });
+                        VectorOffset toSlots = engineflats.BatchedConnectionResults.CreateToSlotsVector(builder, new[] { connection.To.Slot });
+                        return Frames.Finished(builder, engineflats.BatchedConnectionResults.CreateBatchedConnectionResults(builder,
+                            engineflats.BatchedConnectionError.None, default(VectorOffset), fromSlots, toSlots).Value);
                     }
 
                 default:

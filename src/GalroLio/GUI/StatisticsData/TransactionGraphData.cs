@@ -22,35 +22,32 @@ namespace GalroLio.GUI.StatisticsData
         public int[] ExpensesWeekly;
 
         /// <summary>
-        /// Sums revenue and expenses per week (days 1 to 7 are week 1); a partial week gets its own
-        /// element.
+        /// Sums revenue and expenses per week (days 1 to 7 are week 1, day 0 is week 0); partial weeks
+        /// at either end get their own element. Days must be in ascending order.
         /// </summary>
         public void CalculateWeeklyData()
         {
-            Weeks = new int[Mathf.CeilToInt(Days.Length / 7f)];
-            RevenueWeekly = new int[Weeks.Length];
-            ExpensesWeekly = new int[Weeks.Length];
+            int weekCount = Days.Length == 0 ? 0 : WeekOf(Days[Days.Length - 1]) - WeekOf(Days[0]) + 1;
+            Weeks = new int[weekCount];
+            RevenueWeekly = new int[weekCount];
+            ExpensesWeekly = new int[weekCount];
 
-            int lastWeek = int.MinValue;
-            int currentWeekSpot = -1;
+            for (int i = 0; i < weekCount; i++)
+            {
+                Weeks[i] = WeekOf(Days[0]) + i;
+            }
+
             for (int i = 0; i < Days.Length; i++)
             {
-                int currentWeek = Mathf.CeilToInt(Days[i] / 7f);
-                if (lastWeek < currentWeek)
-                {
-                    currentWeekSpot++;
-                    if (currentWeekSpot == Weeks.Length)
-                    {
-                        // Days that start more weeks than there are slots are dropped.
-                        return;
-                    }
-                    lastWeek = currentWeek;
-                    Weeks[currentWeekSpot] = lastWeek;
-                }
-
-                RevenueWeekly[currentWeekSpot] += Revenue[i];
-                ExpensesWeekly[currentWeekSpot] += Expenses[i];
+                int spot = WeekOf(Days[i]) - WeekOf(Days[0]);
+                RevenueWeekly[spot] += Revenue[i];
+                ExpensesWeekly[spot] += Expenses[i];
             }
+        }
+
+        private static int WeekOf(int day)
+        {
+            return Mathf.CeilToInt(day / 7f);
         }
     }
 }

@@ -1,0 +1,154 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using BackendStandIn;
+using FlatBuffers;
+using GalroLio;
+using GalroLio.Backend;
+using GalroLio.GUI;
+using GalroLio.GUI.StatisticsData;
+using Newtonsoft.Json;
+using UnityEngine;
+using Xunit;
+using static Tests.StatePackets;
+
+namespace Tests
+{
+    /// <summary>
+    /// [market-logistics]: the logistics drag preview and the statistics the market and balance windows read, through
+    /// the game's request code and the backend stand-in.
+    /// </summary>
+    [Collection("Engine")]
+    public class MarketTests : IDisposable
+    {
+        readonly string _folder = Path.Combine(Path.GetTempPath(), "market-" + Guid.NewGuid().ToString("N"));
+
+        public MarketTests()
+        {
+            Backend.Register(_folder);
+            DLLInterface.StartBackend(new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD });
+        }
+
+        public void Dispose()
+        {
+            EngineHost.Reset();
+            Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public void DraggingOntoASlotAsksForTheBatchedResultAndGetsTheConnectionsSlots()
+        {
+            var connection = new BackendServerTests.BackendConnection();
+            var sender = new MessageSender(connection);
+            connection.Connect("player one");
+            sender.SendClientReadyForGameMessage();
+            connection.Update();
+
+            // As LogisticsConnectionsInteraction does while a left drag enters the new-slot entry of another widget.
+            BatchedConnectionResultModel result = null;
+            sender.Requests.SendBatchedLogisticsConnectionResultRequest((id, content, offset) => result = new BatchedConnectionResultModel(content, offset),
+                7, 2, 9, LogisticsWidgetSlot.NEW_SLOT_INDEX, (uint)engineflats.LogisticsConnectionMode.Replace);
+            connection.Update();
+
+            Assert.Equal(engineflats.BatchedConnectionError.None, result.Error);
+            Assert.Equal(new[] { 2 }, result.FromSlots);
+            Assert.Equal(new[] { LogisticsWidgetSlot.NEW_SLOT_INDEX }, result.ToSlots);
+            Assert.Empty(result.NewReservations);
+        }
+
+        [Fact]
+        public void BatchedResultKeepsItsNewReservationsAsManagedItemTypesAndIsReplacedOnRebuild()
+        {
+            byte[] withReservations = Table(b =>
+            {
+                engineflats.BatchedConnectionResults.StartNewReservationsVector(b, 2);
+                engineflats.ItemType.CreateItemType(b, engineflats.ItemTypes.BaseMaterial, 12);
+                engineflats.ItemType.CreateItemType(b, engineflats.ItemTypes.Product, 70000);
+                VectorOffset reservations = b.EndVector();
+                return engineflats.BatchedConnectionResults.CreateBatchedConnectionResults(b, engineflats.BatchedConnectionError.None, reservations,
+                    engineflats.BatchedConnectionResults.CreateFromSlotsVector(b, new[] { 0, 1 }),
+                    engineflats.BatchedConnectionResults.CreateToSlotsVector(b, new[] { -1, -1 }));
+            });
+            byte[] refused = Table(b => engineflats.BatchedConnectionResults.CreateBatchedConnectionResults(b, engineflats.BatchedConnectionError.MissingInventorySlot));
+
+            var result = new BatchedConnectionResultModel(withReservations, 0);
+            var first = result.NewReservations;
+
+            Assert.Equal(new[] { engineflats.ItemTypes.Product, engineflats.ItemTypes.BaseMaterial }, first.ConvertAll(item => item.Type));
+            Assert.Equal(new uint[] { 70000, 12 }, first.ConvertAll(item => item.Id));
+            Assert.Equal(new[] { 0, 1 }, result.FromSlots);
+
+            // The copies do not depend on the buffer, which the connection reuses.
+            Array.Clear(withReservations, 0, withReservations.Length);
+            result.Build(refused, 0);
+
+            Assert.Equal(70000u, first[0].Id);
+            Assert.Equal(engineflats.BatchedConnectionError.MissingInventorySlot, result.Error);
+            Assert.Empty(result.NewReservations);
+            Assert.Null(result.FromSlots);
+        }
+
+        [Fact]
+        public void StatisticsOfALocalGameAreAnsweredWithTheShapesTheWindowsRead()
+        {
+            var connection = new BackendServerTests.BackendConnection();
+            var requests = new HttpRequestManager(true);
+            var statistics = new StatRequestSender(connection, requests);
+            string transactions = null, month = null, product = null, productWeeks = null;
+            try
+            {
+                // As BalancePanelControl and MarketPanelControl ask on day 10.
+                statistics.RequestTransactionGraph(answer => transactions = answer, 3, -170, 10);
+                statistics.RequestTransactionMonth(answer => month = answer, 3, 0);
+                statistics.RequestProductGraph(answer => product = answer, 40, -170, 10);
+                statistics.RequestProductMonthGraph(answer => productWeeks = answer, 40, -4, 1);
+                var watch = Stopwatch.StartNew();
+                while (productWeeks == null)
+                {
+                    Assert.True(watch.ElapsedMilliseconds < 5000, "no statistics within 5 s");
+                    Thread.Sleep(5);
+                    requests.DoUpdate();
+                }
+            }
+            finally
+            {
+                requests.Shutdown();
+            }
+
+            TransactionGraphData graph = JsonConvert.DeserializeObject<TransactionGraphData>(transactions);
+            Assert.Empty(graph.Days);
+            Assert.Empty(graph.ProductSales);
+            graph.CalculateWeeklyData();
+            Assert.Empty(graph.Weeks);
+            Assert.Equal(0, JsonConvert.DeserializeObject<TransactionMonthData>(month).Revenue);
+            Assert.Empty(JsonConvert.DeserializeObject<ProductGraphData>(product).supply);
+            Assert.Empty(JsonConvert.DeserializeObject<ProductWeekGraphData>(productWeeks).marketshare);
+        }
+
+        [Fact]
+        public void CashFlowIsSummedPerWeekAndMarketShareAveragedOverTheCurrentMonth()
+        {
+            // Days 0 and -1 fall in week 0, days 1 to 7 in week 1, day 8 in week 2.
+            var graph = JsonConvert.DeserializeObject<TransactionGraphData>(
+                "{\"Days\":[-1,0,1,7,8],\"Revenue\":[1,2,3,4,5],\"Expenses\":[-1,-1,-2,-2,-9]}");
+            graph.CalculateWeeklyData();
+
+            Assert.Equal(new[] { 0, 1, 2 }, graph.Weeks);
+            Assert.Equal(new[] { 3, 7, 5 }, graph.RevenueWeekly);
+            Assert.Equal(new[] { -2, -4, -9 }, graph.ExpensesWeekly);
+
+            // A month is 30 days: days 30 and 31 are the current month, day 29 the one before.
+            var product = JsonConvert.DeserializeObject<ProductGraphData>(
+                "{\"days\":[29,30,31],\"unitssold\":[1,1,1],\"marketshare\":[90,20,25],\"revenue\":[0,0,0],\"supply\":[0,0,0]}");
+            product.CalculateWeeklyData();
+            Assert.Equal(22.5f, product.CurrentMonthMarketShare);
+
+            // Before the first day, as in a new game: days -30 to -1 are month -1.
+            product = JsonConvert.DeserializeObject<ProductGraphData>(
+                "{\"days\":[-31,-30,-1],\"unitssold\":[0,0,0],\"marketshare\":[100,10,20],\"revenue\":[0,0,0],\"supply\":[0,0,0]}");
+            product.CalculateWeeklyData();
+            Assert.Equal(15f, product.CurrentMonthMarketShare);
+        }
+    }
+}
