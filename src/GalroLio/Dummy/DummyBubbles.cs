@@ -41,7 +41,7 @@ namespace GalroLio.Dummy
         public void AddIconBubble(Transform parent, Sprite sprite, float lifeTime)
         {
             var bubble = Instantiate(BubblePrefab, transform);
-            bubble.AddIcon(sprite, Color.white);
+            bubble.AddIcon(sprite, Color.white, null);
             bubble.GUIWorldPos.Initialize(parent, null, Camera.main);
             StartCoroutine(HandleBubbleLifetime(bubble, lifeTime));
         }

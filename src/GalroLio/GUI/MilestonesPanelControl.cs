@@ -75,6 +75,10 @@ namespace GalroLio.GUI
 		{
 		}
 
+		public void NotifyContentDisplayResult(ContentDisplayResult result)
+		{
+		}
+
 		/// <summary>
 		/// Shows the panel in expanded state
 		/// </summary>
@@ -86,6 +90,13 @@ namespace GalroLio.GUI
 		public void SetVisibility(bool visible)
 		{
 			Panel.gameObject.SetActive(visible);
+		}
+
+		/// <summary>
+		/// The panel does not report display results yet, so nothing follows from one.
+		/// </summary>
+		void MilestonesPanel.IControl.NotifyContentDisplayResult(ContentDisplayResult result)
+		{
 		}
 	}
 }
