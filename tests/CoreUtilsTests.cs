@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using FlatBuffers;
 using GalroLio;
@@ -24,18 +23,7 @@ namespace Tests
     [Collection("Engine")]
     public class CoreUtilsTests
     {
-        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
         private const string Gredit = " <sprite=\"icons_common\" name=\"gredit\" tint>";
-
-        private static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, Private).SetValue(target, value);
-        }
-
-        private static T Get<T>(object target, string field)
-        {
-            return (T)target.GetType().GetField(field, Private).GetValue(target);
-        }
 
         private static TMP_Text NewText()
         {
@@ -83,7 +71,7 @@ namespace Tests
 
             var row = new GameObject("row").AddComponent<MarketShoppingRow>();
             EngineHost.FillSerializedFields(row.gameObject);
-            var price = Get<TextMeshProUGUI>(row, "_price");
+            var price = Fields.Get<TextMeshProUGUI>(row, "_price");
             var expected = new Dictionary<float, string>
             {
                 { 0f, "0" },
@@ -106,9 +94,9 @@ namespace Tests
             EngineHost.Reset();
             var widget = new GameObject("quantity").AddComponent<QuantityWidget>();
             EngineHost.FillSerializedFields(widget.gameObject);
-            Set(widget, "_contentIsCurrency", true);
-            Set(widget, "_initialValue", 1000);
-            var field = Get<TMP_InputField>(widget, "_quantityField");
+            Fields.Set(widget, "_contentIsCurrency", true);
+            Fields.Set(widget, "_initialValue", 1000);
+            var field = Fields.Get<TMP_InputField>(widget, "_quantityField");
             var changes = new List<int>();
             widget.ValueChanged += changes.Add;
 
@@ -147,8 +135,8 @@ namespace Tests
             {
                 var display = new GameObject("time").AddComponent<TimeDisplay>();
                 EngineHost.FillSerializedFields(display.gameObject);
-                var date = Get<TextMeshProUGUI>(display, "_textDate");
-                var weekday = Get<TextMeshProUGUI>(display, "_textWeekday");
+                var date = Fields.Get<TextMeshProUGUI>(display, "_textDate");
+                var weekday = Fields.Get<TextMeshProUGUI>(display, "_textWeekday");
 
                 var expected = new List<(uint day, string date, string weekday)>
                 {
@@ -266,8 +254,8 @@ namespace Tests
             EngineHost.Reset();
             var widget = new GameObject("shape").AddComponent<GridShapeWidget>();
             EngineHost.FillSerializedFields(widget.gameObject);
-            var theme = Get<UITheme>(widget, "_theme");
-            var slots = Get<List<Image>>(widget, "_slots");
+            var theme = Fields.Get<UITheme>(widget, "_theme");
+            var slots = Fields.Get<List<Image>>(widget, "_slots");
 
             // An L in a 2x2 box: three filled slots and one clear.
             widget.SetShape(new[] { new Coordinate2(0, 0), new Coordinate2(1, 0), new Coordinate2(0, 1) });

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using GalroLio;
 using GalroLio.GUI;
 using TMPro;
@@ -14,8 +13,6 @@ namespace Tests
     [Collection("Engine")]
     public class Gui1TooltipTests : IDisposable
     {
-        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-
         private readonly string _prefsFolder = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
 
         public Gui1TooltipTests()
@@ -34,16 +31,6 @@ namespace Tests
             }
         }
 
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, Private).GetValue(owner);
-        }
-
-        private static void SetField(object owner, string name, object value)
-        {
-            owner.GetType().GetField(name, Private).SetValue(owner, value);
-        }
-
         // The display as its prefab asset holds it: TMP_Text is abstract, so the prefab builder leaves the label
         // empty, and the label is what the display shows and hides; the divider is a UI object, and the
         // out-of-reach prompt and the arrow follow their points without a connector line.
@@ -54,11 +41,11 @@ namespace Tests
             var label = new GameObject("label", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
             label.transform.SetParent(display.transform);
             label.fontSize = 20;
-            SetField(display, "_label", label);
-            SetField(display, "_contents", new[] { label.gameObject });
-            Field<GameObject>(display, "_divider").AddComponent<RectTransform>();
-            SetField(Field<GUIWorldPos>(display, "_outOfReachPivot"), "_connector", null);
-            SetField(Field<GUIWorldPos>(display, "_worldSpaceArrow"), "_connector", null);
+            Fields.Set(display, "_label", label);
+            Fields.Set(display, "_contents", new[] { label.gameObject });
+            Fields.Get<GameObject>(display, "_divider").AddComponent<RectTransform>();
+            Fields.Set(Fields.Get<GUIWorldPos>(display, "_outOfReachPivot"), "_connector", null);
+            Fields.Set(Fields.Get<GUIWorldPos>(display, "_worldSpaceArrow"), "_connector", null);
             return display;
         }
 
@@ -73,7 +60,7 @@ namespace Tests
         {
             var camera = new GameObject("camera").AddComponent<Camera>();
             var display = BuildDisplay();
-            var label = Field<TMP_Text>(display, "_label");
+            var label = Fields.Get<TMP_Text>(display, "_label");
             var mouseInput = new MouseInput(null, camera);
             var manager = new GUIToolTipManager(display, new MouseHoverProvider(mouseInput.Events), mouseInput, camera);
             GlobalSettings.TooltipScale.OnChanged += manager.OnScaleSettingChanged;
@@ -82,7 +69,7 @@ namespace Tests
             var costItem = UnityEngine.Object.Instantiate(EngineHost.BuildPrefab(typeof(RectTransform), typeof(MaterialCostItem)))
                 .GetComponent<MaterialCostItem>()
                 .WithTooltip("Copper");
-            var icon = Field<Image>(costItem, "_icon");
+            var icon = Fields.Get<Image>(costItem, "_icon");
 
             // The pointer over the item's icon shows the tooltip of the item it belongs to.
             Hover(mouseInput, icon.gameObject);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using GalroLio.GUI;
 using TMPro;
 using UnityEngine;
@@ -13,21 +12,19 @@ namespace Tests
     [Collection("Engine")]
     public class Gui2LongListTests
     {
-        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-
         // A list whose scroll rect is 100 high, with rows 20 high that show text slot 0 in a label.
         private static GUILongScrollList MakeList(out RectTransform content)
         {
             var go = new GameObject("list", typeof(RectTransform));
             var list = go.AddComponent<GUILongScrollList>();
             EngineHost.FillSerializedFields(go);
-            content = ((UnityEngine.UI.ScrollRect)typeof(GUILongScrollList).GetField("_scrollRect", Private).GetValue(list)).content;
+            content = Fields.Get<UnityEngine.UI.ScrollRect>(list, "_scrollRect").content;
 
             var prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(DefaultLongListItemView)).GetComponent<DefaultLongListItemView>();
             ((RectTransform)prefab.transform).sizeDelta = new Vector2(100f, 20f);
             var label = new GameObject("label", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
             label.transform.SetParent(prefab.transform);
-            typeof(DefaultLongListItemView).GetField("_labels", Private).SetValue(prefab, new TMP_Text[] { label });
+            Fields.Set(prefab, "_labels", new TMP_Text[] { label });
 
             list.Initialize<DefaultLongListItemView, DefaultLongListItemModel>(prefab);
             return list;

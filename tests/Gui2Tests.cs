@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using GalroLio.GUI;
 using GalroLio.Utilities;
 using TMPro;
@@ -15,18 +14,6 @@ namespace Tests
     [Collection("Engine")]
     public class Gui2Tests
     {
-        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, Private).GetValue(owner);
-        }
-
-        private static void SetField(object owner, string name, object value)
-        {
-            owner.GetType().GetField(name, Private).SetValue(owner, value);
-        }
-
         // TMP_Text is abstract, so the prefab builder leaves such fields empty: a child with a text is made here.
         private static TextMeshProUGUI AddText(Component owner, string name)
         {
@@ -48,13 +35,13 @@ namespace Tests
             var modeToggle = go.AddComponent<ConstructionPanel_ModeToggle>();
             EngineHost.FillSerializedFields(go);
             var group = new GameObject("group").AddComponent<GUIToggleGroup>();
-            var place = Field<GUIToggle>(modeToggle, "_togglePlace");
-            var demolish = Field<GUIToggle>(modeToggle, "_toggleDemolish");
-            var move = Field<GUIToggle>(modeToggle, "_toggleMove");
+            var place = Fields.Get<GUIToggle>(modeToggle, "_togglePlace");
+            var demolish = Fields.Get<GUIToggle>(modeToggle, "_toggleDemolish");
+            var move = Fields.Get<GUIToggle>(modeToggle, "_toggleMove");
             foreach (GUIToggle toggle in new[] { place, demolish, move })
             {
                 toggle.gameObject.AddComponent<LayoutElement>();
-                SetField(toggle, "_label", AddText(toggle, "label"));
+                Fields.Set(toggle, "_label", AddText(toggle, "label"));
                 toggle.Group = group;
             }
             var reported = new List<ConstructionPanel_ModeToggle.ConstructionModes>();
@@ -119,7 +106,7 @@ namespace Tests
         {
             EngineHost.Reset();
             var prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(PersonnelListItem)).GetComponent<PersonnelListItem>();
-            SetField(Field<ItemTextComponent>(prefab, "_nameText"), "_text", AddText(prefab, "name"));
+            Fields.Set(Fields.Get<ItemTextComponent>(prefab, "_nameText"), "_text", AddText(prefab, "name"));
             var content = new GameObject("content", typeof(RectTransform)).GetComponent<RectTransform>();
             ILifetimeManager<PersonnelListItem> lifetime = new PooledLifetime<PersonnelListItem>(new PrototypeSpawner<PersonnelListItem>(prefab));
             var list = new GUIList<PersonnelListItem>(content, lifetime);
@@ -136,7 +123,7 @@ namespace Tests
             Assert.Equal(3, list.Count);
             Assert.Equal(3, content.childCount);
             Assert.Equal(2u, list[1].ID);
-            Assert.Equal("applicant 2", Field<ItemTextComponent>(list[1], "_nameText").Text);
+            Assert.Equal("applicant 2", Fields.Get<ItemTextComponent>(list[1], "_nameText").Text);
 
             list.Sort((a, b) => b.ID.CompareTo(a.ID));
             Assert.Equal(3u, list[0].ID);

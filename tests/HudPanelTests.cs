@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using GalroLio;
 using GalroLio.GUI;
 using TMPro;
@@ -13,35 +12,18 @@ namespace Tests
     [Collection("Engine")]
     public class HudPanelTests
     {
-        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, Private).GetValue(owner);
-        }
-
-        private static void SetField(object owner, string name, object value)
-        {
-            owner.GetType().GetField(name, Private).SetValue(owner, value);
-        }
-
-        private static T Build<T>() where T : Component
-        {
-            return Object.Instantiate(EngineHost.BuildPrefab(typeof(RectTransform), typeof(T))).GetComponent<T>();
-        }
-
         [Fact]
         public void ModeButtonsSwitchAndCollapseTheModeAndGatingHidesTheLockedOnes()
         {
             EngineHost.Reset();
-            var modebar = Build<Modebar>();
-            SetField(modebar, "_employeeCountText", new GameObject("count", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            var modebar = Prefabs.Instantiate<Modebar>();
+            Fields.Set(modebar, "_employeeCountText", new GameObject("count", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
             modebar.Initialize();
             var modes = new List<Modebar.ModeBarState>();
             modebar.ModeChanged += modes.Add;
-            var construction = Field<GUIButton>(modebar, "_constructionButton");
-            var logistics = Field<GUIButton>(modebar, "_logisticsButton");
-            var employees = Field<GUIButton>(modebar, "_employeesButton");
+            var construction = Fields.Get<GUIButton>(modebar, "_constructionButton");
+            var logistics = Fields.Get<GUIButton>(modebar, "_logisticsButton");
+            var employees = Fields.Get<GUIButton>(modebar, "_employeesButton");
 
             construction.OnClick.Invoke();
             logistics.OnClick.Invoke();
@@ -51,8 +33,8 @@ namespace Tests
             // Setting the state from outside changes the look only.
             modebar.SetState(Modebar.ModeBarState.employees, true);
             Assert.Equal(3, modes.Count);
-            Assert.True(Field<GameObject>(modebar, "_employeesActive").activeSelf);
-            Assert.False(Field<GameObject>(modebar, "_logisticsActive").activeSelf);
+            Assert.True(Fields.Get<GameObject>(modebar, "_employeesActive").activeSelf);
+            Assert.False(Fields.Get<GameObject>(modebar, "_logisticsActive").activeSelf);
 
             modebar.SetGating(UIGatingManager.State.Construction | UIGatingManager.State.Research);
             Assert.True(construction.gameObject.activeSelf);
@@ -60,20 +42,20 @@ namespace Tests
             Assert.False(employees.gameObject.activeSelf);
 
             modebar.CurrentEmployeeCount = 4;
-            Assert.Equal("4", Field<TextMeshProUGUI>(modebar, "_employeeCountText").text);
+            Assert.Equal("4", Fields.Get<TextMeshProUGUI>(modebar, "_employeeCountText").text);
         }
 
         [Fact]
         public void TheModePanelCollapsesTheBarWhenClosedButNotWhenAnotherModeReplacesIt()
         {
             EngineHost.Reset();
-            var modebar = Build<Modebar>();
-            SetField(modebar, "_employeeCountText", new GameObject("count", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            var modebar = Prefabs.Instantiate<Modebar>();
+            Fields.Set(modebar, "_employeeCountText", new GameObject("count", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
             modebar.Initialize();
             var modes = new List<Modebar.ModeBarState>();
             modebar.ModeChanged += modes.Add;
-            var constructionActive = Field<GameObject>(modebar, "_constructionActive");
-            var logisticsActive = Field<GameObject>(modebar, "_logisticsActive");
+            var constructionActive = Fields.Get<GameObject>(modebar, "_constructionActive");
+            var logisticsActive = Fields.Get<GameObject>(modebar, "_logisticsActive");
 
             // The status bar opens the mode's panel when the mode changes, closing the one before.
             GUIPanel open = null;
@@ -83,12 +65,12 @@ namespace Tests
                 {
                     open.Close();
                 }
-                open = Build<InventoryPanel>();
+                open = Prefabs.Instantiate<InventoryPanel>();
                 modebar.SetCurrentPanel(open);
             };
 
-            Field<GUIButton>(modebar, "_constructionButton").OnClick.Invoke();
-            Field<GUIButton>(modebar, "_logisticsButton").OnClick.Invoke();
+            Fields.Get<GUIButton>(modebar, "_constructionButton").OnClick.Invoke();
+            Fields.Get<GUIButton>(modebar, "_logisticsButton").OnClick.Invoke();
             Assert.True(logisticsActive.activeSelf);
 
             open.Close();

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using FlatBuffers;
 using GalroLio;
 using GalroLio.GUI;
@@ -15,23 +14,6 @@ namespace Tests
     [Collection("Engine")]
     public class HudTests
     {
-        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, Private).GetValue(owner);
-        }
-
-        private static void SetField(object owner, string name, object value)
-        {
-            owner.GetType().GetField(name, Private).SetValue(owner, value);
-        }
-
-        private static T Build<T>() where T : Component
-        {
-            return Object.Instantiate(EngineHost.BuildPrefab(typeof(RectTransform), typeof(T))).GetComponent<T>();
-        }
-
         private static ByteBuffer Buffer<T>(System.Func<FlatBufferBuilder, Offset<T>> build) where T : struct
         {
             return new ByteBuffer(StatePackets.Table(build));
@@ -103,7 +85,7 @@ namespace Tests
         public void CancelClosesTheFocusedWindowFirstAndFallsThroughOnceNoneIsOpen()
         {
             EngineHost.Reset();
-            var group = Build<WindowGroup>();
+            var group = Prefabs.Instantiate<WindowGroup>();
             group.Initialize();
             var closed = new List<string>();
             var windows = new List<WindowGroupChild>();
@@ -146,7 +128,7 @@ namespace Tests
             time.HandleTimeSyncMessage(TimeSync(10f), 0);
             var displayPrefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(ProcessDisplay)).GetComponent<ProcessDisplay>();
             // A floating process bar has no connector line to its window.
-            SetField(Field<GUIWorldPos>(displayPrefab, "_worldPos"), "_connector", null);
+            Fields.Set(Fields.Get<GUIWorldPos>(displayPrefab, "_worldPos"), "_connector", null);
             var bubbles = new GameObject("bubbles layer").transform;
             var camera = new GameObject("camera").AddComponent<Camera>();
             var crafter = new GameObject("crafter").AddComponent<ProcessRepresentation>();
@@ -155,7 +137,7 @@ namespace Tests
 
             crafter.UpdateProcessState(Process(1), icon, null);
             var display = bubbles.GetComponentInChildren<ProcessDisplay>(true);
-            var fill = Field<Image>(display, "_processImage");
+            var fill = Fields.Get<Image>(display, "_processImage");
             Assert.True(display.gameObject.activeSelf);
             Assert.Same(icon, fill.sprite);
 

@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using BackendStandIn;
 using GalroLio;
 using GalroLio.Assets;
 using GalroLio.GUI;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Utilities.Localization;
 using Xunit;
 
@@ -20,8 +18,6 @@ namespace Tests
     [Collection("Engine")]
     public class MenuLevelTests : IDisposable
     {
-        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "menu-" + Guid.NewGuid().ToString("N"));
 
         public MenuLevelTests()
@@ -38,22 +34,6 @@ namespace Tests
             Directory.Delete(_folder, true);
         }
 
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, Private).GetValue(owner);
-        }
-
-        private static T Instantiate<T>() where T : Component
-        {
-            GameObject prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(T));
-            // The outline ripple of a button is an Image in the game's button prefab.
-            foreach (GUIButton button in prefab.GetComponentsInChildren<GUIButton>(true))
-            {
-                Field<RectTransform>(button, "_outlineBorderRect").gameObject.AddComponent<UnityEngine.UI.Image>();
-            }
-            return UnityEngine.Object.Instantiate(prefab).GetComponent<T>();
-        }
-
         // The asset collection as Unity loads it: no sprites, so lookups give the default.
         private static AssetCollection NoAssets()
         {
@@ -66,21 +46,16 @@ namespace Tests
         // The dialog as the game's prefab has it: a title, a message and two buttons.
         private static ModalDialogPanel Dialog()
         {
-            ModalDialogPanel dialog = Instantiate<ModalDialogPanel>();
+            ModalDialogPanel dialog = Prefabs.Instantiate<ModalDialogPanel>();
             foreach (string text in new[] { "_title", "_message" })
             {
                 var label = new GameObject(text, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
                 label.transform.SetParent(dialog.transform);
-                typeof(ModalDialogPanel).GetField(text, Private).SetValue(dialog, label);
+                Fields.Set(dialog, text, label);
             }
-            typeof(ModalDialogPanel).GetField("_buttons", Private).SetValue(dialog, new[] { Instantiate<GUIButton>(), Instantiate<GUIButton>() });
+            Fields.Set(dialog, "_buttons", new[] { Prefabs.Instantiate<GUIButton>(), Prefabs.Instantiate<GUIButton>() });
             dialog.Initialize();
             return dialog;
-        }
-
-        private static void Click(GUIButton button)
-        {
-            button.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
         }
 
         [Fact]
@@ -88,18 +63,18 @@ namespace Tests
         {
             Dictionary<string, LevelData> levels = LevelDataLoader.LoadAllLevelData();
             LevelData challenge = levels["base/challenges/challenge01"];
-            LevelOverview overview = Instantiate<LevelOverview>();
-            var highscores = Field<ChallengeHighscores>(overview, "_highscores");
+            LevelOverview overview = Prefabs.Instantiate<LevelOverview>();
+            var highscores = Fields.Get<ChallengeHighscores>(overview, "_highscores");
             // In the game's prefab the friends filter is a switch on a toggle.
             highscores.FriendsFilterToggle.gameObject.AddComponent<GUIToggle>();
-            var details = Field<LevelDetails>(overview, "_challengeDetails");
+            var details = Fields.Get<LevelDetails>(overview, "_challengeDetails");
             // Nested deeper than the builder goes: the goal item prefab is built on its own, and the prefab's three
             // trophies and three empty ones are given.
-            typeof(LevelDetails).GetField("_goalListItemPrefab", Private).SetValue(details,
+            Fields.Set(details, "_goalListItemPrefab",
                 EngineHost.BuildPrefab(typeof(RectTransform), typeof(ChallengeGoalItem)).GetComponent<ChallengeGoalItem>());
             foreach (string trophies in new[] { "_rankTrophies", "_rankTrophiesEmpty" })
             {
-                typeof(LevelDetails).GetField(trophies, Private).SetValue(details, new[] { new GameObject(), new GameObject(), new GameObject() });
+                Fields.Set(details, trophies, new[] { new GameObject(), new GameObject(), new GameObject() });
             }
             ModalDialogPanel dialog = Dialog();
             // The menu scene's camera, which the dialog blurs.
@@ -116,18 +91,18 @@ namespace Tests
                 EngineHost.RunFrame(0.02f);
             }
 
-            Assert.Equal(challenge.Title, Field<TextMeshProUGUI>(details, "_title").text);
-            Assert.Equal(challenge.Description, Field<TextMeshProUGUI>(details, "_description").text);
-            Assert.Equal(challenge.Goals.Length, Field<GUIList<ChallengeGoalItem>>(details, "_goalsList").Count);
-            Assert.Equal(challenge.Metrics.Description, Field<TextMeshProUGUI>(details, "_conditionGoalDescription").text);
-            Assert.Equal(Localizer.Instance["G_Challenge"], Field<TextMeshProUGUI>(overview, "_bannerTitle").text);
+            Assert.Equal(challenge.Title, Fields.Get<TextMeshProUGUI>(details, "_title").text);
+            Assert.Equal(challenge.Description, Fields.Get<TextMeshProUGUI>(details, "_description").text);
+            Assert.Equal(challenge.Goals.Length, Fields.Get<GUIList<ChallengeGoalItem>>(details, "_goalsList").Count);
+            Assert.Equal(challenge.Metrics.Description, Fields.Get<TextMeshProUGUI>(details, "_conditionGoalDescription").text);
+            Assert.Equal(Localizer.Instance["G_Challenge"], Fields.Get<TextMeshProUGUI>(overview, "_bannerTitle").text);
             // The stand-in's highscore tables are empty: no rank.
-            Assert.Equal(Localizer.Instance["MM_NoRank"], Field<TextMeshProUGUI>(details, "_rankLabel").text);
+            Assert.Equal(Localizer.Instance["MM_NoRank"], Fields.Get<TextMeshProUGUI>(details, "_rankLabel").text);
             Assert.False(highscores.BtnShowRank.interactable);
             // Without the level's savegame it can only be started, at once.
-            var continueButton = Field<GUIButton>(details, "_continueBtn");
+            var continueButton = Fields.Get<GUIButton>(details, "_continueBtn");
             Assert.False(continueButton.gameObject.activeSelf);
-            Click(Field<GUIButton>(details, "_startBtn"));
+            Buttons.Click(Fields.Get<GUIButton>(details, "_startBtn"));
             Assert.Equal(new[] { challenge }, started);
             Assert.Equal(1, closed);
 
@@ -135,12 +110,12 @@ namespace Tests
             Savegames.Write(challenge.Savegame, 1f, DateTime.UtcNow, new byte[0]);
             overview.SetSelectedLevel(CampaignMap_Level.Type.Challenge, challenge.ScriptName, true);
             Assert.True(continueButton.gameObject.activeSelf);
-            Click(continueButton);
+            Buttons.Click(continueButton);
             Assert.Equal(new[] { challenge.Savegame }, continued);
-            Click(Field<GUIButton>(details, "_startBtn"));
+            Buttons.Click(Fields.Get<GUIButton>(details, "_startBtn"));
             Assert.True(dialog.gameObject.activeSelf);
             Assert.Single(started);
-            Click(Field<GUIButton[]>(dialog, "_buttons")[0]);
+            Buttons.Click(Fields.Get<GUIButton[]>(dialog, "_buttons")[0]);
             Assert.Equal(2, started.Count);
             Assert.False(dialog.gameObject.activeSelf);
         }
@@ -148,14 +123,14 @@ namespace Tests
         [Fact]
         public void ALevelWithoutDataCannotBeStarted()
         {
-            LevelOverview overview = Instantiate<LevelOverview>();
-            Field<ChallengeHighscores>(overview, "_highscores").FriendsFilterToggle.gameObject.AddComponent<GUIToggle>();
+            LevelOverview overview = Prefabs.Instantiate<LevelOverview>();
+            Fields.Get<ChallengeHighscores>(overview, "_highscores").FriendsFilterToggle.gameObject.AddComponent<GUIToggle>();
             overview.Initialize(NoAssets(), () => { }, level => { }, file => { }, () => { }, overview, Dialog());
             overview.UpdateChallengeData(LevelDataLoader.LoadAllLevelData());
 
             overview.SetSelectedLevel(CampaignMap_Level.Type.Campaign, "base/campaign/nosuchlevel", true);
 
-            Assert.False(Field<GUIButton>(Field<LevelDetails>(overview, "_challengeDetails"), "_startBtn").interactable);
+            Assert.False(Fields.Get<GUIButton>(Fields.Get<LevelDetails>(overview, "_challengeDetails"), "_startBtn").interactable);
         }
     }
 }

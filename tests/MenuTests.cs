@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using FlatBuffers;
 using GalroLio.GUI;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
@@ -16,8 +14,6 @@ namespace Tests
     [Collection("Engine")]
     public class MenuTests : IDisposable
     {
-        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-
         public MenuTests()
         {
             EngineHost.Reset();
@@ -29,56 +25,35 @@ namespace Tests
             EngineHost.Reset();
         }
 
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, Private).GetValue(owner);
-        }
-
-        private static T Instantiate<T>() where T : Component
-        {
-            GameObject prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(T));
-            // The outline ripple of a button is an Image in the game's button prefab.
-            foreach (GUIButton button in prefab.GetComponentsInChildren<GUIButton>(true))
-            {
-                Field<RectTransform>(button, "_outlineBorderRect").gameObject.AddComponent<UnityEngine.UI.Image>();
-            }
-            return UnityEngine.Object.Instantiate(prefab).GetComponent<T>();
-        }
-
-        private static void Click(GUIButton button)
-        {
-            button.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
-        }
-
         [Fact]
         public void ChangelogShowsTheShippedEntriesNewestFirstAndPages()
         {
-            MainMenu_Changelog changelog = Instantiate<MainMenu_Changelog>();
+            MainMenu_Changelog changelog = Prefabs.Instantiate<MainMenu_Changelog>();
 
             changelog.Initialize("changelog.json");
             // The entries' media load in coroutines; the shipped entries have none.
             EngineHost.RunFrame(0.02f);
 
-            var entries = Field<MainMenu_Changelog_Entry[]>(changelog, "_changelogEntries");
+            var entries = Fields.Get<MainMenu_Changelog_Entry[]>(changelog, "_changelogEntries");
             Assert.Equal(2, entries.Length);
-            Assert.False(Field<TextMeshProUGUI>(changelog, "Text_Warning_Nodata").gameObject.activeSelf);
-            Assert.False(Field<GUILoadingCogs>(changelog, "_loadingCogs").gameObject.activeSelf);
-            Assert.Equal("2/2", Field<TextMeshProUGUI>(changelog, "_controlTextPageNumber").text);
+            Assert.False(Fields.Get<TextMeshProUGUI>(changelog, "Text_Warning_Nodata").gameObject.activeSelf);
+            Assert.False(Fields.Get<GUILoadingCogs>(changelog, "_loadingCogs").gameObject.activeSelf);
+            Assert.Equal("2/2", Fields.Get<TextMeshProUGUI>(changelog, "_controlTextPageNumber").text);
             Assert.False(entries[0].gameObject.activeSelf);
             Assert.True(entries[1].gameObject.activeSelf);
-            Assert.Equal("Savegames", Field<TextMeshProUGUI>(entries[1], "_logHeadline").text);
+            Assert.Equal("Savegames", Fields.Get<TextMeshProUGUI>(entries[1], "_logHeadline").text);
             // No picture: the image is hidden.
-            Assert.False(Field<UnityEngine.UI.RawImage>(entries[1], "_logImage").gameObject.activeSelf);
-            var next = Field<GUIButton>(changelog, "_controlBtnNextPage");
-            var previous = Field<GUIButton>(changelog, "_controlBtnPrevPage");
+            Assert.False(Fields.Get<UnityEngine.UI.RawImage>(entries[1], "_logImage").gameObject.activeSelf);
+            var next = Fields.Get<GUIButton>(changelog, "_controlBtnNextPage");
+            var previous = Fields.Get<GUIButton>(changelog, "_controlBtnPrevPage");
             Assert.False(next.interactable);
 
-            Click(previous);
+            Buttons.Click(previous);
 
-            Assert.Equal("1/2", Field<TextMeshProUGUI>(changelog, "_controlTextPageNumber").text);
+            Assert.Equal("1/2", Fields.Get<TextMeshProUGUI>(changelog, "_controlTextPageNumber").text);
             Assert.True(entries[0].gameObject.activeSelf);
             Assert.False(entries[1].gameObject.activeSelf);
-            Assert.Equal("First playable build", Field<TextMeshProUGUI>(entries[0], "_logHeadline").text);
+            Assert.Equal("First playable build", Fields.Get<TextMeshProUGUI>(entries[0], "_logHeadline").text);
             Assert.False(previous.interactable);
             Assert.True(next.interactable);
         }
@@ -86,24 +61,24 @@ namespace Tests
         [Fact]
         public void ChangelogWithoutItsFileShowsTheNoDataWarning()
         {
-            MainMenu_Changelog changelog = Instantiate<MainMenu_Changelog>();
+            MainMenu_Changelog changelog = Prefabs.Instantiate<MainMenu_Changelog>();
 
             changelog.Initialize("nosuchfile.json");
 
-            Assert.True(Field<TextMeshProUGUI>(changelog, "Text_Warning_Nodata").gameObject.activeSelf);
+            Assert.True(Fields.Get<TextMeshProUGUI>(changelog, "Text_Warning_Nodata").gameObject.activeSelf);
         }
 
         [Fact]
         public void NewsTickerRunsTheShippedNewsAndFallsBackWithoutItsFile()
         {
-            MainMenu_Newsticker ticker = Instantiate<MainMenu_Newsticker>();
-            var text = Field<TextMeshProUGUI>(ticker, "NewsText");
+            MainMenu_Newsticker ticker = Prefabs.Instantiate<MainMenu_Newsticker>();
+            var text = Fields.Get<TextMeshProUGUI>(ticker, "NewsText");
 
             ticker.Initialize("newsticker.json");
 
             Assert.Equal(" +++ Welcome to the main menu +++ Two new challenges are open on the campaign map +++ ", text.text);
             // The clone that follows the text carries the same news.
-            Assert.Equal(text.text, Field<TextMeshProUGUI>(ticker, "_cloneTextObj").text);
+            Assert.Equal(text.text, Fields.Get<TextMeshProUGUI>(ticker, "_cloneTextObj").text);
 
             ticker.Initialize("nosuchfile.json");
 
@@ -120,13 +95,13 @@ namespace Tests
         [Fact]
         public void ChallengeMainBarColoursTheTrophiesOfTheReachedTiers()
         {
-            ChallengeMainBar bar = Instantiate<ChallengeMainBar>();
+            ChallengeMainBar bar = Prefabs.Instantiate<ChallengeMainBar>();
             bar.Initialize();
             var trophies = new[] { "_mainBarItemTier1", "_mainBarItemTier2", "_mainBarItemTier3" };
             Func<int, bool> coloured = tier =>
             {
-                var trophy = Field<ChallengeTrophyItem>(bar, trophies[tier]);
-                return Field<UnityEngine.UI.Image>(trophy, "_trophy").sprite == Field<Sprite>(trophy, "_trophySpriteColored");
+                var trophy = Fields.Get<ChallengeTrophyItem>(bar, trophies[tier]);
+                return Fields.Get<UnityEngine.UI.Image>(trophy, "_trophy").sprite == Fields.Get<Sprite>(trophy, "_trophySpriteColored");
             };
             Assert.False(coloured(0));
 

@@ -1,4 +1,3 @@
-using System.Reflection;
 using GalroLio.GUI;
 using TMPro;
 using UnityEngine;
@@ -11,8 +10,6 @@ namespace Tests
     [Collection("Engine")]
     public class PluginTests
     {
-        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-
         [Fact]
         public void RisingTextRisesFadesAndReportsTheEnd()
         {
@@ -20,7 +17,7 @@ namespace Tests
             var go = new GameObject("rising text");
             var info = go.AddComponent<RisingTextInfo>();
             EngineHost.FillSerializedFields(go);
-            var contents = (GameObject)typeof(RisingTextInfo).GetField("_contents", Private).GetValue(info);
+            var contents = Fields.Get<GameObject>(info, "_contents");
             contents.AddComponent<RectTransform>();
             contents.AddComponent<TextMeshProUGUI>();
             RisingTextInfo finished = null;
@@ -51,8 +48,8 @@ namespace Tests
             var go = new GameObject("bar");
             var bar = go.AddComponent<MarketGraphBar>();
             EngineHost.FillSerializedFields(go);
-            var shape = (RectTransform)typeof(MarketGraphBar).GetField("_barShape", Private).GetValue(bar);
-            var image = (Image)typeof(MarketGraphBar).GetField("_bar", Private).GetValue(bar);
+            var shape = Fields.Get<RectTransform>(bar, "_barShape");
+            var image = Fields.Get<Image>(bar, "_bar");
             shape.localScale = Vector3.one;
 
             bar.SetValue(0.2f, "20", Color.red);

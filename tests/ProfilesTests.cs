@@ -48,16 +48,6 @@ namespace Tests
             Directory.Delete(_folder, true);
         }
 
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, Private).GetValue(owner);
-        }
-
-        private static void Click(GUIButton button)
-        {
-            button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
-        }
-
         private static Sprite Art()
         {
             return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
@@ -158,13 +148,13 @@ namespace Tests
         private ProfileSelection OpenSelection(ProfileEditor editor, ProfileSlot[] slots)
         {
             ProfileSelection prefab = Prefab<ProfileSelection>();
-            prefab.GetType().GetField("_profileSlots", Private).SetValue(prefab, slots);
+            Fields.Set(prefab, "_profileSlots", slots);
             foreach (ProfileSlot slot in slots)
             {
                 slot.transform.SetParent(prefab.transform);
             }
             ProfileSelection selection = Object.Instantiate(prefab);
-            Field<GameObject>(selection, "_profileList").SetActive(false);
+            Fields.Get<GameObject>(selection, "_profileList").SetActive(false);
             selection.Initialize(editor, _assetDB, _characterImages);
             return selection;
         }
@@ -186,25 +176,25 @@ namespace Tests
             selection.OnProfileSelectionDone += () => done++;
 
             PressAnyKey();
-            Assert.True(Field<GameObject>(selection, "_profileList").activeSelf);
+            Assert.True(Fields.Get<GameObject>(selection, "_profileList").activeSelf);
             Assert.Equal(0, done);
 
             // An empty slot opens the editor with a random brand.
             ((IPointerClickHandler)selection.GetComponentsInChildren<ProfileSlot>()[1]).OnPointerClick(new PointerEventData(null));
             var brand = Object.FindObjectOfType<CompanyBrandingPanel>();
-            Field<TMP_InputField>(brand, "_nameInput").text = "Acme Works";
-            Click(Field<GUIButton>(brand, "_shapeButton"));
+            Fields.Get<TMP_InputField>(brand, "_nameInput").text = "Acme Works";
+            Buttons.Click(Fields.Get<GUIButton>(brand, "_shapeButton"));
             int shape = brand.CompanyLogoBGShape;
             int logoColor = brand.CompanyLogoColor;
-            Click(Field<GUIButton>(brand, "_confirmButton"));
+            Buttons.Click(Fields.Get<GUIButton>(brand, "_confirmButton"));
             EngineHost.RunFrame(0.02f);
 
             // Then the character: a random look and pet, the name typed in.
             var character = Object.FindObjectOfType<CharacterCustomizerPanel>();
-            Field<TMP_InputField>(character, "_nameInput").text = "Ada";
-            Click(Field<GUIButton>(character, "_skinColorButton"));
-            Field<TMP_InputField>(character, "_petNameInput").text = "Lumo";
-            Click(Field<GUIButton>(character, "_confirmButton"));
+            Fields.Get<TMP_InputField>(character, "_nameInput").text = "Ada";
+            Buttons.Click(Fields.Get<GUIButton>(character, "_skinColorButton"));
+            Fields.Get<TMP_InputField>(character, "_petNameInput").text = "Lumo";
+            Buttons.Click(Fields.Get<GUIButton>(character, "_confirmButton"));
             EngineHost.RunFrame(0.02f);
 
             Assert.Equal(1, done);
@@ -219,8 +209,8 @@ namespace Tests
             selection = OpenSelection(OpenEditor(), Slots(3));
             done = 0;
             selection.OnProfileSelectionDone += () => done++;
-            Assert.Equal("Acme Works", Field<TMP_Text>(selection.GetComponentsInChildren<ProfileSlot>()[1], "_companyName").text);
-            Assert.Equal("Ada", Field<TMP_Text>(selection.GetComponentsInChildren<ProfileSlot>()[1], "_characterName").text);
+            Assert.Equal("Acme Works", Fields.Get<TMP_Text>(selection.GetComponentsInChildren<ProfileSlot>()[1], "_companyName").text);
+            Assert.Equal("Ada", Fields.Get<TMP_Text>(selection.GetComponentsInChildren<ProfileSlot>()[1], "_characterName").text);
             Assert.False(selection.GetComponentsInChildren<ProfileSlot>()[0].ProfileExists);
 
             PressAnyKey();
@@ -249,7 +239,7 @@ namespace Tests
         private ProfileList OpenList(ProfileSlot[] slots)
         {
             ProfileList prefab = Prefab<ProfileList>();
-            prefab.GetType().GetField("_slots", Private).SetValue(prefab, slots);
+            Fields.Set(prefab, "_slots", slots);
             foreach (ProfileSlot slot in slots)
             {
                 slot.transform.SetParent(prefab.transform);
@@ -274,9 +264,9 @@ namespace Tests
             list.SetCurrentSlot(0);
 
             // Both profiles have the same look: the image generator draws it once and gives both slots that image.
-            Sprite portrait = Field<Image>(slots[0], "_characterImage").sprite;
+            Sprite portrait = Fields.Get<Image>(slots[0], "_characterImage").sprite;
             Assert.NotNull(portrait);
-            Assert.Same(portrait, Field<Image>(slots[2], "_characterImage").sprite);
+            Assert.Same(portrait, Fields.Get<Image>(slots[2], "_characterImage").sprite);
 
             // Switch: the list reports the slot; the slot's profile is the one activated.
             ((IPointerClickHandler)slots[2]).OnPointerClick(new PointerEventData(null));
@@ -287,16 +277,16 @@ namespace Tests
             Assert.True(slots[2].DeleteButtonInteractable);
 
             // Delete: the slot's delete button asks, the profile is removed, the slot shows empty.
-            Click(Field<GUIButton>(slots[2], "_deleteButton"));
+            Buttons.Click(Fields.Get<GUIButton>(slots[2], "_deleteButton"));
             Assert.Equal(new[] { 2 }, deleteRequested);
             DLLInterface.RemoveProfile(deleteRequested[0]);
             list.UpdateList();
 
             Assert.False(slots[2].ProfileExists);
-            Assert.False(Field<GameObject>(slots[2], "_profileFields").activeSelf);
-            Assert.True(Field<GameObject>(slots[2], "_newProfileIndicator").activeSelf);
+            Assert.False(Fields.Get<GameObject>(slots[2], "_profileFields").activeSelf);
+            Assert.True(Fields.Get<GameObject>(slots[2], "_newProfileIndicator").activeSelf);
             Assert.True(slots[0].ProfileExists);
-            Assert.Equal("First Co", Field<TMP_Text>(slots[0], "_companyName").text);
+            Assert.Equal("First Co", Fields.Get<TMP_Text>(slots[0], "_companyName").text);
             Backend.Register(_folder);
             Assert.False(DLLInterface.HasProfile(2));
             Assert.True(DLLInterface.HasProfile(0));
@@ -309,10 +299,10 @@ namespace Tests
             CompanyBrandingPanel brand = Object.Instantiate(Prefab<CompanyBrandingPanel>());
             brand.Initialize(_assetDB, ScriptableObject.CreateInstance<AssetCollection>());
             brand.SetBrand("Acme", 2, 1, 1, 3, 0, 0);
-            var preview = Field<CompanyBrandDisplay>(brand, "_preview");
-            var logo = Field<Image>(preview, "_logo");
-            var background = Field<Image>(preview, "_background");
-            var name = Field<TMP_Text>(brand, "_previewName");
+            var preview = Fields.Get<CompanyBrandDisplay>(brand, "_preview");
+            var logo = Fields.Get<Image>(preview, "_logo");
+            var background = Fields.Get<Image>(preview, "_background");
+            var name = Fields.Get<TMP_Text>(brand, "_previewName");
 
             // Colours and shapes: each the chosen entry of the branding assets.
             Assert.Same(_assetDB.BrandingAssets.BrandLogos[2], logo.sprite);
@@ -323,16 +313,16 @@ namespace Tests
             Assert.Equal("Acme", name.text);
 
             // Stepping wraps around at the end of each list.
-            Click(Field<GUIButton>(brand, "_logoButton"));
+            Buttons.Click(Fields.Get<GUIButton>(brand, "_logoButton"));
             Assert.Equal(0, brand.CompanyLogo);
             Assert.Same(_assetDB.BrandingAssets.BrandLogos[0], logo.sprite);
-            Click(Field<GUIButton>(brand, "_shapeButton"));
+            Buttons.Click(Fields.Get<GUIButton>(brand, "_shapeButton"));
             Assert.Equal(0, brand.CompanyLogoBGShape);
             Assert.Same(_assetDB.BrandingAssets.BrandShapes[0], background.sprite);
-            Click(Field<GUIButton>(brand, "_shapeColorButton"));
+            Buttons.Click(Fields.Get<GUIButton>(brand, "_shapeColorButton"));
             Assert.Equal(0, brand.CompanyLogoBGColor);
             Assert.Equal(Color.red, background.color);
-            Click(Field<GUIButton>(brand, "_textColorButton"));
+            Buttons.Click(Fields.Get<GUIButton>(brand, "_textColorButton"));
             Assert.Equal(Color.green, name.color);
 
             // Text alignment: left, centre, right, and round again.
@@ -340,13 +330,13 @@ namespace Tests
             var alignments = new List<TextAlignmentOptions>();
             for (int i = 0; i < 3; i++)
             {
-                Click(Field<GUIButton>(brand, "_alignmentButton"));
+                Buttons.Click(Fields.Get<GUIButton>(brand, "_alignmentButton"));
                 alignments.Add(name.alignment);
             }
             Assert.Equal(new[] { TextAlignmentOptions.Center, TextAlignmentOptions.Right, TextAlignmentOptions.Left }, alignments);
 
             // A random brand keeps the name and shows its logo colour.
-            Click(Field<GUIButton>(brand, "_randomButton"));
+            Buttons.Click(Fields.Get<GUIButton>(brand, "_randomButton"));
             Assert.Equal(Colors[brand.CompanyLogoColor], logo.color);
             Assert.Equal("Acme", brand.CompanyName);
 
