@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Reflection;
 using BackendStandIn;
 using GalroLio;
 using GalroLio.Assets;
@@ -23,8 +21,6 @@ namespace Tests
     [Collection("Engine")]
     public class ProfilesTests : IDisposable
     {
-        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-
         private static readonly Color[] Colors = { Color.red, Color.green, Color.blue, Color.white };
 
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "profiles-" + Guid.NewGuid().ToString("N"));
@@ -51,38 +47,6 @@ namespace Tests
         private static Sprite Art()
         {
             return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
-        }
-
-        // What the game's prefabs hold and the prefab builder can't make: texts (TMP_Text is abstract, so those fields
-        // stay empty) and the Image of each button's outline ripple.
-        private static void CompletePrefab(GameObject root)
-        {
-            foreach (Transform ripple in root.GetComponentsInChildren<Transform>(true).Where(t => t.name == "_outlineBorderRect"))
-            {
-                ripple.gameObject.AddComponent<Image>();
-            }
-            foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
-            {
-                for (Type type = behaviour.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
-                {
-                    foreach (FieldInfo field in type.GetFields(Private | BindingFlags.Public | BindingFlags.DeclaredOnly))
-                    {
-                        if (field.FieldType == typeof(TMP_Text) && field.GetValue(behaviour) == null)
-                        {
-                            var text = new GameObject(field.Name, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
-                            text.transform.SetParent(behaviour.transform);
-                            field.SetValue(behaviour, text);
-                        }
-                    }
-                }
-            }
-        }
-
-        private static T Prefab<T>() where T : Component
-        {
-            GameObject prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(T));
-            CompletePrefab(prefab);
-            return prefab.GetComponent<T>();
         }
 
         private static GUIElementsCollection.GUIPanel PanelElement(GalroLio.GUI.GUIPanel prefab)
@@ -123,14 +87,14 @@ namespace Tests
             _guiElements = ScriptableObject.CreateInstance<GUIElementsCollection>();
             _guiElements.Panels = new GUIElementsCollection.GUIPanelList
             {
-                Elements = new List<GUIElementsCollection.GUIPanel> { PanelElement(Prefab<CompanyBrandingPanel>()), PanelElement(Prefab<CharacterCustomizerPanel>()) }
+                Elements = new List<GUIElementsCollection.GUIPanel> { PanelElement(Prefabs.Build<CompanyBrandingPanel>()), PanelElement(Prefabs.Build<CharacterCustomizerPanel>()) }
             };
             ((ISerializationCallbackReceiver)_guiElements.Panels).OnAfterDeserialize();
         }
 
         private ProfileEditor OpenEditor()
         {
-            ProfileEditor editor = Object.Instantiate(Prefab<ProfileEditor>());
+            ProfileEditor editor = Object.Instantiate(Prefabs.Build<ProfileEditor>());
             editor.Initialize(_assetDB, ScriptableObject.CreateInstance<AssetCollection>(), _guiElements, _characterImages);
             return editor;
         }
@@ -140,14 +104,14 @@ namespace Tests
             var slots = new ProfileSlot[count];
             for (int i = 0; i < count; i++)
             {
-                slots[i] = Prefab<ProfileSlot>();
+                slots[i] = Prefabs.Build<ProfileSlot>();
             }
             return slots;
         }
 
         private ProfileSelection OpenSelection(ProfileEditor editor, ProfileSlot[] slots)
         {
-            ProfileSelection prefab = Prefab<ProfileSelection>();
+            ProfileSelection prefab = Prefabs.Build<ProfileSelection>();
             Fields.Set(prefab, "_profileSlots", slots);
             foreach (ProfileSlot slot in slots)
             {
@@ -238,7 +202,7 @@ namespace Tests
 
         private ProfileList OpenList(ProfileSlot[] slots)
         {
-            ProfileList prefab = Prefab<ProfileList>();
+            ProfileList prefab = Prefabs.Build<ProfileList>();
             Fields.Set(prefab, "_slots", slots);
             foreach (ProfileSlot slot in slots)
             {
@@ -296,7 +260,7 @@ namespace Tests
         public void BrandingChoicesStepThroughTheBrandingAssetsAndThePreviewShowsThem()
         {
             SetUpGame();
-            CompanyBrandingPanel brand = Object.Instantiate(Prefab<CompanyBrandingPanel>());
+            CompanyBrandingPanel brand = Object.Instantiate(Prefabs.Build<CompanyBrandingPanel>());
             brand.Initialize(_assetDB, ScriptableObject.CreateInstance<AssetCollection>());
             brand.SetBrand("Acme", 2, 1, 1, 3, 0, 0);
             var preview = Fields.Get<CompanyBrandDisplay>(brand, "_preview");

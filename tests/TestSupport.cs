@@ -1,7 +1,11 @@
+using System;
+using System.Linq;
 using System.Reflection;
 using GalroLio.GUI;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Tests
 {
@@ -27,17 +31,41 @@ namespace Tests
     internal static class Prefabs
     {
         /// <summary>
-        /// An instance of a UI prefab holding T, built as the prefab builder does; the outline ripple of each button
-        /// is an Image, as in the game's button prefab.
+        /// The prefab asset holding T as the game's would hold it: what the prefab builder makes, plus what it
+        /// can't: texts (TMP_Text is abstract, so those fields stay empty) and the Image of each button's outline
+        /// ripple.
+        /// </summary>
+        public static T Build<T>() where T : Component
+        {
+            GameObject prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(T));
+            foreach (Transform ripple in prefab.GetComponentsInChildren<Transform>(true).Where(t => t.name == "_outlineBorderRect"))
+            {
+                ripple.gameObject.AddComponent<Image>();
+            }
+            foreach (MonoBehaviour behaviour in prefab.GetComponentsInChildren<MonoBehaviour>(true))
+            {
+                for (Type type = behaviour.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+                {
+                    foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    {
+                        if (field.FieldType == typeof(TMP_Text) && field.GetValue(behaviour) == null)
+                        {
+                            var text = new GameObject(field.Name, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+                            text.transform.SetParent(behaviour.transform);
+                            field.SetValue(behaviour, text);
+                        }
+                    }
+                }
+            }
+            return prefab.GetComponent<T>();
+        }
+
+        /// <summary>
+        /// An instance of the prefab holding T.
         /// </summary>
         public static T Instantiate<T>() where T : Component
         {
-            GameObject prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(T));
-            foreach (GUIButton button in prefab.GetComponentsInChildren<GUIButton>(true))
-            {
-                Fields.Get<RectTransform>(button, "_outlineBorderRect").gameObject.AddComponent<UnityEngine.UI.Image>();
-            }
-            return Object.Instantiate(prefab).GetComponent<T>();
+            return UnityEngine.Object.Instantiate(Build<T>());
         }
     }
 
