@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using GalroLio;
 using GalroLio.GUI;
 using GalroLio.Utilities;
 using TMPro;
@@ -265,6 +266,27 @@ namespace Tests
             form.Clear();
             Assert.Equal(new[] { "Factory", "" }, changes);
             Assert.False(form.ErrorBubble.activeSelf);
+        }
+
+        [Fact]
+        public void ScriptOrderRunsTheDelayersQueuedActionBeforeTheCanvasNoticesTheResolution()
+        {
+            // The root canvas wakes first; the delayer is made by the first action queued. Only the delayer's
+            // [ScriptOrder] puts its Update before the resolution detector's in the next frame.
+            var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<CustomCanvasScaler>().GetComponent<Canvas>();
+            Assert.Equal(1f, canvas.scaleFactor);
+            try
+            {
+                ExecutionDelayer.Instance.ExecuteNextFrame(() => Screen.SetResolution(1280, 720, false));
+                EngineHost.RunFrame(0.02f);
+
+                // The new size was seen in the same frame: the canvas is scaled to the 1080-line reference.
+                Assert.Equal(720f / 1080f, canvas.scaleFactor, 3);
+            }
+            finally
+            {
+                Screen.SetResolution(1920, 1080, true);
+            }
         }
     }
 }
