@@ -49,7 +49,7 @@ namespace Tests
             Assert.Single(_received);
             Assert.Equal(MessageType.InitGameMessage, _received[0].Type);
             GameDataManifest manifest = GameDataManifest.Deserialize(Encoding.UTF8.GetString(_received[0].Content));
-            GameDB gameDB = GameDBCreator.CreateGameDB(Assets(), manifest);
+            GameDB gameDB = GameDBCreator.CreateGameDB(AssetCollections.Empty(), manifest);
             Assert.NotEmpty(manifest.BuildableProperties);
             Assert.Equal(3f, manifest.TuningValues.InteractionRadius);
             foreach (int module in manifest.Modules.Keys)
@@ -366,27 +366,6 @@ namespace Tests
         {
             EngineHost.Reset();
             U3D.Threading.Dispatcher.Initialize();
-        }
-
-        static AssetCollection Assets()
-        {
-            var assets = ScriptableObject.CreateInstance<AssetCollection>();
-            assets.Sprites = AssetList<SpriteAssetList>();
-            assets.TextSpriteSheets = AssetList<TextSpriteAssetList>();
-            assets.Models = AssetList<ModelAssetList>();
-            return assets;
-        }
-
-        /// <summary>
-        /// An empty asset list, as Unity deserializes it.
-        /// </summary>
-        static T AssetList<T>() where T : ISerializationCallbackReceiver, new()
-        {
-            var list = new T();
-            var assets = typeof(T).GetField("Assets");
-            assets.SetValue(list, Activator.CreateInstance(assets.FieldType));
-            list.OnAfterDeserialize();
-            return list;
         }
 
         static int FreePort()

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using DarkTonic.MasterAudio;
 using GalroLio;
 using GalroLio.Assets;
 using GalroLio.GUI;
@@ -129,8 +128,7 @@ namespace Tests
         [Fact]
         public void AWindowOpenedAndClosedThroughTheWindowManagerTellsTheSessionAndTheOpener()
         {
-            // What GameRoot's scene holds for the session: the window group and window prefabs, the chat panel, the
-            // camera rig, the audio, the session manager under the root canvas.
+            // What GameRoot's scene holds for the session: the window group and window prefabs, the chat panel.
             var guiElements = ScriptableObject.CreateInstance<GUIElementsCollection>();
             guiElements.Generic = new GUIElementsCollection.GenericElementList
             {
@@ -140,17 +138,13 @@ namespace Tests
             var chatPrefab = Prefabs.Build<ChatPanel>();
             var assetDB = ScriptableObject.CreateInstance<GameAssetDB>();
             var assets = ScriptableObject.CreateInstance<AssetCollection>();
-            var followCamera = UnityEngine.Object.Instantiate(EngineHost.BuildPrefab(typeof(FollowCamera))).GetComponent<FollowCamera>();
-            new GameObject("MasterAudio", typeof(MasterAudio), typeof(PlaylistController));
-            var root = new GameObject("GUI", typeof(RectTransform));
-            var session = UnityEngine.Object.Instantiate(EngineHost.BuildPrefab(typeof(SessionManager)), root.transform).GetComponent<SessionManager>();
             var input = new InputHandler(ScriptableObject.CreateInstance<KeyBindingAsset>());
             input.PushReceiver(new GameReceiver());
-            session.Initialize(followCamera, input, null, assetDB, assets, guiElements, followCamera, null, new LocalConnection(), null, null, null, null, null);
+            var session = Sessions.Initialize(input, assetDB, assets, guiElements);
 
             // The window manager as the session's start sets it up.
             var windowManager = new WindowManager();
-            windowManager.Initialize(guiElements, assets, assetDB, followCamera.MainCamera);
+            windowManager.Initialize(guiElements, assets, assetDB, session.MainCamera.MainCamera);
             windowManager.InitializeSessionLifetime(session);
             var textInput = new TextInputHandler(input);
             windowManager.TextInputEnd += textInput.EndTextInput;

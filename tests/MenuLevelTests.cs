@@ -34,15 +34,6 @@ namespace Tests
             Directory.Delete(_folder, true);
         }
 
-        // The asset collection as Unity loads it: no sprites, so lookups give the default.
-        private static AssetCollection NoAssets()
-        {
-            var assets = ScriptableObject.CreateInstance<AssetCollection>();
-            assets.Sprites = new SpriteAssetList { Assets = new List<SpriteAsset>() };
-            ((ISerializationCallbackReceiver)assets.Sprites).OnAfterDeserialize();
-            return assets;
-        }
-
         // The dialog as the game's prefab has it: a title, a message and two buttons.
         private static ModalDialogPanel Dialog()
         {
@@ -82,7 +73,7 @@ namespace Tests
             var started = new List<LevelData>();
             var continued = new List<string>();
             int closed = 0;
-            overview.Initialize(NoAssets(), () => { }, started.Add, continued.Add, () => closed++, overview, dialog);
+            overview.Initialize(AssetCollections.Empty(), () => { }, started.Add, continued.Add, () => closed++, overview, dialog);
             overview.UpdateChallengeData(levels);
 
             overview.SetSelectedLevel(CampaignMap_Level.Type.Challenge, challenge.ScriptName, true);
@@ -125,7 +116,7 @@ namespace Tests
         {
             LevelOverview overview = Prefabs.Instantiate<LevelOverview>();
             Fields.Get<ChallengeHighscores>(overview, "_highscores").FriendsFilterToggle.gameObject.AddComponent<GUIToggle>();
-            overview.Initialize(NoAssets(), () => { }, level => { }, file => { }, () => { }, overview, Dialog());
+            overview.Initialize(AssetCollections.Empty(), () => { }, level => { }, file => { }, () => { }, overview, Dialog());
             overview.UpdateChallengeData(LevelDataLoader.LoadAllLevelData());
 
             overview.SetSelectedLevel(CampaignMap_Level.Type.Campaign, "base/campaign/nosuchlevel", true);

@@ -1,11 +1,15 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using DarkTonic.MasterAudio;
+using GalroLio;
+using GalroLio.Assets;
 using GalroLio.GUI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
@@ -65,7 +69,7 @@ namespace Tests
         /// </summary>
         public static T Instantiate<T>() where T : Component
         {
-            return UnityEngine.Object.Instantiate(Build<T>());
+            return Object.Instantiate(Build<T>());
         }
     }
 
@@ -77,6 +81,50 @@ namespace Tests
         public static void Click(GUIButton button)
         {
             button.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+        }
+    }
+
+    internal static class AssetCollections
+    {
+        /// <summary>
+        /// The asset collection as Unity loads it with no assets: empty lists, so lookups give the default.
+        /// </summary>
+        public static AssetCollection Empty()
+        {
+            var assets = ScriptableObject.CreateInstance<AssetCollection>();
+            assets.Sprites = AssetList<SpriteAssetList>();
+            assets.TextSpriteSheets = AssetList<TextSpriteAssetList>();
+            assets.Models = AssetList<ModelAssetList>();
+            return assets;
+        }
+
+        /// <summary>
+        /// An empty asset list, as Unity deserializes it.
+        /// </summary>
+        private static T AssetList<T>() where T : ISerializationCallbackReceiver, new()
+        {
+            var list = new T();
+            var assets = typeof(T).GetField("Assets");
+            assets.SetValue(list, Activator.CreateInstance(assets.FieldType));
+            list.OnAfterDeserialize();
+            return list;
+        }
+    }
+
+    internal static class Sessions
+    {
+        /// <summary>
+        /// A session as GameRoot initializes it before the game starts: the camera rig, the audio, the session
+        /// manager under the root canvas, a local connection. End it with OnTerminated.
+        /// </summary>
+        public static SessionManager Initialize(InputHandler input, GameAssetDB assetDB, AssetCollection assets, GUIElementsCollection guiElements)
+        {
+            var followCamera = Object.Instantiate(EngineHost.BuildPrefab(typeof(FollowCamera))).GetComponent<FollowCamera>();
+            new GameObject("MasterAudio", typeof(MasterAudio), typeof(PlaylistController));
+            var root = new GameObject("GUI", typeof(RectTransform));
+            var session = Object.Instantiate(EngineHost.BuildPrefab(typeof(SessionManager)), root.transform).GetComponent<SessionManager>();
+            session.Initialize(followCamera, input, null, assetDB, assets, guiElements, followCamera, null, new LocalConnection(), null, null, null, null, null);
+            return session;
         }
     }
 }
