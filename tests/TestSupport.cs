@@ -1,0 +1,130 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using DarkTonic.MasterAudio;
+using GalroLio;
+using GalroLio.Assets;
+using GalroLio.GUI;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>
+    /// The private fields of the game's objects that a scene or prefab asset would fill, and that tests read or fill
+    /// in its place. Only fields declared on the object's own type are found.
+    /// </summary>
+    internal static class Fields
+    {
+        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
+        public static T Get<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, Private).GetValue(owner);
+        }
+
+        public static void Set(object owner, string name, object value)
+        {
+            owner.GetType().GetField(name, Private).SetValue(owner, value);
+        }
+    }
+
+    internal static class Prefabs
+    {
+        /// <summary>
+        /// The prefab asset holding T as the game's would hold it: what the prefab builder makes, plus what it
+        /// can't: texts (TMP_Text is abstract, so those fields stay empty) and the Image of each button's outline
+        /// ripple.
+        /// </summary>
+        public static T Build<T>() where T : Component
+        {
+            GameObject prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(T));
+            foreach (Transform ripple in prefab.GetComponentsInChildren<Transform>(true).Where(t => t.name == "_outlineBorderRect"))
+            {
+                ripple.gameObject.AddComponent<Image>();
+            }
+            foreach (MonoBehaviour behaviour in prefab.GetComponentsInChildren<MonoBehaviour>(true))
+            {
+                for (Type type = behaviour.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+                {
+                    foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    {
+                        if (field.FieldType == typeof(TMP_Text) && field.GetValue(behaviour) == null)
+                        {
+                            var text = new GameObject(field.Name, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+                            text.transform.SetParent(behaviour.transform);
+                            field.SetValue(behaviour, text);
+                        }
+                    }
+                }
+            }
+            return prefab.GetComponent<T>();
+        }
+
+        /// <summary>
+        /// An instance of the prefab holding T.
+        /// </summary>
+        public static T Instantiate<T>() where T : Component
+        {
+            return Object.Instantiate(Build<T>());
+        }
+    }
+
+    internal static class Buttons
+    {
+        /// <summary>
+        /// What the input module does when the left button clicks a button.
+        /// </summary>
+        public static void Click(GUIButton button)
+        {
+            button.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+        }
+    }
+
+    internal static class AssetCollections
+    {
+        /// <summary>
+        /// The asset collection as Unity loads it with no assets: empty lists, so lookups give the default.
+        /// </summary>
+        public static AssetCollection Empty()
+        {
+            var assets = ScriptableObject.CreateInstance<AssetCollection>();
+            assets.Sprites = AssetList<SpriteAssetList>();
+            assets.TextSpriteSheets = AssetList<TextSpriteAssetList>();
+            assets.Models = AssetList<ModelAssetList>();
+            return assets;
+        }
+
+        /// <summary>
+        /// An empty asset list, as Unity deserializes it.
+        /// </summary>
+        private static T AssetList<T>() where T : ISerializationCallbackReceiver, new()
+        {
+            var list = new T();
+            var assets = typeof(T).GetField("Assets");
+            assets.SetValue(list, Activator.CreateInstance(assets.FieldType));
+            list.OnAfterDeserialize();
+            return list;
+        }
+    }
+
+    internal static class Sessions
+    {
+        /// <summary>
+        /// A session as GameRoot initializes it before the game starts: the camera rig, the audio, the session
+        /// manager under the root canvas, a local connection. End it with OnTerminated.
+        /// </summary>
+        public static SessionManager Initialize(InputHandler input, GameAssetDB assetDB, AssetCollection assets, GUIElementsCollection guiElements)
+        {
+            var followCamera = Object.Instantiate(EngineHost.BuildPrefab(typeof(FollowCamera))).GetComponent<FollowCamera>();
+            new GameObject("MasterAudio", typeof(MasterAudio), typeof(PlaylistController));
+            var root = new GameObject("GUI", typeof(RectTransform));
+            var session = Object.Instantiate(EngineHost.BuildPrefab(typeof(SessionManager)), root.transform).GetComponent<SessionManager>();
+            session.Initialize(followCamera, input, null, assetDB, assets, guiElements, followCamera, null, new LocalConnection(), null, null, null, null, null);
+            return session;
+        }
+    }
+}
