@@ -7,10 +7,10 @@ using FlatBuffers;
 public class StateSynchronizer
 {
     /// <summary>
-    /// Indexed directly by state type value, so only types 0 through 120 are stored. Records with a
-    /// higher type are skipped when packets are parsed.
+    /// Indexed directly by state type value, so only types below StateType.TypeCount are stored.
+    /// Records with a higher type are skipped when packets are parsed.
     /// </summary>
-    private StateGroup[] _stateGroups = new StateGroup[121];
+    private StateGroup[] _stateGroups = new StateGroup[(int)StateType.TypeCount];
     /// <summary>
     /// Reused for each packet so that update and delete events are raised only after every record
     /// in the packet has been applied.
@@ -145,7 +145,7 @@ public class StateSynchronizer
     /// <returns></returns>
     public StateGroup GetStatesOfType(StateType stateType)
     {
-        // Types of 121 or more throw IndexOutOfRangeException.
+        // Types of StateType.TypeCount or more throw IndexOutOfRangeException.
         return _stateGroups[(ushort)stateType];
     }
 

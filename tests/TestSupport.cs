@@ -58,6 +58,20 @@ namespace Tests
                             text.transform.SetParent(behaviour.transform);
                             field.SetValue(behaviour, text);
                         }
+                        // The text of a serializable part, as ItemTextComponent holds it.
+                        object part = field.GetValue(behaviour);
+                        if (part != null && field.FieldType.IsSerializable && field.FieldType.IsClass && !typeof(Object).IsAssignableFrom(field.FieldType))
+                        {
+                            foreach (FieldInfo partField in field.FieldType.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+                            {
+                                if (partField.FieldType == typeof(TMP_Text) && partField.GetValue(part) == null)
+                                {
+                                    var text = new GameObject(field.Name, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+                                    text.transform.SetParent(behaviour.transform);
+                                    partField.SetValue(part, text);
+                                }
+                            }
+                        }
                     }
                 }
             }
@@ -125,6 +139,36 @@ namespace Tests
             var session = Object.Instantiate(EngineHost.BuildPrefab(typeof(SessionManager)), root.transform).GetComponent<SessionManager>();
             session.Initialize(followCamera, input, null, assetDB, assets, guiElements, followCamera, null, new LocalConnection(), null, null, null, null, null);
             return session;
+        }
+    }
+    /// <summary>
+    /// The backend stand-in's game server with the frames the client sends it kept, in order, as [type][content];
+    /// each frame is passed on to the server it wraps.
+    /// </summary>
+    internal class RecordingServer : BackendStandIn.GameServer
+    {
+        private readonly BackendStandIn.GameServer _server;
+
+        public RecordingServer(BackendStandIn.GameServer server)
+        {
+            _server = server;
+        }
+
+        public System.Collections.Generic.List<BytePackage> Sent { get; } = new System.Collections.Generic.List<BytePackage>();
+
+        public override void StartBackend(string savegame, bool singleSave, string mod, bool remote, bool load) { _server.StartBackend(savegame, singleSave, mod, remote, load); }
+        public override void CloseBackend() { _server.CloseBackend(); }
+        public override void LocalPlayerConnect() { _server.LocalPlayerConnect(); }
+        public override void LocalPlayerDisconnect() { _server.LocalPlayerDisconnect(); }
+        public override byte[] ReceiveFromBackend() { return _server.ReceiveFromBackend(); }
+
+        public override void SendToBackend(byte[] messages)
+        {
+            lock (Sent)
+            {
+                Sent.Add(new BytePackage { Type = (GalroLio.Backend.MessageType)messages[0], Content = messages.Skip(5).ToArray() });
+            }
+            _server.SendToBackend(messages);
         }
     }
 }
