@@ -73,6 +73,46 @@ namespace Tests
                 MarketSegmentExpectationsTendencies.RisesMuch));
         }
 
+        /// <summary>
+        /// The widget prefabs of the session's GUI elements, as the scene's collection holds them.
+        /// </summary>
+        void Widgets(params Component[] prefabs)
+        {
+            _session.GUIElements.Widgets = new GUIElementsCollection.WidgetList
+            {
+                Elements = prefabs.Select(prefab => new GUIElementsCollection.Widget { TypeKey = prefab.GetType().ToString(), Data = new[] { prefab } }).ToList()
+            };
+            ((ISerializationCallbackReceiver)_session.GUIElements.Widgets).OnAfterDeserialize();
+        }
+
+        /// <summary>
+        /// A state the client only checks for.
+        /// </summary>
+        static byte[] EmptyTable()
+        {
+            var builder = new FlatBuffers.FlatBufferBuilder(16);
+            builder.StartObject(0);
+            builder.Finish(builder.EndObject());
+            return builder.SizedByteArray();
+        }
+
+        static (uint, ushort) Order(byte[] content)
+        {
+            var order = SetMaterialOrderMessage.GetRootAsSetMaterialOrderMessage(new FlatBuffers.ByteBuffer(content));
+            return (order.ObjectID, order.MaterialID);
+        }
+
+        /// <summary>
+        /// The frames the client sent of this type, from the first on.
+        /// </summary>
+        byte[][] Sent(MessageType type)
+        {
+            lock (_server.Sent)
+            {
+                return _server.Sent.Where(frame => frame.Type == type).Select(frame => frame.Content).ToArray();
+            }
+        }
+
         [Fact]
         public void MarketPanelListsTheBasicProductSegmentsAndShowsTheFirst()
         {
@@ -91,7 +131,10 @@ namespace Tests
                 Record(20, StateType.MarketSegmentStateType, Segment(MarketSegmentType.BasicProduct, 1, 40)),
                 Record(20, StateType.MarketSegmentExpectationsStateType, Expectations(2500, 1, 300f, 1800f)),
                 Record(21, StateType.MarketSegmentStateType, Segment(MarketSegmentType.BasicProduct, 2, 7)),
-                Record(21, StateType.MarketSegmentExpectationsStateType, Expectations(900, 0, 0f, 0f))));
+                Record(21, StateType.MarketSegmentExpectationsStateType, Expectations(900, 0, 0f, 0f)),
+                // A module's segment is no product market.
+                Record(22, StateType.MarketSegmentStateType, Segment(MarketSegmentType.Module, 1, 3)),
+                Record(22, StateType.MarketSegmentExpectationsStateType, Expectations(10, 0, 0f, 0f))));
 
             // Sorted by tier, the discovery entry last.
             var list = Fields.Get<GUIList<MarketSelectionItem>>(panel, "_marketList");
@@ -106,6 +149,57 @@ namespace Tests
             Assert.Equal("G_Phase 2", Fields.Get<TMPro.TMP_Text>(overview, "_phaseLabel").text);
             // Phase started on day 5 and lasts 30 days.
             Assert.Equal("5 / 30 G_Days", Fields.Get<TMPro.TMP_Text>(overview, "_timeLabel").text);
+        }
+        [Fact]
+        public void PalletOrderRaisedAndLoweredSendsItsMessages()
+        {
+            // What the main game's start sets up for the panels of objects.
+            var slotPrefab = Prefabs.Build<GalroLio.GUI.InventorySlot>();
+            Widgets(slotPrefab);
+            var inventoryStates = new InventoryStateManager();
+            inventoryStates.Initialize(_session, -1, -1);
+            typeof(SessionManager).GetProperty("InventoryStateManager").SetValue(_session, inventoryStates);
+            var inventories = new InventoryInteractions(_session, new PlayerHandStateWatcher(_session.StateSync, _session.PlayerData).Hand);
+            _session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(1, StateType.GameTime, Table(b => GameTimeState.CreateGameTimeState(b, 10, 60f, 0f))),
+                Record(30, StateType.Inventory, Table(b => InventoryState.CreateInventoryState(b, InventoryState.CreateSlotsVector(b, new FlatBuffers.Offset<engineflats.InventorySlot>[0])))),
+                Record(30, StateType.PalletStateType, EmptyTable())));
+
+            // In the game's prefab a cart row's amount changes at once and may go down to no order.
+            CommercePanel prefab = Prefabs.Build<CommercePanel>();
+            var cart = Fields.Get<MarketShoppingCartDisplay>(prefab, "_shoppingCart");
+            var amount = Fields.Get<QuantityWidget>(Fields.Get<MarketShoppingRow>(cart, "_rowPrefab"), "_quantityWidget");
+            EngineHost.FillSerializedFields(amount.gameObject);
+            Fields.Set(amount, "_changeValueImmediately", true);
+            Fields.Set(amount, "_minValue", 0);
+            CommercePanel panel = Object.Instantiate(prefab);
+            new CommercePanelControl(panel, 30, _session.StateSync, _session.MsgSender, _session.TimeManager, inventories, _session.GameDB, _session);
+
+            // The pallet is a buy place with one stack of metal ordered; the market sells wood and metal.
+            _session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(30, StateType.BuyPlaceStateType, Table(b => BuyPlaceState.CreateBuyPlaceState(b,
+                    BuyPlaceState.CreateOrderedMaterialsVector(b, new[] { BuyOrderEntry.CreateBuyOrderEntry(b, 2) }), 0f, 2f))),
+                Record(1, StateType.Market, Table(b =>
+                {
+                    MarketState.StartMaterialPricesVector(b, 2);
+                    MaterialPrice.CreateMaterialPrice(b, 2, 80);
+                    MaterialPrice.CreateMaterialPrice(b, 1, 30);
+                    return MarketState.CreateMarketState(b, b.EndVector());
+                }))));
+
+            cart = Fields.Get<MarketShoppingCartDisplay>(panel, "_shoppingCart");
+            Assert.True(cart.gameObject.activeSelf);
+            var rows = Fields.Get<GUIList<MarketShoppingRow>>(cart, "_materialList");
+            Assert.Equal(new[] { "Metal", "Wood" }, Enumerable.Range(0, rows.Count).Select(i => Fields.Get<TMPro.TextMeshProUGUI>(rows[i], "_itemName").text));
+            var metal = Fields.Get<QuantityWidget>(rows[0], "_quantityWidget");
+            var wood = Fields.Get<QuantityWidget>(rows[1], "_quantityWidget");
+            Assert.Equal(new[] { 1, 0 }, new[] { metal.Value, wood.Value });
+
+            Fields.Get<UnityEngine.UI.Button>(wood, "_increaseButton").onClick.Invoke();
+            Fields.Get<UnityEngine.UI.Button>(metal, "_decreaseButton").onClick.Invoke();
+
+            Assert.Equal(new[] { (30u, (ushort)1) }, Sent(MessageType.IncreaseMaterialOrderMessage).Select(Order));
+            Assert.Equal(new[] { (30u, (ushort)2) }, Sent(MessageType.DecreaseMaterialOrderMessage).Select(Order));
         }
     }
 }
