@@ -96,6 +96,42 @@ namespace Tests
             return builder.SizedByteArray();
         }
 
+        /// <summary>
+        /// A chart's line as the prefab holds it: its data and the renderer drawing it.
+        /// </summary>
+        static LineChartContainer.ChartGroup ChartGroup(Component chart)
+        {
+            var group = new LineChartContainer.ChartGroup();
+            Fields.Set(group, "_data", new LineChartData());
+            var line = Object.Instantiate(EngineHost.BuildPrefab(typeof(RectTransform), typeof(LineChartRenderer)), chart.transform);
+            Fields.Set(group, "_line", line.GetComponent<LineChartRenderer>());
+            return group;
+        }
+
+        /// <summary>
+        /// A chart's scales as the prefab holds them: the horizontal one first, then the vertical one.
+        /// </summary>
+        static System.Collections.Generic.List<LineChartScale> Scales(Component chart)
+        {
+            return Enumerable.Range(0, 2)
+                .Select(i => Object.Instantiate(EngineHost.BuildPrefab(typeof(RectTransform), typeof(LineChartScale)), chart.transform).GetComponent<LineChartScale>())
+                .ToList();
+        }
+
+        /// <summary>
+        /// Frames until the statistics asked for are answered, for up to 5 s.
+        /// </summary>
+        void UntilAnswered(Func<bool> done)
+        {
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(watch.ElapsedMilliseconds < 5000, "no statistics within 5 s");
+                System.Threading.Thread.Sleep(5);
+                _session.RequestManager.DoUpdate();
+            }
+        }
+
         static (uint, ushort) Order(byte[] content)
         {
             var order = SetMaterialOrderMessage.GetRootAsSetMaterialOrderMessage(new FlatBuffers.ByteBuffer(content));
@@ -200,6 +236,45 @@ namespace Tests
 
             Assert.Equal(new[] { (30u, (ushort)1) }, Sent(MessageType.IncreaseMaterialOrderMessage).Select(Order));
             Assert.Equal(new[] { (30u, (ushort)2) }, Sent(MessageType.DecreaseMaterialOrderMessage).Select(Order));
+        }
+        [Fact]
+        public void BalanceWindowFillsItsChartsFromTheStatistics()
+        {
+            var branding = ScriptableObject.CreateInstance<BrandingAssetDB>();
+            branding.BrandLogos = new Sprite[1];
+            branding.BrandShapes = new Sprite[1];
+            branding.BrandColors = new[] { Color.white };
+            _session.AssetDB.BrandingAssets = branding;
+            // Day 10; the player's company with its net worth.
+            _session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(1, StateType.GameTime, Table(b => GameTimeState.CreateGameTimeState(b, 10, 60f, 0f))),
+                Record(Company, StateType.Company, Table(b => CompanyState.CreateCompanyState(b, b.CreateString("Acme Toys")))),
+                Record(Company, StateType.NetWorthStateType, Table(b => NetWorthState.CreateNetWorthState(b, 100000f)))));
+
+            // In the game's prefab the cash flow chart has a line for revenue and one for expenses, net worth one line.
+            BalancePanel prefab = Prefabs.Build<BalancePanel>();
+            var cashFlow = Fields.Get<LineChartContainer>(prefab, "_cashFlowChart");
+            var netWorth = Fields.Get<LineChartContainer>(prefab, "_netWorthChart");
+            Fields.Set(cashFlow, "_groups", new System.Collections.Generic.List<LineChartContainer.ChartGroup> { ChartGroup(cashFlow), ChartGroup(cashFlow) });
+            Fields.Set(netWorth, "_groups", new System.Collections.Generic.List<LineChartContainer.ChartGroup> { ChartGroup(netWorth) });
+            Fields.Set(cashFlow, "_scales", Scales(cashFlow));
+            Fields.Set(netWorth, "_scales", Scales(netWorth));
+            BalancePanel panel = Object.Instantiate(prefab);
+            new BalancePanelControl(_session, panel);
+            cashFlow = Fields.Get<LineChartContainer>(panel, "_cashFlowChart");
+            netWorth = Fields.Get<LineChartContainer>(panel, "_netWorthChart");
+            var revenue = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(cashFlow, "_groups")[0].Data;
+            var expenses = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(cashFlow, "_groups")[1].Data;
+            var worth = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(netWorth, "_groups")[0].Data;
+
+            UntilAnswered(() => revenue.Samples.Count > 0 && worth.Samples.Count > 0);
+
+            // Cash flow over days -170 to 10, summed per week: weeks -24 to 2, nothing earned or spent yet.
+            Assert.Equal(Enumerable.Range(-24, 27).Select(week => new UnityEngine.Vector2(week, 0)), revenue.Samples);
+            Assert.Equal(revenue.Samples, expenses.Samples);
+            // Net worth over the last 90 days; no company has a history yet.
+            Assert.Equal(90, worth.Samples.Count);
+            Assert.All(worth.Samples, sample => Assert.Equal(0f, sample.y));
         }
     }
 }

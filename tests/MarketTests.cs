@@ -116,13 +116,14 @@ namespace Tests
                 requests.Shutdown();
             }
 
+            // A graph over days has every day of the window, with no history: zeros.
             TransactionGraphData graph = JsonConvert.DeserializeObject<TransactionGraphData>(transactions);
-            Assert.Empty(graph.Days);
-            Assert.Empty(graph.ProductSales);
+            Assert.Equal(System.Linq.Enumerable.Range(-170, 181), graph.Days);
+            Assert.Equal(new int[181], graph.ProductSales);
             graph.CalculateWeeklyData();
-            Assert.Empty(graph.Weeks);
+            Assert.Equal(new int[graph.Weeks.Length], graph.RevenueWeekly);
             Assert.Equal(0, JsonConvert.DeserializeObject<TransactionMonthData>(month).Revenue);
-            Assert.Empty(JsonConvert.DeserializeObject<ProductGraphData>(product).supply);
+            Assert.Equal(new int[181], JsonConvert.DeserializeObject<ProductGraphData>(product).supply);
             Assert.Empty(JsonConvert.DeserializeObject<ProductWeekGraphData>(productWeeks).marketshare);
         }
 
