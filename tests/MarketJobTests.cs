@@ -276,5 +276,31 @@ namespace Tests
             Assert.Equal(90, worth.Samples.Count);
             Assert.All(worth.Samples, sample => Assert.Equal(0f, sample.y));
         }
+        [Fact]
+        public void MilestoneBarShowsTheProgressTowardsTheUpcomingMilestone()
+        {
+            // The campaign's milestones, in the file the level's state names.
+            string file = Path.Combine(_folder, "milestones.json");
+            File.WriteAllText(file, "{\"Data\":[" +
+                "{\"Title\":\"First sales\",\"Goal\":{\"Description\":\"Sell toys\",\"Target\":100,\"Unit\":\"toys\"},\"MessageTexts\":[],\"Rewards\":[]}," +
+                "{\"Title\":\"Big business\",\"Goal\":{\"Description\":\"Earn\",\"Target\":5000,\"Unit\":\"credits\"},\"MessageTexts\":[],\"Rewards\":[]}]}");
+
+            // The main game opens the bar with its controller in a campaign.
+            MilestonesPanel panel = Prefabs.Instantiate<MilestonesPanel>();
+            new MilestonesPanelControl(_session, panel);
+            _session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(1, StateType.MilestoneJsonStateType, Table(b => MilestoneJsonState.CreateMilestoneJsonState(b, b.CreateString(file)))),
+                Record(Company, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 0, default, 40f)))));
+
+            var mainBar = Fields.Get<MilestoneMainBar>(panel, "_mainBar");
+            Assert.Equal("First sales", Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarUpcomingText").text);
+            Assert.Equal("40/100 toys", Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarProgressText").text);
+            Assert.Equal(0.4f, Fields.Get<UnityEngine.UI.Image>(mainBar, "_mainBarProgressBar").fillAmount);
+
+            // The first reached: the second is upcoming.
+            _session.StateSync.ReceiveStateSyncPacket(Record(Company, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 1, default, 1250f))));
+            Assert.Equal("Big business", Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarUpcomingText").text);
+            Assert.Equal("1250/5000 credits", Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarProgressText").text);
+        }
     }
 }
