@@ -302,5 +302,35 @@ namespace Tests
             Assert.Equal("Big business", Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarUpcomingText").text);
             Assert.Equal("1250/5000 credits", Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarProgressText").text);
         }
+        [Fact]
+        public void MilestoneStateWaitsForItsDefinitionsAndPastTheLastTheBarIsComplete()
+        {
+            string file = Path.Combine(_folder, "milestones.json");
+            File.WriteAllText(file, "{\"Data\":[{\"Title\":\"First sales\",\"Goal\":{\"Description\":\"Sell toys\",\"Target\":100,\"Unit\":\"toys\"},\"MessageTexts\":[],\"Rewards\":[]}]}");
+            MilestonesPanel panel = Prefabs.Instantiate<MilestonesPanel>();
+            panel.gameObject.SetActive(false);
+            new MilestonesPanelControl(_session, panel);
+            var mainBar = Fields.Get<MilestoneMainBar>(panel, "_mainBar");
+            var progressText = Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarProgressText");
+
+            // The company's state before the definitions shows the bar but no progress yet.
+            _session.StateSync.ReceiveStateSyncPacket(Record(Company, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 0, default, 30f))));
+            Assert.True(panel.gameObject.activeSelf);
+            Assert.Equal(string.Empty, progressText.text);
+
+            // The definitions bring the state that came before them.
+            _session.StateSync.ReceiveStateSyncPacket(Record(1, StateType.MilestoneJsonStateType, Table(b => MilestoneJsonState.CreateMilestoneJsonState(b, b.CreateString(file)))));
+            Assert.Equal("30/100 toys", progressText.text);
+            Assert.True(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
+
+            // Another company's milestones are not the player's.
+            _session.StateSync.ReceiveStateSyncPacket(Record(Company + 10, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 0, default, 99f))));
+            Assert.Equal("30/100 toys", progressText.text);
+
+            // Past the last milestone the complete bar replaces the progress bar.
+            _session.StateSync.ReceiveStateSyncPacket(Record(Company, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 1, default, 0f))));
+            Assert.False(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
+            Assert.True(Fields.Get<GameObject>(panel, "_completeBar").activeSelf);
+        }
     }
 }
