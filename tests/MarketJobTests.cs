@@ -9,6 +9,7 @@ using GalroLio.Backend;
 using GalroLio.GUI;
 using GalroLio.Utilities;
 using UnityEngine;
+using Utilities.Localization;
 using Xunit;
 using static Tests.StatePackets;
 using Object = UnityEngine.Object;
@@ -16,9 +17,8 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// [market-logistics] jobs: the market, commerce, employee, logistics, balance and milestone panels opened by their
-    /// controllers on a session, fed states as the backend sends them; what the client sends is kept at the backend
-    /// stand-in.
+    /// [market-logistics] jobs: the market, commerce, balance and milestone panels opened by their controllers on a
+    /// session, fed states as the backend sends them; what the client sends is kept at the backend stand-in.
     /// </summary>
     [Collection("Engine")]
     public class MarketJobTests : IDisposable
@@ -174,17 +174,18 @@ namespace Tests
 
             // Sorted by tier, the discovery entry last.
             var list = Fields.Get<GUIList<MarketSelectionItem>>(panel, "_marketList");
+            string phase = Localizer.Instance["G_Phase"];
             Assert.Equal(new[] { "Kite", "Toy Car", null }, Enumerable.Range(0, list.Count).Select(i => list[i].ProductType.Name));
-            Assert.Equal(new[] { "G_Phase 1", "G_Phase 2" }, new[] { list[0], list[1] }.Select(item => Fields.Get<ItemTextComponent>(item, "_levelLabel").Text));
+            Assert.Equal(new[] { phase + " 1", phase + " 2" }, new[] { list[0], list[1] }.Select(item => Fields.Get<ItemTextComponent>(item, "_levelLabel").Text));
 
             var overview = Fields.Get<MarketPanel_MarketOverview>(panel, "_marketOverview");
             Fields.Get<GUISelection<MarketSelectionItem>>(panel, "_marketSelection").SetSelection(list[1]);
             Assert.Equal("Toy Car", Fields.Get<TMPro.TMP_Text>(overview, "_productFunctionName").text);
             Assert.Equal("40", Fields.Get<TMPro.TMP_Text>(overview, "_demand").text);
             Assert.Equal(2500.ToMonetaryString(), Fields.Get<TMPro.TMP_Text>(overview, "_expectedPrice").text);
-            Assert.Equal("G_Phase 2", Fields.Get<TMPro.TMP_Text>(overview, "_phaseLabel").text);
+            Assert.Equal(phase + " 2", Fields.Get<TMPro.TMP_Text>(overview, "_phaseLabel").text);
             // Phase started on day 5 and lasts 30 days.
-            Assert.Equal("5 / 30 G_Days", Fields.Get<TMPro.TMP_Text>(overview, "_timeLabel").text);
+            Assert.Equal("5 / 30 " + Localizer.Instance["G_Days"], Fields.Get<TMPro.TMP_Text>(overview, "_timeLabel").text);
         }
         [Fact]
         public void PalletOrderRaisedAndLoweredSendsItsMessages()
