@@ -36,7 +36,6 @@ namespace Tests
             Backend.Register(_folder);
             _server = new RecordingServer(Backend.Server);
             Backend.Server = _server;
-            DLLInterface.StartBackend(new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD });
 
             // A session as its start leaves it: the mod's game data, the game time, the spawned player of company 2.
             AssetCollection assets = AssetCollections.Empty();
@@ -51,9 +50,7 @@ namespace Tests
         {
             try
             {
-                _session.Connection.Disconnect();
                 _session.OnTerminated();
-                DLLInterface.CloseBackend();
             }
             finally
             {
