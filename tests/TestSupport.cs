@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using BackendStandIn;
 using DarkTonic.MasterAudio;
 using GalroLio;
 using GalroLio.Assets;
+using GalroLio.Backend;
 using GalroLio.GUI;
 using TMPro;
 using UnityEngine;
@@ -125,6 +128,122 @@ namespace Tests
             var session = Object.Instantiate(EngineHost.BuildPrefab(typeof(SessionManager)), root.transform).GetComponent<SessionManager>();
             session.Initialize(followCamera, input, null, assetDB, assets, guiElements, followCamera, null, new LocalConnection(), null, null, null, null, null);
             return session;
+        }
+    }
+    internal static class Mouse
+    {
+        /// <summary>
+        /// What MouseEvents raises when the button goes down over the object (null: the world, no object): the
+        /// stand-in's Input reports no mouse buttons, so its DoUpdate never does. Hover and position are the
+        /// MouseInput's current ones.
+        /// </summary>
+        public static void Down(MouseInput input, MouseButton button, GameObject over)
+        {
+            input.Hover.Current.Object = over;
+            Raise(input, "MouseDown", button, new MouseButtonState { State = MouseButtonDownState.JustDown, HoverOnDown = input.Hover.Current, PositionOnDown = input.Position.Current });
+        }
+
+        /// <summary>
+        /// The release that ends a click begun over the object.
+        /// </summary>
+        public static void Click(MouseInput input, MouseButton button, GameObject over)
+        {
+            input.Hover.Current.Object = over;
+            Raise(input, "MouseUp", button, new MouseButtonState { State = MouseButtonDownState.JustUp, ClickCount = 1, HoverOnDown = input.Hover.Current, PositionOnDown = input.Position.Current });
+        }
+
+        private static void Raise(MouseInput input, string mouseEvent, MouseButton button, MouseButtonState buttonState)
+        {
+            var buttons = new MouseButtonStates();
+            if (button == MouseButton.Left) buttons.Left = buttonState;
+            if (button == MouseButton.Right) buttons.Right = buttonState;
+            if (button == MouseButton.Middle) buttons.Middle = buttonState;
+            var wheel = new MouseWheelState();
+            var state = new MouseState();
+            state.CopyFrom(ref buttons, ref input.Hover.Current, ref input.Position.Current, button, ref wheel);
+            var handlers = (MouseEvents.MouseEvent)typeof(MouseEvents).GetField(mouseEvent, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(input.Events);
+            handlers?.Invoke(state);
+        }
+    }
+
+    /// <summary>
+    /// The stand-in's game server with what the client sends kept, frame by frame; for a request type given an
+    /// answer, that answer goes back in place of the server's.
+    /// </summary>
+    internal class RecordingServer : GameServer
+    {
+        private readonly GameServer _server;
+        private readonly List<byte> _incoming = new List<byte>();
+        private readonly List<byte> _answers = new List<byte>();
+
+        public RecordingServer(GameServer server)
+        {
+            _server = server;
+        }
+
+        public List<BytePackage> Received { get; } = new List<BytePackage>();
+        public Dictionary<RequestType, byte[]> Answers { get; } = new Dictionary<RequestType, byte[]>();
+
+        /// <summary>
+        /// The contents of the messages of this type received so far (for requests: after type and request ID).
+        /// </summary>
+        public List<FlatBuffers.ByteBuffer> Messages(MessageType type)
+        {
+            lock (Received)
+            {
+                return Received.Where(package => package.Type == type).Select(package => new FlatBuffers.ByteBuffer(package.Content)).ToList();
+            }
+        }
+
+        public List<FlatBuffers.ByteBuffer> Requests(RequestType type)
+        {
+            lock (Received)
+            {
+                return Received.Where(package => package.Type == MessageType.RequestMessage && (RequestType)BitConverter.ToUInt16(package.Content, 0) == type)
+                    .Select(package => new FlatBuffers.ByteBuffer(package.Content, 4)).ToList();
+            }
+        }
+
+        public override void StartBackend(string savegame, bool singleSave, string mod, bool remote, bool load) { _server.StartBackend(savegame, singleSave, mod, remote, load); }
+        public override void CloseBackend() { _server.CloseBackend(); }
+        public override void LocalPlayerConnect() { _server.LocalPlayerConnect(); }
+        public override void LocalPlayerDisconnect() { _server.LocalPlayerDisconnect(); }
+
+        public override void SendToBackend(byte[] messages)
+        {
+            lock (Received)
+            {
+                _incoming.AddRange(messages);
+                while (_incoming.Count >= 5 && _incoming.Count >= 5 + BitConverter.ToInt32(_incoming.ToArray(), 1))
+                {
+                    int length = BitConverter.ToInt32(_incoming.ToArray(), 1);
+                    var package = new BytePackage { Type = (MessageType)_incoming[0], Content = _incoming.GetRange(5, length).ToArray() };
+                    byte[] frame = _incoming.GetRange(0, 5 + length).ToArray();
+                    _incoming.RemoveRange(0, 5 + length);
+                    Received.Add(package);
+                    if (package.Type == MessageType.RequestMessage && Answers.TryGetValue((RequestType)BitConverter.ToUInt16(package.Content, 0), out byte[] answer))
+                    {
+                        _answers.AddRange(Frames.Response(BitConverter.ToUInt16(package.Content, 2), answer));
+                        continue;
+                    }
+                    _server.SendToBackend(frame);
+                }
+            }
+        }
+
+        public override byte[] ReceiveFromBackend()
+        {
+            lock (Received)
+            {
+                byte[] frames = _server.ReceiveFromBackend();
+                if (_answers.Count == 0)
+                {
+                    return frames;
+                }
+                byte[] all = _answers.Concat(frames ?? new byte[0]).ToArray();
+                _answers.Clear();
+                return all;
+            }
         }
     }
 }
