@@ -231,5 +231,146 @@ namespace Tests
             Assert.Equal(0, built.Rotation);
             Assert.Contains("-" + 500.ToMonetaryString(), LastRisingText());
         }
+            [Fact]
+        public void PlacementRulesAndErrorTexts()
+        {
+            ConstructionPanel panel = OpenPanel();
+            Aim(5.9f, 7.5f);
+
+            // Without the workbench's materials its item can't be picked: no mode, nothing asked.
+            ReceivePlayerStates(3, Workbench, 101);
+            Pick(panel, Workbench);
+            Assert.True(_construction.ConstructionModeData.IsNoMode);
+            Assert.Null(_construction.Mode.Current);
+
+            ReceivePlayerStates(4, Workbench, 101);
+            Pick(panel, Workbench);
+            Assert.Same(_construction.PlaceBuildable, _construction.Mode.Current);
+
+            // Each refusal of the server keeps the click from building and rises its text over the hologram.
+            var refusals = new[]
+            {
+                (BuildableRequestResult.TileIsBlocked, "msg_buildable_blocked"),
+                (BuildableRequestResult.MaterialsMissing, "msg_buildable_not_enough_materials"),
+                (BuildableRequestResult.NotEnoughMoney, "msg_buildable_not_enough_money"),
+            };
+            float z = 10.5f;
+            foreach ((BuildableRequestResult result, string text) in refusals)
+            {
+                _server.Answers[RequestType.CanBuildRequest] = new[] { (byte)result };
+                Aim(5.9f, z++);
+                Update();
+                Mouse.Click(_session.MouseInput, MouseButton.Left, null);
+                Assert.Empty(_server.Messages(MessageType.BuildMessage));
+                Assert.Contains(text.Localize(), LastRisingText());
+            }
+
+            // A click that began on the UI places nothing even where building is allowed.
+            _server.Answers.Remove(RequestType.CanBuildRequest);
+            Aim(5.9f, z);
+            Update();
+            _session.MouseInput.Hover.Current.IsOverUI = true;
+            Mouse.Click(_session.MouseInput, MouseButton.Left, new GameObject("button", typeof(RectTransform)));
+            Assert.Empty(_server.Messages(MessageType.BuildMessage));
+
+            // Picking the picked item again leaves the mode.
+            Pick(panel, Workbench);
+            Assert.True(_construction.ConstructionModeData.IsNoMode);
+            Assert.Null(_construction.Mode.Current);
+        }
+
+        /// <summary>
+        /// A construct of the company as the backend's states and the ID manager have it, with a model under it.
+        /// </summary>
+        private GameObject Construct(uint entity, short x, short y, byte rotation)
+        {
+            _session.StateSync.ReceiveStateSyncPacket(StatePackets.Packet(
+                StatePackets.Record(entity, StateType.ConstructState, StatePackets.Table(builder =>
+                    engineflats.ConstructState.CreateConstructState(builder, Workbench))),
+                StatePackets.Record(entity, StateType.TileTransform, StatePackets.Table(builder =>
+                {
+                    engineflats.TileTransformState.StartTileTransformState(builder);
+                    engineflats.TileTransformState.AddPosition(builder, engineflats.Coordinate2.CreateCoordinate2(builder, x, y));
+                    engineflats.TileTransformState.AddRotation(builder, rotation);
+                    return engineflats.TileTransformState.EndTileTransformState(builder);
+                }))));
+            GameObject construct = _session.IDManager.GetOrCreateObject(entity);
+            construct.AddComponent<TileTransformStateRepresentation>();
+            var model = new GameObject("model");
+            model.transform.SetParent(construct.transform);
+            return model;
+        }
+
+        [Fact]
+        public void ConstructPickedInMoveModeIsMovedAndOneInDemolishModeDeconstructed()
+        {
+            ConstructionPanel panel = OpenPanel();
+            ReceivePlayerStates(4, Workbench);
+            GameObject bench = Construct(20, 4, 5, 1);
+            GameObject shelf = Construct(21, 9, 9, 0);
+
+            // Move: pick the bench, carry it to the pointer (its turned centre is half a tile along y), put it down.
+            Toggle(panel, "_toggleMove");
+            Mouse.Click(_session.MouseInput, MouseButton.Left, bench);
+            Assert.True(_construction.ConstructionModeData.IsMovingEntity);
+            Aim(8.5f, 3.1f);
+            Update();
+            var asked = engineflats.EntityTransformFlat.GetRootAsEntityTransformFlat(_server.Requests(RequestType.CanEntityBeMovedRequest).Last());
+            Assert.Equal(20u, asked.EntityID);
+            Mouse.Click(_session.MouseInput, MouseButton.Left, null);
+
+            var moved = engineflats.EntityTransformFlat.GetRootAsEntityTransformFlat(_server.Messages(MessageType.MoveEntityMessage).Single());
+            Assert.Equal(20u, moved.EntityID);
+            Assert.Equal(8, moved.Position.Value.X);
+            Assert.Equal(2, moved.Position.Value.Y);
+            Assert.Equal(1, moved.Rotation);
+            // The next construct can be picked.
+            Assert.True(_construction.ConstructionModeData.IsPickingBuildbableForMovement);
+
+            // Demolish: a click on the shelf starts its deconstruction; a right click leaves the mode.
+            Toggle(panel, "_toggleDemolish");
+            Assert.Same(_construction.Deconstruction, _construction.Mode.Current);
+            Mouse.Click(_session.MouseInput, MouseButton.Left, shelf);
+            Assert.Equal(21u, engineflats.StartDeconstructionMessage.GetRootAsStartDeconstructionMessage(
+                _server.Messages(MessageType.StartDeconstructionMessage).Single()).ConstructID);
+            Mouse.Click(_session.MouseInput, MouseButton.Right, null);
+            Assert.True(_construction.ConstructionModeData.IsNoMode);
+        }
+
+        [Fact]
+        public void WorkplaceBrushedOverARectangleIsCreated()
+        {
+            OpenPanel();
+            // The panel lists no workplace type; the mode is entered as its workplace pick enters it.
+            _construction.ConstructionModeData.SetWorkplaceMode((ushort)engineflats.WorkplaceType.ResearchWorkplace);
+
+            Aim(2.5f, 3.5f);
+            _session.MouseInput.Position.DoUpdate();
+            Mouse.Down(_session.MouseInput, MouseButton.Left, null);
+            Aim(5.5f, 6.5f);
+            _session.MouseInput.Position.DoUpdate();
+            Update();
+            var asked = engineflats.CreateWorkplaceMessage.GetRootAsCreateWorkplaceMessage(_server.Requests(RequestType.CanPlaceWorkplaceRequest).Last());
+            Assert.Equal(2, asked.Position.Value.X);
+            Assert.Equal(4, asked.Dimensions.Value.X);
+            Mouse.Click(_session.MouseInput, MouseButton.Left, null);
+
+            var created = engineflats.CreateWorkplaceMessage.GetRootAsCreateWorkplaceMessage(_server.Messages(MessageType.CreateWorkplaceMessage).Single());
+            Assert.Equal("New Workplace", created.Name);
+            Assert.Equal(2, created.Position.Value.X);
+            Assert.Equal(3, created.Position.Value.Y);
+            Assert.Equal(4, created.Dimensions.Value.X);
+            Assert.Equal(4, created.Dimensions.Value.Y);
+            Assert.Equal(engineflats.WorkplaceType.ResearchWorkplace, created.WorkType);
+
+            // A rectangle the server refuses is not created.
+            _server.Answers[RequestType.CanPlaceWorkplaceRequest] = new byte[] { 0 };
+            Mouse.Down(_session.MouseInput, MouseButton.Left, null);
+            Aim(8.5f, 9.5f);
+            _session.MouseInput.Position.DoUpdate();
+            Update();
+            Mouse.Click(_session.MouseInput, MouseButton.Left, null);
+            Assert.Single(_server.Messages(MessageType.CreateWorkplaceMessage));
+        }
     }
 }
