@@ -347,19 +347,19 @@ namespace Tests
             Aim(2.5f, 3.5f);
             _session.MouseInput.Position.DoUpdate();
             Mouse.Down(_session.MouseInput, MouseButton.Left, null);
-            Aim(5.5f, 6.5f);
+            Aim(6.5f, 6.5f);
             _session.MouseInput.Position.DoUpdate();
             Update();
             var asked = engineflats.CreateWorkplaceMessage.GetRootAsCreateWorkplaceMessage(_server.Requests(RequestType.CanPlaceWorkplaceRequest).Last());
             Assert.Equal(2, asked.Position.Value.X);
-            Assert.Equal(4, asked.Dimensions.Value.X);
+            Assert.Equal(5, asked.Dimensions.Value.X);
             Mouse.Click(_session.MouseInput, MouseButton.Left, null);
 
             var created = engineflats.CreateWorkplaceMessage.GetRootAsCreateWorkplaceMessage(_server.Messages(MessageType.CreateWorkplaceMessage).Single());
             Assert.Equal("New Workplace", created.Name);
             Assert.Equal(2, created.Position.Value.X);
             Assert.Equal(3, created.Position.Value.Y);
-            Assert.Equal(4, created.Dimensions.Value.X);
+            Assert.Equal(5, created.Dimensions.Value.X);
             Assert.Equal(4, created.Dimensions.Value.Y);
             Assert.Equal(engineflats.WorkplaceType.ResearchWorkplace, created.WorkType);
 
