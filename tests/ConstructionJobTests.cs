@@ -372,5 +372,33 @@ namespace Tests
             Mouse.Click(_session.MouseInput, MouseButton.Left, null);
             Assert.Single(_server.Messages(MessageType.CreateWorkplaceMessage));
         }
+            [Fact]
+        public void ConveyorStartedAndExtendedSendsItsRequestsAndSegments()
+        {
+            OpenPanel();
+            _construction.ConstructionModeData.SetConveyorMode(0, 0);
+
+            // Over a tile the server lets a belt start on, a click starts one there.
+            Aim(3.5f, 4.5f);
+            Update();
+            Mouse.Click(_session.MouseInput, MouseButton.Left, null);
+            AwaitAnswers();
+            var start = engineflats.Position.GetRootAsPosition(_server.Requests(RequestType.StartConveyorBeltRequest).Single());
+            Assert.Equal(3, start.Coordinate.Value.X);
+            Assert.Equal(4, start.Coordinate.Value.Y);
+
+            // Towards the pointer along +x the server allows all five tiles; the click adds them to the new belt.
+            Aim(8.5f, 4.5f);
+            Update();
+            var asked = engineflats.ConveyorSegments.GetRootAsConveyorSegments(_server.Requests(RequestType.MaxAddConveyorSegmentsRequest).Single());
+            Assert.Equal(5, asked.Distance);
+            Mouse.Click(_session.MouseInput, MouseButton.Left, null);
+
+            var added = engineflats.ConveyorSegments.GetRootAsConveyorSegments(_server.Messages(MessageType.AddConveyorBeltSegmentsMessage).Single());
+            Assert.Equal(asked.ConveyorID, added.ConveyorID);
+            Assert.NotEqual(0u, added.ConveyorID);
+            Assert.Equal(0, added.Direction);
+            Assert.Equal(5, added.Distance);
+        }
     }
 }
