@@ -129,21 +129,10 @@ namespace Tests
             }
         }
 
-        static (uint, ushort) Order(byte[] content)
+        static (uint, ushort) Order(FlatBuffers.ByteBuffer content)
         {
-            var order = SetMaterialOrderMessage.GetRootAsSetMaterialOrderMessage(new FlatBuffers.ByteBuffer(content));
+            var order = SetMaterialOrderMessage.GetRootAsSetMaterialOrderMessage(content);
             return (order.ObjectID, order.MaterialID);
-        }
-
-        /// <summary>
-        /// The frames the client sent of this type, from the first on.
-        /// </summary>
-        byte[][] Sent(MessageType type)
-        {
-            lock (_server.Sent)
-            {
-                return _server.Sent.Where(frame => frame.Type == type).Select(frame => frame.Content).ToArray();
-            }
         }
 
         [Fact]
@@ -232,8 +221,8 @@ namespace Tests
             Fields.Get<UnityEngine.UI.Button>(wood, "_increaseButton").onClick.Invoke();
             Fields.Get<UnityEngine.UI.Button>(metal, "_decreaseButton").onClick.Invoke();
 
-            Assert.Equal(new[] { (30u, (ushort)1) }, Sent(MessageType.IncreaseMaterialOrderMessage).Select(Order));
-            Assert.Equal(new[] { (30u, (ushort)2) }, Sent(MessageType.DecreaseMaterialOrderMessage).Select(Order));
+            Assert.Equal(new[] { (30u, (ushort)1) }, _server.Messages(MessageType.IncreaseMaterialOrderMessage).Select(Order));
+            Assert.Equal(new[] { (30u, (ushort)2) }, _server.Messages(MessageType.DecreaseMaterialOrderMessage).Select(Order));
         }
         [Fact]
         public void BalanceWindowFillsItsChartsFromTheStatistics()
