@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using BackendStandIn;
 using DarkTonic.MasterAudio;
 using GalroLio;
 using GalroLio.Assets;
@@ -125,6 +127,23 @@ namespace Tests
             var session = Object.Instantiate(EngineHost.BuildPrefab(typeof(SessionManager)), root.transform).GetComponent<SessionManager>();
             session.Initialize(followCamera, input, null, assetDB, assets, guiElements, followCamera, null, new LocalConnection(), null, null, null, null, null);
             return session;
+        }
+    }
+
+    /// <summary>
+    /// The backend stand-in's game server keeping the frames the client sends ([type][u32 length][content]) in order
+    /// instead of answering them. Put it in place with Backend.Server after Backend.Register.
+    /// </summary>
+    internal class RecordingServer : GameServer
+    {
+        public readonly List<KeyValuePair<GalroLio.Backend.MessageType, byte[]>> Sent = new List<KeyValuePair<GalroLio.Backend.MessageType, byte[]>>();
+
+        public override void SendToBackend(byte[] messages)
+        {
+            for (int at = 0; at < messages.Length; at += 5 + BitConverter.ToInt32(messages, at + 1))
+            {
+                Sent.Add(new KeyValuePair<GalroLio.Backend.MessageType, byte[]>((GalroLio.Backend.MessageType)messages[at], messages.Skip(at + 5).Take(BitConverter.ToInt32(messages, at + 1)).ToArray()));
+            }
         }
     }
 }

@@ -1,0 +1,156 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using BackendStandIn;
+using FlatBuffers;
+using GalroLio;
+using GalroLio.Assets;
+using GalroLio.GUI;
+using GalroLio.Utilities;
+using UnityEngine;
+using Xunit;
+using static Tests.StatePackets;
+using MessageType = GalroLio.Backend.MessageType;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>
+    /// [hud]: the in-session jobs through their panels and controllers, fed states as the backend sends them; what the
+    /// client sends is kept by the backend stand-in's recording server.
+    /// </summary>
+    [Collection("Engine")]
+    public class HudJobTests : IDisposable
+    {
+        private const uint Player = 7;
+        private const uint Company = 3;
+
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "hud-jobs-" + Guid.NewGuid().ToString("N"));
+        private readonly RecordingServer _server = new RecordingServer();
+        private SessionManager _session;
+
+        public HudJobTests()
+        {
+            Backend.Register(_folder);
+            Backend.Server = _server;
+            EngineHost.Reset();
+        }
+
+        public void Dispose()
+        {
+            if (_session != null)
+            {
+                _session.OnTerminated();
+            }
+            EngineHost.Reset();
+            Directory.Delete(_folder, true);
+        }
+
+        /// <summary>
+        /// A session as it is once the game data has come and the player has spawned: the mod's game data, the
+        /// player's data, the window manager, the inventories and the game states.
+        /// </summary>
+        private SessionManager Playing()
+        {
+            AssetCollection assets = AssetCollections.Empty();
+            // The game's collection has a default text sprite sheet for the entries it lacks.
+            assets.TextSpriteSheets.DefaultValue = ScriptableObject.CreateInstance<TMPro.TMP_SpriteAsset>();
+            var guiElements = ScriptableObject.CreateInstance<GUIElementsCollection>();
+            _session = Sessions.Initialize(new InputHandler(ScriptableObject.CreateInstance<KeyBindingAsset>()), ScriptableObject.CreateInstance<GameAssetDB>(), assets, guiElements);
+            GameDataManifest manifest = GameDataManifest.Deserialize(File.ReadAllText(Path.Combine(GameFolder.DataPath, "..", "Mods", "base", "gamedata", "gamedata.json")));
+            Set("GameDB", GameDBCreator.CreateGameDB(assets, manifest));
+            Fields.Get<Future<PlayerData>.Setter>(_session, "_playerDataSetter").Set(new PlayerData(Player, Company, new GameObject("player"), 3f));
+            var inventories = new InventoryStateManager();
+            inventories.Initialize(_session, -1, -1);
+            Set("InventoryStateManager", inventories);
+            // The main game's parts the panels use; its own constructor also builds the world interactions, which
+            // need the mouse input and the rest of the session's start.
+            var mainGame = (MainGameState)RuntimeHelpers.GetUninitializedObject(typeof(MainGameState));
+            var hand = new PlayerHandStateWatcher(_session.StateSync, _session.PlayerData);
+            typeof(MainGameState).GetProperty("PlayerHand").SetValue(mainGame, hand);
+            typeof(MainGameState).GetProperty("PlayerMovement").SetValue(mainGame, new PlayerMovement(_session));
+            typeof(MainGameState).GetProperty("PlayerWatcher").SetValue(mainGame, new PlayerWatcher(_session.StateSync, _session));
+            typeof(MainGameState).GetProperty("InventoryInteractions").SetValue(mainGame, new InventoryInteractions(_session, hand.Hand));
+            var gameState = (GameStateManager)RuntimeHelpers.GetUninitializedObject(typeof(GameStateManager));
+            gameState.MainGame = mainGame;
+            Set("GameState", gameState);
+            return _session;
+        }
+
+        private void Set(string property, object value)
+        {
+            typeof(SessionManager).GetProperty(property).SetValue(_session, value);
+        }
+
+        private byte[] Sent(MessageType type)
+        {
+            return _server.Sent.Single(message => message.Key == type).Value;
+        }
+
+        /// <summary>
+        /// An inventory state: each slot holds the given amount of the material, or is empty for material 0.
+        /// </summary>
+        private static byte[] Inventory(params (ushort Material, ushort Amount)[] slots)
+        {
+            return Table(b => engineflats.InventoryState.CreateInventoryState(b, engineflats.InventoryState.CreateSlotsVector(b,
+                slots.Select(slot => engineflats.InventorySlot.CreateInventorySlot(b, 0, default(VectorOffset),
+                    slot.Material == 0 ? engineflats.InventorySlotContentType.Empty : engineflats.InventorySlotContentType.Material, slot.Material, slot.Amount)).ToArray())));
+        }
+
+        private static byte[] Crafter(ushort selected, engineflats.CrafterMode mode, float start, float duration)
+        {
+            // The workbench makes the wooden case (module 1, 5 s) and the motor (module 2, 8 s).
+            return Table(b =>
+            {
+                engineflats.CrafterState.StartPossibleModulesVector(b, 2);
+                engineflats.ModuleCraftingDuration.CreateModuleCraftingDuration(b, 2, 8f, 1);
+                engineflats.ModuleCraftingDuration.CreateModuleCraftingDuration(b, 1, 5f, 1);
+                return engineflats.CrafterState.CreateCrafterState(b, selected, start, duration, mode, b.EndVector());
+            });
+        }
+
+        [Fact]
+        public void TheCrafterPanelShowsTheCraftersModulesAndStartsAndStopsCraftingTheChosenAmount()
+        {
+            var session = Playing();
+            // The player holds 5 wood, enough for two wooden cases (2 wood each).
+            byte[] capabilities = Table(b =>
+            {
+                engineflats.CraftingCapabilitiesState.StartCanCraftModuleTypesVector(b, 1);
+                engineflats.ModuleAmount.CreateModuleAmount(b, 1, 2);
+                return engineflats.CraftingCapabilitiesState.CreateCraftingCapabilitiesState(b, b.EndVector());
+            });
+            session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(Player, StateType.Inventory, Inventory((1, 5), (0, 0))),
+                Record(Player, StateType.CraftingCapabilitiesStateType, capabilities),
+                Record(20, StateType.Crafter, Crafter(1, engineflats.CrafterMode.Idle, 0f, 0f))));
+
+            CrafterPanel prefab = Prefabs.Build<CrafterPanel>();
+            // The list item's background is an Image in the game's prefab (Graphic is abstract).
+            var item = Fields.Get<CrafterModuleListItem>(prefab, "_crafterModuleListItemPrefab");
+            Fields.Set(item, "_backgroundGraphic", item.gameObject.AddComponent<UnityEngine.UI.Image>());
+            var panel = Object.Instantiate(prefab);
+            new CrafterPanelController().Initialize(panel, 20, session.TimeManager, session.AssetDB, session.GameDB, session.MsgSender, session.StateSync,
+                session.GameState.MainGame.PlayerWatcher, session.GameState.MainGame.InventoryInteractions, session);
+
+            Assert.Equal(2, Fields.Get<GUIList<CrafterModuleListItem>>(panel, "_crafterModuleList").Count);
+            var craft = Fields.Get<GUIButton>(panel, "_craftButton");
+            var amount = Fields.Get<SettingSlider>(panel, "_amountSlider");
+            Assert.True(craft.interactable);
+            amount.SetSliderValue(2);
+            Buttons.Click(craft);
+
+            var start = engineflats.UIntAndByteMessage.GetRootAsUIntAndByteMessage(new ByteBuffer(Sent(MessageType.StartCraftingMessage)));
+            Assert.Equal(20u, start.UintData);
+            Assert.Equal(2, start.ByteData);
+
+            // While it crafts, the panel shows the progress instead of the start button; cancelling stops it.
+            session.StateSync.ReceiveStateSyncPacket(Record(20, StateType.Crafter, Crafter(1, engineflats.CrafterMode.Crafting, 1f, 10f)));
+            Assert.False(craft.gameObject.activeSelf);
+            Assert.True(Fields.Get<GameObject>(panel, "_craftingProgress").activeSelf);
+            Buttons.Click(Fields.Get<GUIButton>(panel, "_cancelCraftingButton"));
+            Assert.Equal(20u, BitConverter.ToUInt32(Sent(MessageType.StopCraftingMessage), 0));
+        }
+    }
+}
