@@ -9,9 +9,11 @@ using GalroLio.Assets;
 using GalroLio.GUI;
 using GalroLio.Utilities;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 using static Tests.StatePackets;
 using MessageType = GalroLio.Backend.MessageType;
+using InventorySlot = GalroLio.GUI.InventorySlot;
 using Object = UnityEngine.Object;
 
 namespace Tests
@@ -51,12 +53,17 @@ namespace Tests
         /// A session as it is once the game data has come and the player has spawned: the mod's game data, the
         /// player's data, the window manager, the inventories and the game states.
         /// </summary>
-        private SessionManager Playing()
+        private SessionManager Playing(params Component[] widgets)
         {
             AssetCollection assets = AssetCollections.Empty();
             // The game's collection has a default text sprite sheet for the entries it lacks.
             assets.TextSpriteSheets.DefaultValue = ScriptableObject.CreateInstance<TMPro.TMP_SpriteAsset>();
             var guiElements = ScriptableObject.CreateInstance<GUIElementsCollection>();
+            guiElements.Widgets = new GUIElementsCollection.WidgetList
+            {
+                Elements = widgets.Select(widget => new GUIElementsCollection.Widget { TypeKey = widget.GetType().ToString(), Data = new[] { widget } }).ToList()
+            };
+            ((ISerializationCallbackReceiver)guiElements.Widgets).OnAfterDeserialize();
             _session = Sessions.Initialize(new InputHandler(ScriptableObject.CreateInstance<KeyBindingAsset>()), ScriptableObject.CreateInstance<GameAssetDB>(), assets, guiElements);
             GameDataManifest manifest = GameDataManifest.Deserialize(File.ReadAllText(Path.Combine(GameFolder.DataPath, "..", "Mods", "base", "gamedata", "gamedata.json")));
             Set("GameDB", GameDBCreator.CreateGameDB(assets, manifest));
@@ -86,6 +93,15 @@ namespace Tests
         private byte[] Sent(MessageType type)
         {
             return _server.Sent.Single(message => message.Key == type).Value;
+        }
+
+        /// <summary>
+        /// The flatbuffer of each request sent of the type: request frames carry [u16 request type][u16 id] first.
+        /// </summary>
+        private ByteBuffer[] Requests(GalroLio.Backend.RequestType type)
+        {
+            return _server.Sent.Where(message => message.Key == MessageType.RequestMessage && BitConverter.ToUInt16(message.Value, 0) == (ushort)type)
+                .Select(message => new ByteBuffer(message.Value.Skip(4).ToArray())).ToArray();
         }
 
         /// <summary>
@@ -151,6 +167,73 @@ namespace Tests
             Assert.True(Fields.Get<GameObject>(panel, "_craftingProgress").activeSelf);
             Buttons.Click(Fields.Get<GUIButton>(panel, "_cancelCraftingButton"));
             Assert.Equal(20u, BitConverter.ToUInt32(Sent(MessageType.StopCraftingMessage), 0));
+        }
+    
+        private static void Click(InventorySlot slot, PointerEventData.InputButton button)
+        {
+            ((IPointerClickHandler)slot).OnPointerClick(new PointerEventData(EventSystem.current) { button = button });
+        }
+
+        private static byte[] Hand(ushort material, ushort amount)
+        {
+            return Table(b => engineflats.PlayerHandState.CreatePlayerHandState(b, engineflats.InventorySlot.CreateInventorySlot(b, 0, default(VectorOffset),
+                material == 0 ? engineflats.InventorySlotContentType.Empty : engineflats.InventorySlotContentType.Material, material, amount)));
+        }
+
+        [Fact]
+        public void TheInventoryPanelShowsTheObjectsSlotsAndAClickTakesTheStackIntoTheHand()
+        {
+            var session = Playing(Prefabs.Build<InventorySlot>());
+            session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(Player, StateType.Inventory, Inventory((0, 0))),
+                Record(30, StateType.Inventory, Inventory((1, 4), (0, 0), (4, 1)))));
+
+            var panel = Prefabs.Instantiate<InventoryPanel>();
+            new InventoryPanelController().Initialize(panel, 30, session.GameState.MainGame.InventoryInteractions, session);
+
+            var slots = Fields.Get<InventoryBag>(panel, "_inventoryBag").ToArray();
+            // A single item shows no amount.
+            Assert.Equal(new[] { "4", "", "" }, slots.Select(slot => Fields.Get<TMPro.TextMeshProUGUI>(slot, "_amountText").text));
+            Click(slots[0], PointerEventData.InputButton.Left);
+
+            var take = engineflats.HandSlotTransferMessage.GetRootAsHandSlotTransferMessage(Requests(GalroLio.Backend.RequestType.PutIntoHandSlotRequest).Single());
+            Assert.Equal(30u, take.InventoryEntity);
+            Assert.Equal(0, take.Slot);
+            Assert.Equal(4, take.Amount);
+        }
+    
+        [Fact]
+        public void ASlotClickPutsTheHandsStackDownOrSwapsItAndWithAnEmptyHandARightClickMovesTheStackToTheOtherOpenInventory()
+        {
+            var session = Playing(Prefabs.Build<InventorySlot>());
+            session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(Player, StateType.PlayerHandState, Hand(1, 3)),
+                Record(30, StateType.Inventory, Inventory((1, 4), (0, 0), (4, 1))),
+                Record(31, StateType.Inventory, Inventory((0, 0)))));
+            var inventories = session.GameState.MainGame.InventoryInteractions;
+            var chest = Prefabs.Instantiate<InventoryPanel>();
+            new InventoryPanelController().Initialize(chest, 31, inventories, session);
+            var shelf = Prefabs.Instantiate<InventoryPanel>();
+            new InventoryPanelController().Initialize(shelf, 30, inventories, session);
+            var slots = Fields.Get<InventoryBag>(shelf, "_inventoryBag").ToArray();
+
+            // The hand holds 3 wood: an empty slot takes them, another material swaps with them.
+            Click(slots[1], PointerEventData.InputButton.Left);
+            Click(slots[2], PointerEventData.InputButton.Left);
+            var put = engineflats.HandSlotTransferMessage.GetRootAsHandSlotTransferMessage(Requests(GalroLio.Backend.RequestType.TakeFromHandSlotRequest).Single());
+            Assert.Equal((30u, (ushort)1, (ushort)3), (put.InventoryEntity, put.Slot, put.Amount));
+            var swap = engineflats.HandSlotTransferMessage.GetRootAsHandSlotTransferMessage(Requests(GalroLio.Backend.RequestType.SwapWithHandSlotRequest).Single());
+            Assert.Equal((30u, (ushort)2), (swap.InventoryEntity, swap.Slot));
+
+            // With the hand empty, an empty slot sends nothing and a right click moves the whole stack (amount 0) to the chest.
+            session.StateSync.ReceiveStateSyncPacket(Record(Player, StateType.PlayerHandState, Hand(0, 0)));
+            int sent = _server.Sent.Count;
+            Click(slots[1], PointerEventData.InputButton.Left);
+            Assert.Equal(sent, _server.Sent.Count);
+            Click(slots[0], PointerEventData.InputButton.Right);
+            var auto = engineflats.InventoryAutoTransferRequest.GetRootAsInventoryAutoTransferRequest(Requests(GalroLio.Backend.RequestType.InventoryAutoTransferRequest).Single());
+            Assert.Equal((30u, (ushort)0, (ushort)0), (auto.FromEntityID, auto.FromSlot, auto.Amount));
+            Assert.Equal(new uint[] { 31 }, Enumerable.Range(0, auto.ToEntitiesLength).Select(i => auto.ToEntities(i)));
         }
     }
 }
