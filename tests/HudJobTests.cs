@@ -235,5 +235,45 @@ namespace Tests
             Assert.Equal((30u, (ushort)0, (ushort)0), (auto.FromEntityID, auto.FromSlot, auto.Amount));
             Assert.Equal(new uint[] { 31 }, Enumerable.Range(0, auto.ToEntitiesLength).Select(i => auto.ToEntities(i)));
         }
+    
+        private static byte[] Notification(string text, string replacement, engineflats.NotificationFlags flags, float time)
+        {
+            return Table(b =>
+            {
+                StringOffset identifier = b.CreateString(text);
+                VectorOffset replacements = engineflats.NotificationState.CreateReplacementParametersVector(b, new[] { b.CreateString(replacement) });
+                return engineflats.NotificationState.CreateNotificationState(b, identifier, replacements, engineflats.NotificationType.None, default(StringOffset), 0, flags, time);
+            });
+        }
+
+        private static string[] Rows(GUIList<GUIButton> rows)
+        {
+            return Enumerable.Range(0, rows.Count).Select(i => Fields.Get<TMPro.TextMeshProUGUI>(rows[i], "_label").text).ToArray();
+        }
+
+        [Fact]
+        public void NotificationStatesAreListedNewestFirstAndARightClickDismissesOnlyTheDismissableOnes()
+        {
+            var session = Playing();
+            session.StateSync.ReceiveStateSyncPacket(Record(40, StateType.NotificationStateType, Notification("Research [name] done", "name:Motors", engineflats.NotificationFlags.None, 5f)));
+            var panel = Prefabs.Instantiate<NotificationPanel>();
+            new NotificationPanelController(session, panel);
+            var rows = Fields.Get<GUIList<GUIButton>>(panel, "_notifications");
+            Assert.Equal(new[] { "Research Motors done" }, Rows(rows));
+
+            session.StateSync.ReceiveStateSyncPacket(Record(41, StateType.NotificationStateType, Notification("Low funds: [money]", "money:12", engineflats.NotificationFlags.CanBeDismissed, 9f)));
+            Assert.Equal(new[] { "Low funds: 12", "Research Motors done" }, Rows(rows));
+
+            var rightClick = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right };
+            rows[1].OnPointerClick(rightClick);
+            Assert.DoesNotContain(_server.Sent, message => message.Key == MessageType.NotificationFunctionTriggeredMessage);
+            rows[0].OnPointerClick(rightClick);
+            var dismiss = engineflats.NotificationFunctionTriggeredMessage.GetRootAsNotificationFunctionTriggeredMessage(new ByteBuffer(Sent(MessageType.NotificationFunctionTriggeredMessage)));
+            Assert.Equal((41u, engineflats.NotificationFunction.Dismiss), (dismiss.NotificationID, dismiss.Function));
+
+            // The backend then removes the state.
+            session.StateSync.ReceiveStateDeletedPacket(Deletion(41, StateType.NotificationStateType));
+            Assert.Equal(new[] { "Research Motors done" }, Rows(rows));
+        }
     }
 }
