@@ -64,7 +64,10 @@ namespace Tests
                 Elements = widgets.Select(widget => new GUIElementsCollection.Widget { TypeKey = widget.GetType().ToString(), Data = new[] { widget } }).ToList()
             };
             ((ISerializationCallbackReceiver)guiElements.Widgets).OnAfterDeserialize();
-            _session = Sessions.Initialize(new InputHandler(ScriptableObject.CreateInstance<KeyBindingAsset>()), ScriptableObject.CreateInstance<GameAssetDB>(), assets, guiElements);
+            // The pause key is F9 here.
+            var bindings = ScriptableObject.CreateInstance<KeyBindingAsset>();
+            bindings.ActionBindings.Add(new KeyBindingAsset.ActionBinding { Key = KeyCode.F9, Type = InputActionTrigger.Down, Action = InputAction.TogglePause });
+            _session = Sessions.Initialize(new InputHandler(bindings), ScriptableObject.CreateInstance<GameAssetDB>(), assets, guiElements);
             GameDataManifest manifest = GameDataManifest.Deserialize(File.ReadAllText(Path.Combine(GameFolder.DataPath, "..", "Mods", "base", "gamedata", "gamedata.json")));
             Set("GameDB", GameDBCreator.CreateGameDB(assets, manifest));
             Fields.Get<Future<PlayerData>.Setter>(_session, "_playerDataSetter").Set(new PlayerData(Player, Company, new GameObject("player"), 3f));
@@ -274,6 +277,50 @@ namespace Tests
             // The backend then removes the state.
             session.StateSync.ReceiveStateDeletedPacket(Deletion(41, StateType.NotificationStateType));
             Assert.Equal(new[] { "Research Motors done" }, Rows(rows));
+        }
+    
+        private static byte[] TimeSync(float time, byte timescale)
+        {
+            return Table(b => engineflats.TimeSyncMessage.CreateTimeSyncMessage(b, time, timescale));
+        }
+
+        private byte[] Timescales()
+        {
+            return _server.Sent.Where(message => message.Key == MessageType.SetTimescaleMessage).Select(message => message.Value.Single()).ToArray();
+        }
+
+        [Fact]
+        public void ThePauseAndFastForwardButtonsAskTheBackendForTheTimescaleAndShowWhatItSets()
+        {
+            var session = Playing();
+            Set("GameTimeManager", new GameTimeManager(session.TimeManager, session.StateSync));
+            typeof(GameStateManager).GetProperty("CurrentState").SetValue(session.GameState, session.GameState.MainGame);
+            session.TimeManager.HandleTimeSyncMessage(TimeSync(10f, 1), 0);
+            var statusbar = new StatusbarController(session, Prefabs.Instantiate<Statusbar>()).GUI;
+
+            Buttons.Click(statusbar.PauseButton);
+            Assert.Equal(new byte[] { 0 }, Timescales());
+            session.TimeManager.HandleTimeSyncMessage(TimeSync(10f, 0), 0);
+            Assert.True(statusbar.PauseIndicatorFrame.activeSelf);
+            Buttons.Click(statusbar.PauseButton);
+            session.TimeManager.HandleTimeSyncMessage(TimeSync(10f, 1), 0);
+            Assert.False(statusbar.PauseIndicatorFrame.activeSelf);
+
+            // Fast-forward runs at 3; while it does, either button goes back to 1.
+            Buttons.Click(statusbar.FastForwardButton);
+            session.TimeManager.HandleTimeSyncMessage(TimeSync(10f, 3), 0);
+            Assert.True(statusbar.FastForwardButtonIndicator.activeSelf);
+            Buttons.Click(statusbar.PauseButton);
+            Buttons.Click(statusbar.FastForwardButton);
+            Assert.Equal(new byte[] { 0, 1, 3, 1, 1 }, Timescales());
+
+            // The pause key pauses a running game (once the main game's pause input is active).
+            ((IState)new TogglePauseInput(session)).Activate();
+            session.TimeManager.HandleTimeSyncMessage(TimeSync(10f, 1), 0);
+            EngineHost.PressKey(KeyCode.F9);
+            EngineHost.RunFrame(0.1f);
+            session.InputHandler.DoUpdate();
+            Assert.Equal(new byte[] { 0, 1, 3, 1, 1, 0 }, Timescales());
         }
     }
 }
