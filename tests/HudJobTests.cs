@@ -322,5 +322,43 @@ namespace Tests
             session.InputHandler.DoUpdate();
             Assert.Equal(new byte[] { 0, 1, 3, 1, 1, 0 }, Timescales());
         }
+    
+        /// <summary>
+        /// A state whose presence is all it says (the trash can's): an empty table.
+        /// </summary>
+        private static byte[] Marker()
+        {
+            var builder = new FlatBufferBuilder(16);
+            builder.StartObject(0);
+            builder.Finish(builder.EndObject());
+            return builder.SizedByteArray();
+        }
+
+        private static byte[] Name(string name)
+        {
+            return Table(b => engineflats.NameState.CreateNameState(b, b.CreateString(name)));
+        }
+
+        [Fact]
+        public void TheTrashCanPanelShowsTheContentsEmptiesThemOnRequestAndClosesWhenTheTrashCanGoes()
+        {
+            var session = Playing(Prefabs.Build<InventorySlot>());
+            session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(50, StateType.Name, Name("Bin")),
+                Record(50, StateType.TrashCan, Marker()),
+                Record(50, StateType.Inventory, Inventory((1, 7), (4, 1)))));
+            var panel = Prefabs.Instantiate<TrashCanPanel>();
+            new TrashCanPanelController().Initialize(panel, 50, session.GameState.MainGame.InventoryInteractions, session.AssetDB, session.GameDB, session.StateSync, session.MsgSender, session);
+            int closed = 0;
+            panel.PanelClosed += () => closed++;
+
+            Assert.Equal("Bin", panel.GetPanelName());
+            Assert.Equal(new[] { "7", "" }, Fields.Get<InventoryBag>(panel, "_inventoryBag").Select(slot => Fields.Get<TMPro.TextMeshProUGUI>(slot, "_amountText").text));
+            Buttons.Click(Fields.Get<GUIButton>(panel, "_removeTrashButton"));
+            Assert.Equal(50u, BitConverter.ToUInt32(Sent(MessageType.RemoveTrashMessage), 0));
+
+            session.StateSync.ReceiveStateDeletedPacket(Deletion(50, StateType.TrashCan));
+            Assert.Equal(1, closed);
+        }
     }
 }
