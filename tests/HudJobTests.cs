@@ -360,5 +360,38 @@ namespace Tests
             session.StateSync.ReceiveStateDeletedPacket(Deletion(50, StateType.TrashCan));
             Assert.Equal(1, closed);
         }
+    
+        [Fact]
+        public void ThePetPanelRenamesThePetAndSwitchesItBetweenFollowingAndStaying()
+        {
+            var session = Playing();
+            // The pet's portrait is rendered by the session's pet image generator from the pet's model.
+            session.AssetCollection.Models.DefaultValue = new GameObject("pet model");
+            Set("PetIconGenerator", DynamicImageGenerator.GetGenerator(Prefabs.Build<DynamicImageGenerator>()));
+            session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(60, StateType.Name, Name("Rex")),
+                Record(60, StateType.PetStateType, Table(b => engineflats.PetState.CreatePetState(b, b.CreateString("pet_dog"), true, engineflats.PetBehaviourState.FollowOwner))),
+                Record(60, StateType.Inventory, Inventory((0, 0)))));
+            var panel = Prefabs.Instantiate<PetPanel>();
+            new PetPanelControl().Initialize(panel, 60, session, session.GameState.MainGame.InventoryInteractions);
+
+            var name = Fields.Get<GUIInputField>(Fields.Get<RenameRecolorWidget>(panel, "_renameRecolorWidget"), "_nameInputField");
+            var follow = Fields.Get<SwitchToggleWidget>(panel, "_followSwitch").GetComponent<GUIToggle>();
+            Assert.Equal("Rex", name.text);
+            Assert.True(follow.isOn);
+
+            name.onSubmit.Invoke("Rexy");
+            var rename = engineflats.SetNameMessage.GetRootAsSetNameMessage(new ByteBuffer(Sent(MessageType.SetNameMessage)));
+            Assert.Equal((60u, "Rexy"), (rename.ObjectID, rename.Name));
+
+            // Clicking the switch asks the backend to let the player's pet stay; the switch then shows what the pet's
+            // state says (here the backend kept it following), without sending again.
+            follow.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+            var behaviour = engineflats.PetState.GetRootAsPetState(new ByteBuffer(Sent(MessageType.SetPlayerPetStateMessage)));
+            Assert.Equal((engineflats.PetBehaviourState.StayPut, true), (behaviour.Behaviour, behaviour.Visible));
+            session.StateSync.ReceiveStateSyncPacket(Record(60, StateType.PetStateType, Table(b => engineflats.PetState.CreatePetState(b, b.CreateString("pet_dog"), true, engineflats.PetBehaviourState.FollowOwner))));
+            Assert.True(follow.isOn);
+            Assert.Single(_server.Sent, message => message.Key == MessageType.SetPlayerPetStateMessage);
+        }
     }
 }
