@@ -393,5 +393,51 @@ namespace Tests
             Assert.True(follow.isOn);
             Assert.Single(_server.Sent, message => message.Key == MessageType.SetPlayerPetStateMessage);
         }
+    
+        [Fact]
+        public void TheResearchStationPanelStartsResearchWithTheStoredDataTheProjectStillNeedsAndCancelsIt()
+        {
+            var session = Playing();
+            // The company researches the motors (project 1), which still needs 5 craftsmanship data (type 1); 3 are stored.
+            session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(70, StateType.PartOfCompanyState, Table(b => engineflats.PartOfCompanyState.CreatePartOfCompanyState(b, Company))),
+                Record(70, StateType.ResearchStationStateType, Table(b => engineflats.ResearchStationState.CreateResearchStationState(b, 0f, 0f, engineflats.ResearchStationMode.Idle, 0))),
+                Record(Company, StateType.CurrentResearchProjectStateType, Table(b => engineflats.CurrentResearchProjectState.CreateCurrentResearchProjectState(b, 1))),
+                Record(Company, StateType.ResearchProjectsStateType, Table(b =>
+                {
+                    engineflats.InProgressResearchProject.StartRemainingSamplingDataVector(b, 1);
+                    engineflats.SamplingDataTypeAmount.CreateSamplingDataTypeAmount(b, 1, 5);
+                    var motors = engineflats.InProgressResearchProject.CreateInProgressResearchProject(b, 1, b.EndVector());
+                    return engineflats.ResearchProjectsState.CreateResearchProjectsState(b, engineflats.ResearchProjectsState.CreateResearchProjectsVector(b, new[] { motors }), 1);
+                })),
+                Record(Company, StateType.SamplingDataStorageStateType, Table(b =>
+                {
+                    engineflats.SamplingDataStorageState.StartStoredDataVector(b, 1);
+                    engineflats.SamplingDataTypeAmount.CreateSamplingDataTypeAmount(b, 1, 3);
+                    return engineflats.SamplingDataStorageState.CreateSamplingDataStorageState(b, b.EndVector());
+                }))));
+            ResearchPanel prefab = Prefabs.Build<ResearchPanel>();
+            // The game's panel has one data widget, a toggle, per data type a project can need.
+            var dataArea = Fields.Get<ResearchDataArea>(prefab, "_dataArea");
+            var widget = Prefabs.Instantiate<DataAmountWidget>();
+            widget.gameObject.AddComponent<GUIToggle>();
+            widget.transform.SetParent(dataArea.transform);
+            Fields.Set(dataArea, "_dataAmountWidgets", new[] { widget });
+            var panel = Object.Instantiate(prefab);
+            new ResearchPanelControl().Initialize(panel, 70, session.TimeManager, session.StateSync, session.MsgSender, session.AssetDB, session.GameDB, session.GameState.MainGame.PlayerWatcher, session);
+
+            dataArea = Fields.Get<ResearchDataArea>(panel, "_dataArea");
+            var research = Fields.Get<GUIButton>(dataArea, "_researchButton");
+            Assert.True(research.interactable);
+            Fields.Get<SettingSlider>(dataArea, "_amountSlider").SetSliderValue(3);
+            Buttons.Click(research);
+            var start = engineflats.StartResearchMessage.GetRootAsStartResearchMessage(new ByteBuffer(Sent(MessageType.StartResearchMessage)));
+            Assert.Equal((70u, (ushort)1, (byte)3), (start.StationID, start.DataTypeID, start.Amount));
+
+            session.StateSync.ReceiveStateSyncPacket(Record(70, StateType.ResearchStationStateType, Table(b => engineflats.ResearchStationState.CreateResearchStationState(b, 1f, 30f, engineflats.ResearchStationMode.Researching, 1))));
+            Assert.True(Fields.Get<GameObject>(dataArea, "_progress").activeSelf);
+            Buttons.Click(Fields.Get<GUIButton>(dataArea, "_cancelButton"));
+            Assert.Equal(70u, BitConverter.ToUInt32(Sent(MessageType.StopResearchMessage), 0));
+        }
     }
 }
