@@ -64,9 +64,10 @@ namespace Tests
                 Elements = widgets.Select(widget => new GUIElementsCollection.Widget { TypeKey = widget.GetType().ToString(), Data = new[] { widget } }).ToList()
             };
             ((ISerializationCallbackReceiver)guiElements.Widgets).OnAfterDeserialize();
-            // The pause key is F9 here.
+            // The pause key is F9 here, the submit key Return.
             var bindings = ScriptableObject.CreateInstance<KeyBindingAsset>();
             bindings.ActionBindings.Add(new KeyBindingAsset.ActionBinding { Key = KeyCode.F9, Type = InputActionTrigger.Down, Action = InputAction.TogglePause });
+            bindings.ActionBindings.Add(new KeyBindingAsset.ActionBinding { Key = KeyCode.Return, Type = InputActionTrigger.Down, Action = InputAction.Submit });
             _session = Sessions.Initialize(new InputHandler(bindings), ScriptableObject.CreateInstance<GameAssetDB>(), assets, guiElements);
             GameDataManifest manifest = GameDataManifest.Deserialize(File.ReadAllText(Path.Combine(GameFolder.DataPath, "..", "Mods", "base", "gamedata", "gamedata.json")));
             Set("GameDB", GameDBCreator.CreateGameDB(assets, manifest));
@@ -438,6 +439,43 @@ namespace Tests
             Assert.True(Fields.Get<GameObject>(dataArea, "_progress").activeSelf);
             Buttons.Click(Fields.Get<GUIButton>(dataArea, "_cancelButton"));
             Assert.Equal(70u, BitConverter.ToUInt32(Sent(MessageType.StopResearchMessage), 0));
+        }
+    
+        [Fact]
+        public void TheSubmitKeyOpensTheChatAndSubmittingTextSendsItAndClosesTheChat()
+        {
+            var session = Playing();
+            // The window prefabs and the chat panel of the scene's GUI elements; the window manager as the session's start sets it up.
+            session.GUIElements.Generic = new GUIElementsCollection.GenericElementList
+            {
+                Elements = new[] { (Component)Prefabs.Build<WindowGroup>(), Prefabs.Build<GUIWindow>() }
+                    .Select(prefab => new GUIElementsCollection.GenericElement { TypeKey = prefab.GetType().ToString(), Data = new[] { prefab } }).ToList()
+            };
+            ((ISerializationCallbackReceiver)session.GUIElements.Generic).OnAfterDeserialize();
+            session.GUIElements.Panels = new GUIElementsCollection.GUIPanelList
+            {
+                Elements = new System.Collections.Generic.List<GUIElementsCollection.GUIPanel>
+                {
+                    new GUIElementsCollection.GUIPanel { TypeKey = typeof(ChatPanel).ToString(), Data = new GalroLio.GUI.GUIPanel[] { Prefabs.Build<ChatPanel>() } }
+                }
+            };
+            ((ISerializationCallbackReceiver)session.GUIElements.Panels).OnAfterDeserialize();
+            var windows = new WindowManager();
+            windows.Initialize(session.GUIElements, session.AssetCollection, session.AssetDB, session.MainCamera.MainCamera);
+            windows.InitializeSessionLifetime(session);
+            Set("WindowManager", windows);
+            ((IState)new ChatInteractions(session)).Activate();
+
+            EngineHost.PressKey(KeyCode.Return);
+            EngineHost.RunFrame(0.1f);
+            session.InputHandler.DoUpdate();
+            var chat = windows.MainWindowGroup.GetComponentInChildren<ChatPanel>();
+            Assert.NotNull(chat);
+
+            chat.ChatInput.onSubmit.Invoke("Hallo, Ünïcode!");
+            Assert.Equal("Hallo, Ünïcode!", chatflats.SendChatMessage.GetRootAsSendChatMessage(new ByteBuffer(Sent(MessageType.ChatMessage))).Message);
+            EngineHost.RunFrame(0.1f);
+            Assert.True(chat == null);
         }
     }
 }
