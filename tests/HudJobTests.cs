@@ -221,11 +221,12 @@ namespace Tests
             new InventoryPanelController().Initialize(shelf, 30, inventories, session);
             var slots = Fields.Get<InventoryBag>(shelf, "_inventoryBag").ToArray();
 
-            // The hand holds 3 wood: an empty slot takes them, another material swaps with them.
+            // The hand holds 3 wood: an empty slot and a slot of wood take them, another material swaps with them.
             Click(slots[1], PointerEventData.InputButton.Left);
+            Click(slots[0], PointerEventData.InputButton.Left);
             Click(slots[2], PointerEventData.InputButton.Left);
-            var put = engineflats.HandSlotTransferMessage.GetRootAsHandSlotTransferMessage(Requests(GalroLio.Backend.RequestType.TakeFromHandSlotRequest).Single());
-            Assert.Equal((30u, (ushort)1, (ushort)3), (put.InventoryEntity, put.Slot, put.Amount));
+            var put = Requests(GalroLio.Backend.RequestType.TakeFromHandSlotRequest).Select(engineflats.HandSlotTransferMessage.GetRootAsHandSlotTransferMessage);
+            Assert.Equal(new[] { (30u, (ushort)1, (ushort)3), (30u, (ushort)0, (ushort)3) }, put.Select(request => (request.InventoryEntity, request.Slot, request.Amount)));
             var swap = engineflats.HandSlotTransferMessage.GetRootAsHandSlotTransferMessage(Requests(GalroLio.Backend.RequestType.SwapWithHandSlotRequest).Single());
             Assert.Equal((30u, (ushort)2), (swap.InventoryEntity, swap.Slot));
 
@@ -314,10 +315,11 @@ namespace Tests
             Buttons.Click(statusbar.PauseButton);
             Buttons.Click(statusbar.FastForwardButton);
             Assert.Equal(new byte[] { 0, 1, 3, 1, 1 }, Timescales());
+            session.TimeManager.HandleTimeSyncMessage(TimeSync(10f, 1), 0);
+            Assert.False(statusbar.FastForwardButtonIndicator.activeSelf);
 
             // The pause key pauses a running game (once the main game's pause input is active).
             ((IState)new TogglePauseInput(session)).Activate();
-            session.TimeManager.HandleTimeSyncMessage(TimeSync(10f, 1), 0);
             EngineHost.PressKey(KeyCode.F9);
             EngineHost.RunFrame(0.1f);
             session.InputHandler.DoUpdate();
