@@ -51,7 +51,8 @@ namespace Tests
 
         /// <summary>
         /// A session as it is once the game data has come and the player has spawned: the mod's game data, the
-        /// player's data, the window manager, the inventories and the game states.
+        /// player's data (player 7 of company 3), the inventories and the main game's parts the panels use; the given
+        /// widget prefabs in the GUI elements.
         /// </summary>
         private SessionManager Playing(params Component[] widgets)
         {
