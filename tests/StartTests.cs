@@ -3,7 +3,6 @@ using System.IO;
 using BackendStandIn;
 using GalroLio;
 using GalroLio.GUI;
-using PlayerStandIn;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +16,7 @@ namespace Tests
     public class StartTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+        private GameRoot _root;
 
         public StartTests()
         {
@@ -28,38 +28,14 @@ namespace Tests
 
         public void Dispose()
         {
-            EngineHost.Reset();
+            PlayerStart.End(_root);
             Directory.Delete(_folder, true);
-        }
-
-        private static void RunUntil(Func<bool> done)
-        {
-            for (int frame = 0; frame < 600 && !done(); frame++)
-            {
-                EngineHost.RunFrame(1f / 60f);
-            }
-            Assert.True(done());
         }
 
         [Fact]
         public void AProfileIsMadeAtTheStartAndTheMainMenuAppears()
         {
-            Scenes.Install();
-            EngineHost.LoadScene(0);
-            RunUntil(() => UnityEngine.Object.FindObjectOfType<ProfileSelection>() != null);
-
-            foreach (string line in new[]
-            {
-                "", ">ProfileSlot (0)",
-                ">_nameInput", "Acme Toys", ">CompanyBrandingPanel(Clone)/_confirmButton",
-                ">CharacterCustomizerPanel(Clone)/_nameInput", "Ada", ">CharacterCustomizerPanel(Clone)/_confirmButton"
-            })
-            {
-                Player.Type(line);
-                EngineHost.RunFrame(1f / 60f);
-                EngineHost.RunFrame(1f / 60f);
-            }
-            RunUntil(() => UnityEngine.Object.FindObjectOfType<MainMenu>() != null);
+            _root = PlayerStart.ToMainMenu();
 
             Assert.Null(UnityEngine.Object.FindObjectOfType<ProfileSelection>());
             Assert.Equal(0, PlayerPrefs.GetInt("lastprofile"));

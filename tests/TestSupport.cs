@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using BackendStandIn;
 using DarkTonic.MasterAudio;
 using GalroLio;
 using GalroLio.Assets;
+using GalroLio.Backend;
 using GalroLio.GUI;
+using PlayerStandIn;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -125,6 +129,114 @@ namespace Tests
             var session = Object.Instantiate(EngineHost.BuildPrefab(typeof(SessionManager)), root.transform).GetComponent<SessionManager>();
             session.Initialize(followCamera, input, null, assetDB, assets, guiElements, followCamera, null, new LocalConnection(), null, null, null, null, null);
             return session;
+        }
+    }
+
+    internal static class PlayerStart
+    {
+        /// <summary>
+        /// The start as the player runs it, from scene 0 through the scene table, until the main menu appears: on the
+        /// way a profile is made in slot 0 with the lines a terminal would type.
+        /// </summary>
+        public static GameRoot ToMainMenu()
+        {
+            Scenes.Install();
+            EngineHost.LoadScene(0);
+            RunUntil(() => Object.FindObjectOfType<ProfileSelection>() != null);
+            Type("", ">ProfileSlot (0)",
+                ">_nameInput", "Acme Toys", ">CompanyBrandingPanel(Clone)/_confirmButton",
+                ">CharacterCustomizerPanel(Clone)/_nameInput", "Ada", ">CharacterCustomizerPanel(Clone)/_confirmButton");
+            RunUntil(() => Object.FindObjectOfType<MainMenu>() != null);
+            return Object.FindObjectOfType<GameRoot>();
+        }
+
+        /// <summary>
+        /// The end of a test's game, as the end of the process would be for the next start: the main menu leaves the
+        /// backend's static exit event, GameRoot goes (its OnDestroy ends a session and closes the backend), and a
+        /// backend left running because a session's end threw is closed.
+        /// </summary>
+        public static void End(GameRoot root)
+        {
+            if (root != null && root.MainMenu != null)
+            {
+                BackendThreadManager.backendExited -= root.MainMenu.ExitSession;
+            }
+            EngineHost.Reset();
+            if ((bool)typeof(BackendThreadManager).GetField("_backendRunning", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))
+            {
+                BackendThreadManager.CloseBackend();
+            }
+        }
+
+        /// <summary>
+        /// Lines as the terminal types them, each followed by two frames (the player's pace).
+        /// </summary>
+        public static void Type(params string[] lines)
+        {
+            foreach (string line in lines)
+            {
+                Player.Type(line);
+                EngineHost.RunFrame(1f / 60f);
+                EngineHost.RunFrame(1f / 60f);
+            }
+        }
+
+        /// <summary>
+        /// Frames until done, at most 600 (ten seconds of play).
+        /// </summary>
+        public static void RunUntil(Func<bool> done)
+        {
+            for (int frame = 0; frame < 600 && !done(); frame++)
+            {
+                EngineHost.RunFrame(1f / 60f);
+            }
+            if (!done())
+            {
+                throw new Xunit.Sdk.XunitException("not reached within 600 frames");
+            }
+        }
+    }
+
+    /// <summary>
+    /// The backend stand-in's game server, recording how the game starts it and the messages the client sends it.
+    /// Put it in place with Backend.Server = new RecordingServer() after Backend.Register.
+    /// </summary>
+    internal class RecordingServer : GameServer
+    {
+        /// <summary>
+        /// Each StartBackend as the native call has it.
+        /// </summary>
+        public readonly List<(string Savegame, bool SingleSave, string Mod, bool Remote, bool Load)> Starts =
+            new List<(string, bool, string, bool, bool)>();
+
+        private readonly List<(MessageType Type, byte[] Content)> _sent = new List<(MessageType, byte[])>();
+
+        /// <summary>
+        /// The frames the client sent, in order.
+        /// </summary>
+        public List<(MessageType Type, byte[] Content)> Sent
+        {
+            get { lock (_sent) { return new List<(MessageType, byte[])>(_sent); } }
+        }
+
+        public override void StartBackend(string savegame, bool singleSave, string mod, bool remote, bool load)
+        {
+            Starts.Add((savegame, singleSave, mod, remote, load));
+            base.StartBackend(savegame, singleSave, mod, remote, load);
+        }
+
+        public override void SendToBackend(byte[] messages)
+        {
+            lock (_sent)
+            {
+                for (int at = 0; at < messages.Length; )
+                {
+                    int length = (int)BitConverter.ToUInt32(messages, at + 1);
+                    _sent.Add(((MessageType)messages[at], messages.Skip(at + 5).Take(length).ToArray()));
+                    at += 5 + length;
+                }
+            }
+            base.SendToBackend(messages);
         }
     }
 }

@@ -1,0 +1,266 @@
+using System;
+using System.IO;
+using System.Linq;
+using BackendStandIn;
+using GalroLio;
+using GalroLio.Backend;
+using GalroLio.GUI;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// [menu] J8-J19: the main menu's jobs on GameRoot as the player builds it, clicked as the terminal clicks; the
+    /// backend stand-in records how the game starts it and what the client sends.
+    /// </summary>
+    [Collection("Engine")]
+    public class MenuSessionTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "menusession-" + Guid.NewGuid().ToString("N"));
+        private readonly RecordingServer _server;
+        private GameRoot _root;
+
+        public MenuSessionTests()
+        {
+            EngineHost.Reset();
+            EngineHost.DataPath = GameFolder.DataPath;
+            EngineHost.PersistentDataPath = _folder;
+            Backend.Register(Path.Combine(_folder, "backend"));
+            Backend.Server = _server = new RecordingServer();
+        }
+
+        public void Dispose()
+        {
+            PlayerStart.End(_root);
+            Directory.Delete(_folder, true);
+        }
+
+        /// <summary>
+        /// The main menu after the start, its disclaimer dismissed.
+        /// </summary>
+        private GameRoot Menu()
+        {
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton");
+            return _root;
+        }
+
+        private static bool Running(GameRoot root)
+        {
+            return root.SessionState != null && root.SessionState.State == root.SessionState.RunningState;
+        }
+
+        /// <summary>
+        /// A freeplay savegame as the backend writes it, of a world of the freeplay mod.
+        /// </summary>
+        private static void FreeplaySavegame(string name)
+        {
+            World.Create(Backend.Server.ModsFolder, BackendThreadManager.StartParams.FREEPLAY_MOD, null).Save(name);
+        }
+
+        /// <summary>
+        /// The items of a panel's savegame list.
+        /// </summary>
+        private static System.Collections.Generic.List<SavegameItem> Listed(Component panel)
+        {
+            var items = new System.Collections.Generic.List<SavegameItem>();
+            foreach (SavegameItem item in Fields.Get<GUIList<SavegameItem>>(panel, "savegameList"))
+            {
+                items.Add(item);
+            }
+            return items;
+        }
+
+        [Fact]
+        public void SinglePlayerStartsANewFreeplayGame()
+        {
+            GameRoot root = Menu();
+
+            PlayerStart.Type(">_singleBtn", ">_startNewGame");
+            PlayerStart.RunUntil(() => Running(root) && !root.MainMenu.gameObject.activeSelf);
+
+            Assert.Equal(new[] { ((string)null, false, "base/freeplay", false, false) }, _server.Starts);
+            Assert.Equal("Ada", communicationflats.StartCommunication.GetRootAsStartCommunication(new FlatBuffers.ByteBuffer(
+                _server.Sent.First(frame => frame.Type == MessageType.StartCommunicationPackage).Content)).Clientname);
+        }
+
+        [Fact]
+        public void HeadstartStartsTheFreeplayModWithoutASavegame()
+        {
+            GameRoot root = Menu();
+
+            PlayerStart.Type(">_headstartBtn");
+            PlayerStart.RunUntil(() => Running(root));
+
+            Assert.Equal(new[] { ((string)null, false, "base/freeplay", false, false) }, _server.Starts);
+        }
+
+        [Fact]
+        public void MultiplayerHostsAGameOfTheBackendsOwnChoice()
+        {
+            GameRoot root = Menu();
+
+            PlayerStart.Type(">_multiBtn");
+            PlayerStart.RunUntil(() => Running(root));
+
+            // No mod: the backend takes its default.
+            Assert.Equal(new[] { ((string)null, false, (string)null, false, false) }, _server.Starts);
+        }
+
+        [Fact]
+        public void ASavegameIsLoadedFromTheFreeplayList()
+        {
+            FreeplaySavegame("FRP_first");
+            GameRoot root = Menu();
+
+            PlayerStart.Type(">_singleBtn");
+            var freeplay = Fields.Get<MainMenu_Freeplay>(root.MainMenu, "_freeplayChoice");
+            Buttons.Click(Listed(freeplay)[0].Button);
+            PlayerStart.Type(">_loadGame");
+            PlayerStart.RunUntil(() => Running(root));
+
+            Assert.Equal(new[] { ("FRP_first", false, (string)null, false, true) }, _server.Starts);
+            Assert.Equal("FRP_first", Backend.Server.World.Savegame);
+        }
+
+        [Fact]
+        public void SaveAsInASessionWritesTheNamedSavegameAndSaveWritesItAgain()
+        {
+            FreeplaySavegame("FRP_old");
+            GameRoot root = Menu();
+            PlayerStart.Type(">_singleBtn", ">_startNewGame");
+            PlayerStart.RunUntil(() => Running(root) && !root.MainMenu.gameObject.activeSelf);
+            // The status bar's menu button.
+            root.MainMenu.Activate();
+            var saveButton = Fields.Get<GUIButtonMainmenu>(root.MainMenu, "_saveBtn");
+            Assert.False(saveButton.interactable);
+
+            PlayerStart.Type(">_saveAsBtn");
+            var chooser = Fields.Get<ChooseSaveLoadFile>(root.MainMenu, "_chooseLoad");
+            // The backend's savegames come as the answer to a request.
+            PlayerStart.RunUntil(() => Listed(chooser).Count == 1);
+            Assert.StartsWith("old (", Listed(chooser)[0].Text.text);
+            PlayerStart.Type(">_chooseLoad/_filename", "first", ">_chooseLoad/_saveLoadButton");
+            string saved = Path.Combine(Savegames.Folder, "FRP_first");
+            PlayerStart.RunUntil(() => File.Exists(saved));
+
+            Assert.True(saveButton.interactable);
+            File.Delete(saved);
+            PlayerStart.Type(">_saveBtn");
+            PlayerStart.RunUntil(() => File.Exists(saved));
+        }
+
+        [Fact]
+        public void DeletingASavegameRemovesItFromTheFreeplayList()
+        {
+            FreeplaySavegame("FRP_first");
+            FreeplaySavegame("FRP_second");
+            GameRoot root = Menu();
+            PlayerStart.Type(">_singleBtn");
+            var freeplay = Fields.Get<MainMenu_Freeplay>(root.MainMenu, "_freeplayChoice");
+            Assert.Equal(2, Listed(freeplay).Count);
+
+            Buttons.Click(Listed(freeplay).First(item => item.Savefilename == "FRP_first").DeleteButton);
+            PlayerStart.Type(">ModalDialogPanel(Clone)/GUIButton (0)");
+
+            Assert.False(File.Exists(Path.Combine(Savegames.Folder, "FRP_first")));
+            Assert.Equal(new[] { "FRP_second" }, Listed(freeplay).Select(item => item.Savefilename));
+            Assert.False(root.ModalDialog.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void FreeplayListsOnlyFreeplaySavegamesAndKeepsThemOnCancelOrAFailedDelete()
+        {
+            FreeplaySavegame("FRP_first");
+            FreeplaySavegame("FRP_second");
+            // A campaign level's savegame is not a freeplay one.
+            FreeplaySavegame("level01");
+            GameRoot root = Menu();
+            PlayerStart.Type(">_singleBtn");
+            var freeplay = Fields.Get<MainMenu_Freeplay>(root.MainMenu, "_freeplayChoice");
+            Assert.Equal(new[] { "FRP_first", "FRP_second" }, Listed(freeplay).Select(item => item.Savefilename).OrderBy(name => name));
+            Assert.StartsWith("first (", Listed(freeplay).First(item => item.Savefilename == "FRP_first").Text.text);
+
+            // Cancel keeps it.
+            Buttons.Click(Listed(freeplay)[0].DeleteButton);
+            PlayerStart.Type(">ModalDialogPanel(Clone)/GUIButton (1)");
+            Assert.Equal(3, Directory.GetFiles(Savegames.Folder).Length);
+            Assert.False(root.ModalDialog.gameObject.activeSelf);
+
+            // Gone behind the menu's back: the delete fails, the dialog closes, the list stays as it was.
+            File.Delete(Path.Combine(Savegames.Folder, "FRP_first"));
+            Buttons.Click(Listed(freeplay).First(item => item.Savefilename == "FRP_first").DeleteButton);
+            PlayerStart.Type(">ModalDialogPanel(Clone)/GUIButton (0)");
+            Assert.Equal(2, Listed(freeplay).Count);
+            Assert.False(root.ModalDialog.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AboutShowsTheCreditsScrollingAndASecondClickHidesThem()
+        {
+            GameRoot root = Menu();
+            var about = Fields.Get<AboutText>(root.MainMenu, "_about");
+
+            PlayerStart.Type(">_aboutBtn");
+            Assert.True(about.gameObject.activeSelf);
+            float start = about.ScrollContent.localPosition.y;
+            PlayerStart.RunUntil(() => about.ScrollContent.localPosition.y > start);
+
+            PlayerStart.Type(">_aboutBtn");
+            PlayerStart.RunUntil(() => !about.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void QuitGameAsksFirstThenQuits()
+        {
+            Menu();
+
+            PlayerStart.Type(">_quitGameBtn", ">ModalDialogPanel(Clone)/GUIButton (1)");
+            Assert.False(EngineHost.QuitRequested);
+            PlayerStart.Type(">_quitGameBtn", ">ModalDialogPanel(Clone)/GUIButton (0)");
+
+            Assert.True(EngineHost.QuitRequested);
+        }
+
+        [Fact]
+        public void EscapeInASessionOpensTheMenuAndPausesAndResumeGoesOn()
+        {
+            GameRoot root = Menu();
+            PlayerStart.Type(">_singleBtn", ">_startNewGame");
+            PlayerStart.RunUntil(() => Running(root) && !root.MainMenu.gameObject.activeSelf);
+            Func<byte[]> timescales = () => _server.Sent.Where(frame => frame.Type == MessageType.SetTimescaleMessage).Select(frame => frame.Content[0]).ToArray();
+            Assert.Empty(timescales());
+
+            PlayerStart.Type("<Escape>");
+            Assert.True(root.MainMenu.gameObject.activeSelf);
+            Assert.Equal(new byte[] { 0 }, timescales());
+
+            PlayerStart.Type(">_resumeBtn");
+            PlayerStart.RunUntil(() => !root.MainMenu.gameObject.activeSelf);
+            Assert.Equal(new byte[] { 0, 1 }, timescales());
+            Assert.True(Running(root));
+        }
+
+        [Fact]
+        public void InitializeSessionRefusesAModWithALoadAndALoadWithoutASavegameAndJoinsWithoutOne()
+        {
+            GameRoot root = Menu();
+
+            root.InitializeSession(MainMenu.StartMode.Singleplayer,
+                new BackendThreadManager.StartParams { Load = true, Savegame = "FRP_first", Mod = "base/freeplay" }, false);
+            root.InitializeSession(MainMenu.StartMode.Singleplayer, new BackendThreadManager.StartParams { Load = true }, false);
+            Assert.Null(root.SessionState);
+            Assert.Empty(_server.Starts);
+            Assert.True(root.MainMenu.gameObject.activeSelf);
+
+            // Joining a remote game drops the savegame and goes on, with the local backend left alone.
+            var join = new BackendThreadManager.StartParams { Savegame = "FRP_first" };
+            root.InitializeSession(MainMenu.StartMode.Join, join, true);
+            Assert.Null(join.Savegame);
+            Assert.NotNull(root.SessionState);
+            Assert.Empty(_server.Starts);
+        }
+    }
+}
