@@ -182,7 +182,7 @@ namespace Tests
         [Fact]
         public void RemoteConnectionToTheRunnerGetsTheGameAndAnswers()
         {
-            int port = FreePort();
+            int port = Runners.FreePort();
             Process runner = StartRunner("port=" + port, port);
             try
             {
@@ -366,15 +366,6 @@ namespace Tests
         {
             EngineHost.Reset();
             U3D.Threading.Dispatcher.Initialize();
-        }
-
-        static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         /// <summary>

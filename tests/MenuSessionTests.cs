@@ -110,6 +110,35 @@ namespace Tests
         }
 
         [Fact]
+        public void JoinAsksForTheServerInTheLoginWindowThenConnects()
+        {
+            GameRoot root = Menu();
+            var login = Fields.Get<LoginWindow>(root, "_loginWindow");
+
+            // Join's button is always hidden; the menu's JoinGame is its way in.
+            root.MainMenu.JoinGame();
+            Assert.True(login.gameObject.activeSelf);
+            Assert.True(Fields.Get<GameObject>(login, "_credentials").activeSelf);
+            Assert.Same(root.SessionState.SetupState, root.SessionState.State);
+            // The local backend is left alone.
+            Assert.Empty(_server.Starts);
+
+            // The user field has the focus; Return moves from field to field and on the last one logs in; a port
+            // that is no number is refused.
+            var user = Fields.Get<TMP_InputField>(login, "_user");
+            PlayerStart.RunUntil(() => user.isFocused);
+            PlayerStart.Type("player two", "127.0.0.1", "ninety");
+            Assert.Equal("player two", user.text);
+            Assert.Equal("127.0.0.1", Fields.Get<TMP_InputField>(login, "_host").text);
+            Assert.Same(root.SessionState.SetupState, root.SessionState.State);
+            PlayerStart.Type(">_user", "player two", "127.0.0.1", Runners.FreePort().ToString());
+
+            Assert.Same(root.SessionState.ConnectingState, root.SessionState.State);
+            Assert.True(Fields.Get<GameObject>(login, "_connecting").activeSelf);
+            Assert.False(Fields.Get<GameObject>(login, "_credentials").activeSelf);
+        }
+
+        [Fact]
         public void ASavegameIsLoadedFromTheFreeplayList()
         {
             FreeplaySavegame("FRP_first");
@@ -123,6 +152,23 @@ namespace Tests
 
             Assert.Equal(new[] { ("FRP_first", false, (string)null, false, true) }, _server.Starts);
             Assert.Equal("FRP_first", Backend.Server.World.Savegame);
+        }
+
+        [Fact(Skip = "waits on run-fix: ending a session throws in MainGameState.Deactivate, so GameRoot.SessionTerminated never runs")]
+        public void LoadInASessionEndsItAndLoadsTheSavegameAfterwards()
+        {
+            FreeplaySavegame("FRP_first");
+            GameRoot root = Menu();
+            PlayerStart.Type(">_singleBtn", ">_startNewGame");
+            PlayerStart.RunUntil(() => Running(root) && !root.MainMenu.gameObject.activeSelf);
+            SessionManager first = root.CurrentSession;
+
+            PlayerStart.Type("<Escape>", ">_loadBtn");
+            Buttons.Click(Listed(Fields.Get<ChooseSaveLoadFile>(root.MainMenu, "_chooseLoad"))[0].Button);
+            PlayerStart.Type(">_chooseLoad/_saveLoadButton");
+            PlayerStart.RunUntil(() => root.CurrentSession != null && root.CurrentSession != first && Running(root));
+
+            Assert.Equal(("FRP_first", false, (string)null, false, true), _server.Starts.Last());
         }
 
         [Fact]
@@ -241,6 +287,22 @@ namespace Tests
             PlayerStart.RunUntil(() => !root.MainMenu.gameObject.activeSelf);
             Assert.Equal(new byte[] { 0, 1 }, timescales());
             Assert.True(Running(root));
+        }
+
+        [Fact(Skip = "waits on run-fix: ending a session throws in MainGameState.Deactivate, so GameRoot.SessionTerminated never runs")]
+        public void QuitSessionGoesBackToTheMainMenu()
+        {
+            GameRoot root = Menu();
+            PlayerStart.Type(">_singleBtn", ">_startNewGame");
+            PlayerStart.RunUntil(() => Running(root) && !root.MainMenu.gameObject.activeSelf);
+
+            PlayerStart.Type("<Escape>", ">_quitSessionBtn");
+            PlayerStart.RunUntil(() => root.SessionState == null);
+
+            Assert.True(root.MainMenu.gameObject.activeSelf);
+            Assert.True(Fields.Get<GUIButtonMainmenu>(root.MainMenu, "_singleBtn").gameObject.activeSelf);
+            Assert.False(Fields.Get<GUIButtonMainmenu>(root.MainMenu, "_quitSessionBtn").gameObject.activeSelf);
+            Assert.Null(Backend.Server.World);
         }
 
         [Fact]

@@ -239,4 +239,19 @@ namespace Tests
             base.SendToBackend(messages);
         }
     }
+
+    internal static class Runners
+    {
+        /// <summary>
+        /// A loopback port nothing listens on.
+        /// </summary>
+        public static int FreePort()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
 }
