@@ -8,6 +8,7 @@ using GalroLio;
 using GalroLio.Assets;
 using GalroLio.Backend;
 using GalroLio.GUI;
+using PlayerStandIn;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -180,6 +181,72 @@ namespace Tests
         }
     }
 
+
+    internal static class PlayerStart
+    {
+        /// <summary>
+        /// The start as the player runs it, from scene 0 through the scene table, until the main menu appears: on the
+        /// way a profile is made in slot 0 with the lines a terminal would type.
+        /// </summary>
+        public static GameRoot ToMainMenu()
+        {
+            Scenes.Install();
+            EngineHost.LoadScene(0);
+            RunUntil(() => Object.FindObjectOfType<ProfileSelection>() != null);
+            Type("", ">ProfileSlot (0)",
+                ">_nameInput", "Acme Toys", ">CompanyBrandingPanel(Clone)/_confirmButton",
+                ">CharacterCustomizerPanel(Clone)/_nameInput", "Ada", ">CharacterCustomizerPanel(Clone)/_confirmButton");
+            RunUntil(() => Object.FindObjectOfType<MainMenu>() != null);
+            return Object.FindObjectOfType<GameRoot>();
+        }
+
+        /// <summary>
+        /// The end of a test's game, as the end of the process would be for the next start: the main menu leaves the
+        /// backend's static exit event, GameRoot goes (its OnDestroy ends a session and closes the backend), and a
+        /// backend left running because a session's end threw is closed.
+        /// </summary>
+        public static void End(GameRoot root)
+        {
+            if (root != null && root.MainMenu != null)
+            {
+                BackendThreadManager.backendExited -= root.MainMenu.ExitSession;
+            }
+            EngineHost.Reset();
+            if ((bool)typeof(BackendThreadManager).GetField("_backendRunning", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))
+            {
+                BackendThreadManager.CloseBackend();
+            }
+        }
+
+        /// <summary>
+        /// Lines as the terminal types them, each followed by two frames (the player's pace).
+        /// </summary>
+        public static void Type(params string[] lines)
+        {
+            foreach (string line in lines)
+            {
+                Player.Type(line);
+                EngineHost.RunFrame(1f / 60f);
+                EngineHost.RunFrame(1f / 60f);
+            }
+        }
+
+        /// <summary>
+        /// Frames until done, at most 600 (ten seconds of play).
+        /// </summary>
+        public static void RunUntil(Func<bool> done)
+        {
+            for (int frame = 0; frame < 600 && !done(); frame++)
+            {
+                EngineHost.RunFrame(1f / 60f);
+            }
+            if (!done())
+            {
+                throw new Xunit.Sdk.XunitException("not reached within 600 frames");
+            }
+        }
+    }
+
     /// <summary>
     /// The stand-in's game server with what the client sends kept, frame by frame; for a request type given an
     /// answer, that answer goes back in place of the server's.
@@ -218,7 +285,17 @@ namespace Tests
             }
         }
 
-        public override void StartBackend(string savegame, bool singleSave, string mod, bool remote, bool load) { _server.StartBackend(savegame, singleSave, mod, remote, load); }
+        /// <summary>
+        /// Each StartBackend as the native call has it.
+        /// </summary>
+        public List<(string Savegame, bool SingleSave, string Mod, bool Remote, bool Load)> Starts { get; } =
+            new List<(string, bool, string, bool, bool)>();
+
+        public override void StartBackend(string savegame, bool singleSave, string mod, bool remote, bool load)
+        {
+            Starts.Add((savegame, singleSave, mod, remote, load));
+            _server.StartBackend(savegame, singleSave, mod, remote, load);
+        }
         public override void CloseBackend() { _server.CloseBackend(); }
         public override void LocalPlayerConnect() { _server.LocalPlayerConnect(); }
         public override void LocalPlayerDisconnect() { _server.LocalPlayerDisconnect(); }
@@ -258,6 +335,21 @@ namespace Tests
                 _answers.Clear();
                 return all;
             }
+        }
+    }
+
+    internal static class Runners
+    {
+        /// <summary>
+        /// A loopback port nothing listens on.
+        /// </summary>
+        public static int FreePort()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
     }
 }
