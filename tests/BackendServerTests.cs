@@ -83,7 +83,7 @@ namespace Tests
             Assert.True(states.TryGetStateOfObject(player, StateType.PartOfCompanyState, out state));
             uint company = engineflats.PartOfCompanyState.GetRootAsPartOfCompanyState(state).CompanyID;
             Assert.NotEqual(0u, company);
-            Assert.True(states.TryGetStateOfObject(player, StateType.TileTransform, out state));
+            Assert.True(states.TryGetStateOfObject(player, StateType.Movable, out state));
             Assert.True(states.TryGetStateOfObject(player, StateType.CharacterLook, out state));
             Assert.True(states.TryGetStateOfObject(player, StateType.Name, out state));
             Assert.Equal("player one", engineflats.NameState.GetRootAsNameState(state).Name);

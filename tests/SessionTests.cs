@@ -26,7 +26,10 @@ namespace Tests
 
         public SessionTests()
         {
-            Backend.Register(_folder);
+            EngineHost.Reset();
+            EngineHost.DataPath = GameFolder.DataPath;
+            EngineHost.PersistentDataPath = _folder;
+            Backend.Register(Path.Combine(_folder, "backend"));
         }
 
         public void Dispose()
@@ -34,6 +37,30 @@ namespace Tests
             DLLInterface.CloseBackend();
             EngineHost.Reset();
             Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public void ALocalSessionStartsTheGameAndReachesTheMainGame()
+        {
+            GameRoot root = Start.ToMainMenu();
+            var errors = new StringWriter();
+            TextWriter stderr = Console.Error;
+            Console.SetError(errors);
+            try
+            {
+            root.InitializeSession(MainMenu.StartMode.SingleplayerWithMod, new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD }, false);
+            SessionManager session = root.CurrentSession;
+            bool started = false;
+            session.GameStarted += () => started = true;
+            Start.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
+            for (int i = 0; i < 30; i++) EngineHost.RunFrame(1f / 60f);
+            }
+            finally
+            {
+                Console.SetError(stderr);
+                File.WriteAllText("/tmp/runfix/err.txt", errors.ToString());
+            }
+            Assert.Equal("", errors.ToString());
         }
 
         [Fact]

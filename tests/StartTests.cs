@@ -32,34 +32,10 @@ namespace Tests
             Directory.Delete(_folder, true);
         }
 
-        private static void RunUntil(Func<bool> done)
-        {
-            for (int frame = 0; frame < 600 && !done(); frame++)
-            {
-                EngineHost.RunFrame(1f / 60f);
-            }
-            Assert.True(done());
-        }
-
         [Fact]
         public void AProfileIsMadeAtTheStartAndTheMainMenuAppears()
         {
-            Scenes.Install();
-            EngineHost.LoadScene(0);
-            RunUntil(() => UnityEngine.Object.FindObjectOfType<ProfileSelection>() != null);
-
-            foreach (string line in new[]
-            {
-                "", ">ProfileSlot (0)",
-                ">_nameInput", "Acme Toys", ">CompanyBrandingPanel(Clone)/_confirmButton",
-                ">CharacterCustomizerPanel(Clone)/_nameInput", "Ada", ">CharacterCustomizerPanel(Clone)/_confirmButton"
-            })
-            {
-                Player.Type(line);
-                EngineHost.RunFrame(1f / 60f);
-                EngineHost.RunFrame(1f / 60f);
-            }
-            RunUntil(() => UnityEngine.Object.FindObjectOfType<MainMenu>() != null);
+            Start.ToMainMenu();
 
             Assert.Null(UnityEngine.Object.FindObjectOfType<ProfileSelection>());
             Assert.Equal(0, PlayerPrefs.GetInt("lastprofile"));

@@ -1,10 +1,13 @@
 using System;
+using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using DarkTonic.MasterAudio;
 using GalroLio;
 using GalroLio.Assets;
 using GalroLio.GUI;
+using PlayerStandIn;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -125,6 +128,54 @@ namespace Tests
             var session = Object.Instantiate(EngineHost.BuildPrefab(typeof(SessionManager)), root.transform).GetComponent<SessionManager>();
             session.Initialize(followCamera, input, null, assetDB, assets, guiElements, followCamera, null, new LocalConnection(), null, null, null, null, null);
             return session;
+        }
+    }
+
+    /// <summary>
+    /// The start as the player runs it: scene 0 through the scene table, and the lines a terminal types.
+    /// </summary>
+    internal static class Start
+    {
+        /// <summary>
+        /// From scene 0 to the main menu, with a profile made on the way ("Acme Toys", "Ada") in slot 0.
+        /// </summary>
+        public static GameRoot ToMainMenu()
+        {
+            Scenes.Install();
+            EngineHost.LoadScene(0);
+            RunUntil(() => Object.FindObjectOfType<ProfileSelection>() != null);
+            Type("", ">ProfileSlot (0)",
+                ">_nameInput", "Acme Toys", ">CompanyBrandingPanel(Clone)/_confirmButton",
+                ">CharacterCustomizerPanel(Clone)/_nameInput", "Ada", ">CharacterCustomizerPanel(Clone)/_confirmButton");
+            RunUntil(() => Object.FindObjectOfType<MainMenu>() != null);
+            return Object.FindObjectOfType<GameRoot>();
+        }
+
+        /// <summary>
+        /// Each line as the player types it, two frames apart.
+        /// </summary>
+        public static void Type(params string[] lines)
+        {
+            foreach (string line in lines)
+            {
+                Player.Type(line);
+                EngineHost.RunFrame(1f / 60f);
+                EngineHost.RunFrame(1f / 60f);
+            }
+        }
+
+        /// <summary>
+        /// Frames until done, for up to 10 seconds: the backend's answers come on other threads.
+        /// </summary>
+        public static void RunUntil(Func<bool> done)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 10000)
+            {
+                EngineHost.RunFrame(1f / 60f);
+                Thread.Sleep(1);
+            }
+            Xunit.Assert.True(done());
         }
     }
 }

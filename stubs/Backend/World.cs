@@ -20,6 +20,16 @@ namespace BackendStandIn
     {
         public const uint GlobalObject = 1;
 
+        /// <summary>
+        /// An empty slot's restriction flags: anything can be put in and taken out.
+        /// </summary>
+        const byte EmptySlotRestrictions = 1 | 2;
+
+        /// <summary>
+        /// The scene of the plot the game is played on (the global object's PlotState).
+        /// </summary>
+        public const string PlotScene = "Plot01";
+
         public string Mod { get; private set; }
         public GameData Data { get; private set; }
 
@@ -44,6 +54,9 @@ namespace BackendStandIn
             var builder = new FlatBufferBuilder(16);
             var factors = engineflats.TuningFactorsState.CreateTuningFactorsState(builder, 1f);
             world.SetState(GlobalObject, StateType.TuningFactorsStateType, Frames.Finished(builder, factors.Value));
+            builder.Clear();
+            var plot = engineflats.PlotState.CreatePlotState(builder, builder.CreateString(PlotScene));
+            world.SetState(GlobalObject, StateType.PlotStateType, Frames.Finished(builder, plot.Value));
             return world;
         }
 
@@ -303,13 +316,32 @@ namespace BackendStandIn
             VectorOffset buildables = engineflats.ConstructionPossibilitiesState.CreatePossibleBuildablesVector(builder, Data.Buildables);
             var possibilities = engineflats.ConstructionPossibilitiesState.CreateConstructionPossibilitiesState(builder, buildables);
             SetState(company, StateType.ConstructionPossibilitiesStateType, Frames.Finished(builder, possibilities.Value));
+            // No research yet: no data stored, no projects going, none chosen.
+            builder.Clear();
+            engineflats.SamplingDataStorageState.StartSamplingDataStorageState(builder);
+            SetState(company, StateType.SamplingDataStorageStateType, Frames.Finished(builder, engineflats.SamplingDataStorageState.EndSamplingDataStorageState(builder).Value));
+            builder.Clear();
+            engineflats.ResearchProjectsState.StartResearchProjectsState(builder);
+            SetState(company, StateType.ResearchProjectsStateType, Frames.Finished(builder, engineflats.ResearchProjectsState.EndResearchProjectsState(builder).Value));
+            builder.Clear();
+            engineflats.CurrentResearchProjectState.StartCurrentResearchProjectState(builder);
+            SetState(company, StateType.CurrentResearchProjectStateType, Frames.Finished(builder, engineflats.CurrentResearchProjectState.EndCurrentResearchProjectState(builder).Value));
         }
 
         void SetPlayerStates(uint player, uint company, string name)
         {
             SetState(player, StateType.PartOfCompanyState, PartOfCompany(company));
             SetState(player, StateType.Name, NameState(name));
-            SetState(player, StateType.TileTransform, TileTransform(0, 0, 0));
+            SetState(player, StateType.Movable, Movable(0f, 0f));
+            // Idle, with nothing in hand and an inventory of no slots.
+            var builder = new FlatBufferBuilder(64);
+            SetState(player, StateType.Activity, Frames.Finished(builder, engineflats.ActivityState.CreateActivityState(builder, engineflats.ActivityCategory.Idle).Value));
+            builder.Clear();
+            engineflats.InventoryState.StartInventoryState(builder);
+            SetState(player, StateType.Inventory, Frames.Finished(builder, engineflats.InventoryState.EndInventoryState(builder).Value));
+            builder.Clear();
+            var hand = engineflats.InventorySlot.CreateInventorySlot(builder, EmptySlotRestrictions);
+            SetState(player, StateType.PlayerHandState, Frames.Finished(builder, engineflats.PlayerHandState.CreatePlayerHandState(builder, hand).Value));
             SetState(player, StateType.CharacterLook, CharacterLook(0, new ushort[0], 0, 0, 0));
         }
 
@@ -333,6 +365,18 @@ namespace BackendStandIn
             engineflats.TileTransformState.AddPosition(builder, engineflats.Coordinate2.CreateCoordinate2(builder, x, y));
             engineflats.TileTransformState.AddRotation(builder, rotation);
             return Frames.Finished(builder, engineflats.TileTransformState.EndTileTransformState(builder).Value);
+        }
+
+        /// <summary>
+        /// Standing still at the position.
+        /// </summary>
+        static byte[] Movable(float x, float y)
+        {
+            var builder = new FlatBufferBuilder(32);
+            engineflats.MovableState.StartMovableState(builder);
+            engineflats.MovableState.AddPosition(builder, engineflats.Vector2.CreateVector2(builder, x, y));
+            engineflats.MovableState.AddVelocity(builder, engineflats.Vector2.CreateVector2(builder, 0f, 0f));
+            return Frames.Finished(builder, engineflats.MovableState.EndMovableState(builder).Value);
         }
 
         static byte[] CharacterLook(byte characterType, ushort[] parts, byte skinColor, byte hairColor, byte colorPalette)
