@@ -54,6 +54,18 @@ namespace Tests
             session.GameStarted += () => started = true;
             Start.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
             for (int i = 0; i < 30; i++) EngineHost.RunFrame(1f / 60f);
+            var cam = Fields.Get<Camera>(root, "_mainCamera");
+            Console.Error.WriteLine("cam " + cam.transform.position + " " + cam.transform.rotation + " " + cam.transform.parent.position + cam.transform.parent.rotation);
+            Console.Error.WriteLine("---- exit session");
+            root.MainMenu.ExitSession();
+            Console.Error.WriteLine("cam " + cam.transform.position + " " + cam.transform.rotation + " " + cam.transform.parent.position + cam.transform.parent.rotation);
+            for (int i = 0; i < 2; i++) EngineHost.RunFrame(1f / 60f);
+            Console.Error.WriteLine("cam " + cam.transform.position + " " + cam.transform.rotation + " " + cam.transform.parent.position + cam.transform.parent.rotation);
+            return;
+            Console.Error.WriteLine("---- exit game");
+            root.MainMenu.ExitGame();
+            for (int i = 0; i < 30; i++) EngineHost.RunFrame(1f / 60f);
+            Console.Error.WriteLine("quit " + EngineHost.QuitRequested);
             }
             finally
             {

@@ -4,7 +4,8 @@ namespace GalroLio
 {
     /// <summary>
     /// States that run side by side: they are activated, updated and deactivated together, in the
-    /// order they were added.
+    /// order they were added; deactivated in reverse, so input receivers they push come off the
+    /// stack top first.
     /// </summary>
     public class StateList
     {
@@ -25,7 +26,7 @@ namespace GalroLio
 
         public void Deactivate()
         {
-            for (int i = 0; i < _states.Count; i++)
+            for (int i = _states.Count - 1; i >= 0; i--)
             {
                 _states[i].Deactivate();
             }
