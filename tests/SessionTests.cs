@@ -56,6 +56,16 @@ namespace Tests
             for (int i = 0; i < 30; i++) EngineHost.RunFrame(1f / 60f);
             var cam = Fields.Get<Camera>(root, "_mainCamera");
             Console.Error.WriteLine("cam " + cam.transform.position + " " + cam.transform.rotation + " " + cam.transform.parent.position + cam.transform.parent.rotation);
+            Console.Error.WriteLine("top " + root.CurrentInputReceiverName);
+            foreach (Transform w in session.WindowManager.MainWindowGroup.transform) Console.Error.WriteLine("win " + w.name + " " + w.gameObject.activeSelf + " " + (w.GetComponent<ICloseableWindow>() != null));
+            Start.Type("<Escape>");
+            Console.Error.WriteLine("menu " + root.MainMenu.gameObject.activeSelf + " top " + root.CurrentInputReceiverName);
+            Start.Type("<Escape>");
+            Console.Error.WriteLine("menu " + root.MainMenu.gameObject.activeSelf + " top " + root.CurrentInputReceiverName);
+            Start.Type("<Escape>");
+            for (int i = 0; i < 30; i++) EngineHost.RunFrame(1f / 60f);
+            Console.Error.WriteLine("menu " + root.MainMenu.gameObject.activeSelf + " top " + root.CurrentInputReceiverName);
+            Console.Error.WriteLine("mid " + root.MainMenu.IsMidAnimation + " ts " + Time.timeScale + " paused " + session.TimeManager.IsPaused);
             Console.Error.WriteLine("---- exit session");
             root.MainMenu.ExitSession();
             Console.Error.WriteLine("cam " + cam.transform.position + " " + cam.transform.rotation + " " + cam.transform.parent.position + cam.transform.parent.rotation);

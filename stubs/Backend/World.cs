@@ -141,7 +141,7 @@ namespace BackendStandIn
                 _timescale = timescale;
                 SetGameTime();
                 Publish(TimeSync());
-                Publish(GlobalObject);
+                Publish(GlobalObject, StateType.GameTime);
             }
         }
 
@@ -244,7 +244,7 @@ namespace BackendStandIn
                 if (_entities.ContainsKey(entity))
                 {
                     SetState(entity, StateType.Name, NameState(name));
-                    Publish(entity);
+                    Publish(entity, StateType.Name);
                 }
             }
         }
@@ -259,7 +259,7 @@ namespace BackendStandIn
                 var state = engineflats.CompanyState.CreateCompanyState(builder, name, company.Logo, company.LogoBGShape, company.LogoColor,
                     company.LogoBGColor, company.TextColor);
                 SetState(id, StateType.Company, Frames.Finished(builder, state.Value));
-                Publish(id);
+                Publish(id, StateType.Company);
             }
         }
 
@@ -269,7 +269,7 @@ namespace BackendStandIn
             {
                 SetState(player, StateType.CharacterLook, CharacterLook(look.CharacterType, look.GetCharacterLookPartsArray() ?? new ushort[0],
                     look.SkinColor, look.HairColor, look.ColorPalette));
-                Publish(player);
+                Publish(player, StateType.CharacterLook);
             }
         }
 
@@ -279,6 +279,15 @@ namespace BackendStandIn
         void Publish(params uint[] entities)
         {
             Publish(Frames.StateSync(entities.Select(id => new KeyValuePair<uint, SortedDictionary<ushort, byte[]>>(id, _entities[id]))));
+        }
+
+        /// <summary>
+        /// Sends one changed state of an entity to every session in the game.
+        /// </summary>
+        void Publish(uint entity, StateType type)
+        {
+            var states = new SortedDictionary<ushort, byte[]> { [(ushort)type] = _entities[entity][(ushort)type] };
+            Publish(Frames.StateSync(new[] { new KeyValuePair<uint, SortedDictionary<ushort, byte[]>>(entity, states) }));
         }
 
         void Publish(byte[] frame)
