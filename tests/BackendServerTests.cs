@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
@@ -182,8 +180,8 @@ namespace Tests
         [Fact]
         public void RemoteConnectionToTheRunnerGetsTheGameAndAnswers()
         {
-            int port = FreePort();
-            Process runner = StartRunner("port=" + port, port);
+            int port = Runner.FreePort();
+            Process runner = Runner.Start("port=" + port, port, _folder);
             try
             {
                 Dispatcher();
@@ -221,7 +219,7 @@ namespace Tests
         [Fact]
         public void TestConnectionsPlayModeTestPassesAgainstTheRunner()
         {
-            Process runner = StartRunner("", 9090);
+            Process runner = Runner.Start("", 9090, _folder);
             try
             {
                 Dispatcher();
@@ -366,43 +364,6 @@ namespace Tests
         {
             EngineHost.Reset();
             U3D.Threading.Dispatcher.Initialize();
-        }
-
-        static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        /// <summary>
-        /// The runner as the console's server_start starts it: game/backend/runner.exe, run from game/backend,
-        /// here with the test's savegames folder; waits until it takes connections.
-        /// </summary>
-        Process StartRunner(string arguments, int port)
-        {
-            string backend = Path.GetFullPath(Path.Combine(Backend.Server.ModsFolder, "..", "backend"));
-            var start = new ProcessStartInfo(Path.Combine(backend, "runner.exe"), arguments + " folder=\"" + _folder + "\"")
-            {
-                WorkingDirectory = backend,
-                UseShellExecute = false
-            };
-            Process runner = Process.Start(start);
-            var watch = Stopwatch.StartNew();
-            while (true)
-            {
-                try
-                {
-                    new TcpClient("127.0.0.1", port).Dispose();
-                    return runner;
-                }
-                catch (SocketException) when (watch.ElapsedMilliseconds < 10000)
-                {
-                    Thread.Sleep(50);
-                }
-            }
         }
     }
 }

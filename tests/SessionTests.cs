@@ -10,6 +10,7 @@ using GalroLio.Backend;
 using GalroLio.GUI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -40,49 +41,77 @@ namespace Tests
         }
 
         [Fact]
-        public void ALocalSessionStartsTheGameAndReachesTheMainGame()
+        public void ALocalSessionStartsTheGameOnThePlotFollowingThePlayerAndQuitsToTheMenuAndTheDesktop()
         {
             GameRoot root = Start.ToMainMenu();
-            var errors = new StringWriter();
-            TextWriter stderr = Console.Error;
-            Console.SetError(errors);
-            try
-            {
             root.InitializeSession(MainMenu.StartMode.SingleplayerWithMod, new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD }, false);
             SessionManager session = root.CurrentSession;
             bool started = false;
             session.GameStarted += () => started = true;
+
             Start.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
-            for (int i = 0; i < 30; i++) EngineHost.RunFrame(1f / 60f);
-            var cam = Fields.Get<Camera>(root, "_mainCamera");
-            Console.Error.WriteLine("cam " + cam.transform.position + " " + cam.transform.rotation + " " + cam.transform.parent.position + cam.transform.parent.rotation);
-            Console.Error.WriteLine("top " + root.CurrentInputReceiverName);
-            foreach (Transform w in session.WindowManager.MainWindowGroup.transform) Console.Error.WriteLine("win " + w.name + " " + w.gameObject.activeSelf + " " + (w.GetComponent<ICloseableWindow>() != null));
-            Start.Type("<Escape>");
-            Console.Error.WriteLine("menu " + root.MainMenu.gameObject.activeSelf + " top " + root.CurrentInputReceiverName);
-            Start.Type("<Escape>");
-            Console.Error.WriteLine("menu " + root.MainMenu.gameObject.activeSelf + " top " + root.CurrentInputReceiverName);
-            Start.Type("<Escape>");
-            for (int i = 0; i < 30; i++) EngineHost.RunFrame(1f / 60f);
-            Console.Error.WriteLine("menu " + root.MainMenu.gameObject.activeSelf + " top " + root.CurrentInputReceiverName);
-            Console.Error.WriteLine("mid " + root.MainMenu.IsMidAnimation + " ts " + Time.timeScale + " paused " + session.TimeManager.IsPaused);
-            Console.Error.WriteLine("---- exit session");
+            Start.RunUntil(() => root.MainCamera.transform.position == session.Player.Object.transform.position);
+
+            Assert.True(started);
+            Assert.True(SceneManager.GetSceneByName("Plot01").isLoaded);
+            Assert.True(root.MainCamera.gameObject.activeSelf);
+            Assert.NotNull(session.Player.Object.GetComponent<MovementStateRepresentation>());
+
             root.MainMenu.ExitSession();
-            Console.Error.WriteLine("cam " + cam.transform.position + " " + cam.transform.rotation + " " + cam.transform.parent.position + cam.transform.parent.rotation);
-            for (int i = 0; i < 2; i++) EngineHost.RunFrame(1f / 60f);
-            Console.Error.WriteLine("cam " + cam.transform.position + " " + cam.transform.rotation + " " + cam.transform.parent.position + cam.transform.parent.rotation);
-            return;
-            Console.Error.WriteLine("---- exit game");
+            EngineHost.RunFrame(1f / 60f);
+            Assert.Equal("null", root.CurrentInputReceiverName);
+            Assert.Null(root.SessionState);
+            Assert.Null(session.GameState.CurrentState);
+            Start.RunUntil(() => root.CurrentInputReceiverName == "InputBlocker");
+            Assert.False(EngineHost.QuitRequested);
+
             root.MainMenu.ExitGame();
-            for (int i = 0; i < 30; i++) EngineHost.RunFrame(1f / 60f);
-            Console.Error.WriteLine("quit " + EngineHost.QuitRequested);
+            Start.RunUntil(() => EngineHost.QuitRequested);
+        }
+
+        [Fact]
+        public void AJoinThroughTheRunnerReachesTheMainGameAndEndsWhenTheServerGoes()
+        {
+            int port = Runner.FreePort();
+            Process runner = Runner.Start("port=" + port, port, _folder);
+            try
+            {
+                GameRoot root = Start.ToMainMenu();
+                // The dispatcher that brings the connection's thread events to the main thread, as server_start starts it.
+                U3D.Threading.Dispatcher.Initialize();
+                root.InitializeSession(MainMenu.StartMode.Join, new BackendThreadManager.StartParams());
+                SessionStateManager sessionState = root.SessionState;
+                sessionState.JoinRemoteSessionWithCredentials("Ada", "127.0.0.1", port.ToString());
+                SessionManager session = sessionState.Session;
+                Start.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
+                Assert.Same(sessionState.RunningState, sessionState.State);
+
+                runner.Kill();
+                Start.RunUntil(() => root.SessionState == null);
+
+                Assert.Null(sessionState.State);
+                Assert.Null(session.GameState.CurrentState);
             }
             finally
             {
-                Console.SetError(stderr);
-                File.WriteAllText("/tmp/runfix/err.txt", errors.ToString());
+                runner.Kill();
+                runner.Dispose();
             }
-            Assert.Equal("", errors.ToString());
+        }
+
+        [Fact]
+        public void AJoinThatCannotConnectGoesBackToTheSetupToRetry()
+        {
+            GameRoot root = Start.ToMainMenu();
+            U3D.Threading.Dispatcher.Initialize();
+            root.InitializeSession(MainMenu.StartMode.Join, new BackendThreadManager.StartParams());
+            SessionStateManager sessionState = root.SessionState;
+
+            sessionState.JoinRemoteSessionWithCredentials("Ada", "127.0.0.1", Runner.FreePort().ToString());
+            Assert.Same(sessionState.ConnectingState, sessionState.State);
+            Start.RunUntil(() => sessionState.State == sessionState.SetupState);
+
+            Assert.Same(sessionState, root.SessionState);
         }
 
         [Fact]

@@ -1,8 +1,12 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using BackendStandIn;
 using DarkTonic.MasterAudio;
 using GalroLio;
 using GalroLio.Assets;
@@ -176,6 +180,49 @@ namespace Tests
                 Thread.Sleep(1);
             }
             Xunit.Assert.True(done());
+        }
+    }
+
+    internal static class Runner
+    {
+        /// <summary>
+        /// A loopback port nothing listens on.
+        /// </summary>
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// The runner as the console's server_start starts it: game/backend/runner.exe, run from game/backend,
+        /// here with the given savegames folder; waits until it takes connections.
+        /// </summary>
+        public static Process Start(string arguments, int port, string folder)
+        {
+            string backend = Path.GetFullPath(Path.Combine(Backend.Server.ModsFolder, "..", "backend"));
+            var start = new ProcessStartInfo(Path.Combine(backend, "runner.exe"), arguments + " folder=\"" + folder + "\"")
+            {
+                WorkingDirectory = backend,
+                UseShellExecute = false
+            };
+            Process runner = Process.Start(start);
+            var watch = Stopwatch.StartNew();
+            while (true)
+            {
+                try
+                {
+                    new TcpClient("127.0.0.1", port).Dispose();
+                    return runner;
+                }
+                catch (SocketException) when (watch.ElapsedMilliseconds < 10000)
+                {
+                    Thread.Sleep(50);
+                }
+            }
         }
     }
 }
