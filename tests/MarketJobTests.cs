@@ -1,0 +1,323 @@
+using System;
+using System.IO;
+using System.Linq;
+using BackendStandIn;
+using engineflats;
+using GalroLio;
+using GalroLio.Assets;
+using GalroLio.Backend;
+using GalroLio.GUI;
+using GalroLio.Utilities;
+using UnityEngine;
+using Utilities.Localization;
+using Xunit;
+using static Tests.StatePackets;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>
+    /// [market-logistics] jobs: the market, commerce, balance and milestone panels opened by their controllers on a
+    /// session, fed states as the backend sends them; what the client sends is kept at the backend stand-in.
+    /// </summary>
+    [Collection("Engine")]
+    public class MarketJobTests : IDisposable
+    {
+        const uint Company = 2;
+        const uint Player = 3;
+
+        readonly string _folder = Path.Combine(Path.GetTempPath(), "market-jobs-" + Guid.NewGuid().ToString("N"));
+        readonly RecordingServer _server;
+        readonly SessionManager _session;
+
+        public MarketJobTests()
+        {
+            EngineHost.Reset();
+            Backend.Register(_folder);
+            _server = new RecordingServer(Backend.Server);
+            Backend.Server = _server;
+
+            // A session as its start leaves it: the mod's game data, the game time, the spawned player of company 2.
+            AssetCollection assets = AssetCollections.Empty();
+            GameDataManifest manifest = GameDataManifest.Deserialize(File.ReadAllText(Path.Combine(GameFolder.DataPath, "..", "Mods", "base", "gamedata", "gamedata.json")));
+            _session = Sessions.Initialize(new InputHandler(null), ScriptableObject.CreateInstance<GameAssetDB>(), assets, ScriptableObject.CreateInstance<GUIElementsCollection>());
+            typeof(SessionManager).GetProperty("GameDB").SetValue(_session, GameDBCreator.CreateGameDB(assets, manifest));
+            typeof(SessionManager).GetProperty("GameTimeManager").SetValue(_session, new GameTimeManager(_session.TimeManager, _session.StateSync));
+            Fields.Get<Future<PlayerData>.Setter>(_session, "_playerDataSetter").Set(new PlayerData(Player, Company, null, 3f));
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                _session.OnTerminated();
+            }
+            finally
+            {
+                EngineHost.Reset();
+                Directory.Delete(_folder, true);
+            }
+        }
+
+        static byte[] Segment(MarketSegmentType type, uint productType, ushort demand)
+        {
+            return Table(b => MarketSegmentState.CreateMarketSegmentState(b, type, productType, demand, 1000));
+        }
+
+        static byte[] Expectations(ushort price, byte phase, float phaseStart, float phaseDuration)
+        {
+            return Table(b => MarketSegmentExpectationsState.CreateMarketSegmentExpectationsState(b, price, default, default, phase, phaseStart, phaseDuration,
+                MarketSegmentExpectationsTendencies.RisesMuch));
+        }
+
+        /// <summary>
+        /// The widget prefabs of the session's GUI elements, as the scene's collection holds them.
+        /// </summary>
+        void Widgets(params Component[] prefabs)
+        {
+            _session.GUIElements.Widgets = new GUIElementsCollection.WidgetList
+            {
+                Elements = prefabs.Select(prefab => new GUIElementsCollection.Widget { TypeKey = prefab.GetType().ToString(), Data = new[] { prefab } }).ToList()
+            };
+            ((ISerializationCallbackReceiver)_session.GUIElements.Widgets).OnAfterDeserialize();
+        }
+
+        /// <summary>
+        /// A state the client only checks for.
+        /// </summary>
+        static byte[] EmptyTable()
+        {
+            var builder = new FlatBuffers.FlatBufferBuilder(16);
+            builder.StartObject(0);
+            builder.Finish(builder.EndObject());
+            return builder.SizedByteArray();
+        }
+
+        /// <summary>
+        /// A chart's line as the prefab holds it: its data and the renderer drawing it.
+        /// </summary>
+        static LineChartContainer.ChartGroup ChartGroup(Component chart)
+        {
+            var group = new LineChartContainer.ChartGroup();
+            Fields.Set(group, "_data", new LineChartData());
+            var line = Object.Instantiate(EngineHost.BuildPrefab(typeof(RectTransform), typeof(LineChartRenderer)), chart.transform);
+            Fields.Set(group, "_line", line.GetComponent<LineChartRenderer>());
+            return group;
+        }
+
+        /// <summary>
+        /// A chart's scales as the prefab holds them: the horizontal one first, then the vertical one.
+        /// </summary>
+        static System.Collections.Generic.List<LineChartScale> Scales(Component chart)
+        {
+            return Enumerable.Range(0, 2)
+                .Select(i => Object.Instantiate(EngineHost.BuildPrefab(typeof(RectTransform), typeof(LineChartScale)), chart.transform).GetComponent<LineChartScale>())
+                .ToList();
+        }
+
+        /// <summary>
+        /// Frames until the statistics asked for are answered, for up to 5 s.
+        /// </summary>
+        void UntilAnswered(Func<bool> done)
+        {
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(watch.ElapsedMilliseconds < 5000, "no statistics within 5 s");
+                System.Threading.Thread.Sleep(5);
+                _session.RequestManager.DoUpdate();
+            }
+        }
+
+        static (uint, ushort) Order(FlatBuffers.ByteBuffer content)
+        {
+            var order = SetMaterialOrderMessage.GetRootAsSetMaterialOrderMessage(content);
+            return (order.ObjectID, order.MaterialID);
+        }
+
+        [Fact]
+        public void MarketPanelListsTheBasicProductSegmentsAndShowsTheFirst()
+        {
+            // Day 10 of 60 s days.
+            _session.StateSync.ReceiveStateSyncPacket(Record(1, StateType.GameTime, Table(b => GameTimeState.CreateGameTimeState(b, 10, 60f, 0f))));
+            _session.GameDB.ProductTypes.Add(2, new ProductType { ID = 2, Name = "Kite", MarketTier = 0 });
+
+            // The market button opens the panel with its controller.
+            MarketPanel prefab = Prefabs.Build<MarketPanel>();
+            // The market entry's prefab draws its lines to the left and right neighbours.
+            var entry = Fields.Get<MarketSelectionItem>(prefab, "_marketItemPrefab");
+            Fields.Set(entry, "_connectionLines", new[] { new GameObject("left"), new GameObject("right") });
+            MarketPanel panel = Object.Instantiate(prefab);
+            new MarketPanelControl(panel, Company, _session);
+            _session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(20, StateType.MarketSegmentStateType, Segment(MarketSegmentType.BasicProduct, 1, 40)),
+                Record(20, StateType.MarketSegmentExpectationsStateType, Expectations(2500, 1, 300f, 1800f)),
+                Record(21, StateType.MarketSegmentStateType, Segment(MarketSegmentType.BasicProduct, 2, 7)),
+                Record(21, StateType.MarketSegmentExpectationsStateType, Expectations(900, 0, 0f, 0f)),
+                // A module's segment is no product market.
+                Record(22, StateType.MarketSegmentStateType, Segment(MarketSegmentType.Module, 1, 3)),
+                Record(22, StateType.MarketSegmentExpectationsStateType, Expectations(10, 0, 0f, 0f))));
+
+            // Sorted by tier, the discovery entry last.
+            var list = Fields.Get<GUIList<MarketSelectionItem>>(panel, "_marketList");
+            string phase = Localizer.Instance["G_Phase"];
+            Assert.Equal(new[] { "Kite", "Toy Car", null }, Enumerable.Range(0, list.Count).Select(i => list[i].ProductType.Name));
+            Assert.Equal(new[] { phase + " 1", phase + " 2" }, new[] { list[0], list[1] }.Select(item => Fields.Get<ItemTextComponent>(item, "_levelLabel").Text));
+
+            var overview = Fields.Get<MarketPanel_MarketOverview>(panel, "_marketOverview");
+            Fields.Get<GUISelection<MarketSelectionItem>>(panel, "_marketSelection").SetSelection(list[1]);
+            Assert.Equal("Toy Car", Fields.Get<TMPro.TMP_Text>(overview, "_productFunctionName").text);
+            Assert.Equal("40", Fields.Get<TMPro.TMP_Text>(overview, "_demand").text);
+            Assert.Equal(2500.ToMonetaryString(), Fields.Get<TMPro.TMP_Text>(overview, "_expectedPrice").text);
+            Assert.Equal(phase + " 2", Fields.Get<TMPro.TMP_Text>(overview, "_phaseLabel").text);
+            // Phase started on day 5 and lasts 30 days.
+            Assert.Equal("5 / 30 " + Localizer.Instance["G_Days"], Fields.Get<TMPro.TMP_Text>(overview, "_timeLabel").text);
+        }
+        [Fact]
+        public void PalletOrderRaisedAndLoweredSendsItsMessages()
+        {
+            // What the main game's start sets up for the panels of objects.
+            var slotPrefab = Prefabs.Build<GalroLio.GUI.InventorySlot>();
+            Widgets(slotPrefab);
+            var inventoryStates = new InventoryStateManager();
+            inventoryStates.Initialize(_session, -1, -1);
+            typeof(SessionManager).GetProperty("InventoryStateManager").SetValue(_session, inventoryStates);
+            var inventories = new InventoryInteractions(_session, new PlayerHandStateWatcher(_session.StateSync, _session.PlayerData).Hand);
+            _session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(1, StateType.GameTime, Table(b => GameTimeState.CreateGameTimeState(b, 10, 60f, 0f))),
+                Record(30, StateType.Inventory, Table(b => InventoryState.CreateInventoryState(b, InventoryState.CreateSlotsVector(b, new FlatBuffers.Offset<engineflats.InventorySlot>[0])))),
+                Record(30, StateType.PalletStateType, EmptyTable())));
+
+            // In the game's prefab a cart row's amount changes at once and may go down to no order.
+            CommercePanel prefab = Prefabs.Build<CommercePanel>();
+            var cart = Fields.Get<MarketShoppingCartDisplay>(prefab, "_shoppingCart");
+            var amount = Fields.Get<QuantityWidget>(Fields.Get<MarketShoppingRow>(cart, "_rowPrefab"), "_quantityWidget");
+            EngineHost.FillSerializedFields(amount.gameObject);
+            Fields.Set(amount, "_changeValueImmediately", true);
+            Fields.Set(amount, "_minValue", 0);
+            CommercePanel panel = Object.Instantiate(prefab);
+            new CommercePanelControl(panel, 30, _session.StateSync, _session.MsgSender, _session.TimeManager, inventories, _session.GameDB, _session);
+
+            // The pallet is a buy place with one stack of metal ordered; the market sells wood and metal.
+            _session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(30, StateType.BuyPlaceStateType, Table(b => BuyPlaceState.CreateBuyPlaceState(b,
+                    BuyPlaceState.CreateOrderedMaterialsVector(b, new[] { BuyOrderEntry.CreateBuyOrderEntry(b, 2) }), 0f, 2f))),
+                Record(1, StateType.Market, Table(b =>
+                {
+                    MarketState.StartMaterialPricesVector(b, 2);
+                    MaterialPrice.CreateMaterialPrice(b, 2, 80);
+                    MaterialPrice.CreateMaterialPrice(b, 1, 30);
+                    return MarketState.CreateMarketState(b, b.EndVector());
+                }))));
+
+            cart = Fields.Get<MarketShoppingCartDisplay>(panel, "_shoppingCart");
+            Assert.True(cart.gameObject.activeSelf);
+            var rows = Fields.Get<GUIList<MarketShoppingRow>>(cart, "_materialList");
+            Assert.Equal(new[] { "Metal", "Wood" }, Enumerable.Range(0, rows.Count).Select(i => Fields.Get<TMPro.TextMeshProUGUI>(rows[i], "_itemName").text));
+            var metal = Fields.Get<QuantityWidget>(rows[0], "_quantityWidget");
+            var wood = Fields.Get<QuantityWidget>(rows[1], "_quantityWidget");
+            Assert.Equal(new[] { 1, 0 }, new[] { metal.Value, wood.Value });
+
+            Fields.Get<UnityEngine.UI.Button>(wood, "_increaseButton").onClick.Invoke();
+            Fields.Get<UnityEngine.UI.Button>(metal, "_decreaseButton").onClick.Invoke();
+
+            Assert.Equal(new[] { (30u, (ushort)1) }, _server.Messages(MessageType.IncreaseMaterialOrderMessage).Select(Order));
+            Assert.Equal(new[] { (30u, (ushort)2) }, _server.Messages(MessageType.DecreaseMaterialOrderMessage).Select(Order));
+        }
+        [Fact]
+        public void BalanceWindowFillsItsChartsFromTheStatistics()
+        {
+            var branding = ScriptableObject.CreateInstance<BrandingAssetDB>();
+            branding.BrandLogos = new Sprite[1];
+            branding.BrandShapes = new Sprite[1];
+            branding.BrandColors = new[] { Color.white };
+            _session.AssetDB.BrandingAssets = branding;
+            // Day 10; the player's company with its net worth.
+            _session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(1, StateType.GameTime, Table(b => GameTimeState.CreateGameTimeState(b, 10, 60f, 0f))),
+                Record(Company, StateType.Company, Table(b => CompanyState.CreateCompanyState(b, b.CreateString("Acme Toys")))),
+                Record(Company, StateType.NetWorthStateType, Table(b => NetWorthState.CreateNetWorthState(b, 100000f)))));
+
+            // In the game's prefab the cash flow chart has a line for revenue and one for expenses, net worth one line.
+            BalancePanel prefab = Prefabs.Build<BalancePanel>();
+            var cashFlow = Fields.Get<LineChartContainer>(prefab, "_cashFlowChart");
+            var netWorth = Fields.Get<LineChartContainer>(prefab, "_netWorthChart");
+            Fields.Set(cashFlow, "_groups", new System.Collections.Generic.List<LineChartContainer.ChartGroup> { ChartGroup(cashFlow), ChartGroup(cashFlow) });
+            Fields.Set(netWorth, "_groups", new System.Collections.Generic.List<LineChartContainer.ChartGroup> { ChartGroup(netWorth) });
+            Fields.Set(cashFlow, "_scales", Scales(cashFlow));
+            Fields.Set(netWorth, "_scales", Scales(netWorth));
+            BalancePanel panel = Object.Instantiate(prefab);
+            new BalancePanelControl(_session, panel);
+            cashFlow = Fields.Get<LineChartContainer>(panel, "_cashFlowChart");
+            netWorth = Fields.Get<LineChartContainer>(panel, "_netWorthChart");
+            var revenue = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(cashFlow, "_groups")[0].Data;
+            var expenses = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(cashFlow, "_groups")[1].Data;
+            var worth = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(netWorth, "_groups")[0].Data;
+
+            UntilAnswered(() => revenue.Samples.Count > 0 && worth.Samples.Count > 0);
+
+            // Cash flow over days -170 to 10, summed per week: weeks -24 to 2, nothing earned or spent yet.
+            Assert.Equal(Enumerable.Range(-24, 27).Select(week => new UnityEngine.Vector2(week, 0)), revenue.Samples);
+            Assert.Equal(revenue.Samples, expenses.Samples);
+            // Net worth over the last 90 days; no company has a history yet.
+            Assert.Equal(90, worth.Samples.Count);
+            Assert.All(worth.Samples, sample => Assert.Equal(0f, sample.y));
+        }
+        [Fact]
+        public void MilestoneBarShowsTheProgressTowardsTheUpcomingMilestone()
+        {
+            // The campaign's milestones, in the file the level's state names.
+            string file = Path.Combine(_folder, "milestones.json");
+            File.WriteAllText(file, "{\"Data\":[" +
+                "{\"Title\":\"First sales\",\"Goal\":{\"Description\":\"Sell toys\",\"Target\":100,\"Unit\":\"toys\"},\"MessageTexts\":[],\"Rewards\":[]}," +
+                "{\"Title\":\"Big business\",\"Goal\":{\"Description\":\"Earn\",\"Target\":5000,\"Unit\":\"credits\"},\"MessageTexts\":[],\"Rewards\":[]}]}");
+
+            // The main game opens the bar with its controller in a campaign.
+            MilestonesPanel panel = Prefabs.Instantiate<MilestonesPanel>();
+            new MilestonesPanelControl(_session, panel);
+            _session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(1, StateType.MilestoneJsonStateType, Table(b => MilestoneJsonState.CreateMilestoneJsonState(b, b.CreateString(file)))),
+                Record(Company, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 0, default, 40f)))));
+
+            var mainBar = Fields.Get<MilestoneMainBar>(panel, "_mainBar");
+            Assert.Equal("First sales", Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarUpcomingText").text);
+            Assert.Equal("40/100 toys", Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarProgressText").text);
+            Assert.Equal(0.4f, Fields.Get<UnityEngine.UI.Image>(mainBar, "_mainBarProgressBar").fillAmount);
+
+            // The first reached: the second is upcoming.
+            _session.StateSync.ReceiveStateSyncPacket(Record(Company, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 1, default, 1250f))));
+            Assert.Equal("Big business", Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarUpcomingText").text);
+            Assert.Equal("1250/5000 credits", Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarProgressText").text);
+        }
+        [Fact]
+        public void MilestoneStateWaitsForItsDefinitionsAndPastTheLastTheBarIsComplete()
+        {
+            string file = Path.Combine(_folder, "milestones.json");
+            File.WriteAllText(file, "{\"Data\":[{\"Title\":\"First sales\",\"Goal\":{\"Description\":\"Sell toys\",\"Target\":100,\"Unit\":\"toys\"},\"MessageTexts\":[],\"Rewards\":[]}]}");
+            MilestonesPanel panel = Prefabs.Instantiate<MilestonesPanel>();
+            panel.gameObject.SetActive(false);
+            new MilestonesPanelControl(_session, panel);
+            var mainBar = Fields.Get<MilestoneMainBar>(panel, "_mainBar");
+            var progressText = Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarProgressText");
+
+            // The company's state before the definitions shows the bar but no progress yet.
+            _session.StateSync.ReceiveStateSyncPacket(Record(Company, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 0, default, 30f))));
+            Assert.True(panel.gameObject.activeSelf);
+            Assert.Equal(string.Empty, progressText.text);
+
+            // The definitions bring the state that came before them.
+            _session.StateSync.ReceiveStateSyncPacket(Record(1, StateType.MilestoneJsonStateType, Table(b => MilestoneJsonState.CreateMilestoneJsonState(b, b.CreateString(file)))));
+            Assert.Equal("30/100 toys", progressText.text);
+            Assert.True(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
+
+            // Another company's milestones are not the player's.
+            _session.StateSync.ReceiveStateSyncPacket(Record(Company + 10, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 0, default, 99f))));
+            Assert.Equal("30/100 toys", progressText.text);
+
+            // Past the last milestone the complete bar replaces the progress bar.
+            _session.StateSync.ReceiveStateSyncPacket(Record(Company, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 1, default, 0f))));
+            Assert.False(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
+            Assert.True(Fields.Get<GameObject>(panel, "_completeBar").activeSelf);
+        }
+    }
+}
