@@ -132,7 +132,7 @@ namespace Tests
             Assert.Equal("player two", user.text);
             Assert.Equal("127.0.0.1", Fields.Get<TMP_InputField>(login, "_host").text);
             Assert.Same(root.SessionState.SetupState, root.SessionState.State);
-            PlayerStart.Type(">_user", "player two", "127.0.0.1", Runners.FreePort().ToString());
+            PlayerStart.Type(">_user", "player two", "127.0.0.1", Runner.FreePort().ToString());
 
             Assert.Same(root.SessionState.ConnectingState, root.SessionState.State);
             Assert.True(Fields.Get<GameObject>(login, "_connecting").activeSelf);
@@ -155,7 +155,7 @@ namespace Tests
             Assert.Equal("FRP_first", _game.World.Savegame);
         }
 
-        [Fact(Skip = "waits on run-fix: ending a session throws in MainGameState.Deactivate, so GameRoot.SessionTerminated never runs")]
+        [Fact]
         public void LoadInASessionEndsItAndLoadsTheSavegameAfterwards()
         {
             FreeplaySavegame("FRP_first");
@@ -164,7 +164,7 @@ namespace Tests
             PlayerStart.RunUntil(() => Running(root) && !root.MainMenu.gameObject.activeSelf);
             SessionManager first = root.CurrentSession;
 
-            PlayerStart.Type("<Escape>", ">_loadBtn");
+            PlayerStart.Type("<Escape>", "<Escape>", "<Escape>", ">_loadBtn");
             Buttons.Click(Listed(Fields.Get<ChooseSaveLoadFile>(root.MainMenu, "_chooseLoad"))[0].Button);
             PlayerStart.Type(">_chooseLoad/_saveLoadButton");
             PlayerStart.RunUntil(() => root.CurrentSession != null && root.CurrentSession != first && Running(root));
@@ -280,7 +280,8 @@ namespace Tests
             Func<byte[]> timescales = () => _server.Received.Where(frame => frame.Type == MessageType.SetTimescaleMessage).Select(frame => frame.Content[0]).ToArray();
             Assert.Empty(timescales());
 
-            PlayerStart.Type("<Escape>");
+            // The first two close the windows the game opens at the start (inventory bar, notifications).
+            PlayerStart.Type("<Escape>", "<Escape>", "<Escape>");
             Assert.True(root.MainMenu.gameObject.activeSelf);
             Assert.Equal(new byte[] { 0 }, timescales());
 
@@ -290,14 +291,14 @@ namespace Tests
             Assert.True(Running(root));
         }
 
-        [Fact(Skip = "waits on run-fix: ending a session throws in MainGameState.Deactivate, so GameRoot.SessionTerminated never runs")]
+        [Fact]
         public void QuitSessionGoesBackToTheMainMenu()
         {
             GameRoot root = Menu();
             PlayerStart.Type(">_singleBtn", ">_startNewGame");
             PlayerStart.RunUntil(() => Running(root) && !root.MainMenu.gameObject.activeSelf);
 
-            PlayerStart.Type("<Escape>", ">_quitSessionBtn");
+            PlayerStart.Type("<Escape>", "<Escape>", "<Escape>", ">_quitSessionBtn");
             PlayerStart.RunUntil(() => root.SessionState == null);
 
             Assert.True(root.MainMenu.gameObject.activeSelf);

@@ -10,6 +10,7 @@ using GalroLio.Backend;
 using GalroLio.GUI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -26,7 +27,10 @@ namespace Tests
 
         public SessionTests()
         {
-            Backend.Register(_folder);
+            EngineHost.Reset();
+            EngineHost.DataPath = GameFolder.DataPath;
+            EngineHost.PersistentDataPath = _folder;
+            Backend.Register(Path.Combine(_folder, "backend"));
         }
 
         public void Dispose()
@@ -34,6 +38,80 @@ namespace Tests
             DLLInterface.CloseBackend();
             EngineHost.Reset();
             Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public void ALocalSessionStartsTheGameOnThePlotFollowingThePlayerAndQuitsToTheMenuAndTheDesktop()
+        {
+            GameRoot root = PlayerStart.ToMainMenu();
+            root.InitializeSession(MainMenu.StartMode.SingleplayerWithMod, new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD }, false);
+            SessionManager session = root.CurrentSession;
+            bool started = false;
+            session.GameStarted += () => started = true;
+
+            PlayerStart.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
+            PlayerStart.RunUntil(() => root.MainCamera.transform.position == session.Player.Object.transform.position);
+
+            Assert.True(started);
+            Assert.True(SceneManager.GetSceneByName("Plot01").isLoaded);
+            Assert.True(root.MainCamera.gameObject.activeSelf);
+            Assert.NotNull(session.Player.Object.GetComponent<MovementStateRepresentation>());
+
+            root.MainMenu.ExitSession();
+            EngineHost.RunFrame(1f / 60f);
+            Assert.Equal("null", root.CurrentInputReceiverName);
+            Assert.Null(root.SessionState);
+            Assert.Null(session.GameState.CurrentState);
+            PlayerStart.RunUntil(() => root.CurrentInputReceiverName == "InputBlocker");
+            Assert.False(EngineHost.QuitRequested);
+
+            root.MainMenu.ExitGame();
+            PlayerStart.RunUntil(() => EngineHost.QuitRequested);
+        }
+
+        [Fact]
+        public void AJoinThroughTheRunnerReachesTheMainGameAndEndsWhenTheServerGoes()
+        {
+            int port = Runner.FreePort();
+            Process runner = Runner.Start("port=" + port, port, _folder);
+            try
+            {
+                GameRoot root = PlayerStart.ToMainMenu();
+                // The dispatcher that brings the connection's thread events to the main thread, as server_start starts it.
+                U3D.Threading.Dispatcher.Initialize();
+                root.InitializeSession(MainMenu.StartMode.Join, new BackendThreadManager.StartParams());
+                SessionStateManager sessionState = root.SessionState;
+                sessionState.JoinRemoteSessionWithCredentials("Ada", "127.0.0.1", port.ToString());
+                SessionManager session = sessionState.Session;
+                PlayerStart.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
+                Assert.Same(sessionState.RunningState, sessionState.State);
+
+                runner.Kill();
+                PlayerStart.RunUntil(() => root.SessionState == null);
+
+                Assert.Null(sessionState.State);
+                Assert.Null(session.GameState.CurrentState);
+            }
+            finally
+            {
+                runner.Kill();
+                runner.Dispose();
+            }
+        }
+
+        [Fact]
+        public void AJoinThatCannotConnectGoesBackToTheSetupToRetry()
+        {
+            GameRoot root = PlayerStart.ToMainMenu();
+            U3D.Threading.Dispatcher.Initialize();
+            root.InitializeSession(MainMenu.StartMode.Join, new BackendThreadManager.StartParams());
+            SessionStateManager sessionState = root.SessionState;
+
+            sessionState.JoinRemoteSessionWithCredentials("Ada", "127.0.0.1", Runner.FreePort().ToString());
+            Assert.Same(sessionState.ConnectingState, sessionState.State);
+            PlayerStart.RunUntil(() => sessionState.State == sessionState.SetupState);
+
+            Assert.Same(sessionState, root.SessionState);
         }
 
         [Fact]

@@ -1,7 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using BackendStandIn;
 using DarkTonic.MasterAudio;
 using GalroLio;
@@ -145,6 +150,50 @@ namespace Tests
             return session;
         }
     }
+
+    internal static class Runner
+    {
+        /// <summary>
+        /// A loopback port nothing listens on.
+        /// </summary>
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// The runner as the console's server_start starts it: game/backend/runner.exe, run from game/backend,
+        /// here with the given savegames folder; waits until it takes connections.
+        /// </summary>
+        public static Process Start(string arguments, int port, string folder)
+        {
+            string backend = Path.GetFullPath(Path.Combine(Backend.Server.ModsFolder, "..", "backend"));
+            var start = new ProcessStartInfo(Path.Combine(backend, "runner.exe"), arguments + " folder=\"" + folder + "\"")
+            {
+                WorkingDirectory = backend,
+                UseShellExecute = false
+            };
+            Process runner = Process.Start(start);
+            var watch = Stopwatch.StartNew();
+            while (true)
+            {
+                try
+                {
+                    new TcpClient("127.0.0.1", port).Dispose();
+                    return runner;
+                }
+                catch (SocketException) when (watch.ElapsedMilliseconds < 10000)
+                {
+                    Thread.Sleep(50);
+                }
+            }
+        }
+    }
+
     internal static class Mouse
     {
         /// <summary>
@@ -232,18 +281,17 @@ namespace Tests
         }
 
         /// <summary>
-        /// Frames until done, at most 600 (ten seconds of play).
+        /// Frames until done, for up to 10 seconds: the backend's answers come on other threads.
         /// </summary>
         public static void RunUntil(Func<bool> done)
         {
-            for (int frame = 0; frame < 600 && !done(); frame++)
+            var watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 10000)
             {
                 EngineHost.RunFrame(1f / 60f);
+                Thread.Sleep(1);
             }
-            if (!done())
-            {
-                throw new Xunit.Sdk.XunitException("not reached within 600 frames");
-            }
+            Xunit.Assert.True(done());
         }
     }
 
@@ -335,21 +383,6 @@ namespace Tests
                 _answers.Clear();
                 return all;
             }
-        }
-    }
-
-    internal static class Runners
-    {
-        /// <summary>
-        /// A loopback port nothing listens on.
-        /// </summary>
-        public static int FreePort()
-        {
-            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 }
