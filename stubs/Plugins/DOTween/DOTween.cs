@@ -72,7 +72,9 @@ namespace DG.Tweening
         internal int m_Loops = 1;
         internal Ease m_Ease = Ease.OutQuad;
         internal AnimationCurve m_EaseCurve;
-        internal bool m_IsIndependentUpdate;
+        // Time-scale independent unless SetUpdate(false): the game sets that only on world tweens (the facility doors)
+        // and fades its pause menu in while Time.timeScale is 0, so its tweens default to unscaled time.
+        internal bool m_IsIndependentUpdate = true;
         internal TweenCallback m_OnStart;
         internal TweenCallback m_OnUpdate;
         internal TweenCallback m_OnStepComplete;
