@@ -131,6 +131,17 @@ namespace BackendStandIn
                     _world.SetCharacterLook(_player, engineflats.SetPlayerCharacterLookMessage.GetRootAsSetPlayerCharacterLookMessage(buffer));
                     break;
 
+                case MessageType.NewBlueprintMessage:
+                    _world.NewBlueprint(_player, engineflats.NewBlueprintMessage.GetRootAsNewBlueprintMessage(buffer).ProductTypeID);
+                    break;
+
+                case MessageType.PlaceModuleInBlueprintGrid:
+                    {
+                        var place = engineflats.GridModuleAndBlueprint.GetRootAsGridModuleAndBlueprint(buffer);
+                        _world.PlaceBlueprintModule(place.BlueprintID, place.GridModule.Value);
+                    }
+                    break;
+
                 case MessageType.RequestMessage:
                     {
                         var requestType = (RequestType)BitConverter.ToUInt16(content, 0);
@@ -152,8 +163,10 @@ namespace BackendStandIn
                 case RequestType.CanBuildRequest:
                 case RequestType.CanEntityBeMovedRequest:
                 case RequestType.CanStartConveyorBeltRequest:
-                case RequestType.AdvanceBlueprintPhaseRequest:
                     return new byte[] { 0 };
+
+                case RequestType.AdvanceBlueprintPhaseRequest:
+                    return new byte[] { _world.AdvanceBlueprint(request.GetUint(request.Position)) };
 
                 case RequestType.SaveGameRequest:
                     {

@@ -21,6 +21,7 @@ namespace BackendStandIn
 
         readonly Dictionary<int, string> _models = new Dictionary<int, string>();
         readonly Dictionary<int, string> _names = new Dictionary<int, string>();
+        readonly Dictionary<int, ushort> _firstCases = new Dictionary<int, ushort>();
 
         public static string ManifestPath(string modsFolder, string mod)
         {
@@ -46,6 +47,14 @@ namespace BackendStandIn
                 {
                     data._names[int.Parse(type.Name)] = type.Value.GetProperty("Name").GetString();
                 }
+                foreach (JsonProperty product in root.GetProperty("ProductTypes").EnumerateObject())
+                {
+                    foreach (JsonElement productCase in product.Value.GetProperty("Cases").EnumerateArray())
+                    {
+                        data._firstCases[int.Parse(product.Name)] = productCase.GetProperty("CaseModuleID").GetUInt16();
+                        break;
+                    }
+                }
                 var buildables = new List<ushort>();
                 foreach (JsonProperty buildable in root.GetProperty("BuildableProperties").EnumerateObject())
                 {
@@ -63,6 +72,15 @@ namespace BackendStandIn
         {
             string model;
             return _models.TryGetValue(objectType, out model) ? model : null;
+        }
+
+        /// <summary>
+        /// The case module of the product type's first case, or 0 when it has none.
+        /// </summary>
+        public ushort FirstCase(int productType)
+        {
+            ushort caseModule;
+            return _firstCases.TryGetValue(productType, out caseModule) ? caseModule : (ushort)0;
         }
 
         public string Name(int objectType)

@@ -274,6 +274,99 @@ namespace BackendStandIn
         }
 
         /// <summary>
+        /// A new blueprint of the product type for the player's company: unnamed, in design, its first case, an empty
+        /// grid, at the market's price.
+        /// </summary>
+        public uint NewBlueprint(uint player, ushort productType)
+        {
+            lock (this)
+            {
+                uint entity = NewEntity();
+                SetState(entity, StateType.BlueprintDefinition, BlueprintDefinition(productType, string.Empty, engineflats.BlueprintDefinitionPhase.DesignPhase, Data.FirstCase(productType),
+                    new (ushort, sbyte, sbyte, byte)[0]));
+                var builder = new FlatBufferBuilder(16);
+                SetState(entity, StateType.ProductMarketPriceStateType, Frames.Finished(builder, engineflats.ProductMarketPriceState.CreateProductMarketPriceState(builder, 1f).Value));
+                SetState(entity, StateType.PartOfCompanyState, PartOfCompany(CompanyOf(player)));
+                Publish(entity);
+                return entity;
+            }
+        }
+
+        /// <summary>
+        /// Puts the module on the blueprint's grid where asked.
+        /// </summary>
+        public void PlaceBlueprintModule(uint blueprint, engineflats.BlueprintGridModule module)
+        {
+            lock (this)
+            {
+                engineflats.BlueprintDefinitionState definition;
+                if (!TryGetBlueprint(blueprint, out definition))
+                {
+                    return;
+                }
+                var modules = new List<(ushort, sbyte, sbyte, byte)>();
+                for (int i = 0; i < definition.GridModulesLength; i++)
+                {
+                    engineflats.BlueprintGridModule placed = definition.GridModules(i).Value;
+                    modules.Add((placed.ModuleID, placed.PosX, placed.PosY, placed.Rotation));
+                }
+                modules.Add((module.ModuleID, module.PosX, module.PosY, module.Rotation));
+                SetState(blueprint, StateType.BlueprintDefinition, BlueprintDefinition(definition.ProductType, definition.Name, definition.Phase, definition.CaseModule, modules));
+                Publish(blueprint, StateType.BlueprintDefinition);
+            }
+        }
+
+        /// <summary>
+        /// Moves the blueprint to its next phase (design, production, archived): 0 when done, 2 when it is in the last.
+        /// </summary>
+        public byte AdvanceBlueprint(uint blueprint)
+        {
+            lock (this)
+            {
+                engineflats.BlueprintDefinitionState definition;
+                if (!TryGetBlueprint(blueprint, out definition) || definition.Phase == engineflats.BlueprintDefinitionPhase.ArchivedPhase)
+                {
+                    return 2;
+                }
+                var modules = new List<(ushort, sbyte, sbyte, byte)>();
+                for (int i = 0; i < definition.GridModulesLength; i++)
+                {
+                    engineflats.BlueprintGridModule placed = definition.GridModules(i).Value;
+                    modules.Add((placed.ModuleID, placed.PosX, placed.PosY, placed.Rotation));
+                }
+                SetState(blueprint, StateType.BlueprintDefinition, BlueprintDefinition(definition.ProductType, definition.Name, definition.Phase + 1, definition.CaseModule, modules));
+                Publish(blueprint, StateType.BlueprintDefinition);
+                return 0;
+            }
+        }
+
+        bool TryGetBlueprint(uint blueprint, out engineflats.BlueprintDefinitionState definition)
+        {
+            byte[] state;
+            definition = default(engineflats.BlueprintDefinitionState);
+            if (!_entities.TryGetValue(blueprint, out var states) || !states.TryGetValue((ushort)StateType.BlueprintDefinition, out state))
+            {
+                return false;
+            }
+            definition = engineflats.BlueprintDefinitionState.GetRootAsBlueprintDefinitionState(new ByteBuffer(state));
+            return true;
+        }
+
+        static byte[] BlueprintDefinition(ushort productType, string name, engineflats.BlueprintDefinitionPhase phase, ushort caseModule,
+            IList<(ushort Module, sbyte X, sbyte Y, byte Rotation)> modules)
+        {
+            var builder = new FlatBufferBuilder(64);
+            StringOffset text = builder.CreateString(name ?? string.Empty);
+            engineflats.BlueprintDefinitionState.StartGridModulesVector(builder, modules.Count);
+            for (int i = modules.Count - 1; i >= 0; i--)
+            {
+                engineflats.BlueprintGridModule.CreateBlueprintGridModule(builder, modules[i].Module, modules[i].X, modules[i].Y, modules[i].Rotation);
+            }
+            VectorOffset grid = builder.EndVector();
+            return Frames.Finished(builder, engineflats.BlueprintDefinitionState.CreateBlueprintDefinitionState(builder, productType, text, phase, grid, caseModule).Value);
+        }
+
+        /// <summary>
         /// Sends the entities' states to every session in the game.
         /// </summary>
         void Publish(params uint[] entities)
