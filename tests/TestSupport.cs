@@ -250,6 +250,18 @@ namespace Tests
         }
 
         /// <summary>
+        /// A local freeplay session from the main menu, as the single player start begins it, run until the main game
+        /// is on.
+        /// </summary>
+        public static SessionManager ToMainGame(GameRoot root)
+        {
+            root.InitializeSession(MainMenu.StartMode.SingleplayerWithMod, new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD }, false);
+            SessionManager session = root.CurrentSession;
+            RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
+            return session;
+        }
+
+        /// <summary>
         /// The end of a test's game, as the end of the process would be for the next start: the main menu leaves the
         /// backend's static exit event, GameRoot goes (its OnDestroy ends a session and closes the backend), and a
         /// backend left running because a session's end threw is closed.

@@ -276,7 +276,7 @@ namespace BackendStandIn
         /// <summary>
         /// Sends the entities' states to every session in the game.
         /// </summary>
-        void Publish(params uint[] entities)
+        public void Publish(params uint[] entities)
         {
             Publish(Frames.StateSync(entities.Select(id => new KeyValuePair<uint, SortedDictionary<ushort, byte[]>>(id, _entities[id]))));
         }

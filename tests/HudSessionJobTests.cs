@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Linq;
+using BackendStandIn;
+using FlatBuffers;
+using GalroLio;
+using GalroLio.Backend;
+using GalroLio.GUI;
+using UnityEngine;
+using Xunit;
+using static Tests.StatePackets;
+
+namespace Tests
+{
+    /// <summary>
+    /// [hud]: jobs of the main game as the player does them in a local session from the start; the backend stand-in's
+    /// world holds the objects and the recording server keeps what the client sends.
+    /// </summary>
+    [Collection("Engine")]
+    public class HudSessionJobTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "hud-session-" + Guid.NewGuid().ToString("N"));
+        private readonly GameServer _game = new GameServer();
+        private readonly RecordingServer _server;
+        private GameRoot _root;
+
+        public HudSessionJobTests()
+        {
+            EngineHost.Reset();
+            EngineHost.DataPath = GameFolder.DataPath;
+            EngineHost.PersistentDataPath = _folder;
+            Backend.Register(Path.Combine(_folder, "backend"));
+            Backend.Server = _server = new RecordingServer(_game);
+        }
+
+        public void Dispose()
+        {
+            PlayerStart.End(_root);
+            Directory.Delete(_folder, true);
+        }
+
+        private SessionManager Playing()
+        {
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton");
+            return PlayerStart.ToMainGame(_root);
+        }
+
+        /// <summary>
+        /// A trash can the world puts on the tile, interactable from that tile.
+        /// </summary>
+        private uint TrashCan(short x, short y)
+        {
+            World world = _game.World;
+            uint entity = world.NewEntity();
+            world.SetState(entity, StateType.TileTransform, Table(b =>
+            {
+                engineflats.TileTransformState.StartTileTransformState(b);
+                engineflats.TileTransformState.AddPosition(b, engineflats.Coordinate2.CreateCoordinate2(b, x, y));
+                return engineflats.TileTransformState.EndTileTransformState(b);
+            }));
+            world.SetState(entity, StateType.InteractableTiles, Table(b =>
+            {
+                engineflats.InteractableTilesState.StartInteractabletilesVector(b, 1);
+                engineflats.Coordinate2.CreateCoordinate2(b, 0, 0);
+                return engineflats.InteractableTilesState.CreateInteractableTilesState(b, b.EndVector());
+            }));
+            world.SetState(entity, StateType.Name, Table(b => engineflats.NameState.CreateNameState(b, b.CreateString("Bin"))));
+            world.SetState(entity, StateType.TrashCan, Table(b => { b.StartObject(0); return new Offset<engineflats.NameState>(b.EndObject()); }));
+            world.SetState(entity, StateType.Inventory, Table(b => { engineflats.InventoryState.StartInventoryState(b); return engineflats.InventoryState.EndInventoryState(b); }));
+            return entity;
+        }
+
+        [Fact]
+        public void ALeftClickOnAnObjectInReachOpensItsPanelAndOnOneOutOfReachWalksThere()
+        {
+            SessionManager session = Playing();
+            uint near = TrashCan(1, 1);
+            uint far = TrashCan(30, 30);
+            _game.World.Publish(near, far);
+            PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(far) != null);
+            GameObject bin = session.IDManager.GetObject(near);
+
+            Mouse.Click(session.MouseInput, MouseButton.Left, bin);
+            InteractionWindow window = session.WindowManager.GetInteractionWindow(bin.transform);
+            Assert.NotNull(window);
+            Assert.NotNull(window.GetComponentInChildren<TrashCanPanel>());
+            Assert.Empty(_server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage));
+
+            Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(far));
+            PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage).Count == 1);
+            var walk = engineflats.UIntAndByteMessage.GetRootAsUIntAndByteMessage(_server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage)[0]);
+            Assert.Equal(far, walk.UintData);
+            Assert.Equal(0, walk.ByteData);
+            Assert.Null(session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(far).transform));
+        }
+    }
+}
