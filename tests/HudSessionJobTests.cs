@@ -9,6 +9,7 @@ using GalroLio.GUI;
 using UnityEngine;
 using Xunit;
 using static Tests.StatePackets;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
@@ -93,6 +94,37 @@ namespace Tests
             Assert.Equal(far, walk.UintData);
             Assert.Equal(0, walk.ByteData);
             Assert.Null(session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(far).transform));
+        }
+
+        /// <summary>
+        /// The world's UI gating: the sections the player has unlocked, one bit each.
+        /// </summary>
+        private void Gate(UIGatingManager.State unlocked)
+        {
+            _game.World.SetState(World.GlobalObject, StateType.UIGatingStateType, Table(b => engineflats.ByteMessage.CreateByteMessage(b, (byte)unlocked)));
+            _game.World.Publish(World.GlobalObject);
+        }
+
+        [Fact]
+        public void TheBackendsUIGatingShowsOnlyTheUnlockedSectionsButtonsAndUnlocksMoreLater()
+        {
+            SessionManager session = Playing();
+            var modebar = Object.FindObjectOfType<Modebar>();
+            GameObject research = Fields.Get<GameObject>(Object.FindObjectOfType<ResearchButton>(), "_elements");
+            GameObject market = Fields.Get<GameObject>(Object.FindObjectOfType<MarketButton>(), "_elements");
+            GameObject logistics = Fields.Get<GUIButton>(modebar, "_logisticsButton").gameObject;
+
+            Gate(UIGatingManager.State.Construction | UIGatingManager.State.Research);
+            PlayerStart.RunUntil(() => !market.activeSelf);
+            Assert.True(research.activeSelf);
+            Assert.True(Fields.Get<GUIButton>(modebar, "_constructionButton").gameObject.activeSelf);
+            Assert.False(logistics.activeSelf);
+            Assert.False(Fields.Get<GUIButton>(modebar, "_employeesButton").gameObject.activeSelf);
+
+            Gate(UIGatingManager.State.Construction | UIGatingManager.State.Research | UIGatingManager.State.Market | UIGatingManager.State.Logistics);
+            PlayerStart.RunUntil(() => market.activeSelf);
+            Assert.True(logistics.activeSelf);
+            Assert.True(research.activeSelf);
         }
     }
 }
