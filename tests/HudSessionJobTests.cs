@@ -126,5 +126,44 @@ namespace Tests
             Assert.True(logistics.activeSelf);
             Assert.True(research.activeSelf);
         }
+
+        [Fact]
+        public void TheMusicPlayerShowsTheSessionsSongAndPausesSkipsAndShufflesIt()
+        {
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton");
+            // The session's playlist as the game's MasterAudio holds it: two songs.
+            var songs = new DarkTonic.MasterAudio.MasterAudio.Playlist { playlistName = "Pre-Selection_01" };
+            foreach (var (name, length) in new[] { ("Dawn", 200f), ("Dusk", 100f) })
+            {
+                var clip = new AudioClip { name = name, length = length };
+                songs.MusicSettings.Add(new DarkTonic.MasterAudio.MusicSetting { songName = name, clip = clip });
+            }
+            DarkTonic.MasterAudio.MasterAudio.Instance.musicPlaylists.Add(songs);
+            PlayerStart.ToMainGame(_root);
+            var playlist = DarkTonic.MasterAudio.MasterAudio.Instance.GetComponent<DarkTonic.MasterAudio.PlaylistController>();
+
+            Buttons.Click(Object.FindObjectOfType<Statusbar>().ButtonOpenMusicPlayer);
+            var panel = Object.FindObjectOfType<MusicplayerPanel>();
+            Assert.NotNull(panel);
+            var bar = Fields.Get<ProgressBar>(panel, "MusicProgressBar");
+            var label = Fields.Get<TMPro.TMP_Text>(bar, "_label");
+            string playing = playlist.CurrentPlaylistClip.name;
+            Assert.Equal(playing, label.text);
+
+            var playPause = Fields.Get<GUIButton>(panel, "ButtonPlayPause");
+            Buttons.Click(playPause);
+            Assert.Equal(DarkTonic.MasterAudio.PlaylistController.PlaylistStates.Paused, playlist.PlaylistState);
+            Buttons.Click(playPause);
+            Assert.Equal(DarkTonic.MasterAudio.PlaylistController.PlaylistStates.Playing, playlist.PlaylistState);
+
+            Buttons.Click(Fields.Get<GUIButton>(panel, "ButtonSkip"));
+            string next = playing == "Dawn" ? "Dusk" : "Dawn";
+            Assert.Equal(next, playlist.CurrentPlaylistClip.name);
+            Assert.Equal(next, label.text);
+
+            Fields.Get<GUIToggle>(panel, "ToggleShuffle").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
+            Assert.True(playlist.isShuffle);
+        }
     }
 }
