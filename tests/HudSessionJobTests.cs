@@ -102,7 +102,7 @@ namespace Tests
         private void Gate(UIGatingManager.State unlocked)
         {
             _game.World.SetState(World.GlobalObject, StateType.UIGatingStateType, Table(b => engineflats.ByteMessage.CreateByteMessage(b, (byte)unlocked)));
-            _game.World.Publish(World.GlobalObject);
+            _game.World.Publish(World.GlobalObject, StateType.UIGatingStateType);
         }
 
         [Fact]
@@ -164,6 +164,39 @@ namespace Tests
 
             Fields.Get<GUIToggle>(panel, "ToggleShuffle").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
             Assert.True(playlist.isShuffle);
+        }
+
+        /// <summary>
+        /// The world's handbook state: the indices of every page unlocked so far.
+        /// </summary>
+        private void Handbook(params byte[] unlocked)
+        {
+            _game.World.SetState(World.GlobalObject, StateType.HandbookStateType,
+                Table(b => engineflats.ByteArray.CreateByteArray(b, engineflats.ByteArray.CreateBytesVector(b, unlocked))));
+            _game.World.Publish(World.GlobalObject, StateType.HandbookStateType);
+        }
+
+        [Fact]
+        public void TheManualButtonOpensTheHandbookPausingTheGameAndCountsPagesUnlockedSinceTheStart()
+        {
+            SessionManager session = Playing();
+            var manual = Object.FindObjectOfType<ManualButton>();
+            // The handbook's content has one page: locked at the start, then unlocked.
+            Handbook();
+            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(World.GlobalObject, StateType.HandbookStateType));
+            Assert.Empty(session.GoodCompanion.GetUnlockedIndices());
+            Handbook(0);
+            PlayerStart.RunUntil(() => manual.NewPageCount == 1);
+            Assert.Equal(new byte[] { 0 }, session.GoodCompanion.GetUnlockedIndices());
+
+            Buttons.Click(manual.ButtonOpenManualWindow);
+            Assert.True(session.GoodCompanion.IsOpen);
+            Assert.True(session.GoodCompanion.gameObject.activeSelf);
+            Buttons.Click(manual.ButtonOpenManualWindow);
+            Assert.False(session.GoodCompanion.gameObject.activeSelf);
+            // Open pauses the game, closing runs it again.
+            PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.SetTimescaleMessage).Count == 2);
+            Assert.Equal(new byte[] { 0, 1 }, _server.Messages(GalroLio.Backend.MessageType.SetTimescaleMessage).Select(message => message.Get(0)));
         }
     }
 }

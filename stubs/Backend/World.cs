@@ -284,7 +284,7 @@ namespace BackendStandIn
         /// <summary>
         /// Sends one changed state of an entity to every session in the game.
         /// </summary>
-        void Publish(uint entity, StateType type)
+        public void Publish(uint entity, StateType type)
         {
             var states = new SortedDictionary<ushort, byte[]> { [(ushort)type] = _entities[entity][(ushort)type] };
             Publish(Frames.StateSync(new[] { new KeyValuePair<uint, SortedDictionary<ushort, byte[]>>(entity, states) }));
