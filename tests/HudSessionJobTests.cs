@@ -1,0 +1,202 @@
+using System;
+using System.IO;
+using System.Linq;
+using BackendStandIn;
+using FlatBuffers;
+using GalroLio;
+using GalroLio.Backend;
+using GalroLio.GUI;
+using UnityEngine;
+using Xunit;
+using static Tests.StatePackets;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>
+    /// [hud]: jobs of the main game as the player does them in a local session from the start; the backend stand-in's
+    /// world holds the objects and the recording server keeps what the client sends.
+    /// </summary>
+    [Collection("Engine")]
+    public class HudSessionJobTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "hud-session-" + Guid.NewGuid().ToString("N"));
+        private readonly GameServer _game = new GameServer();
+        private readonly RecordingServer _server;
+        private GameRoot _root;
+
+        public HudSessionJobTests()
+        {
+            EngineHost.Reset();
+            EngineHost.DataPath = GameFolder.DataPath;
+            EngineHost.PersistentDataPath = _folder;
+            Backend.Register(Path.Combine(_folder, "backend"));
+            Backend.Server = _server = new RecordingServer(_game);
+        }
+
+        public void Dispose()
+        {
+            PlayerStart.End(_root);
+            Directory.Delete(_folder, true);
+        }
+
+        private SessionManager Playing()
+        {
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton");
+            return PlayerStart.ToMainGame(_root);
+        }
+
+        /// <summary>
+        /// A trash can the world puts on the tile, interactable from that tile.
+        /// </summary>
+        private uint TrashCan(short x, short y)
+        {
+            World world = _game.World;
+            uint entity = world.NewEntity();
+            world.SetState(entity, StateType.TileTransform, Table(b =>
+            {
+                engineflats.TileTransformState.StartTileTransformState(b);
+                engineflats.TileTransformState.AddPosition(b, engineflats.Coordinate2.CreateCoordinate2(b, x, y));
+                return engineflats.TileTransformState.EndTileTransformState(b);
+            }));
+            world.SetState(entity, StateType.InteractableTiles, Table(b =>
+            {
+                engineflats.InteractableTilesState.StartInteractabletilesVector(b, 1);
+                engineflats.Coordinate2.CreateCoordinate2(b, 0, 0);
+                return engineflats.InteractableTilesState.CreateInteractableTilesState(b, b.EndVector());
+            }));
+            world.SetState(entity, StateType.Name, Table(b => engineflats.NameState.CreateNameState(b, b.CreateString("Bin"))));
+            world.SetState(entity, StateType.TrashCan, Table(b => { b.StartObject(0); return new Offset<engineflats.NameState>(b.EndObject()); }));
+            world.SetState(entity, StateType.Inventory, Table(b => { engineflats.InventoryState.StartInventoryState(b); return engineflats.InventoryState.EndInventoryState(b); }));
+            return entity;
+        }
+
+        [Fact]
+        public void ALeftClickOnAnObjectInReachOpensItsPanelAndOnOneOutOfReachWalksThere()
+        {
+            SessionManager session = Playing();
+            uint near = TrashCan(1, 1);
+            uint far = TrashCan(30, 30);
+            _game.World.Publish(near, far);
+            PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(far) != null);
+            GameObject bin = session.IDManager.GetObject(near);
+
+            Mouse.Click(session.MouseInput, MouseButton.Left, bin);
+            InteractionWindow window = session.WindowManager.GetInteractionWindow(bin.transform);
+            Assert.NotNull(window);
+            Assert.NotNull(window.GetComponentInChildren<TrashCanPanel>());
+            Assert.Empty(_server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage));
+
+            Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(far));
+            PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage).Count == 1);
+            var walk = engineflats.UIntAndByteMessage.GetRootAsUIntAndByteMessage(_server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage)[0]);
+            Assert.Equal(far, walk.UintData);
+            Assert.Equal(0, walk.ByteData);
+            Assert.Null(session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(far).transform));
+        }
+
+        /// <summary>
+        /// The world's UI gating: the sections the player has unlocked, one bit each.
+        /// </summary>
+        private void Gate(UIGatingManager.State unlocked)
+        {
+            _game.World.SetState(World.GlobalObject, StateType.UIGatingStateType, Table(b => engineflats.ByteMessage.CreateByteMessage(b, (byte)unlocked)));
+            _game.World.Publish(World.GlobalObject, StateType.UIGatingStateType);
+        }
+
+        [Fact]
+        public void TheBackendsUIGatingShowsOnlyTheUnlockedSectionsButtonsAndUnlocksMoreLater()
+        {
+            SessionManager session = Playing();
+            var modebar = Object.FindObjectOfType<Modebar>();
+            GameObject research = Fields.Get<GameObject>(Object.FindObjectOfType<ResearchButton>(), "_elements");
+            GameObject market = Fields.Get<GameObject>(Object.FindObjectOfType<MarketButton>(), "_elements");
+            GameObject logistics = Fields.Get<GUIButton>(modebar, "_logisticsButton").gameObject;
+
+            Gate(UIGatingManager.State.Construction | UIGatingManager.State.Research);
+            PlayerStart.RunUntil(() => !market.activeSelf);
+            Assert.True(research.activeSelf);
+            Assert.True(Fields.Get<GUIButton>(modebar, "_constructionButton").gameObject.activeSelf);
+            Assert.False(logistics.activeSelf);
+            Assert.False(Fields.Get<GUIButton>(modebar, "_employeesButton").gameObject.activeSelf);
+
+            Gate(UIGatingManager.State.Construction | UIGatingManager.State.Research | UIGatingManager.State.Market | UIGatingManager.State.Logistics);
+            PlayerStart.RunUntil(() => market.activeSelf);
+            Assert.True(logistics.activeSelf);
+            Assert.True(research.activeSelf);
+        }
+
+        [Fact]
+        public void TheMusicPlayerShowsTheSessionsSongAndPausesSkipsAndShufflesIt()
+        {
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton");
+            // The session's playlist as the game's MasterAudio holds it: two songs.
+            var songs = new DarkTonic.MasterAudio.MasterAudio.Playlist { playlistName = "Pre-Selection_01" };
+            foreach (var (name, length) in new[] { ("Dawn", 200f), ("Dusk", 100f) })
+            {
+                var clip = new AudioClip { name = name, length = length };
+                songs.MusicSettings.Add(new DarkTonic.MasterAudio.MusicSetting { songName = name, clip = clip });
+            }
+            DarkTonic.MasterAudio.MasterAudio.Instance.musicPlaylists.Add(songs);
+            PlayerStart.ToMainGame(_root);
+            var playlist = DarkTonic.MasterAudio.MasterAudio.Instance.GetComponent<DarkTonic.MasterAudio.PlaylistController>();
+
+            Buttons.Click(Object.FindObjectOfType<Statusbar>().ButtonOpenMusicPlayer);
+            var panel = Object.FindObjectOfType<MusicplayerPanel>();
+            Assert.NotNull(panel);
+            var bar = Fields.Get<ProgressBar>(panel, "MusicProgressBar");
+            var label = Fields.Get<TMPro.TMP_Text>(bar, "_label");
+            string playing = playlist.CurrentPlaylistClip.name;
+            Assert.Equal(playing, label.text);
+
+            var playPause = Fields.Get<GUIButton>(panel, "ButtonPlayPause");
+            Buttons.Click(playPause);
+            Assert.Equal(DarkTonic.MasterAudio.PlaylistController.PlaylistStates.Paused, playlist.PlaylistState);
+            Buttons.Click(playPause);
+            Assert.Equal(DarkTonic.MasterAudio.PlaylistController.PlaylistStates.Playing, playlist.PlaylistState);
+
+            Buttons.Click(Fields.Get<GUIButton>(panel, "ButtonSkip"));
+            string next = playing == "Dawn" ? "Dusk" : "Dawn";
+            Assert.Equal(next, playlist.CurrentPlaylistClip.name);
+            Assert.Equal(next, label.text);
+
+            Fields.Get<GUIToggle>(panel, "ToggleShuffle").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
+            Assert.True(playlist.isShuffle);
+        }
+
+        /// <summary>
+        /// The world's handbook state: the indices of every page unlocked so far.
+        /// </summary>
+        private void Handbook(params byte[] unlocked)
+        {
+            _game.World.SetState(World.GlobalObject, StateType.HandbookStateType,
+                Table(b => engineflats.ByteArray.CreateByteArray(b, engineflats.ByteArray.CreateBytesVector(b, unlocked))));
+            _game.World.Publish(World.GlobalObject, StateType.HandbookStateType);
+        }
+
+        [Fact]
+        public void TheManualButtonOpensTheHandbookPausingTheGameAndCountsPagesUnlockedSinceTheStart()
+        {
+            SessionManager session = Playing();
+            var manual = Object.FindObjectOfType<ManualButton>();
+            // The handbook's content has one page: locked at the start, then unlocked.
+            Handbook();
+            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(World.GlobalObject, StateType.HandbookStateType));
+            Assert.Empty(session.GoodCompanion.GetUnlockedIndices());
+            Handbook(0);
+            PlayerStart.RunUntil(() => manual.NewPageCount == 1);
+            Assert.Equal(new byte[] { 0 }, session.GoodCompanion.GetUnlockedIndices());
+
+            Buttons.Click(manual.ButtonOpenManualWindow);
+            Assert.True(session.GoodCompanion.IsOpen);
+            Assert.True(session.GoodCompanion.gameObject.activeSelf);
+            Buttons.Click(manual.ButtonOpenManualWindow);
+            Assert.False(session.GoodCompanion.gameObject.activeSelf);
+            // Open pauses the game, closing runs it again.
+            PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.SetTimescaleMessage).Count == 2);
+            Assert.Equal(new byte[] { 0, 1 }, _server.Messages(GalroLio.Backend.MessageType.SetTimescaleMessage).Select(message => message.Get(0)));
+        }
+    }
+}
