@@ -370,6 +370,17 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// A frame to the client as the backend sends it, ahead of the server's next ones.
+        /// </summary>
+        public void Send(MessageType type, byte[] content)
+        {
+            lock (Received)
+            {
+                _answers.AddRange(Frames.Frame(type, content));
+            }
+        }
+
         public override byte[] ReceiveFromBackend()
         {
             lock (Received)

@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using System.Linq;
+using BackendStandIn;
+using GalroLio;
+using GalroLio.Backend;
+using GalroLio.GUI;
+using TMPro;
+using UnityEngine;
+using Utilities.Localization;
+using Xunit;
+using static Tests.StatePackets;
+
+namespace Tests
+{
+    /// <summary>
+    /// [session] J24 game over and J23 level end: a freeplay session started from the menu gets what the backend
+    /// sends at the end of a game; what the client sends is kept by the recording server.
+    /// </summary>
+    [Collection("Engine")]
+    public class SessionEndJobTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "session-end-" + Guid.NewGuid().ToString("N"));
+        private readonly RecordingServer _server = new RecordingServer(new GameServer());
+        private GameRoot _root;
+
+        public SessionEndJobTests()
+        {
+            EngineHost.Reset();
+            EngineHost.DataPath = GameFolder.DataPath;
+            EngineHost.PersistentDataPath = _folder;
+            Backend.Register(Path.Combine(_folder, "backend"));
+            Backend.Server = _server;
+        }
+
+        public void Dispose()
+        {
+            PlayerStart.End(_root);
+            Directory.Delete(_folder, true);
+        }
+
+        /// <summary>
+        /// A freeplay session in the main game, started from the menu.
+        /// </summary>
+        private SessionManager Playing()
+        {
+            _root = PlayerStart.ToMainMenu();
+            _root.InitializeSession(MainMenu.StartMode.SingleplayerWithMod, new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD }, false);
+            SessionManager session = _root.CurrentSession;
+            PlayerStart.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
+            return session;
+        }
+
+        private byte[] Timescales()
+        {
+            return _server.Messages(MessageType.SetTimescaleMessage).Select(message => message.Get(message.Position)).ToArray();
+        }
+
+        private static byte[] Account(uint company, long balance, bool outOfBusiness)
+        {
+            return Packet(Record(company, StateType.Account, Table(b => engineflats.AccountState.CreateAccountState(b, balance, outOfBusiness))));
+        }
+
+        [Fact]
+        public void BankruptcyEndsTheGameWithADialogThatLeavesTheSession()
+        {
+            SessionManager session = Playing();
+            uint company = session.Player.CompanyID;
+            ModalDialogPanel dialog = _root.ModalDialog;
+
+            // Another company going out of business is not the player's game over.
+            _server.Send(MessageType.StateSyncMessage, Account(company + 100, -10, true));
+            _server.Send(MessageType.StateSyncMessage, Account(company, -500, false));
+            PlayerStart.RunUntil(() => session.StateSync.TryGetStateOfObject(company, StateType.Account, out var account)
+                && engineflats.AccountState.GetRootAsAccountState(account).Balance == -500);
+            Assert.False(dialog.gameObject.activeSelf);
+            Assert.Empty(Timescales());
+
+            // The player's company is out of business: the game over dialog, and the game paused.
+            _server.Send(MessageType.StateSyncMessage, Account(company, -800, true));
+            PlayerStart.RunUntil(() => dialog.gameObject.activeSelf);
+            Assert.Equal(Localizer.Instance["LBL_Game_Over"], Fields.Get<TMP_Text>(dialog, "_title").text);
+            PlayerStart.RunUntil(() => Timescales().Length == 1);
+            Assert.Equal(new byte[] { 0 }, Timescales());
+
+            // Its one button leaves the session, back to the main menu.
+            PlayerStart.Type(">ModalDialogPanel(Clone)/GUIButton (0)");
+            PlayerStart.RunUntil(() => _root.SessionState == null);
+            Assert.False(dialog.gameObject.activeSelf);
+            Assert.True(_root.MainMenu.gameObject.activeSelf);
+        }
+    }
+}
