@@ -89,5 +89,57 @@ namespace Tests
             Assert.False(dialog.gameObject.activeSelf);
             Assert.True(_root.MainMenu.gameObject.activeSelf);
         }
+        /// <summary>
+        /// An event as the backend sends it: the event type, then its content.
+        /// </summary>
+        private static byte[] Event(GalroLio.Backend.EventType type, params byte[] content)
+        {
+            return BitConverter.GetBytes((ushort)type).Concat(content).ToArray();
+        }
+
+        [Fact]
+        public void TheLevelEndShowsTheNewsRoomWithTheButtonsTheBackendAsksForAndTheyDoWhatTheySay()
+        {
+            SessionManager session = Playing();
+            NewsRoomPanel panel = session.NewsRoom;
+            var continueButton = Fields.Get<GUIButton>(panel, "_continueButton");
+            var mapButton = Fields.Get<GUIButton>(panel, "_mapButton");
+            var leaveButton = Fields.Get<GUIButton>(panel, "_leaveButton");
+            // The game's progress on the global object, then the end of the freeplay game, a success that may go on.
+            _server.Send(MessageType.StateSyncMessage, Packet(Record(1, StateType.ProgressStateType,
+                Table(b => engineflats.ProgressState.CreateProgressState(b, default, 1f, engineflats.ChallengeState.Success)))));
+            PlayerStart.RunUntil(() => session.StateSync.TryGetStateOfObject(1, StateType.ProgressStateType, out _));
+            Assert.False(panel.gameObject.activeSelf);
+            _server.Send(MessageType.EventMessage, Event(GalroLio.Backend.EventType.NoddyDialogue,
+                (byte)(NoddyEventFlags.Freeplay | NoddyEventFlags.Success | NoddyEventFlags.ContinueButton)));
+
+            PlayerStart.RunUntil(() => panel.gameObject.activeSelf);
+            Assert.Equal(Localizer.Instance["TITLE_Congratulations"], Fields.Get<TMP_Text>(panel, "_title").text);
+            Assert.True(continueButton.gameObject.activeSelf);
+            Assert.False(mapButton.gameObject.activeSelf);
+            Assert.False(leaveButton.gameObject.activeSelf);
+
+            // Continue goes on with the game.
+            Buttons.Click(continueButton);
+            Assert.False(panel.gameObject.activeSelf);
+            PlayerStart.RunUntil(() => Timescales().Length == 1);
+            Assert.Equal(new byte[] { 1 }, Timescales());
+            Assert.Same(_root.SessionState.RunningState, _root.SessionState.State);
+
+            // A failure that offers the map and the main menu.
+            _server.Send(MessageType.EventMessage, Event(GalroLio.Backend.EventType.NoddyDialogue,
+                (byte)(NoddyEventFlags.Freeplay | NoddyEventFlags.BackToMapButton | NoddyEventFlags.MainMenuButton)));
+            PlayerStart.RunUntil(() => panel.gameObject.activeSelf);
+            Assert.Equal(Localizer.Instance["TITLE_Too_Bad"], Fields.Get<TMP_Text>(panel, "_title").text);
+            Assert.False(continueButton.gameObject.activeSelf);
+            Assert.True(mapButton.gameObject.activeSelf);
+            Assert.True(leaveButton.gameObject.activeSelf);
+
+            // The main menu button leaves the session for the main menu.
+            Buttons.Click(leaveButton);
+            PlayerStart.RunUntil(() => _root.SessionState == null);
+            Assert.True(_root.MainMenu.gameObject.activeSelf);
+            Assert.Equal(MainMenu.State.OutsideSession, Fields.Get<MainMenu.State>(_root.MainMenu, "_menuState"));
+        }
     }
 }
