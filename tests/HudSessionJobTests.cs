@@ -96,6 +96,34 @@ namespace Tests
             Assert.Null(session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(far).transform));
         }
 
+        [Fact]
+        public void AnObjectInTheHandIsPreviewedAndPutDownWhereTheWorldIsClicked()
+        {
+            SessionManager session = Playing();
+            session.GameDB.Assets.Models.DefaultValue = new GameObject("crate model");
+            World world = _game.World;
+            uint crate = world.NewEntity();
+            world.SetState(crate, StateType.ObjectLook, Table(b => engineflats.ObjectLookState.CreateObjectLookState(b, b.CreateString("crate"), true)));
+            world.SetState(session.Player.ID, StateType.PlayerHandState, Table(b => engineflats.PlayerHandState.CreatePlayerHandState(b,
+                engineflats.InventorySlot.CreateInventorySlot(b, 1 | 2, default, engineflats.InventorySlotContentType.Entity, 0, 0, crate))));
+            world.Publish(crate);
+            world.Publish(session.Player.ID, StateType.PlayerHandState);
+            InteractionStateManager interaction = session.GameState.MainGame.InteractionState;
+            PlayerStart.RunUntil(() => interaction.States.Current == interaction.ObjectPlacement);
+            GameObject preview = Fields.Get<GameObject>(Fields.Get<PlacementInteraction>(interaction.ObjectPlacement, "_placementInteraction"), "_placementRepresentation");
+            Assert.Equal("crate model(Clone)", preview.transform.GetChild(0).name);
+
+            // Put down on the tile under the preview, which follows the cursor.
+            Vector3 at = preview.transform.position;
+            Mouse.Click(session.MouseInput, MouseButton.Left, null);
+            PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.PutDownMessage).Count == 1);
+            var putDown = engineflats.ObjectWithTileTransform.GetRootAsObjectWithTileTransform(_server.Messages(GalroLio.Backend.MessageType.PutDownMessage)[0]);
+            Assert.Equal(crate, putDown.ObjectID);
+            Assert.Equal(Mathf.FloorToInt(at.x), putDown.TilePos.Value.X);
+            Assert.Equal(Mathf.FloorToInt(at.z), putDown.TilePos.Value.Y);
+            Assert.Equal(0, putDown.Rotation);
+        }
+
         /// <summary>
         /// The world's UI gating: the sections the player has unlocked, one bit each.
         /// </summary>
