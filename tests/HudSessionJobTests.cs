@@ -48,9 +48,9 @@ namespace Tests
         }
 
         /// <summary>
-        /// A trash can the world puts on the tile, interactable from that tile.
+        /// A named object the world puts on the tile, interactable from that tile.
         /// </summary>
-        private uint TrashCan(short x, short y)
+        private uint Placed(short x, short y, string name)
         {
             World world = _game.World;
             uint entity = world.NewEntity();
@@ -66,7 +66,17 @@ namespace Tests
                 engineflats.Coordinate2.CreateCoordinate2(b, 0, 0);
                 return engineflats.InteractableTilesState.CreateInteractableTilesState(b, b.EndVector());
             }));
-            world.SetState(entity, StateType.Name, Table(b => engineflats.NameState.CreateNameState(b, b.CreateString("Bin"))));
+            world.SetState(entity, StateType.Name, Table(b => engineflats.NameState.CreateNameState(b, b.CreateString(name))));
+            return entity;
+        }
+
+        /// <summary>
+        /// A trash can the world puts on the tile, interactable from that tile.
+        /// </summary>
+        private uint TrashCan(short x, short y)
+        {
+            World world = _game.World;
+            uint entity = Placed(x, y, "Bin");
             world.SetState(entity, StateType.TrashCan, Table(b => { b.StartObject(0); return new Offset<engineflats.NameState>(b.EndObject()); }));
             world.SetState(entity, StateType.Inventory, Table(b => { engineflats.InventoryState.StartInventoryState(b); return engineflats.InventoryState.EndInventoryState(b); }));
             return entity;
@@ -122,6 +132,28 @@ namespace Tests
             Assert.Equal(Mathf.FloorToInt(at.x), putDown.TilePos.Value.X);
             Assert.Equal(Mathf.FloorToInt(at.z), putDown.TilePos.Value.Y);
             Assert.Equal(0, putDown.Rotation);
+        }
+
+        [Fact]
+        public void AClickOnASamplingStationShowsTheSampleableModulesTheAllowedOnesAndTheRunningSampling()
+        {
+            SessionManager session = Playing();
+            // Sampling the wooden case (module 1, the only one of the game data yielding research data).
+            uint station = Placed(1, 1, "Lab");
+            _game.World.SetState(station, StateType.SamplingStationStateType, Table(b => engineflats.SamplingStationState.CreateSamplingStationState(b,
+                1f, 5f, engineflats.SamplingStationMode.Sampling, engineflats.SamplingStationState.CreateAllowedModulesVector(b, new uint[] { 1 }), 1)));
+            _game.World.Publish(station);
+            PlayerStart.RunUntil(() => session.IDManager.GetObject(station) != null && session.InteractableTilesManager.GetInteractableTiles(station) != null);
+
+            Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(station));
+            var panel = session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(station).transform).GetComponentInChildren<SamplingPanel>();
+            var modules = Fields.Get<GUIList<ModuleSamplingListItem>>(panel, "_moduleList");
+            Assert.Equal(1, modules.Count);
+            Assert.Equal(1, modules[0].Module.ID);
+            Assert.True(modules[0].AllowedForSampling);
+            Assert.StartsWith("1/5 ", Fields.Get<TMPro.TMP_Text>(panel, "_allowedModulesIndicatorLabel").text);
+            Assert.False(Fields.Get<GUIButton>(panel, "_sampleButton").gameObject.activeSelf);
+            Assert.True(Fields.Get<GameObject>(panel, "_samplingProgress").activeSelf);
         }
 
         /// <summary>
