@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using System.Linq;
+using BackendStandIn;
+using GalroLio;
+using GalroLio.Backend;
+using GalroLio.GUI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using static Tests.StatePackets;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>
+    /// Jobs of the main game the player does in a local session from the start (movement, settings, the status
+    /// bar's success dossier and info browser); the backend stand-in's world sends the states.
+    /// </summary>
+    [Collection("Engine")]
+    public class JobsFSessionTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "jobs-f-" + Guid.NewGuid().ToString("N"));
+        private readonly GameServer _game = new GameServer();
+        private readonly RecordingServer _server;
+        private GameRoot _root;
+
+        public JobsFSessionTests()
+        {
+            EngineHost.Reset();
+            EngineHost.DataPath = GameFolder.DataPath;
+            EngineHost.PersistentDataPath = _folder;
+            Backend.Register(Path.Combine(_folder, "backend"));
+            Backend.Server = _server = new RecordingServer(_game);
+        }
+
+        public void Dispose()
+        {
+            PlayerStart.End(_root);
+            Directory.Delete(_folder, true);
+        }
+
+        private SessionManager Playing()
+        {
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton");
+            return PlayerStart.ToMainGame(_root);
+        }
+
+        [Fact]
+        public void TheSuccessDossierFromTheStatusbarShowsTheCompanysTokensWithPointsAndProgress()
+        {
+            SessionManager session = Playing();
+            Buttons.Click(Object.FindObjectOfType<Statusbar>().ButtonOpenSuccessWindow);
+            var dossier = Object.FindObjectOfType<SuccessDossier>();
+            Assert.NotNull(dossier);
+
+            // The shipped token "first_sale" (10 points, one product sold), awarded at 5 s, with its progress.
+            World world = _game.World;
+            uint token = world.NewEntity();
+            world.SetState(token, StateType.SuccessTokenStateType,
+                Table(b => engineflats.SuccessTokenState.CreateSuccessTokenState(b, b.CreateString("first_sale"), 10, 5f, 0f)));
+            world.SetState(token, StateType.SuccessTokenProgressStateType,
+                Table(b => engineflats.SuccessTokenProgressState.CreateSuccessTokenProgressState(b, 1f)));
+            world.Publish(token);
+
+            var total = Fields.Get<TMPro.TMP_Text>(dossier, "_totalSuccessPoints");
+            PlayerStart.RunUntil(() => total.text == "10");
+            SuccessToken item = Fields.Get<RectTransform>(dossier, "_successTokenContentRect").GetComponentsInChildren<SuccessToken>().Single();
+            Assert.Equal("first_sale", item.SuccessTokenIdentifier);
+            Assert.Equal(1f, item.Progress);
+        }
+
+        [Fact]
+        public void TheInfoBrowserFromTheStatusbarListsTheMaterialsAndModulesTheCompanyCanMake()
+        {
+            SessionManager session = Playing();
+            Buttons.Click(Object.FindObjectOfType<Statusbar>().ButtonOpenInfoBrowser);
+            var browser = Object.FindObjectOfType<InfoBrowserPanel>();
+            Assert.NotNull(browser);
+
+            // The game data's materials Wood (1) and Metal (2) and module Wooden Case (1).
+            World world = _game.World;
+            uint company = session.PlayerData.Value.CompanyID;
+            world.SetState(company, StateType.ProductionPossibilitiesStateType, Table(b =>
+            {
+                var materials = engineflats.ProductionPossibilitiesState.CreatePossibleMaterialTypesVector(b, new ushort[] { 1, 2 });
+                var modules = engineflats.ProductionPossibilitiesState.CreatePossibleModuleTypesVector(b, new ushort[] { 1 });
+                engineflats.ProductionPossibilitiesState.StartProductionPossibilitiesState(b);
+                engineflats.ProductionPossibilitiesState.AddPossibleMaterialTypes(b, materials);
+                engineflats.ProductionPossibilitiesState.AddPossibleModuleTypes(b, modules);
+                return engineflats.ProductionPossibilitiesState.EndProductionPossibilitiesState(b);
+            }));
+            world.Publish(company, StateType.ProductionPossibilitiesStateType);
+
+            var list = Fields.Get<InfoSelectionList>(browser, "_selectionList");
+            Func<string[]> rows = () => list.GetComponentsInChildren<InfoSelectionItem>().Where(i => i.gameObject.activeInHierarchy).Select(i => i.ItemName).ToArray();
+            PlayerStart.RunUntil(() => rows().Length > 0);
+            InfoSelectionItem category = list.GetFirstItemInList();
+            Assert.Equal(GalroLio.GUI.InfoItemIdentifier.ItemType.Material, category.CustomID.Type);
+
+            ((IPointerClickHandler)category).OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+            Assert.Equal(new[] { "Metal", "Wood" }, rows().OrderBy(n => n));
+        }
+    }
+}
