@@ -72,13 +72,9 @@ namespace Tests
         }
 
         [Fact]
-        public void TheInfoBrowserFromTheStatusbarListsTheMaterialsAndModulesTheCompanyCanMake()
+        public void TheInfoBrowserFromTheStatusbarListsTheMaterialsTheCompanyCanMakeByCategory()
         {
             SessionManager session = Playing();
-            Buttons.Click(Object.FindObjectOfType<Statusbar>().ButtonOpenInfoBrowser);
-            var browser = Object.FindObjectOfType<InfoBrowserPanel>();
-            Assert.NotNull(browser);
-
             // The game data's materials Wood (1) and Metal (2) and module Wooden Case (1).
             World world = _game.World;
             uint company = session.PlayerData.Value.CompanyID;
@@ -92,10 +88,15 @@ namespace Tests
                 return engineflats.ProductionPossibilitiesState.EndProductionPossibilitiesState(b);
             }));
             world.Publish(company, StateType.ProductionPossibilitiesStateType);
+            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(company, StateType.ProductionPossibilitiesStateType));
+
+            Buttons.Click(Object.FindObjectOfType<Statusbar>().ButtonOpenInfoBrowser);
+            var browser = Object.FindObjectOfType<InfoBrowserPanel>();
+            Assert.NotNull(browser);
 
             var list = Fields.Get<InfoSelectionList>(browser, "_selectionList");
-            Func<string[]> rows = () => list.GetComponentsInChildren<InfoSelectionItem>().Where(i => i.gameObject.activeInHierarchy).Select(i => i.ItemName).ToArray();
-            PlayerStart.RunUntil(() => rows().Length > 0);
+            Func<string[]> rows = () => Fields.Get<RectTransform>(list, "_listContentRect").GetComponentsInChildren<InfoSelectionItem>().Where(i => i.gameObject.activeInHierarchy).Select(i => i.ItemName).ToArray();
+            Assert.Single(rows());
             InfoSelectionItem category = list.GetFirstItemInList();
             Assert.Equal(GalroLio.GUI.InfoItemIdentifier.ItemType.Material, category.CustomID.Type);
 
