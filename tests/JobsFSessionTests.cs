@@ -103,5 +103,19 @@ namespace Tests
             ((IPointerClickHandler)category).OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
             Assert.Equal(new[] { "Metal", "Wood" }, rows().OrderBy(n => n));
         }
+
+        [Fact]
+        public void TheMovementKeySendsItsDirectionToTheBackendAndItsReleaseTheStop()
+        {
+            SessionManager session = Playing();
+            // W (MoveUp) down for a frame, then up: the direction goes to the backend, then the stop.
+            int before = _server.Messages(GalroLio.Backend.MessageType.MovementChangeMessage).Count;
+            EngineHost.PressKey(KeyCode.W);
+            PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.MovementChangeMessage).Count >= before + 2);
+            var moves = _server.Messages(GalroLio.Backend.MessageType.MovementChangeMessage).Skip(before)
+                .Select(message => engineflats.MovementChangeMessage.GetRootAsMovementChangeMessage(message)).ToList();
+            Assert.Equal((1, 1), ((int)moves[0].X, (int)moves[0].Y));
+            Assert.Equal((0, 0), ((int)moves[moves.Count - 1].X, (int)moves[moves.Count - 1].Y));
+        }
     }
 }
