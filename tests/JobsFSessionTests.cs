@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.Linq;
+using BackendStandIn;
+using GalroLio;
+using GalroLio.Backend;
+using GalroLio.GUI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using static Tests.StatePackets;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>
+    /// Jobs of the main game the player does in a local session from the start (movement, settings, the status
+    /// bar's success dossier and info browser); the backend stand-in's world sends the states.
+    /// </summary>
+    [Collection("Engine")]
+    public class JobsFSessionTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "jobs-f-" + Guid.NewGuid().ToString("N"));
+        private readonly GameServer _game = new GameServer();
+        private readonly RecordingServer _server;
+        private GameRoot _root;
+
+        public JobsFSessionTests()
+        {
+            EngineHost.Reset();
+            EngineHost.DataPath = GameFolder.DataPath;
+            EngineHost.PersistentDataPath = _folder;
+            Backend.Register(Path.Combine(_folder, "backend"));
+            Backend.Server = _server = new RecordingServer(_game);
+        }
+
+        public void Dispose()
+        {
+            PlayerStart.End(_root);
+            Directory.Delete(_folder, true);
+        }
+
+        private SessionManager Playing()
+        {
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton");
+            return PlayerStart.ToMainGame(_root);
+        }
+
+        [Fact]
+        public void TheSuccessDossierFromTheStatusbarShowsTheCompanysTokensWithPointsAndProgress()
+        {
+            SessionManager session = Playing();
+            Buttons.Click(Object.FindObjectOfType<Statusbar>().ButtonOpenSuccessWindow);
+            var dossier = Object.FindObjectOfType<SuccessDossier>();
+            Assert.NotNull(dossier);
+
+            // The shipped token "first_sale" (10 points, one product sold), awarded at 5 s, with its progress.
+            World world = _game.World;
+            uint token = world.NewEntity();
+            world.SetState(token, StateType.SuccessTokenStateType,
+                Table(b => engineflats.SuccessTokenState.CreateSuccessTokenState(b, b.CreateString("first_sale"), 10, 5f, 0f)));
+            world.SetState(token, StateType.SuccessTokenProgressStateType,
+                Table(b => engineflats.SuccessTokenProgressState.CreateSuccessTokenProgressState(b, 1f)));
+            world.Publish(token);
+
+            var total = Fields.Get<TMPro.TMP_Text>(dossier, "_totalSuccessPoints");
+            PlayerStart.RunUntil(() => total.text == "10");
+            SuccessToken item = Fields.Get<RectTransform>(dossier, "_successTokenContentRect").GetComponentsInChildren<SuccessToken>().Single();
+            Assert.Equal("first_sale", item.SuccessTokenIdentifier);
+            Assert.Equal(1f, item.Progress);
+        }
+
+        [Fact]
+        public void TheInfoBrowserFromTheStatusbarListsTheMaterialsTheCompanyCanMakeByCategory()
+        {
+            SessionManager session = Playing();
+            // The game data's materials Wood (1) and Metal (2) and module Wooden Case (1).
+            World world = _game.World;
+            uint company = session.PlayerData.Value.CompanyID;
+            world.SetState(company, StateType.ProductionPossibilitiesStateType, Table(b =>
+            {
+                var materials = engineflats.ProductionPossibilitiesState.CreatePossibleMaterialTypesVector(b, new ushort[] { 1, 2 });
+                var modules = engineflats.ProductionPossibilitiesState.CreatePossibleModuleTypesVector(b, new ushort[] { 1 });
+                engineflats.ProductionPossibilitiesState.StartProductionPossibilitiesState(b);
+                engineflats.ProductionPossibilitiesState.AddPossibleMaterialTypes(b, materials);
+                engineflats.ProductionPossibilitiesState.AddPossibleModuleTypes(b, modules);
+                return engineflats.ProductionPossibilitiesState.EndProductionPossibilitiesState(b);
+            }));
+            world.Publish(company, StateType.ProductionPossibilitiesStateType);
+            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(company, StateType.ProductionPossibilitiesStateType));
+
+            Buttons.Click(Object.FindObjectOfType<Statusbar>().ButtonOpenInfoBrowser);
+            var browser = Object.FindObjectOfType<InfoBrowserPanel>();
+            Assert.NotNull(browser);
+
+            var list = Fields.Get<InfoSelectionList>(browser, "_selectionList");
+            Func<string[]> rows = () => Fields.Get<RectTransform>(list, "_listContentRect").GetComponentsInChildren<InfoSelectionItem>().Where(i => i.gameObject.activeInHierarchy).Select(i => i.ItemName).ToArray();
+            Assert.Single(rows());
+            InfoSelectionItem category = list.GetFirstItemInList();
+            Assert.Equal(GalroLio.GUI.InfoItemIdentifier.ItemType.Material, category.CustomID.Type);
+
+            ((IPointerClickHandler)category).OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+            Assert.Equal(new[] { "Metal", "Wood" }, rows().OrderBy(n => n));
+        }
+
+        [Fact]
+        public void TheMovementKeySendsItsDirectionToTheBackendAndItsReleaseTheStop()
+        {
+            SessionManager session = Playing();
+            // W (MoveUp) down for a frame, then up: the direction goes to the backend, then the stop.
+            int before = _server.Messages(GalroLio.Backend.MessageType.MovementChangeMessage).Count;
+            EngineHost.PressKey(KeyCode.W);
+            PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.MovementChangeMessage).Count >= before + 2);
+            var moves = _server.Messages(GalroLio.Backend.MessageType.MovementChangeMessage).Skip(before)
+                .Select(message => engineflats.MovementChangeMessage.GetRootAsMovementChangeMessage(message)).ToList();
+            Assert.Equal((1, 1), ((int)moves[0].X, (int)moves[0].Y));
+            Assert.Equal((0, 0), ((int)moves[moves.Count - 1].X, (int)moves[moves.Count - 1].Y));
+        }
+    }
+}
