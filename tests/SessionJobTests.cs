@@ -18,14 +18,14 @@ namespace Tests
     /// bar's success dossier and info browser); the backend stand-in's world sends the states.
     /// </summary>
     [Collection("Engine")]
-    public class JobsFSessionTests : IDisposable
+    public class SessionJobTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "jobs-f-" + Guid.NewGuid().ToString("N"));
         private readonly GameServer _game = new GameServer();
         private readonly RecordingServer _server;
         private GameRoot _root;
 
-        public JobsFSessionTests()
+        public SessionJobTests()
         {
             EngineHost.Reset();
             EngineHost.DataPath = GameFolder.DataPath;
