@@ -174,6 +174,24 @@ namespace Tests
             Assert.Equal("5 / 30 " + Localizer.Instance["G_Days"], Fields.Get<TMPro.TMP_Text>(overview, "_timeLabel").text);
         }
         [Fact]
+        public void AMarketSegmentWhoseExpectationsComeInALaterPacketIsListedWhenThoseCome()
+        {
+            _session.StateSync.ReceiveStateSyncPacket(Record(1, StateType.GameTime, Table(b => GameTimeState.CreateGameTimeState(b, 10, 60f, 0f))));
+            MarketPanel prefab = Prefabs.Build<MarketPanel>();
+            var entry = Fields.Get<MarketSelectionItem>(prefab, "_marketItemPrefab");
+            Fields.Set(entry, "_connectionLines", new[] { new GameObject("left"), new GameObject("right") });
+            MarketPanel panel = Object.Instantiate(prefab);
+            new MarketPanelControl(panel, Company, _session);
+            var list = Fields.Get<GUIList<MarketSelectionItem>>(panel, "_marketList");
+
+            // The segment alone is not yet a market.
+            _session.StateSync.ReceiveStateSyncPacket(Record(20, StateType.MarketSegmentStateType, Segment(MarketSegmentType.BasicProduct, 1, 40)));
+            Assert.Equal(new string[] { null }, Enumerable.Range(0, list.Count).Select(i => list[i].ProductType?.Name));
+
+            _session.StateSync.ReceiveStateSyncPacket(Record(20, StateType.MarketSegmentExpectationsStateType, Expectations(2500, 1, 300f, 1800f)));
+            Assert.Equal(new[] { "Toy Car", null }, Enumerable.Range(0, list.Count).Select(i => list[i].ProductType?.Name));
+        }
+        [Fact]
         public void PalletOrderRaisedAndLoweredSendsItsMessages()
         {
             // What the main game's start sets up for the panels of objects.

@@ -87,6 +87,9 @@ namespace GalroLio.GUI {
             }
             ProductMarketModel productMarketModel = ProductMarketModelBuilder.CreateProductMarketModel(
                 entityID, state, _session);
+            if (productMarketModel == null) {
+                return;
+            }
             _markets.UpdateOrAddModel(productMarketModel);
         }
 
