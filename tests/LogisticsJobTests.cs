@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Linq;
+using BackendStandIn;
+using engineflats;
+using GalroLio;
+using GalroLio.Backend;
+using GalroLio.GUI;
+using UnityEngine;
+using Xunit;
+using static Tests.StatePackets;
+
+namespace Tests
+{
+    /// <summary>
+    /// [market-logistics] jobs that need the main game: a local session started from the main menu until
+    /// MainGameState runs, its panels opened as the main game opens them, fed states as the backend sends them;
+    /// what the client sends is kept by a RecordingServer.
+    /// </summary>
+    [Collection("Engine")]
+    public class LogisticsJobTests : IDisposable
+    {
+        const uint Employee = 9001;
+        const uint Workplace = 9002;
+
+        readonly string _folder = Path.Combine(Path.GetTempPath(), "logistics-jobs-" + Guid.NewGuid().ToString("N"));
+        readonly RecordingServer _server;
+        GameRoot _root;
+
+        public LogisticsJobTests()
+        {
+            EngineHost.Reset();
+            EngineHost.DataPath = GameFolder.DataPath;
+            EngineHost.PersistentDataPath = _folder;
+            Backend.Register(Path.Combine(_folder, "backend"));
+            Backend.Server = _server = new RecordingServer(new GameServer());
+        }
+
+        public void Dispose()
+        {
+            PlayerStart.End(_root);
+            Directory.Delete(_folder, true);
+        }
+
+        /// <summary>
+        /// A freeplay session from the main menu until the main game runs.
+        /// </summary>
+        SessionManager MainGame()
+        {
+            _root = PlayerStart.ToMainMenu();
+            _root.InitializeSession(MainMenu.StartMode.SingleplayerWithMod, new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD }, false);
+            SessionManager session = _root.CurrentSession;
+            PlayerStart.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
+            return session;
+        }
+
+        [Fact]
+        public void AnEmployeeIsAssignedToAWorkplacePickedInTheWorldAndFired()
+        {
+            SessionManager session = MainGame();
+            // The scene's asset database holds a portrait per gender.
+            session.AssetDB.CharacterIcons = new System.Collections.Generic.List<CharacterIcon> { new CharacterIcon { GenderID = 0 }, new CharacterIcon { GenderID = 1 } };
+            // And the backgrounds and poses of the characters' portraits.
+            session.AssetDB.DynamicImageSettings.Backgrounds = new[] { new GameObject("background") };
+            session.AssetDB.DynamicImageSettings.Poses = new[] { new DynamicImageSettings.AnimationFrame { AnimationState = "idle" } };
+            // An employee without a workplace, and a free production workplace standing in the world.
+            session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(Employee, StateType.Employee, Table(b => EmployeeState.CreateEmployeeState(b, Gender.Female))),
+                Record(Employee, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString("Grace")))),
+                Record(Employee, StateType.AIStateType, Table(b => AIState.CreateAIState(b))),
+                Record(Employee, StateType.CharacterLook, Table(b => CharacterLookState.CreateCharacterLookState(b))),
+                Record(Workplace, StateType.ProductionWorkplaceStateType, Table(b => ProductionWorkplace.CreateProductionWorkplace(b, 0))),
+                Record(Workplace, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b)))));
+
+            // The panel's prefab has one workplace slot.
+            var prefabSlot = Fields.Get<AIEnvironmentSlotWidget>(session.GUIElements.Panels.Get<EmployeePanel>(), "_workplaceSelection");
+            JobDefinitionSlot workplaceSlot = Prefabs.Build<JobDefinitionSlot>();
+            workplaceSlot.transform.SetParent(prefabSlot.transform);
+            Fields.Set(prefabSlot, "_slots", new[] { workplaceSlot });
+
+            session.GameState.MainGame.OpenEmployeePanel(Employee);
+            EmployeePanel panel = UnityEngine.Object.FindObjectOfType<EmployeePanel>();
+
+            // The workplace slot's add button starts picking; a click on the workplace in the world assigns it.
+            var slot = Fields.Get<AIEnvironmentSlotWidget>(panel, "_workplaceSelection");
+            Buttons.Click(Fields.Get<GUIButton>(slot, "_addButton"));
+            Assert.Same(session.GameState.MainGame.InteractionState.ChooseObject, session.GameState.MainGame.InteractionState.States.Current);
+            Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetOrCreateObject(Workplace));
+
+            Assert.Same(session.GameState.MainGame.InteractionState.General, session.GameState.MainGame.InteractionState.States.Current);
+            Assert.Equal(new[] { (Employee, Workplace) }, _server.Messages(MessageType.SetAIWorkplaceMessage)
+                .Select(content => UIntPairMessage.GetRootAsUIntPairMessage(content)).Select(pair => (pair.First, pair.Second)));
+
+            // Fire asks first; yes fires the selected employee.
+            Buttons.Click(Fields.Get<GUIButton>(panel, "_fireEmployeeButton"));
+            Assert.Empty(_server.Messages(MessageType.FireEmployeeMessage));
+            Buttons.Click(Fields.Get<GUIButton>(panel, "_yesButton"));
+            Assert.Equal(new[] { Employee }, _server.Messages(MessageType.FireEmployeeMessage).Select(content => content.GetUint(0)));
+        }
+    }
+}
