@@ -7,6 +7,7 @@ using GalroLio;
 using GalroLio.Backend;
 using GalroLio.GUI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 using static Tests.StatePackets;
 
@@ -22,6 +23,8 @@ namespace Tests
     {
         const uint Employee = 9001;
         const uint Workplace = 9002;
+        const uint Crafter = 9003;
+        const uint Shelf = 9004;
 
         readonly string _folder = Path.Combine(Path.GetTempPath(), "logistics-jobs-" + Guid.NewGuid().ToString("N"));
         readonly RecordingServer _server;
@@ -52,6 +55,72 @@ namespace Tests
             SessionManager session = _root.CurrentSession;
             PlayerStart.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
             return session;
+        }
+
+        /// <summary>
+        /// The logistics state of an object with one slot of wood, its reservation slot 0.
+        /// </summary>
+        static byte[] Logistics(ReservationFlags reservation)
+        {
+            return Table(b =>
+            {
+                engineflats.LogisticsSlot.StartLogisticsSlot(b);
+                engineflats.LogisticsSlot.AddReservation(b, engineflats.LogisticsReservation.CreateLogisticsReservation(b, reservation, reservation, ItemTypes.BaseMaterial, 1, 0));
+                var slot = engineflats.LogisticsSlot.EndLogisticsSlot(b);
+                return LogisticsState.CreateLogisticsState(b, LogisticsState.CreateInventoryRestrictionsVector(b, new[] { 0 }), LogisticsState.CreateSlotsVector(b, new[] { slot }));
+            });
+        }
+
+        static LogisticsWidgetSlot WidgetSlot(uint entity)
+        {
+            LogisticsWidget widget = UnityEngine.Object.FindObjectsOfType<LogisticsWidget>().Single(w => w.EntityID == entity);
+            return widget.GetSlotWithSlotIndex(0);
+        }
+
+        [Fact]
+        public void ALogisticsConnectionDraggedBetweenTwoSlotsAsksForItsResultShowsItAndIsMade()
+        {
+            SessionManager session = MainGame();
+            // A crafter putting out wood and a shelf taking it in, named, with icons, standing in the world.
+            session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(Crafter, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString("Saw")))),
+                Record(Crafter, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
+                Record(Crafter, StateType.Icon, Table(b => IconState.CreateIconState(b, b.CreateString("icons_objects/saw")))),
+                Record(Crafter, StateType.LogisticsStateType, Logistics(ReservationFlags.Output)),
+                Record(Shelf, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString("Shelf")))),
+                Record(Shelf, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
+                Record(Shelf, StateType.Icon, Table(b => IconState.CreateIconState(b, b.CreateString("icons_objects/shelf")))),
+                Record(Shelf, StateType.LogisticsStateType, Logistics(ReservationFlags.Input))));
+
+            // The panel's prefab hints at one shortcut.
+            var hint = Fields.Get<LogisticsEditPanelHint>(session.GUIElements.Panels.Get<LogisticsEditPanel>(), "_hint");
+            var description = new GameObject("description", typeof(RectTransform)).AddComponent<TMPro.TextMeshProUGUI>();
+            var icon = new GameObject("icon", typeof(RectTransform)).AddComponent<UnityEngine.UI.Image>();
+            description.transform.SetParent(hint.transform);
+            icon.transform.SetParent(hint.transform);
+            Fields.Set(hint, "_shortcut_descriptions", new[] { description });
+            Fields.Set(hint, "_shortcut_icons", new[] { icon });
+
+            // The mode bar's logistics mode: the panel and a widget per object.
+            session.GameState.MainGame.OpenLogisticsModePanel();
+            LogisticsEditPanel panel = UnityEngine.Object.FindObjectOfType<LogisticsEditPanel>();
+            var left = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+
+            // Dragged from the crafter's slot onto the shelf's: the result is asked for and shown.
+            ((IPointerEnterHandler)WidgetSlot(Crafter)).OnPointerEnter(left);
+            ((IBeginDragHandler)WidgetSlot(Crafter)).OnBeginDrag(left);
+            ((IPointerExitHandler)WidgetSlot(Crafter)).OnPointerExit(left);
+            ((IPointerEnterHandler)WidgetSlot(Shelf)).OnPointerEnter(left);
+            var toLabel = Fields.Get<TMPro.TMP_Text>(panel, "_toEntityLabel");
+            PlayerStart.RunUntil(() => toLabel.text == "Shelf");
+            var asked = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(_server.Requests(RequestType.BatchedLogisticsConnectionResult).Single());
+            Assert.Equal((Crafter, 0, Shelf, 0, (uint)LogisticsConnectionMode.Replace),
+                (asked.Connection.Value.From.EntityId, asked.Connection.Value.From.Slot, asked.Connection.Value.To.EntityId, asked.Connection.Value.To.Slot, asked.Mode));
+
+            // Released there: the connection is asked to be made.
+            ((IEndDragHandler)WidgetSlot(Crafter)).OnEndDrag(left);
+            var made = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(_server.Requests(RequestType.CreateBatchedLogisticsConnection).Single());
+            Assert.Equal((Crafter, Shelf), (made.Connection.Value.From.EntityId, made.Connection.Value.To.EntityId));
         }
 
         [Fact]
