@@ -25,6 +25,7 @@ namespace Tests
         const uint Workplace = 9002;
         const uint Crafter = 9003;
         const uint Shelf = 9004;
+        const uint Foyer = 9005;
 
         readonly string _folder = Path.Combine(Path.GetTempPath(), "logistics-jobs-" + Guid.NewGuid().ToString("N"));
         readonly RecordingServer _server;
@@ -55,6 +56,21 @@ namespace Tests
             SessionManager session = _root.CurrentSession;
             PlayerStart.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
             return session;
+        }
+
+        /// <summary>
+        /// An employee as the backend sends it, without a workplace; the scene's asset database holds the portraits.
+        /// </summary>
+        static void ReceiveEmployee(SessionManager session)
+        {
+            session.AssetDB.CharacterIcons = new System.Collections.Generic.List<CharacterIcon> { new CharacterIcon { GenderID = 0 }, new CharacterIcon { GenderID = 1 } };
+            session.AssetDB.DynamicImageSettings.Backgrounds = new[] { new GameObject("background") };
+            session.AssetDB.DynamicImageSettings.Poses = new[] { new DynamicImageSettings.AnimationFrame { AnimationState = "idle" } };
+            session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(Employee, StateType.Employee, Table(b => EmployeeState.CreateEmployeeState(b, Gender.Female))),
+                Record(Employee, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString("Grace")))),
+                Record(Employee, StateType.AIStateType, Table(b => AIState.CreateAIState(b))),
+                Record(Employee, StateType.CharacterLook, Table(b => CharacterLookState.CreateCharacterLookState(b)))));
         }
 
         /// <summary>
@@ -124,20 +140,39 @@ namespace Tests
         }
 
         [Fact]
+        public void ALogisticsWorkplaceShowsItsReachAndItsEmployeesUntilClosed()
+        {
+            SessionManager session = MainGame();
+            // The scene's range indicator.
+            session.AssetDB.LogisticsRangeIndicator = EngineHost.BuildPrefab(typeof(MeshRenderer));
+            session.AssetDB.LogisticsRangeIndicator.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Range"));
+            ReceiveEmployee(session);
+            // A logistics workplace reaching 5 tiles with the employee assigned, standing in the world.
+            session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(Foyer, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
+                Record(Foyer, StateType.EntitiesInReachStateType, Table(b => EntitiesInReach.CreateEntitiesInReach(b, 5))),
+                Record(Foyer, StateType.LogisticsWorkplace, Table(b => LogisticsWorkplace.CreateLogisticsWorkplace(b, LogisticsWorkplace.CreateEmployeesVector(b, new[] { Employee }))))));
+
+            // Clicked in the world, its panel opens with the reach shown around it.
+            Assert.True(session.GameState.MainGame.InteractionState.General.OpenPanelInteractions.OpenPanel(Foyer));
+            LogisticsWorkplacePanel panel = UnityEngine.Object.FindObjectOfType<LogisticsWorkplacePanel>();
+            Transform foyer = session.IDManager.GetObject(Foyer).transform;
+            Assert.Single(foyer.GetComponentsInChildren<MeshRenderer>());
+
+            var list = Fields.Get<GUIList<AssignedEmployeeItem>>(Fields.Get<AssignedEmployeeWidget>(panel, "_employees"), "_list");
+            Assert.Equal(new[] { Employee }, Enumerable.Range(0, list.Count).Select(i => list[i].CustomID));
+
+            panel.Close();
+            Assert.Empty(foyer.GetComponentsInChildren<MeshRenderer>());
+        }
+
+        [Fact]
         public void AnEmployeeIsAssignedToAWorkplacePickedInTheWorldAndFired()
         {
             SessionManager session = MainGame();
-            // The scene's asset database holds a portrait per gender.
-            session.AssetDB.CharacterIcons = new System.Collections.Generic.List<CharacterIcon> { new CharacterIcon { GenderID = 0 }, new CharacterIcon { GenderID = 1 } };
-            // And the backgrounds and poses of the characters' portraits.
-            session.AssetDB.DynamicImageSettings.Backgrounds = new[] { new GameObject("background") };
-            session.AssetDB.DynamicImageSettings.Poses = new[] { new DynamicImageSettings.AnimationFrame { AnimationState = "idle" } };
             // An employee without a workplace, and a free production workplace standing in the world.
+            ReceiveEmployee(session);
             session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(Employee, StateType.Employee, Table(b => EmployeeState.CreateEmployeeState(b, Gender.Female))),
-                Record(Employee, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString("Grace")))),
-                Record(Employee, StateType.AIStateType, Table(b => AIState.CreateAIState(b))),
-                Record(Employee, StateType.CharacterLook, Table(b => CharacterLookState.CreateCharacterLookState(b))),
                 Record(Workplace, StateType.ProductionWorkplaceStateType, Table(b => ProductionWorkplace.CreateProductionWorkplace(b, 0))),
                 Record(Workplace, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b)))));
 
