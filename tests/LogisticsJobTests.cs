@@ -26,6 +26,8 @@ namespace Tests
         const uint Crafter = 9003;
         const uint Shelf = 9004;
         const uint Foyer = 9005;
+        const uint Building = 9006;
+        const uint SaleSign = 9007;
 
         readonly string _folder = Path.Combine(Path.GetTempPath(), "logistics-jobs-" + Guid.NewGuid().ToString("N"));
         readonly RecordingServer _server;
@@ -71,6 +73,17 @@ namespace Tests
                 Record(Employee, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString("Grace")))),
                 Record(Employee, StateType.AIStateType, Table(b => AIState.CreateAIState(b))),
                 Record(Employee, StateType.CharacterLook, Table(b => CharacterLookState.CreateCharacterLookState(b)))));
+        }
+
+        /// <summary>
+        /// A state the client only checks for.
+        /// </summary>
+        static byte[] EmptyTable()
+        {
+            var builder = new FlatBuffers.FlatBufferBuilder(16);
+            builder.StartObject(0);
+            builder.Finish(builder.EndObject());
+            return builder.SizedByteArray();
         }
 
         /// <summary>
@@ -164,6 +177,26 @@ namespace Tests
 
             panel.Close();
             Assert.Empty(foyer.GetComponentsInChildren<MeshRenderer>());
+        }
+
+        [Fact]
+        public void ABuildingForSaleShowsItsPriceAndIsBought()
+        {
+            SessionManager session = MainGame();
+            // The plot's data holds a building of two blocks; it is for sale at 25000, its sign standing in the world.
+            session.Plots.PlotData.Buildings = new[] { new GalroLio.EditorUtil.Building(1) { Size = 2, Area = { new Coordinate2(0, 0), new Coordinate2(1, 0) } } };
+            session.StateSync.ReceiveStateSyncPacket(Packet(
+                Record(Building, StateType.BuildingStateType, Table(b => BuildingState.CreateBuildingState(b, 1, false, 25000))),
+                Record(SaleSign, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
+                Record(SaleSign, StateType.PartOfBuildingStateType, Table(b => PartOfBuildingState.CreatePartOfBuildingState(b, Building))),
+                Record(SaleSign, StateType.BuildingForSalePointStateType, EmptyTable())));
+
+            // Clicked in the world, the sign's panel shows the building's price; buy unlocks the building.
+            Assert.True(session.GameState.MainGame.InteractionState.General.OpenPanelInteractions.OpenPanel(SaleSign));
+            BuildingForSalePanel panel = UnityEngine.Object.FindObjectOfType<BuildingForSalePanel>();
+            Assert.Equal(25000.ToMonetaryString(), Fields.Get<TMPro.TMP_Text>(panel, "_priceLabel").text);
+            Buttons.Click(Fields.Get<GUIButton>(panel, "_buyButton"));
+            Assert.Equal(new[] { Building }, _server.Messages(MessageType.UnlockBuildingMessage).Select(content => content.GetUint(0)));
         }
 
         [Fact]

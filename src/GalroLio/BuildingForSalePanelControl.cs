@@ -32,7 +32,7 @@ namespace GalroLio
             PanelStateDependency.Declare(_panel, _signEntityID, _session.StateSync, StateType.BuildingForSalePointStateType);
             // Updates come from the building entity, not from the sign, so price and zones follow
             // the building's state.
-            PanelStateWatcher.WatchUpdates(_panel, _buildingEntityID, _session.StateSync, OnBuilidngStateUpdate, StateType.BuildingForSalePointStateType);
+            PanelStateWatcher.WatchUpdates(_panel, _buildingEntityID, _session.StateSync, OnBuilidngStateUpdate, StateType.BuildingStateType);
         }
 
         private void OnBuilidngStateUpdate(uint entityID, ByteBuffer buffer)
