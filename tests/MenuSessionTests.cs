@@ -260,6 +260,25 @@ namespace Tests
         }
 
         [Fact]
+        public void AutoPauseTurnedOnInTheSettingsWindowIsKept()
+        {
+            Menu();
+            Assert.False(GlobalSettings.AutoPause.Value);
+
+            // The game page's first toggle is auto-pause.
+            PlayerStart.Type(">_settingsBtn", ">_contentGame/SettingTogglePrefab(Clone)/_toggle");
+            Assert.True(GlobalSettings.AutoPause.Value);
+            Assert.False(GlobalSettings.AutoPauseDesign.Value);
+
+            // The next run reads it from PlayerPrefs.
+            PlayerStart.End(_root);
+            _root = null;
+            EngineHost.PersistentDataPath = _folder;
+            GlobalSettings.LoadSettings();
+            Assert.True(GlobalSettings.AutoPause.Value);
+        }
+
+        [Fact]
         public void QuitGameAsksFirstThenQuits()
         {
             Menu();
