@@ -258,5 +258,59 @@ namespace Tests
             PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.SetTimescaleMessage).Count == 2);
             Assert.Equal(new byte[] { 0, 1 }, _server.Messages(GalroLio.Backend.MessageType.SetTimescaleMessage).Select(message => message.Get(0)));
         }
+
+        [Fact]
+        public void AnAssemblyStationListsTheCompanysProductionBlueprintsAndStartsAndCancelsTheChosenOne()
+        {
+            SessionManager session = Playing();
+            World world = _game.World;
+            const ushort ToyCar = 1;
+            const byte Motor = 2;
+            // The toy car's market; a toy car with a motor in production, another still in design.
+            uint market = world.NewEntity();
+            world.SetState(market, StateType.MarketSegmentStateType, Table(b => engineflats.MarketSegmentState.CreateMarketSegmentState(b,
+                engineflats.MarketSegmentType.BasicProduct, ToyCar, 10, 100)));
+            world.SetState(market, StateType.MarketSegmentExpectationsStateType, Table(b => engineflats.MarketSegmentExpectationsState.CreateMarketSegmentExpectationsState(b, 40)));
+            world.Publish(market);
+            uint car = world.NewBlueprint(session.Player.ID, ToyCar);
+            // The grid module struct as laid out: the motor's ID, at (1, 1), not rotated.
+            world.PlaceBlueprintModule(car, new engineflats.BlueprintGridModule().__assign(0, new ByteBuffer(new byte[] { Motor, 0, 1, 1, 0, 0 })));
+            world.AdvanceBlueprint(car);
+            world.NewBlueprint(session.Player.ID, ToyCar);
+            // In the player's inventory a motor (material 5), a wooden case (material 4) and a free slot.
+            world.SetState(session.Player.ID, StateType.Inventory, Table(b => engineflats.InventoryState.CreateInventoryState(b,
+                engineflats.InventoryState.CreateSlotsVector(b, new[]
+                {
+                    engineflats.InventorySlot.CreateInventorySlot(b, 1 | 2, default, engineflats.InventorySlotContentType.Material, 5, 1),
+                    engineflats.InventorySlot.CreateInventorySlot(b, 1 | 2, default, engineflats.InventorySlotContentType.Material, 4, 1),
+                    engineflats.InventorySlot.CreateInventorySlot(b, 1 | 2)
+                }))));
+            world.Publish(session.Player.ID, StateType.Inventory);
+            uint station = Placed(1, 1, "Assembly table");
+            world.SetState(station, StateType.Assembly, Table(b => engineflats.AssemblyState.CreateAssemblyState(b, 0f, 2f)));
+            world.Publish(station);
+            PlayerStart.RunUntil(() => session.IDManager.GetObject(station) != null && session.InteractableTilesManager.GetInteractableTiles(station) != null);
+
+            Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(station));
+            var panel = session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(station).transform).GetComponentInChildren<AssemblyPanel>();
+            var list = Fields.Get<GUILongScrollList>(Fields.Get<BlueprintSelection>(panel, "_blueprintSelection"), "_list");
+            Assert.Equal(1, list.Count);
+            EngineHost.RunFrame(1f / 60f);
+            var row = Fields.Get<UnityEngine.UI.ScrollRect>(list, "_scrollRect").content.GetComponentsInChildren<DefaultLongListItemView>().Single(view => view.Model == list[0]);
+            ((UnityEngine.EventSystems.IPointerClickHandler)row).OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
+            var select = engineflats.SelectBlueprintAssemblyMessage.GetRootAsSelectBlueprintAssemblyMessage(_server.Messages(GalroLio.Backend.MessageType.SelectBlueprintAssemblyMessage).Single());
+            Assert.Equal((station, car), (select.AssemblyMachineID, select.BlueprintID));
+
+            // The backend's station now assembles the car: one can be made from the inventory.
+            var assemble = Fields.Get<GUIButton>(panel, "_assembleButton");
+            PlayerStart.RunUntil(() => assemble.interactable);
+            Buttons.Click(assemble);
+            PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.StartAssemblyMessage).Count == 1);
+            var start = engineflats.UIntAndByteMessage.GetRootAsUIntAndByteMessage(_server.Messages(GalroLio.Backend.MessageType.StartAssemblyMessage)[0]);
+            Assert.Equal((station, (byte)1), (start.UintData, start.ByteData));
+            Buttons.Click(Fields.Get<GUIButton>(panel, "_cancelButton"));
+            PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.CancelAssemblyMessage).Count == 1);
+            Assert.Equal(station, _server.Messages(GalroLio.Backend.MessageType.CancelAssemblyMessage)[0].GetUint(0));
+        }
     }
 }

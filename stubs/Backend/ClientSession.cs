@@ -142,6 +142,13 @@ namespace BackendStandIn
                     }
                     break;
 
+                case MessageType.SelectBlueprintAssemblyMessage:
+                    {
+                        var select = engineflats.SelectBlueprintAssemblyMessage.GetRootAsSelectBlueprintAssemblyMessage(buffer);
+                        _world.SelectAssemblyBlueprint(select.AssemblyMachineID, select.BlueprintID);
+                    }
+                    break;
+
                 case MessageType.RequestMessage:
                     {
                         var requestType = (RequestType)BitConverter.ToUInt16(content, 0);

@@ -340,6 +340,26 @@ namespace BackendStandIn
             }
         }
 
+        /// <summary>
+        /// The assembly station's blueprint becomes the one chosen; its time and mode stay.
+        /// </summary>
+        public void SelectAssemblyBlueprint(uint station, uint blueprint)
+        {
+            lock (this)
+            {
+                byte[] state;
+                if (!_entities.TryGetValue(station, out var states) || !states.TryGetValue((ushort)StateType.Assembly, out state))
+                {
+                    return;
+                }
+                var assembly = engineflats.AssemblyState.GetRootAsAssemblyState(new ByteBuffer(state));
+                var builder = new FlatBufferBuilder(32);
+                SetState(station, StateType.Assembly, Frames.Finished(builder,
+                    engineflats.AssemblyState.CreateAssemblyState(builder, assembly.StartTime, assembly.Duration, blueprint, assembly.CurrentMode).Value));
+                Publish(station, StateType.Assembly);
+            }
+        }
+
         bool TryGetBlueprint(uint blueprint, out engineflats.BlueprintDefinitionState definition)
         {
             byte[] state;
