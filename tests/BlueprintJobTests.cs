@@ -18,31 +18,12 @@ namespace Tests
     /// kept by the recording server in front of the backend stand-in.
     /// </summary>
     [Collection("Engine")]
-    public class BlueprintJobTests : IDisposable
+    public class BlueprintJobTests : PlayerRun
     {
         private const uint Desk = 1000;
         private const uint ToyCarMarket = 1001;
         private const ushort ToyCar = 1;
         private const ushort Motor = 2;
-
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "blueprint-jobs-" + Guid.NewGuid().ToString("N"));
-        private readonly RecordingServer _server = new RecordingServer(new GameServer());
-        private GameRoot _root;
-
-        public BlueprintJobTests()
-        {
-            EngineHost.Reset();
-            EngineHost.DataPath = GameFolder.DataPath;
-            EngineHost.PersistentDataPath = _folder;
-            Backend.Register(Path.Combine(_folder, "backend"));
-            Backend.Server = _server;
-        }
-
-        public void Dispose()
-        {
-            PlayerStart.End(_root);
-            Directory.Delete(_folder, true);
-        }
 
         /// <summary>
         /// A freeplay session in the main game, started from the menu.
@@ -50,10 +31,7 @@ namespace Tests
         private SessionManager Playing()
         {
             _root = PlayerStart.ToMainMenu();
-            _root.InitializeSession(MainMenu.StartMode.SingleplayerWithMod, new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD }, false);
-            SessionManager session = _root.CurrentSession;
-            PlayerStart.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
-            return session;
+            return PlayerStart.ToMainGame(_root);
         }
 
         [Fact]

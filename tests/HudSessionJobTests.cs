@@ -18,28 +18,8 @@ namespace Tests
     /// world holds the objects and the recording server keeps what the client sends.
     /// </summary>
     [Collection("Engine")]
-    public class HudSessionJobTests : IDisposable
+    public class HudSessionJobTests : PlayerRun
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "hud-session-" + Guid.NewGuid().ToString("N"));
-        private readonly GameServer _game = new GameServer();
-        private readonly RecordingServer _server;
-        private GameRoot _root;
-
-        public HudSessionJobTests()
-        {
-            EngineHost.Reset();
-            EngineHost.DataPath = GameFolder.DataPath;
-            EngineHost.PersistentDataPath = _folder;
-            Backend.Register(Path.Combine(_folder, "backend"));
-            Backend.Server = _server = new RecordingServer(_game);
-        }
-
-        public void Dispose()
-        {
-            PlayerStart.End(_root);
-            Directory.Delete(_folder, true);
-        }
-
         private SessionManager Playing()
         {
             _root = PlayerStart.ToMainMenu();

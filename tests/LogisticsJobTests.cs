@@ -19,7 +19,7 @@ namespace Tests
     /// what the client sends is kept by a RecordingServer.
     /// </summary>
     [Collection("Engine")]
-    public class LogisticsJobTests : IDisposable
+    public class LogisticsJobTests : PlayerRun
     {
         const uint Employee = 9001;
         const uint Workplace = 9002;
@@ -28,25 +28,6 @@ namespace Tests
         const uint Foyer = 9005;
         const uint Building = 9006;
         const uint SaleSign = 9007;
-
-        readonly string _folder = Path.Combine(Path.GetTempPath(), "logistics-jobs-" + Guid.NewGuid().ToString("N"));
-        readonly RecordingServer _server;
-        GameRoot _root;
-
-        public LogisticsJobTests()
-        {
-            EngineHost.Reset();
-            EngineHost.DataPath = GameFolder.DataPath;
-            EngineHost.PersistentDataPath = _folder;
-            Backend.Register(Path.Combine(_folder, "backend"));
-            Backend.Server = _server = new RecordingServer(new GameServer());
-        }
-
-        public void Dispose()
-        {
-            PlayerStart.End(_root);
-            Directory.Delete(_folder, true);
-        }
 
         /// <summary>
         /// A freeplay session from the main menu until the main game runs; beforeMainGame may give it the states the

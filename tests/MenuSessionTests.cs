@@ -16,28 +16,8 @@ namespace Tests
     /// backend stand-in records how the game starts it and what the client sends.
     /// </summary>
     [Collection("Engine")]
-    public class MenuSessionTests : IDisposable
+    public class MenuSessionTests : PlayerRun
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "menusession-" + Guid.NewGuid().ToString("N"));
-        private readonly RecordingServer _server;
-        private readonly GameServer _game = new GameServer();
-        private GameRoot _root;
-
-        public MenuSessionTests()
-        {
-            EngineHost.Reset();
-            EngineHost.DataPath = GameFolder.DataPath;
-            EngineHost.PersistentDataPath = _folder;
-            Backend.Register(Path.Combine(_folder, "backend"));
-            Backend.Server = _server = new RecordingServer(_game);
-        }
-
-        public void Dispose()
-        {
-            PlayerStart.End(_root);
-            Directory.Delete(_folder, true);
-        }
-
         /// <summary>
         /// The main menu after the start, its disclaimer dismissed.
         /// </summary>

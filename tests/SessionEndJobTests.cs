@@ -18,37 +18,15 @@ namespace Tests
     /// sends at the end of a game; what the client sends is kept by the recording server.
     /// </summary>
     [Collection("Engine")]
-    public class SessionEndJobTests : IDisposable
+    public class SessionEndJobTests : PlayerRun
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "session-end-" + Guid.NewGuid().ToString("N"));
-        private readonly RecordingServer _server = new RecordingServer(new GameServer());
-        private GameRoot _root;
-
-        public SessionEndJobTests()
-        {
-            EngineHost.Reset();
-            EngineHost.DataPath = GameFolder.DataPath;
-            EngineHost.PersistentDataPath = _folder;
-            Backend.Register(Path.Combine(_folder, "backend"));
-            Backend.Server = _server;
-        }
-
-        public void Dispose()
-        {
-            PlayerStart.End(_root);
-            Directory.Delete(_folder, true);
-        }
-
         /// <summary>
         /// A freeplay session in the main game, started from the menu.
         /// </summary>
         private SessionManager Playing()
         {
             _root = PlayerStart.ToMainMenu();
-            _root.InitializeSession(MainMenu.StartMode.SingleplayerWithMod, new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD }, false);
-            SessionManager session = _root.CurrentSession;
-            PlayerStart.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
-            return session;
+            return PlayerStart.ToMainGame(_root);
         }
 
         private byte[] Timescales()

@@ -18,28 +18,8 @@ namespace Tests
     /// bar's success dossier and info browser); the backend stand-in's world sends the states.
     /// </summary>
     [Collection("Engine")]
-    public class SessionJobTests : IDisposable
+    public class SessionJobTests : PlayerRun
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "jobs-f-" + Guid.NewGuid().ToString("N"));
-        private readonly GameServer _game = new GameServer();
-        private readonly RecordingServer _server;
-        private GameRoot _root;
-
-        public SessionJobTests()
-        {
-            EngineHost.Reset();
-            EngineHost.DataPath = GameFolder.DataPath;
-            EngineHost.PersistentDataPath = _folder;
-            Backend.Register(Path.Combine(_folder, "backend"));
-            Backend.Server = _server = new RecordingServer(_game);
-        }
-
-        public void Dispose()
-        {
-            PlayerStart.End(_root);
-            Directory.Delete(_folder, true);
-        }
-
         private SessionManager Playing()
         {
             _root = PlayerStart.ToMainMenu();

@@ -311,7 +311,7 @@ namespace Tests
     /// The stand-in's game server with what the client sends kept, frame by frame; for a request type given an
     /// answer, that answer goes back in place of the server's.
     /// </summary>
-    internal class RecordingServer : GameServer
+    public class RecordingServer : GameServer
     {
         private readonly GameServer _server;
         private readonly List<byte> _incoming = new List<byte>();
@@ -406,6 +406,33 @@ namespace Tests
                 _answers.Clear();
                 return all;
             }
+        }
+    }
+
+    /// <summary>
+    /// A game run as the player starts it, on a fresh folder, with the recording server standing in for the backend
+    /// stand-in's game server; the derived test class starts the run and keeps its GameRoot in _root.
+    /// </summary>
+    public abstract class PlayerRun : IDisposable
+    {
+        protected readonly string _folder = Path.Combine(Path.GetTempPath(), "player-run-" + Guid.NewGuid().ToString("N"));
+        protected readonly GameServer _game = new GameServer();
+        protected readonly RecordingServer _server;
+        protected GameRoot _root;
+
+        protected PlayerRun()
+        {
+            EngineHost.Reset();
+            EngineHost.DataPath = GameFolder.DataPath;
+            EngineHost.PersistentDataPath = _folder;
+            Backend.Register(Path.Combine(_folder, "backend"));
+            Backend.Server = _server = new RecordingServer(_game);
+        }
+
+        public void Dispose()
+        {
+            PlayerStart.End(_root);
+            Directory.Delete(_folder, true);
         }
     }
 }
