@@ -225,6 +225,24 @@ namespace Tests
         }
 
         [Fact]
+        public void LevelsShowsTheCampaignMapAndCloseReturnsToTheMainMenu()
+        {
+            GameRoot root = Menu();
+            var map = Fields.Get<MenuMapManager>(root.MainMenu, "_menuMapManager");
+            var main = Fields.Get<RectTransform>(root.MainMenu, "_main");
+            var overview = Fields.Get<LevelOverview>(root.MainMenu, "_levelOverview");
+            Func<MenuMapState> mapState = () => Fields.Get<MenuMapState>(map, "_currentMapType");
+
+            // The map comes after the transition; the menu's buttons slide out, the level overview in.
+            PlayerStart.Type(">_levelsBtn");
+            PlayerStart.RunUntil(() => mapState() == MenuMapState.CampaignMap && !main.gameObject.activeSelf && overview.gameObject.activeSelf);
+
+            PlayerStart.Type(">_levelOverview/_buttonCloseOverview");
+            PlayerStart.RunUntil(() => mapState() == MenuMapState.MainMenu && main.gameObject.activeSelf && !overview.gameObject.activeSelf);
+            Assert.True(Fields.Get<GUIButtonMainmenu>(root.MainMenu, "_singleBtn").gameObject.activeSelf);
+        }
+
+        [Fact]
         public void AboutShowsTheCreditsScrollingAndASecondClickHidesThem()
         {
             GameRoot root = Menu();
