@@ -97,5 +97,27 @@ namespace Tests
             Assert.Equal((1, 1), ((int)moves[0].X, (int)moves[0].Y));
             Assert.Equal((0, 0), ((int)moves[moves.Count - 1].X, (int)moves[moves.Count - 1].Y));
         }
+
+        [Fact]
+        public void TheBackendsMovableStateMovesThePlayersObject()
+        {
+            SessionManager session = Playing();
+            // The backend's state for the player: at (3,4), walking (1,0); the object is placed there, along x/z.
+            World world = _game.World;
+            uint player = session.Player.ID;
+            world.SetState(player, StateType.Movable, Table(b =>
+            {
+                engineflats.MovableState.StartMovableState(b);
+                engineflats.MovableState.AddAtTime(b, session.TimeManager.AbsoluteTime);
+                engineflats.MovableState.AddPosition(b, engineflats.Vector2.CreateVector2(b, 3f, 4f));
+                engineflats.MovableState.AddVelocity(b, engineflats.Vector2.CreateVector2(b, 1f, 0f));
+                return engineflats.MovableState.EndMovableState(b);
+            }));
+            world.Publish(player, StateType.Movable);
+            Transform body = session.Player.Object.transform;
+            PlayerStart.RunUntil(() => body.position.x > 3f);
+            Assert.Equal(4f, body.position.z);
+            Assert.Equal(0f, body.position.y);
+        }
     }
 }
