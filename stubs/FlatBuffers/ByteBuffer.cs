@@ -52,12 +52,6 @@ namespace FlatBuffers
         private ByteBufferAllocator _buffer;
         private int _pos;
 
-        public ByteBuffer(ByteBufferAllocator allocator, int position)
-        {
-            _buffer = allocator;
-            _pos = position;
-        }
-
         public ByteBuffer(int size) : this(new byte[size])
         {
         }
@@ -93,11 +87,6 @@ namespace FlatBuffers
             _buffer.GrowFront(newSize);
         }
 
-        public byte[] ToArray(int pos, int len)
-        {
-            return ToArray<byte>(pos, len);
-        }
-
         public T[] ToArray<T>(int pos, int len) where T : struct
         {
             AssertOffsetAndLength(pos, len);
@@ -109,11 +98,6 @@ namespace FlatBuffers
         public byte[] ToSizedArray()
         {
             return ToArray<byte>(Position, Length - Position);
-        }
-
-        public byte[] ToFullArray()
-        {
-            return ToArray<byte>(0, Length);
         }
 
         public ArraySegment<byte> ToArraySegment(int pos, int len)
@@ -162,11 +146,6 @@ namespace FlatBuffers
             }
         }
 
-        public void Put(int offset, byte value)
-        {
-            PutByte(offset, value);
-        }
-
         public void PutShort(int offset, short value)
         {
             PutUlong(offset, (ulong)value, sizeof(short));
@@ -190,11 +169,6 @@ namespace FlatBuffers
         public void PutLong(int offset, long value)
         {
             PutUlong(offset, (ulong)value, sizeof(long));
-        }
-
-        public void PutUlong(int offset, ulong value)
-        {
-            PutUlong(offset, value, sizeof(ulong));
         }
 
         public void PutFloat(int offset, float value)
@@ -257,11 +231,6 @@ namespace FlatBuffers
         public long GetLong(int index)
         {
             return (long)GetUlong(index, sizeof(long));
-        }
-
-        public ulong GetUlong(int index)
-        {
-            return GetUlong(index, sizeof(ulong));
         }
 
         public float GetFloat(int index)

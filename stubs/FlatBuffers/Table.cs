@@ -8,11 +8,6 @@ namespace FlatBuffers
         public int bb_pos;
         public ByteBuffer bb;
 
-        public ByteBuffer ByteBuffer
-        {
-            get { return bb; }
-        }
-
         /// <summary>
         /// Offset of a field relative to the table start, or 0 when the vtable has no such slot.
         /// </summary>
