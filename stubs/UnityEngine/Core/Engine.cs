@@ -1,5 +1,5 @@
 // Stand-in for Unity's player loop: calls the messages (Awake, OnEnable, Start, Update, LateUpdate, OnDisable,
-// OnDestroy, OnApplicationFocus, OnApplicationQuit) by reflection in Unity's order, [ScriptOrder(n)] first, and
+// OnDestroy, OnApplicationQuit) by reflection in Unity's order, [ScriptOrder(n)] first, and
 // destroys objects at the end of the frame.
 using System;
 using System.Collections;

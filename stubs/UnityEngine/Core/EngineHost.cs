@@ -11,7 +11,6 @@
 //   static Scene LoadScene(int buildIndex)          loads a scene now, replacing the loaded ones (the player's start).
 //   static void PressKey(KeyCode key)               the key is down (GetKey, GetKeyDown) in the next frame and up
 //                                                   (GetKeyUp) in the one after.
-//   static void SendApplicationFocus(bool hasFocus) sends OnApplicationFocus to the active behaviours.
 //   static string DataPath                          Application.dataPath (streamingAssetsPath is DataPath/StreamingAssets).
 //   static string PersistentDataPath                where PlayerPrefs keeps its file.
 //   static GameObject BuildPrefab(params Type[] componentTypes)
@@ -71,11 +70,6 @@ namespace UnityEngine
         public static void PressKey(KeyCode key)
         {
             Input.Press(key);
-        }
-
-        public static void SendApplicationFocus(bool hasFocus)
-        {
-            Engine.SendToAll("OnApplicationFocus", hasFocus);
         }
 
         public static GameObject BuildPrefab(params Type[] componentTypes)

@@ -14,11 +14,6 @@ namespace UnityEngine.EventSystems
         // The stand-in has no input module: pointer and navigation input do not exist.
         public BaseInputModule currentInputModule => null;
 
-        public GameObject selectedObject
-        {
-            get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
-        }
-
         public virtual bool used => m_Used;
 
         public virtual void Reset()

@@ -21,8 +21,6 @@ namespace UnityEngine.UI
 
         public int currentVertCount => m_Vertices.Count;
 
-        public int currentIndexCount => m_Indices.Count;
-
         public void Clear()
         {
             m_Vertices.Clear();
