@@ -20,8 +20,4 @@ namespace UnityEngine
     public partial class Shader : Object
     {
     }
-
-    public partial class Font : Object
-    {
-    }
 }

@@ -66,11 +66,6 @@ namespace UnityEngine.Events
             AddDelegate(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveDelegate(call);
-        }
-
         public void Invoke(T0 arg0)
         {
             foreach (Delegate listener in Snapshot())
@@ -86,11 +81,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0, T1> call)
         {
             AddDelegate(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1> call)
-        {
-            RemoveDelegate(call);
         }
 
         public void Invoke(T0 arg0, T1 arg1)

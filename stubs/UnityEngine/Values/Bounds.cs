@@ -24,8 +24,6 @@ namespace UnityEngine
             set => m_Extents = value;
         }
 
-        public Vector3 size => new Vector3(m_Extents.x * 2f, m_Extents.y * 2f, m_Extents.z * 2f);
-
         public Vector3 min => new Vector3(m_Center.x - m_Extents.x, m_Center.y - m_Extents.y, m_Center.z - m_Extents.z);
 
         public Vector3 max => new Vector3(m_Center.x + m_Extents.x, m_Center.y + m_Extents.y, m_Center.z + m_Extents.z);
