@@ -13,6 +13,7 @@ public sealed class cmd_list_logs : GalroLio.Console.__ConsoleCmd
 
 	public override void Execute(object[] args)
 	{
+		ListLogs(_galroLioRoot.Logger);
 	}
 
 	/// <summary>

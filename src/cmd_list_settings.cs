@@ -14,6 +14,7 @@ public sealed class cmd_list_settings : GalroLio.Console.__ConsoleCmd
 
 	public override void Execute (object[] args)
 	{
+		ListSettings(new GameSettings());
 	}
 
 	/// <summary>
@@ -21,5 +22,9 @@ public sealed class cmd_list_settings : GalroLio.Console.__ConsoleCmd
 	/// </summary>
 	private void ListSettings(GameSettings settings)
 	{
+		for (SettingFields field = 0; field < SettingFields.FieldCount; field++)
+		{
+			ConsoleGUI.Output(string.Format("{0, -16} {1}", field, GameSettings.GetSetting(field)), ConsoleMsgType.Info);
+		}
 	}
 }

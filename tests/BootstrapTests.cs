@@ -29,30 +29,21 @@ namespace Tests
         }
     }
 
-    [Collection("CommandLine")]
+    [Collection("Engine")]
     public class GameSettingsTests
     {
-        // The runtime keeps the program's arguments in a field of Environment, from which
-        // GetCommandLineArgs answers; the test puts a command line of its own there.
-        private static void SetCommandLine(params string[] args)
-        {
-            typeof(Environment)
-                .GetField("s_commandLineArgs", BindingFlags.NonPublic | BindingFlags.Static)
-                .SetValue(null, args);
-        }
-
         [Fact]
         public void CommandLineKeyValuesBareKeysAndDefaults()
         {
             string[] original = Environment.GetCommandLineArgs();
             try
             {
-                SetCommandLine("/game/player", "Console=TRUE", "width=1280", "height=720", "fullscreen");
+                CommandLine.Set("/game/player", "Console=TRUE", "width=1280", "height=720", "fullscreen");
                 GameSettings.Initialize();
             }
             finally
             {
-                SetCommandLine(original);
+                CommandLine.Set(original);
             }
 
             // key=value, lower-cased

@@ -2,66 +2,51 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using engineflats;
+using GalroLio;
 using GalroLio.Console;
 using GalroLio.GUI;
-using GalroLio.LuaScripting;
-using TMPro;
 using UnityEngine;
 using Xunit;
+using MessageType = GalroLio.Backend.MessageType;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
     /// <summary>
-    /// [console]: lines typed into the console run through ConsoleLogic, which calls the Lua command files of
-    /// game/Mods/base/console, which run the command assets (cmd_*).
+    /// [console]: the game started as `console=true` starts it; lines typed into the console (opened with its key) run
+    /// through ConsoleLogic, which calls the Lua command files of game/Mods/base/console, which run the command assets
+    /// (cmd_*). The console draws its answers in its output list only, which the tests read.
     /// </summary>
     [Collection("Engine")]
-    public class ConsoleTests : IDisposable
+    public class ConsoleTests : PlayerRun
     {
-        private readonly GameRoot _root;
-        private readonly ConsoleGUI _console;
         private readonly GUILongScrollList _output;
 
-        /// <summary>
-        /// The console as GameRoot.Initialize sets it up: a Lua environment with root, assets and sh, then the
-        /// console prefab's Initialize. The root is a prefab (no Awake), so only what the prefab holds is there.
-        /// </summary>
         public ConsoleTests()
         {
-            EngineHost.DataPath = GameFolder.DataPath;
-
-            _root = EngineHost.BuildPrefab(typeof(GameRoot)).GetComponent<GameRoot>();
-            var luaEnv = new LuaScriptEnvironment();
-            luaEnv.Initialize();
-            luaEnv["root"] = _root;
-            luaEnv["assets"] = _root.AssetCollection;
-            new ScriptingHelpers(luaEnv);
-
-            // The console prefab, a UI object: the builder's children for its fields (child 0 and 2 are taken as
-            // the console panel and the resizer) and a log panel with its text, which the builder leaves out (TMP_Text
-            // is abstract).
-            GameObject console = EngineHost.BuildPrefab(typeof(RectTransform), typeof(ConsoleGUI));
-            GameObject logPanel = EngineHost.BuildPrefab(typeof(RectTransform), typeof(__ConsoleLogPanel), typeof(TextMeshProUGUI));
-            typeof(__ConsoleLogPanel).GetField("_logText", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(logPanel.GetComponent<__ConsoleLogPanel>(), logPanel.GetComponent<TextMeshProUGUI>());
-            logPanel.transform.SetParent(console.transform, false);
-            _console = console.GetComponent<ConsoleGUI>();
-            _console.Initialize(new InputHandler(null), luaEnv);
-            _output = console.GetComponentInChildren<GUILongScrollList>(true);
-        }
-
-        public void Dispose()
-        {
-            EngineHost.Reset();
+            string[] original = Environment.GetCommandLineArgs();
+            CommandLine.Set(original[0], "console=true");
+            try
+            {
+                _root = PlayerStart.ToMainMenu();
+            }
+            finally
+            {
+                CommandLine.Set(original);
+            }
+            PlayerStart.Type("<BackQuote>");
+            _output = Fields.Get<GUILongScrollList>(Object.FindObjectOfType<ConsoleGUI>(), "_outputList");
         }
 
         /// <summary>
-        /// Types the line and presses Return; answers the console lines it printed (after the echo of the line)
-        /// with their message types.
+        /// Types the line and presses Return; answers the console lines it printed (after the echo of the line,
+        /// which an empty line has not) with their message types.
         /// </summary>
         private List<(ConsoleMsgType Type, string Text)> Enter(string line)
         {
             int first = _output.Count;
-            _console.InputString(line);
+            PlayerStart.Type(line);
 
             var lines = new List<(ConsoleMsgType, string)>();
             for (int i = first; i < _output.Count; i++)
@@ -70,8 +55,11 @@ namespace Tests
                 _output[i].TryGetUInt(0, out uint type);
                 lines.Add(((ConsoleMsgType)type, text));
             }
-            Assert.Equal((ConsoleMsgType.Log, line), lines[0]);
-            lines.RemoveAt(0);
+            if (line.Length > 0)
+            {
+                Assert.Equal((ConsoleMsgType.Log, line), lines[0]);
+                lines.RemoveAt(0);
+            }
             return lines;
         }
 
@@ -137,7 +125,31 @@ namespace Tests
 
             Assert.Equal(new[] { (ConsoleMsgType.Error, "cannot disconnect: no connected session available.") }, Enter("!disconnect"));
             Assert.Equal(new[] { (ConsoleMsgType.Error, "'connect': too few arguments! 3 expected but only 2 passed.") }, Enter("!connect \"127.0.0.1\" 9090"));
-            Assert.Empty(Enter("!list_settings"));
+        }
+
+        [Fact]
+        public void ListSettingsPrintsANameAndValueALineAndListLogsItsLoggers()
+        {
+            var settings = Enter("!list_settings");
+            Assert.Equal((int)SettingFields.FieldCount, settings.Count);
+            Assert.Contains((ConsoleMsgType.Info, string.Format("{0, -16} {1}", "console", "true")), settings);
+
+            // With neither log_messages nor log_states set, GameRoot makes no file logger.
+            Assert.Equal(new[] { (ConsoleMsgType.Error, "No FileLogger object found!") }, Enter("!list_logs"));
+        }
+
+        [Fact]
+        public void SetLookInASessionSendsTheLookWithTheProfilesColours()
+        {
+            PlayerStart.ToMainGame(_root);
+
+            Assert.Empty(Enter("!set_look 2 1 3 5"));
+
+            var look = SetPlayerCharacterLookMessage.GetRootAsSetPlayerCharacterLookMessage(_server.Messages(MessageType.SetPlayerCharacterLookMessage).Last());
+            ushort[] colours = ProfileHelper.GetUshortArray("charcolors");
+            Assert.Equal(2, look.CharacterType);
+            Assert.Equal(new ushort[] { 1, 3, 5 }, look.GetCharacterLookPartsArray());
+            Assert.Equal((colours[1], colours[0], colours[2]), (look.HairColor, look.SkinColor, look.ColorPalette));
         }
 
         [Fact]
@@ -157,6 +169,14 @@ namespace Tests
             Assert.Equal(new[] { ConsoleMsgType.Error, ConsoleMsgType.Error }, error.Select(line => line.Type));
             Assert.EndsWith("attempt to index a nil value (global 'nosuch')", error[0].Text);
             Assert.Equal("Lua (at <no source>)", error[1].Text);
+        }
+
+        [Fact]
+        public void ALineWithNoResultPrintsNothingAndTheConsoleTakesTheNextLine()
+        {
+            Assert.Empty(Enter(""));
+            Assert.Empty(Enter("x = 5"));
+            Assert.Equal(new[] { (ConsoleMsgType.Success, "5") }, Enter("return x"));
         }
     }
 }

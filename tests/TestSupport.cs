@@ -96,6 +96,18 @@ namespace Tests
         }
     }
 
+    internal static class CommandLine
+    {
+        /// <summary>
+        /// The process's command line as the game reads it: the runtime keeps the program's arguments in a field
+        /// of Environment, from which GetCommandLineArgs answers; a test puts a command line of its own there.
+        /// </summary>
+        public static void Set(params string[] args)
+        {
+            typeof(Environment).GetField("s_commandLineArgs", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, args);
+        }
+    }
+
     internal static class Buttons
     {
         /// <summary>

@@ -67,8 +67,9 @@ namespace GalroLio
 
 		public void SetCharacterLook(uint characterModel, ushort[] lookParts, ushort[] colorStyles)
 		{
-			// colorStyles needs at least three entries, sent in order 1, 0, 2; values are
-			// truncated to bytes.
+			// Null keeps the player's colours from the profile; otherwise colorStyles needs at least
+			// three entries, sent in order 1, 0, 2; values are truncated to bytes.
+			colorStyles = colorStyles ?? ProfileHelper.GetUshortArray("charcolors");
 			_session.MsgSender.SendSetPlayerCharacterLookMessage((byte)characterModel, lookParts, (byte)colorStyles[1], (byte)colorStyles[0], (byte)colorStyles[2]);
 			LogStateTX(characterModel, lookParts);
 		}

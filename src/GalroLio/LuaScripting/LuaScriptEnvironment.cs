@@ -33,7 +33,7 @@ namespace GalroLio.LuaScripting
 
 		public object[] EvaluateString(string inString, string chunkName = "chunk")
 		{
-			return _luaEnv.DoString(inString, chunkName);
+			return _luaEnv.DoString(inString, chunkName) is object[] results && results.Length > 0 ? results : null;
 		}
 
 		public void AddGlobalVariable(string symbol, object obj)

@@ -1,2 +1,2 @@
 -- The console command asset cmd_list_settings.
-return ConsoleCommand(cmd_list_settings, [[list_settings: meant to list the game settings; it does nothing yet.]])
+return ConsoleCommand(cmd_list_settings, [[list_settings: lists the game settings, a name and its value a line.]])
