@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
@@ -114,7 +115,7 @@ namespace Tests
             Assert.Equal(MessageType.StateSyncMessage, _received[0].Type);
             var states = new StateSynchronizer();
             states.ReceiveStateSyncPacket(_received[0].Content);
-            uint entity = player + 1;
+            uint entity = states.GetStatesOfType(StateType.TileTransform).States.Keys.Single();
             ByteBuffer state;
             Assert.True(states.TryGetStateOfObject(entity, StateType.TileTransform, out state));
             var transform = engineflats.TileTransformState.GetRootAsTileTransformState(state);

@@ -63,7 +63,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ALeftClickOnAnObjectInReachOpensItsPanelAndOnOneOutOfReachWalksThere()
+        public void ALeftClickOnAnObjectInReachOpensItsPanelAndOnOneOutOfReachWalksThereAndOpensIt()
         {
             SessionManager session = Playing();
             uint near = TrashCan(1, 1);
@@ -79,11 +79,14 @@ namespace Tests
             Assert.Empty(_server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage));
 
             Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(far));
-            PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage).Count == 1);
-            var walk = engineflats.UIntAndByteMessage.GetRootAsUIntAndByteMessage(_server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage)[0]);
+            var walk = engineflats.UIntAndByteMessage.GetRootAsUIntAndByteMessage(_server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage).Single());
             Assert.Equal(far, walk.UintData);
             Assert.Equal(0, walk.ByteData);
             Assert.Null(session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(far).transform));
+
+            // The world puts the player on the far bin's tile and has the client open it.
+            PlayerStart.RunUntil(() => session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(far).transform) != null);
+            Assert.Equal((30.5f, 30.5f), (session.Player.Object.transform.position.x, session.Player.Object.transform.position.z));
         }
 
         [Fact]
@@ -153,6 +156,8 @@ namespace Tests
             GameObject research = Fields.Get<GameObject>(Object.FindObjectOfType<ResearchButton>(), "_elements");
             GameObject market = Fields.Get<GameObject>(Object.FindObjectOfType<MarketButton>(), "_elements");
             GameObject logistics = Fields.Get<GUIButton>(modebar, "_logisticsButton").gameObject;
+            // The world starts with every section unlocked.
+            Assert.True(research.activeSelf && market.activeSelf && logistics.activeSelf);
 
             Gate(UIGatingManager.State.Construction | UIGatingManager.State.Research);
             PlayerStart.RunUntil(() => !market.activeSelf);
@@ -206,28 +211,14 @@ namespace Tests
             Assert.True(playlist.isShuffle);
         }
 
-        /// <summary>
-        /// The world's handbook state: the indices of every page unlocked so far.
-        /// </summary>
-        private void Handbook(params byte[] unlocked)
-        {
-            _game.World.SetState(World.GlobalObject, StateType.HandbookStateType,
-                Table(b => engineflats.ByteArray.CreateByteArray(b, engineflats.ByteArray.CreateBytesVector(b, unlocked))));
-            _game.World.Publish(World.GlobalObject, StateType.HandbookStateType);
-        }
-
         [Fact]
-        public void TheManualButtonOpensTheHandbookPausingTheGameAndCountsPagesUnlockedSinceTheStart()
+        public void TheManualButtonOpensTheHandbookWithTheWorldsUnlockedPagesPausingTheGame()
         {
             SessionManager session = Playing();
             var manual = Object.FindObjectOfType<ManualButton>();
-            // The handbook's content has one page: locked at the start, then unlocked.
-            Handbook();
-            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(World.GlobalObject, StateType.HandbookStateType));
-            Assert.Empty(session.GoodCompanion.GetUnlockedIndices());
-            Handbook(0);
-            PlayerStart.RunUntil(() => manual.NewPageCount == 1);
+            // The world unlocks the handbook's one page from the start, which marks no page as new.
             Assert.Equal(new byte[] { 0 }, session.GoodCompanion.GetUnlockedIndices());
+            Assert.Equal(0, manual.NewPageCount);
 
             Buttons.Click(manual.ButtonOpenManualWindow);
             Assert.True(session.GoodCompanion.IsOpen);

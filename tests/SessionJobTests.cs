@@ -35,19 +35,22 @@ namespace Tests
             var dossier = Object.FindObjectOfType<SuccessDossier>();
             Assert.NotNull(dossier);
 
-            // The shipped token "first_sale" (10 points, one product sold), awarded at 5 s, with its progress.
+            // The world's company has the shipped token "first_sale" (10 points, one product sold), not yet awarded.
+            var total = Fields.Get<TMPro.TMP_Text>(dossier, "_totalSuccessPoints");
+            SuccessToken item = Fields.Get<RectTransform>(dossier, "_successTokenContentRect").GetComponentsInChildren<SuccessToken>().Single();
+            Assert.Equal("first_sale", item.SuccessTokenIdentifier);
+            Assert.Equal("0", total.text);
+            Assert.Equal(0f, item.Progress);
+
+            // As the world awards it at 5 s for the one product sold.
             World world = _game.World;
-            uint token = world.NewEntity();
+            uint token = session.StateSync.GetStatesOfType(StateType.SuccessTokenStateType).States.Keys.Single();
             world.SetState(token, StateType.SuccessTokenStateType,
                 Table(b => engineflats.SuccessTokenState.CreateSuccessTokenState(b, b.CreateString("first_sale"), 10, 5f, 0f)));
             world.SetState(token, StateType.SuccessTokenProgressStateType,
                 Table(b => engineflats.SuccessTokenProgressState.CreateSuccessTokenProgressState(b, 1f)));
             world.Publish(token);
-
-            var total = Fields.Get<TMPro.TMP_Text>(dossier, "_totalSuccessPoints");
             PlayerStart.RunUntil(() => total.text == "10");
-            SuccessToken item = Fields.Get<RectTransform>(dossier, "_successTokenContentRect").GetComponentsInChildren<SuccessToken>().Single();
-            Assert.Equal("first_sale", item.SuccessTokenIdentifier);
             Assert.Equal(1f, item.Progress);
         }
 
@@ -99,25 +102,20 @@ namespace Tests
         }
 
         [Fact]
-        public void TheBackendsMovableStateMovesThePlayersObject()
+        public void AShortClickOnTheGroundWalksThePlayerToThatTileWhereTheWorldPutsIt()
         {
             SessionManager session = Playing();
-            // The backend's state for the player: at (3,4), walking (1,0); the object is placed there, along x/z.
-            World world = _game.World;
-            uint player = session.Player.ID;
-            world.SetState(player, StateType.Movable, Table(b =>
-            {
-                engineflats.MovableState.StartMovableState(b);
-                engineflats.MovableState.AddAtTime(b, session.TimeManager.AbsoluteTime);
-                engineflats.MovableState.AddPosition(b, engineflats.Vector2.CreateVector2(b, 3f, 4f));
-                engineflats.MovableState.AddVelocity(b, engineflats.Vector2.CreateVector2(b, 1f, 0f));
-                return engineflats.MovableState.EndMovableState(b);
-            }));
-            world.Publish(player, StateType.Movable);
+            // The pointer over the ground at (5.3, 7.8): pressed and released at once.
+            session.MouseInput.Position.Current.World = new Vector2(5.3f, 7.8f);
+            Mouse.Down(session.MouseInput, MouseButton.Left, null);
+            Mouse.Click(session.MouseInput, MouseButton.Left, null);
+            var walk = engineflats.WalkToPositionMessage.GetRootAsWalkToPositionMessage(_server.Messages(GalroLio.Backend.MessageType.WalkToPositionMessage).Single());
+            Assert.Equal((5, 7), ((int)walk.Target.Value.X, (int)walk.Target.Value.Y));
+
+            // The world's movable state puts the player in the middle of the tile, along x/z.
             Transform body = session.Player.Object.transform;
-            PlayerStart.RunUntil(() => body.position.x > 3f);
-            Assert.Equal(4f, body.position.z);
-            Assert.Equal(0f, body.position.y);
+            PlayerStart.RunUntil(() => body.position.x == 5.5f);
+            Assert.Equal(7.5f, body.position.z);
         }
     }
 }

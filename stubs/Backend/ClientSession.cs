@@ -149,6 +149,65 @@ namespace BackendStandIn
                     }
                     break;
 
+                case MessageType.MovementChangeMessage:
+                    {
+                        var move = engineflats.MovementChangeMessage.GetRootAsMovementChangeMessage(buffer);
+                        _world.ChangeMovement(_player, move.Time, move.X, move.Y);
+                    }
+                    break;
+
+                case MessageType.WalkToPositionMessage:
+                    {
+                        engineflats.Coordinate2 target = engineflats.WalkToPositionMessage.GetRootAsWalkToPositionMessage(buffer).Target.Value;
+                        _world.WalkTo(_player, target.X, target.Y);
+                    }
+                    break;
+
+                case MessageType.WalkToInteractableMessage:
+                    {
+                        var walk = engineflats.UIntAndByteMessage.GetRootAsUIntAndByteMessage(buffer);
+                        _world.WalkToInteractable(this, _player, walk.UintData, walk.ByteData);
+                    }
+                    break;
+
+                case MessageType.ChatMessage:
+                    _world.Chat(_player, chatflats.SendChatMessage.GetRootAsSendChatMessage(buffer).Message);
+                    break;
+
+                case MessageType.SetPlayerPetStateMessage:
+                    _world.SetPet(_player, engineflats.PetState.GetRootAsPetState(buffer));
+                    break;
+
+                case MessageType.FireEmployeeMessage:
+                    _world.Fire(BitConverter.ToUInt32(content, 0));
+                    break;
+
+                case MessageType.SetAIWorkplaceMessage:
+                    {
+                        var assign = engineflats.UIntPairMessage.GetRootAsUIntPairMessage(buffer);
+                        _world.SetWorkplace(assign.First, assign.Second);
+                    }
+                    break;
+
+                case MessageType.SwitchCurrentResearchProjectMessage:
+                    _world.SwitchResearchProject(_player, BitConverter.ToUInt16(content, 0));
+                    break;
+
+                case MessageType.NotificationFunctionTriggeredMessage:
+                    {
+                        var triggered = engineflats.NotificationFunctionTriggeredMessage.GetRootAsNotificationFunctionTriggeredMessage(buffer);
+                        _world.TriggerNotification(triggered.NotificationID, triggered.Function);
+                    }
+                    break;
+
+                case MessageType.PutDownMessage:
+                    {
+                        var putDown = engineflats.ObjectWithTileTransform.GetRootAsObjectWithTileTransform(buffer);
+                        engineflats.Coordinate2 tile = putDown.TilePos.Value;
+                        _world.PutDown(_player, putDown.ObjectID, tile.X, tile.Y, putDown.Rotation);
+                    }
+                    break;
+
                 case MessageType.RequestMessage:
                     {
                         var requestType = (RequestType)BitConverter.ToUInt16(content, 0);
@@ -194,14 +253,33 @@ namespace BackendStandIn
                 case RequestType.HireEmployeeRequest:
                     {
                         var builder = new FlatBufferBuilder(16);
-                        return Frames.Finished(builder, engineflats.UIntMessage.CreateUIntMessage(builder, _world.NewEntity()).Value);
+                        return Frames.Finished(builder, engineflats.UIntMessage.CreateUIntMessage(builder, _world.Hire(_player, request.GetUint(request.Position))).Value);
                     }
 
                 case RequestType.InventoryAutoTransferRequest:
                     {
-                        ushort amount = engineflats.InventoryAutoTransferRequest.GetRootAsInventoryAutoTransferRequest(request).Amount;
+                        var transfer = engineflats.InventoryAutoTransferRequest.GetRootAsInventoryAutoTransferRequest(request);
+                        ushort moved = _world.AutoTransfer(transfer.FromEntityID, transfer.GetToEntitiesArray() ?? new uint[0], transfer.FromSlot, transfer.Amount);
                         var builder = new FlatBufferBuilder(16);
-                        return Frames.Finished(builder, engineflats.InventoryTransferAnswer.CreateInventoryTransferAnswer(builder, amount).Value);
+                        return Frames.Finished(builder, engineflats.InventoryTransferAnswer.CreateInventoryTransferAnswer(builder, moved).Value);
+                    }
+
+                case RequestType.PutIntoHandSlotRequest:
+                    {
+                        var transfer = engineflats.HandSlotTransferMessage.GetRootAsHandSlotTransferMessage(request);
+                        return new byte[] { _world.PutIntoHand(_player, transfer.InventoryEntity, transfer.Slot, transfer.Amount) };
+                    }
+
+                case RequestType.TakeFromHandSlotRequest:
+                    {
+                        var transfer = engineflats.HandSlotTransferMessage.GetRootAsHandSlotTransferMessage(request);
+                        return new byte[] { _world.TakeFromHand(_player, transfer.InventoryEntity, transfer.Slot, transfer.Amount) };
+                    }
+
+                case RequestType.SwapWithHandSlotRequest:
+                    {
+                        var transfer = engineflats.HandSlotTransferMessage.GetRootAsHandSlotTransferMessage(request);
+                        return new byte[] { _world.SwapWithHand(_player, transfer.InventoryEntity, transfer.Slot) };
                     }
 
                 case RequestType.BatchedLogisticsConnectionResult:

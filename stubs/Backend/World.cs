@@ -16,7 +16,7 @@ namespace BackendStandIn
     /// Each player has an entity and a company entity of its own, found again by the player's name. Changes are
     /// sent to every session that is in the game. All members lock the world, as sessions run on several threads.
     /// </summary>
-    public class World
+    public partial class World
     {
         public const uint GlobalObject = 1;
 
@@ -50,7 +50,9 @@ namespace BackendStandIn
         {
             var world = new World { Mod = mod ?? GameData.DefaultMod, Savegame = savegame };
             world.Data = GameData.Read(modsFolder, world.Mod);
+            world.ReadCompanyData(modsFolder);
             world.SetGameTime();
+            world.SetGlobalStartStates(modsFolder);
             var builder = new FlatBufferBuilder(16);
             var factors = engineflats.TuningFactorsState.CreateTuningFactorsState(builder, 1f);
             world.SetState(GlobalObject, StateType.TuningFactorsStateType, Frames.Finished(builder, factors.Value));
@@ -75,6 +77,7 @@ namespace BackendStandIn
                 _players = saved.Players
             };
             world.Data = GameData.Read(modsFolder, world.Mod);
+            world.ReadCompanyData(modsFolder);
             foreach (var entity in saved.Entities)
             {
                 var states = new SortedDictionary<ushort, byte[]>();
@@ -438,16 +441,14 @@ namespace BackendStandIn
             VectorOffset buildables = engineflats.ConstructionPossibilitiesState.CreatePossibleBuildablesVector(builder, Data.Buildables);
             var possibilities = engineflats.ConstructionPossibilitiesState.CreateConstructionPossibilitiesState(builder, buildables);
             SetState(company, StateType.ConstructionPossibilitiesStateType, Frames.Finished(builder, possibilities.Value));
-            // No research yet: no data stored, no projects going, none chosen.
+            // No research yet: no data stored, no project chosen.
             builder.Clear();
             engineflats.SamplingDataStorageState.StartSamplingDataStorageState(builder);
             SetState(company, StateType.SamplingDataStorageStateType, Frames.Finished(builder, engineflats.SamplingDataStorageState.EndSamplingDataStorageState(builder).Value));
             builder.Clear();
-            engineflats.ResearchProjectsState.StartResearchProjectsState(builder);
-            SetState(company, StateType.ResearchProjectsStateType, Frames.Finished(builder, engineflats.ResearchProjectsState.EndResearchProjectsState(builder).Value));
-            builder.Clear();
             engineflats.CurrentResearchProjectState.StartCurrentResearchProjectState(builder);
             SetState(company, StateType.CurrentResearchProjectStateType, Frames.Finished(builder, engineflats.CurrentResearchProjectState.EndCurrentResearchProjectState(builder).Value));
+            SetCompanyStartStates(company);
         }
 
         void SetPlayerStates(uint player, uint company, string name)
@@ -455,16 +456,14 @@ namespace BackendStandIn
             SetState(player, StateType.PartOfCompanyState, PartOfCompany(company));
             SetState(player, StateType.Name, NameState(name));
             SetState(player, StateType.Movable, Movable(0f, 0f));
-            // Idle, with nothing in hand and an inventory of no slots.
+            // Idle, with nothing in hand.
             var builder = new FlatBufferBuilder(64);
             SetState(player, StateType.Activity, Frames.Finished(builder, engineflats.ActivityState.CreateActivityState(builder, engineflats.ActivityCategory.Idle).Value));
-            builder.Clear();
-            engineflats.InventoryState.StartInventoryState(builder);
-            SetState(player, StateType.Inventory, Frames.Finished(builder, engineflats.InventoryState.EndInventoryState(builder).Value));
             builder.Clear();
             var hand = engineflats.InventorySlot.CreateInventorySlot(builder, EmptySlotRestrictions);
             SetState(player, StateType.PlayerHandState, Frames.Finished(builder, engineflats.PlayerHandState.CreatePlayerHandState(builder, hand).Value));
             SetState(player, StateType.CharacterLook, CharacterLook(0, new ushort[0], 0, 0, 0));
+            SetPlayerStartStates(player);
         }
 
         static byte[] PartOfCompany(uint company)
