@@ -276,8 +276,8 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// The applicant becomes an employee of the player's company, next to the player, for its hiring cost; 0 when the
-        /// entity is no applicant.
+        /// The applicant becomes an employee of the player's company, next to the player and looking like it, for its
+        /// hiring cost; 0 when the entity is no applicant.
         /// </summary>
         public uint Hire(uint player, uint applicant)
         {
@@ -300,6 +300,8 @@ namespace BackendStandIn
                 (float X, float Y) position = PositionAt(player, Time);
                 SetState(applicant, StateType.Movable, Movable(Time, position.X, position.Y + 1f, 0f, 0f));
                 SetState(applicant, StateType.PartOfCompanyState, PartOfCompany(company));
+                // The only look parts the world knows are those its players chose.
+                SetState(applicant, StateType.CharacterLook, _entities[player][(ushort)StateType.CharacterLook]);
                 Publish(applicant);
                 Charge(company, application.HiringCost);
                 Notify(company, "NOT_Employee_Hired", "name:" + EntityName(applicant));
