@@ -15,12 +15,8 @@ namespace Tests
         [Fact]
         public void ModeButtonsSwitchAndCollapseTheModeAndGatingHidesTheLockedOnes()
         {
-            EngineHost.Reset();
-            var modebar = Prefabs.Instantiate<Modebar>();
-            Fields.Set(modebar, "_employeeCountText", new GameObject("count", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
-            modebar.Initialize();
             var modes = new List<Modebar.ModeBarState>();
-            modebar.ModeChanged += modes.Add;
+            Modebar modebar = ModeBar(modes);
             var construction = Fields.Get<GUIButton>(modebar, "_constructionButton");
             var logistics = Fields.Get<GUIButton>(modebar, "_logisticsButton");
             var employees = Fields.Get<GUIButton>(modebar, "_employeesButton");
@@ -48,12 +44,8 @@ namespace Tests
         [Fact]
         public void TheModePanelCollapsesTheBarWhenClosedButNotWhenAnotherModeReplacesIt()
         {
-            EngineHost.Reset();
-            var modebar = Prefabs.Instantiate<Modebar>();
-            Fields.Set(modebar, "_employeeCountText", new GameObject("count", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
-            modebar.Initialize();
             var modes = new List<Modebar.ModeBarState>();
-            modebar.ModeChanged += modes.Add;
+            Modebar modebar = ModeBar(modes);
             var constructionActive = Fields.Get<GameObject>(modebar, "_constructionActive");
             var logisticsActive = Fields.Get<GameObject>(modebar, "_logisticsActive");
 
@@ -78,6 +70,18 @@ namespace Tests
             Assert.False(constructionActive.activeSelf);
             // Collapsing after a closed panel raises no mode change.
             Assert.Equal(new[] { Modebar.ModeBarState.construction, Modebar.ModeBarState.logistics }, modes);
+        }
+
+        /// <summary>
+        /// The mode bar as the status bar sets it up, its mode changes kept in modes.
+        /// </summary>
+        static Modebar ModeBar(List<Modebar.ModeBarState> modes)
+        {
+            EngineHost.Reset();
+            var modebar = Prefabs.Instantiate<Modebar>();
+            modebar.Initialize();
+            modebar.ModeChanged += modes.Add;
+            return modebar;
         }
     }
 }

@@ -39,17 +39,17 @@ namespace Tests
         [Fact]
         public void DraggingOntoASlotAsksForTheBatchedResultAndGetsTheConnectionsSlots()
         {
-            var connection = new BackendServerTests.BackendConnection();
+            var connection = new LocalConnection();
             var sender = new MessageSender(connection);
-            connection.Connect("player one");
+            connection.LocalConnect("player one");
             sender.SendClientReadyForGameMessage();
-            connection.Update();
 
             // As LogisticsConnectionsInteraction does while a left drag enters the new-slot entry of another widget.
             BatchedConnectionResultModel result = null;
             sender.Requests.SendBatchedLogisticsConnectionResultRequest((id, content, offset) => result = new BatchedConnectionResultModel(content, offset),
                 7, 2, 9, LogisticsWidgetSlot.NEW_SLOT_INDEX, (uint)engineflats.LogisticsConnectionMode.Replace);
-            connection.Update();
+            BackendServerTests.RunFramesUntil(connection, () => result != null);
+            connection.Disconnect();
 
             Assert.Equal(engineflats.BatchedConnectionError.None, result.Error);
             Assert.Equal(new[] { 2 }, result.FromSlots);
@@ -92,7 +92,7 @@ namespace Tests
         [Fact]
         public void StatisticsOfALocalGameAreAnsweredWithTheShapesTheWindowsRead()
         {
-            var connection = new BackendServerTests.BackendConnection();
+            var connection = new LocalConnection();
             var requests = new HttpRequestManager(true);
             var statistics = new StatRequestSender(connection, requests);
             string transactions = null, month = null, product = null, productWeeks = null;

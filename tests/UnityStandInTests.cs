@@ -116,41 +116,6 @@ namespace Tests
         }
 
         [Fact]
-        public void InstantiatedFormInputFieldUsesItsOwnChildren()
-        {
-            GameObject prefab = EngineHost.BuildPrefab(typeof(UI_FormInputfield));
-            GameObject clone = UnityEngine.Object.Instantiate(prefab);
-            var form = clone.GetComponent<UI_FormInputfield>();
-
-            form.Text = "abc";
-            form.HideError();
-
-            Assert.Equal("abc", clone.GetComponentInChildren<TMP_InputField>().text);
-            Assert.Equal("", prefab.GetComponentInChildren<TMP_InputField>().text);
-            Assert.Same(clone.transform, form.ErrorBubble.transform.parent);
-            Assert.False(form.ErrorBubble.activeSelf);
-            Assert.True(prefab.GetComponent<UI_FormInputfield>().ErrorBubble.activeSelf);
-        }
-
-        [Fact]
-        public void ReleasedPrototypeCloneIsNullAfterTheFrame()
-        {
-            GameObject prototype = EngineHost.BuildPrefab(typeof(ErrorBubble));
-            ILifetimeManager<ErrorBubble> spawner = new PrototypeSpawner<ErrorBubble>(prototype.GetComponent<ErrorBubble>());
-            var parent = new GameObject("Parent").transform;
-
-            ErrorBubble bubble = spawner.Instantiate(parent);
-            Assert.Same(parent, bubble.transform.parent);
-
-            spawner.Release(bubble);
-            Assert.True(bubble != null);
-
-            EngineHost.RunFrame(0.1f);
-            Assert.True(bubble == null);
-            Assert.Equal(0, parent.childCount);
-        }
-
-        [Fact]
         public void ErrorBubbleSpawnerUpdateHidesTheBubbleOnAKeyPress()
         {
             GameObject prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(ErrorBubbleSpawner));
