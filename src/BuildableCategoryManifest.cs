@@ -1,4 +1,7 @@
 using System;
+using UnityEngine;
+using UnityEngine.Serialization;
+
 /// <summary>
 /// Serializable object-translation of the Category Data Asset-Files.
 /// </summary>

@@ -1,4 +1,7 @@
 using System;
+using UnityEngine;
+using UnityEngine.Serialization;
+
 [Serializable]
 public struct BuildablePropertyManifest
 {

@@ -1,4 +1,6 @@
 using UnityEngine;
+using UnityEngine.UI;
+
 /// <summary>
 /// Marker only: sprites carrying this component get recoloured with the theme by list rows.
 /// </summary>

@@ -1,4 +1,7 @@
 using System;
+using UnityEngine;
+using UnityEngine.Serialization;
+
 /// <summary>
 /// Serializable Blueprint for Crafter-Structures.
 /// </summary>

@@ -1,5 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Serialization;
+
 /// <summary>
 /// Sets the root canvas scale from screen height and the user UI scale setting.
 /// </summary>

@@ -1,4 +1,6 @@
 using System;
+using UnityEngine;
+
 /// <summary>
 /// Serializable Blueprint for Driving-Structures.
 /// </summary>

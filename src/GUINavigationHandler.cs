@@ -1,4 +1,6 @@
 using UnityEngine;
+using DG.Tweening;
+
 /// <summary>
 /// Tab moves forward through NavigationPath and Shift+Tab moves back. Elements that are not
 /// interactable are skipped.

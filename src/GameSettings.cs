@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using UnityEngine;
+
 /// <summary>
 /// Stores the game settings for the client to use.
 /// (This handler has extra defaults it will use when no setting property is defined). 

@@ -1,4 +1,6 @@
 using System;
+using UnityEngine;
+
 /// <summary>
 /// Serializable Blueprint for IO of World-Structures.
 /// </summary>

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Direction tag for logged traffic: received, sent, or DC.
 /// </summary>

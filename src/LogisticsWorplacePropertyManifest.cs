@@ -1,4 +1,6 @@
 using System;
+using UnityEngine;
+
 [Serializable]
 public struct LogisticsWorplacePropertyManifest
 {

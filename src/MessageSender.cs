@@ -2,6 +2,7 @@ using FlatBuffers;
 using GalroLio.Backend;
 using System;
 using System.Text;
+using UnityEngine;
 using chatflats;
 using engineflats;
 

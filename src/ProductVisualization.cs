@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using DG.Tweening;
+using DG.Tweening.Core;
+using TMPro;
 using UnityEngine;
 using Sirenix.OdinInspector;
 

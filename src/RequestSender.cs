@@ -1,5 +1,7 @@
 using System.Runtime.CompilerServices;
 using FlatBuffers;
+using UnityEngine;
+
 /// <summary>
 /// Builds FlatBuffer requests in one shared builder and registers a response listener for each
 /// request. The shared builder means calls must not overlap across threads.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using FlatBuffers;
 using GalroLio.Backend;
+using UnityEngine;
 using Debug = UnityEngine.Debug;
 
 /// <summary>

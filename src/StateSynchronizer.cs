@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using FlatBuffers;
+using UnityEngine;
+
 /// <summary>
 /// Holds a map of state types to an ObjectState object containing state data for objects
 /// </summary>

@@ -1,6 +1,8 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.Serialization;
+using UnityEngine.UI;
+
 public class UI_FormInputfield: MonoBehaviour
 {
     public GameObject ErrorBubble;

@@ -1,7 +1,10 @@
+using DG.Tweening;
 using engineflats;
 using GalroLio;
 using GalroLio.GUI;
 using UnityEngine;
+using TMPro;
+
 /// <summary>
 /// Glowing marker at a workplace anchor; all glow renderers share one material, so a single
 /// intensity drives them all.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using DarkTonic.MasterAudio;
 using engineflats;
 using FlatBuffers;
 using GalroLio.Utilities;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using engineflats;
 using FlatBuffers;
+using JetBrains.Annotations;
 using UnityEngine;
 
 namespace GalroLio

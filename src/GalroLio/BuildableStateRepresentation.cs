@@ -1,5 +1,7 @@
 using System;
 using engineflats;
+using FlatBuffers;
+using JetBrains.Annotations;
 using UnityEngine;
 
 namespace GalroLio

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using engineflats;
+using FlatBuffers;
 using GalroLio.GUI;
 using UnityEngine;
 

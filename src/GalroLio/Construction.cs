@@ -1,5 +1,10 @@
 using GalroLio.Utilities;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using TMPro;
 using System.Runtime.CompilerServices;
+using DarkTonic.MasterAudio;
 using GalroLio.Assets;
 
 namespace GalroLio

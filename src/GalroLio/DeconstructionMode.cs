@@ -1,3 +1,4 @@
+using UnityEngine;
 using DarkTonic.MasterAudio;
 
 namespace GalroLio

@@ -2,6 +2,8 @@ using System.Collections;
 using GalroLio.GUI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
+
 namespace GalroLio
 {
     public class FacilityFloorColorFontChanger : MonoBehaviour

@@ -1,6 +1,7 @@
 using System;
 using GalroLio.Assets;
 using UnityEngine;
+using UnityEngine.Serialization;
 using Material = UnityEngine.Material;
 
 namespace GalroLio

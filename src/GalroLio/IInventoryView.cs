@@ -1,5 +1,11 @@
+using FlatBuffers;
 using GalroLio.Assets;
 using GalroLio.Utilities;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using TMPro;
+using UnityEngine;
+
 namespace GalroLio
 {
     /// <summary>

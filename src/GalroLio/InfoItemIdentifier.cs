@@ -1,6 +1,10 @@
 using System;
+using TMPro;
 using GalroLio.Utilities;
 using GalroLio.Assets;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
 using GalroLio.GUI;
 
 namespace GalroLio

@@ -2,6 +2,8 @@ using engineflats;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using UnityEngine;
+
 namespace GalroLio {
     /// <summary>
     /// a single inventory state synced from the server to the client.

@@ -1,5 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using FlatBuffers;
+using TMPro;
+using UnityEngine;
+
 namespace GalroLio
 {
     /// <summary>

@@ -1,6 +1,8 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using System;
+using DarkTonic.MasterAudio;
+
 namespace GalroLio
 {
     /// <summary>

@@ -1,5 +1,9 @@
 using GalroLio.Backend;
 using GalroLio.Console;
+using UnityEngine;
+using FlatBuffers;
+using UnityEngine.SceneManagement;
+
 namespace GalroLio
 {
     /// <summary>

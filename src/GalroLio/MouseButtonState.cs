@@ -1,4 +1,6 @@
 using System;
+using UnityEngine;
+
 namespace GalroLio
 {
     /** MouseButtonState stores information about the state of a certain

@@ -1,3 +1,7 @@
+using UnityEngine;
+using UnityEngine.Video;
+using DarkTonic.MasterAudio;
+
 namespace GalroLio
 {
     /// <summary>

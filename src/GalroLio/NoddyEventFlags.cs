@@ -1,5 +1,7 @@
 using System;
 using GalroLio.Backend;
+using UnityEngine;
+using Newtonsoft.Json;
 
 namespace GalroLio
 {

@@ -1,3 +1,9 @@
+using FlatBuffers;
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+using UnityEngine.EventSystems;
+using DarkTonic.MasterAudio;
 using GalroLio.Backend;
 
 namespace GalroLio

@@ -1,6 +1,8 @@
 using engineflats;
 
 using FlatBuffers;
+using UnityEngine;
+
 namespace GalroLio
 {
     /// <summary>

@@ -1,3 +1,6 @@
+using DarkTonic.MasterAudio;
+using FlatBuffers;
+
 namespace GalroLio
 {
     /// <summary>

@@ -1,3 +1,6 @@
+using FlatBuffers;
+using UnityEngine;
+
 namespace GalroLio
 {
     /// <summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using FlatBuffers;
 using engineflats;
 using GalroLio.GUI;
 

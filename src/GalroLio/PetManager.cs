@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using FlatBuffers;
+using UnityEngine.Rendering;
 using engineflats;
 using GalroLio;
 using GalroLio.Assets;

@@ -1,4 +1,5 @@
 using System;
+using DarkTonic.MasterAudio;
 using UnityEngine;
 
 namespace GalroLio

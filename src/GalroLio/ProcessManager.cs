@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using FlatBuffers;
 using UnityEngine;
+using UnityEngine.Rendering;
 using engineflats;
 using GalroLio.Backend;
 using GalroLio.Assets;

@@ -1,4 +1,7 @@
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.Serialization;
+
 namespace GalroLio
 {
     /// <summary>

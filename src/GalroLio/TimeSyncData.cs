@@ -1,5 +1,8 @@
 using GalroLio.Backend;
 using FlatBuffers;
+using UnityEngine;
+using UnityEngine.Serialization;
+
 namespace GalroLio
 {
     /// <summary>

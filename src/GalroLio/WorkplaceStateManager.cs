@@ -2,6 +2,8 @@ using engineflats;
 using FlatBuffers;
 using System;
 using System.Collections.Generic;
+using UnityEngine;
+
 namespace GalroLio
 {
     /// <summary>

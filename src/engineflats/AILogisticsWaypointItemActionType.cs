@@ -1,3 +1,5 @@
+using Sirenix.OdinInspector;
+
 namespace engineflats
 {
   /// <summary>

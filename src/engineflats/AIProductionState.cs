@@ -1,3 +1,5 @@
+using FlatBuffers;
+
 namespace engineflats
 {
 using global::System;

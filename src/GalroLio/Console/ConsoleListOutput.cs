@@ -1,7 +1,10 @@
+using FlatBuffers;
 using GalroLio.Assets;
 using GalroLio.GUI;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
+
 namespace GalroLio.Console
 {
     public class ConsoleListOutput

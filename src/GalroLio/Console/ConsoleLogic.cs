@@ -1,4 +1,5 @@
 using GalroLio.LuaScripting;
+using NLua;
 using NLua.Exceptions;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,6 @@
 using System.Text;
+using UnityEngine;
+
 namespace GalroLio.Console
 {
     public static class ConsoleParser

@@ -1,4 +1,6 @@
 using GalroLio.Backend;
+using UnityEngine;
+
 namespace GalroLio.Dummy
 {
     /// <summary>

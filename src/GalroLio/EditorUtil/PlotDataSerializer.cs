@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 using Newtonsoft.Json;
 
 namespace GalroLio.EditorUtil

@@ -1,4 +1,6 @@
 using System;
+using UnityEngine;
+
 namespace GalroLio.EditorUtil
 {
     /// <summary>

@@ -1,5 +1,8 @@
+using DG.Tweening;
 using System;
 using UnityEngine;
+using UnityEngine.UI;
+
 namespace GalroLio.GUI {
 	/// <summary>
 	/// Slot strip for an employee's workplace; the add button sits on the first free slot and

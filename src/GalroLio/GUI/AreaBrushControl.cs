@@ -1,3 +1,4 @@
+using UnityEngine;
 using engineflats;
 using GalroLio.GUI;
 

@@ -4,6 +4,7 @@ using engineflats;
 using GalroLio.Utilities;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Utilities.Localization;
 

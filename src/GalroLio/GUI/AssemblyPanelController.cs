@@ -1,6 +1,7 @@
 using engineflats;
 using FlatBuffers;
 using GalroLio.Assets;
+using UnityEngine;
 using Utilities.Localization;
 
 namespace GalroLio.GUI

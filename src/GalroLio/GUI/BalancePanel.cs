@@ -1,6 +1,8 @@
 using GalroLio.Backend;
 using System.Collections;
 using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
 using AdvancedCoroutines;
 using Utilities.Localization;
 using Newtonsoft.Json;

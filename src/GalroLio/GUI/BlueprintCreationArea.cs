@@ -2,6 +2,7 @@ using GalroLio.Assets;
 using TMPro;
 using Utilities.Localization;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace GalroLio.GUI

@@ -1,8 +1,10 @@
 using System;
 using engineflats;
 using GalroLio.Assets;
+using TMPro;
 using Utilities.Localization;
 using UnityEngine;
+using UnityEngine.Events;
 using Debug = UnityEngine.Debug;
 
 namespace GalroLio.GUI

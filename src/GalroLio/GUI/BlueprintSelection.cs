@@ -4,6 +4,8 @@ using engineflats;
 using GalroLio.Assets;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
+
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using DG.Tweening;
 using GalroLio.Backend;
 using GalroLio.Utilities;
 using GalroLio.Assets;

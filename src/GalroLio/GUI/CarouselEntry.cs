@@ -1,5 +1,8 @@
 using System;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
+
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,6 +1,7 @@
 using GalroLio.GUI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Localizer = Utilities.Localization.Localizer;
 
 namespace GalroLio.GUI

@@ -4,6 +4,8 @@ using Localizer = Utilities.Localization.Localizer;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
 namespace GalroLio.GUI
 {
     /// <summary>

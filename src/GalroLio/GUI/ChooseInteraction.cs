@@ -1,5 +1,8 @@
 using System;
 using UnityEngine;
+using TMPro;
+using DarkTonic.MasterAudio;
+
 namespace GalroLio.GUI
 {
     /// <summary>

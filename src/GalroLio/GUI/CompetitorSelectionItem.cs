@@ -1,6 +1,9 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using TMPro;
+
 namespace GalroLio.GUI
 {
 	/// <summary>

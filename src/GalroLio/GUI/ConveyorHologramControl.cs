@@ -4,7 +4,9 @@ using FlatBuffers;
 using GalroLio;
 using GalroLio.Assets;
 using GalroLio.Utilities;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Utilities.Localization;
 using UnityUIImage = UnityEngine.UI.Image;
 

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityImage = UnityEngine.UI.Image;
+using UnityEngine.Events;
 using GalroLio.Assets;
 
 

@@ -5,6 +5,7 @@ using GalroLio.GUI;
 using Utilities.Localization;
 using GalroLio.Assets;
 using TMPro;
+using FlatBuffers;
 using GalroLio.Utilities;
 
 namespace GalroLio.GUI

@@ -1,5 +1,6 @@
 using FlatBuffers;
 using System;
+using UnityEngine;
 using GalroLio.Assets;
 
 

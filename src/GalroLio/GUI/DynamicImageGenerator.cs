@@ -1,6 +1,11 @@
+using DarkTonic.MasterAudio;
+using TMPro;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Video;
+
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,6 +1,10 @@
 using System;
 
 using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using TMPro;
+using Dreamteck.Splines;
 using Image = UnityEngine.UI.Image;
 
 namespace GalroLio.GUI

@@ -1,3 +1,4 @@
+using DarkTonic.MasterAudio;
 using GalroLio.GUI;
 
 using UnityEngine;

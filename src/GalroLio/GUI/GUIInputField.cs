@@ -1,4 +1,7 @@
+using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
 namespace GalroLio.GUI
 {
     /// <summary>

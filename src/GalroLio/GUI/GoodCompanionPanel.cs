@@ -1,6 +1,8 @@
 using GalroLio.GoodCompanion;
 using System;
 using UnityEngine;
+using UnityEngine.Events;
+
 namespace GalroLio.GUI
 {
     [GUIElement(Type = ElementType.Misc)]

@@ -1,4 +1,7 @@
+using DG.Tweening;
 using UnityEngine;
+using UnityEngine.UI;
+
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,5 +1,7 @@
 using GalroLio.Backend;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace GalroLio.GUI
 {

@@ -1,8 +1,11 @@
 using System.Diagnostics.CodeAnalysis;
 using UnityEngine.EventSystems;
+using DarkTonic.MasterAudio;
 using GalroLio.Backend;
 using GalroLio.Utilities;
 using UnityEngine;
+using UnityEngine.Rendering;
+using UnityEngine.UI;
 using GalroLio.Assets;
 using GalroLio.Backend;
 

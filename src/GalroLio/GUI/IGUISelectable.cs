@@ -1,4 +1,7 @@
 using GalroLio.Assets;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,4 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
+using DarkTonic.MasterAudio;
+
 namespace GalroLio.GUI
 {
     /// <summary>

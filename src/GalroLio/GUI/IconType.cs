@@ -1,3 +1,6 @@
+using DarkTonic.MasterAudio;
+using UnityEngine;
+
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,8 +1,10 @@
+using DarkTonic.MasterAudio;
 using GalroLio.Assets;
 using GalroLio.Utilities;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Utilities.Localization;
 

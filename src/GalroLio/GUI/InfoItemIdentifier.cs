@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace GalroLio.GUI
 {
     public struct InfoItemIdentifier : System.IEquatable<InfoItemIdentifier>

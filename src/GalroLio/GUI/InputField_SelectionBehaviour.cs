@@ -1,4 +1,5 @@
 using DG.Tweening;
+using DG.Tweening.Core;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

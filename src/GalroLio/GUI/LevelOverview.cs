@@ -6,6 +6,7 @@ using GalroLio.Assets;
 using GalroLio.Utilities;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Utilities.Localization;
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
+
 namespace GalroLio.GUI
 {
     public class LineChartContainer : MonoBehaviour

@@ -1,3 +1,8 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using UnityEngine.Rendering;
+
 namespace GalroLio.GUI
 {
     /// <summary>

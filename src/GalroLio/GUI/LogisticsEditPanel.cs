@@ -1,6 +1,7 @@
 using GalroLio.Assets;
 using GalroLio.Utilities;
 using Utilities.Localization;
+using Sirenix.OdinInspector;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,8 +1,11 @@
 using engineflats;
+using FlatBuffers;
 using GalroLio.Assets;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
+
 namespace GalroLio.GUI
 {
     public static class LogisticsRulesModelBuilder

@@ -4,6 +4,8 @@ using UnityEngine;
 using TMPro;
 using System;
 using System.IO;
+using UnityEngine.UI;
+using UnityEngine.Events;
 using Newtonsoft.Json;
 
 namespace GalroLio.GUI

@@ -1,6 +1,9 @@
+using DG.Tweening;
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Events;
+
 namespace GalroLio.GUI
 {
     using Utilities;

@@ -4,6 +4,8 @@ using TMPro;
 using UnityEngine;
 using System;
 using System.IO;
+using UnityEngine.UI;
+using UnityEngine.Events;
 using Newtonsoft.Json;
 
 namespace GalroLio.GUI

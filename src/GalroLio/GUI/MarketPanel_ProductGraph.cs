@@ -1,5 +1,7 @@
 using GalroLio.Utilities;
 using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
 using Utilities.Localization;
 
 namespace GalroLio.GUI {

@@ -1,4 +1,8 @@
 using GalroLio.GoodCompanion;
+using UnityEngine.UI;
+using TMPro;
+using UnityEngine;
+
 namespace GalroLio.GUI
 {
     /// <summary>

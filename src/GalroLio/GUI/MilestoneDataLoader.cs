@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using GalroLio.Assets;
+using UnityEngine;
+using Sirenix.OdinInspector;
 using Newtonsoft.Json;
 using Object = System.Object;
 using Utilities.Localization;

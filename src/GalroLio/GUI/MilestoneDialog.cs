@@ -1,7 +1,9 @@
 using DG.Tweening;
+using Sirenix.OdinInspector;
 using TMPro;
 using UnityEngine;
 using Utilities.Localization;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace GalroLio.GUI

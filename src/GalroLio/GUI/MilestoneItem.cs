@@ -1,6 +1,7 @@
 using GalroLio.GUI;
 using JetBrains.Annotations;
 using DG.Tweening;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,3 +1,4 @@
+using FlatBuffers;
 using GalroLio.Assets;
 
 namespace GalroLio.GUI

@@ -1,7 +1,10 @@
+using FlatBuffers;
 using GalroLio.Backend;
 using GalroLio.Console;
 using GalroLio.GoodCompanion;
 using GalroLio.GUI;
+using UnityEngine;
+using UnityEngine.UI;
 
 namespace GalroLio.GUI
 {

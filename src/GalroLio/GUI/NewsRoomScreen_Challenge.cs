@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using DG.Tweening;
+using AdvancedCoroutines;
 using TMPro;
 using Utilities.Localization;
 

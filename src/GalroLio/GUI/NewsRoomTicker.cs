@@ -1,4 +1,7 @@
 using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
 namespace GalroLio.GUI
 {
     /// <summary>

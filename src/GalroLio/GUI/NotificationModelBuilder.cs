@@ -1,4 +1,5 @@
 using engineflats;
+using FlatBuffers;
 using System;
 using System.Linq;
 using UnityEngine;

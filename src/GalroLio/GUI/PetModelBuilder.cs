@@ -1,4 +1,5 @@
 using engineflats;
+using FlatBuffers;
 using UnityEngine;
 
 namespace GalroLio.GUI

@@ -1,6 +1,8 @@
 using GalroLio.GUI;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.Serialization;
+
 namespace GalroLio.GUI
 {
     /// <summary>

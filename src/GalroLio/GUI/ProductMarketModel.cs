@@ -1,7 +1,10 @@
 using engineflats;
+using FlatBuffers;
 using GalroLio.Assets;
 using System;
 using System.Linq;
+using UnityEngine;
+
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,4 +1,5 @@
 using engineflats;
+using FlatBuffers;
 using GalroLio.Assets;
 using UnityEngine;
 

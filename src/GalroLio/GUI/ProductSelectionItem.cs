@@ -1,6 +1,9 @@
 using System;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
 namespace GalroLio.GUI
 {
     /// <summary>

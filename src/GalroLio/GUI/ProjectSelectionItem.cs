@@ -7,6 +7,7 @@ using GalroLio.Utilities;
 
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 using Utilities.Localization;

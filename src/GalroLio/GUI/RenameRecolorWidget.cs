@@ -1,5 +1,6 @@
 using System;
 using GalroLio.Utilities;
+using TMPro;
 using UnityEngine;
 
 namespace GalroLio.GUI

@@ -1,7 +1,9 @@
+using DG.Tweening;
 using FlatBuffers;
 using GalroLio.Utilities;
 using Utilities.Localization;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using TMPro;
 

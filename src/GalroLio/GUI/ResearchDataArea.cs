@@ -2,6 +2,8 @@ using System;
 using Utilities.Localization;
 using GalroLio.Assets;
 using UnityEngine;
+using UnityEngine.UI;
+
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -3,6 +3,8 @@ using FlatBuffers;
 using GalroLio.Assets;
 using GalroLio.Utilities;
 using Utilities.Localization;
+using UnityEngine;
+
 namespace GalroLio.GUI
 {
 	public class ResearchPanelControl : ResearchPanel.IControl

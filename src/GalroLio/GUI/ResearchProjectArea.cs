@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Events;
 using GalroLio.Assets;
 
 namespace GalroLio.GUI

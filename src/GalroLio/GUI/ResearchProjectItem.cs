@@ -3,6 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using TMPro;
+using Sirenix.OdinInspector;
+using DG.Tweening;
+
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -6,6 +6,7 @@ using GalroLio.GUI;
 using GalroLio.Utilities;
 using Sirenix.OdinInspector;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace GalroLio.GUI

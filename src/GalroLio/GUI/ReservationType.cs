@@ -1,4 +1,10 @@
 using System;
+using DarkTonic.MasterAudio;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,4 +1,9 @@
 using GalroLio.Assets;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
 namespace GalroLio.GUI
 {
     /// <summary>

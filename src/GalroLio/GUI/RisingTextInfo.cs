@@ -2,6 +2,8 @@ using DG.Tweening;
 using System;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
+
 namespace GalroLio.GUI
 {
     [GUIElement(Type = ElementType.Misc)]

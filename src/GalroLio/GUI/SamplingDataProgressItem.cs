@@ -1,6 +1,9 @@
 using GalroLio.Assets;
 using GalroLio.Utilities;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
+
 namespace GalroLio.GUI
 {
 

@@ -5,6 +5,7 @@ using GalroLio.GUI;
 using GalroLio.Utilities;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Utilities.Localization;
 

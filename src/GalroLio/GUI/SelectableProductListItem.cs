@@ -1,5 +1,6 @@
 using System;
 using UnityEngine.UI;
+using TMPro;
 using engineflats;
 using UnityEngine;
 using UnityEngine.EventSystems;

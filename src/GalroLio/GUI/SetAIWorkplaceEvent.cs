@@ -2,7 +2,9 @@ using FlatBuffers;
 using GalroLio.Backend;
 using GalroLio.Console;
 using GalroLio.Utilities;
+using UnityEngine;
 using engineflats;
+
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using TMPro;
 using GalroLio.Utilities;
 using System;
 using System.Collections;

@@ -1,3 +1,5 @@
+using FlatBuffers;
+
 namespace GalroLio.GUI
 {
     /// <summary>

@@ -1,6 +1,8 @@
 using FlatBuffers;
 
 using engineflats;
+using UnityEngine;
+
 namespace GalroLio.GUI
 {
     /// <summary>

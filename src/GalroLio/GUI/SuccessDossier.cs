@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using Utilities.Localization;
 using GalroLio.Utilities;
 using TMPro;

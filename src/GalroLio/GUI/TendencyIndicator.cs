@@ -1,5 +1,8 @@
 using DG.Tweening;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
+
 namespace GalroLio.GUI
 {
 	/// <summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 namespace GalroLio.GoodCompanion
 {
     public class GoodCompanionElement : MonoBehaviour

@@ -1,4 +1,7 @@
 using System;
+using TMPro;
+using UnityEngine.UI;
+
 namespace GalroLio.GoodCompanion
 {
     [Serializable]

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.IO;
 using UnityEngine;
+
 namespace GalroLio.Assets.Loading
 {
     public static class MediaFileLoader

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using UnityEngine;
+
 namespace GalroLio.GUI.StatisticsData
 {
     public class FunctionSharesData
