@@ -28,12 +28,4 @@ namespace GalroLio.GUI
         /// </summary>
         All = 0b11111111
     }
-
-    public static class FlagExtentions
-    {
-        /// <summary>
-        /// True only when every bit in hasFlags is set; asking for None always returns true.
-        /// </summary>
-        public static bool HasFlags(this ReservationType type, ReservationType hasFlags) => (type & hasFlags) == hasFlags;
-    }
 }
