@@ -4,6 +4,7 @@ using FlatBuffers;
 using TMPro;
 using UnityEngine;
 
+
 namespace GalroLio
 {
     /// <summary>

@@ -1,5 +1,6 @@
 using UnityEngine;
 
+
 namespace GalroLio
 {
     /// <summary>

@@ -1,6 +1,7 @@
 using engineflats;
 
 using FlatBuffers;
+
 using UnityEngine;
 
 namespace GalroLio

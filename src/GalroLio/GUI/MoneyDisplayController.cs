@@ -3,6 +3,7 @@ using Utilities.Localization;
 using FlatBuffers;
 
 using engineflats;
+
 using UnityEngine;
 using UnityEngine.Events;
 

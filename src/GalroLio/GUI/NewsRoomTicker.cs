@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 
+
 namespace GalroLio.GUI
 {
     /// <summary>

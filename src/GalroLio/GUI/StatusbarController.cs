@@ -1,6 +1,7 @@
 using FlatBuffers;
 
 using engineflats;
+
 using UnityEngine;
 
 namespace GalroLio.GUI
