@@ -258,7 +258,7 @@ namespace GalroLio.GUI
 
         private void CategoryChanged(uint pCategoryID)
         {
-            this._categoryFilter.SetFilter(new uint[] { pCategoryID });
+            this._categoryFilter.SetFilter(pCategoryID);
             // Clears the search so items from the new category are not hidden by an old name
             // filter.
             this._searchField.text = string.Empty;

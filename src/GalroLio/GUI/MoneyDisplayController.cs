@@ -115,8 +115,7 @@ namespace GalroLio.GUI
                     _session.ModalDialog.Close();
                     _session.LeaveSession();
                 } },
-                new string[1] { Localizer.Instance["LBL_Leave_Game"] },
-                null
+                new string[1] { Localizer.Instance["LBL_Leave_Game"] }
             );
             // Pausing after the dialog opens stops the simulation while the player reads the
             // game-over message.
