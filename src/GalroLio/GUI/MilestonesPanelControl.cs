@@ -75,10 +75,6 @@ namespace GalroLio.GUI
 		{
 		}
 
-		public void NotifyContentDisplayResult(ContentDisplayResult result)
-		{
-		}
-
 		/// <summary>
 		/// Shows the panel in expanded state
 		/// </summary>
