@@ -370,8 +370,8 @@ namespace GalroLio
         }
 
         /// <summary>
-        /// Returns "sheet/entry" ids. A null model and any state other than Finished or Unlocked
-        /// show a lock; an unlocked project shows play when selected, pause when it has progress,
+        /// Returns "sheet/entry" ids. A null model and any state other than Finished or InProgress
+        /// show a lock; a project in progress shows play when selected, pause when it has progress,
         /// otherwise a beaker.
         /// </summary>
         public static string GetResearchProjectStateIconID(ResearchProjectModel model, ushort selectedID)

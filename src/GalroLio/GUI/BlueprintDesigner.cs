@@ -285,8 +285,8 @@ namespace GalroLio.GUI
 
             if ( model != null )
             {
-                // The delete button acts by phase: concept blueprints are removed, production ones
-                // are advanced to the next phase. Other phases do nothing.
+                // The delete button acts by phase: design-phase blueprints are removed, production
+                // ones are advanced to the next phase. Other phases do nothing.
                 if ( model.Phase == BlueprintDefinitionPhase.DesignPhase )
                 {
                     _control.OnBlueprintDeleted();

@@ -118,8 +118,8 @@ namespace GalroLio.GUI {
             var blueprintModel = BlueprintModelBuilder.CreateBlueprintModel(entityID, _session);
             // find out if it is player's blueprint or a competitor's
             if (blueprintModel.OwnerCompnayID == _session.PlayerData.Value.CompanyID) {
-                // Player blueprints still in the prototype phase are kept out of the list, and one
-                // that returns to prototype is removed if it was listed.
+                // Player blueprints still in the design phase are kept out of the list, and one
+                // that returns to the design phase is removed if it was listed.
                 if (blueprintModel.Phase != engineflats.BlueprintDefinitionPhase.DesignPhase) {
                     _playerBlueprints.UpdateOrAdd(blueprintModel);
                 } else {

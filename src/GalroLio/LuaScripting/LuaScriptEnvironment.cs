@@ -20,8 +20,8 @@ namespace GalroLio.LuaScripting
 		public void Initialize()
 		{
 			_luaEnv = new NLua.Lua();
-			// Loading the CLR package first makes 'import' available to the following imports
-			// chunk.
+			// Loading the CLR package first makes 'import' available to the import chunks
+			// below.
 			_luaEnv.LoadCLRPackage();
 			// Each import is its own chunk: a namespace that is no assembly fails to load inside import, and
 			// a second such failure within one chunk aborts the process (NLua on .NET).
