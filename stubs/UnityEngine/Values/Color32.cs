@@ -3,6 +3,19 @@ namespace UnityEngine
 {
     public partial struct Color32
     {
+        public byte r;
+        public byte g;
+        public byte b;
+        public byte a;
+
+        public Color32(byte r, byte g, byte b, byte a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
         public static Color32 Lerp(Color32 a, Color32 b, float t)
         {
             t = Mathf.Clamp01(t);

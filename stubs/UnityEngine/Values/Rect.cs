@@ -3,6 +3,19 @@ namespace UnityEngine
 {
     public partial struct Rect
     {
+        private float m_XMin;
+        private float m_YMin;
+        private float m_Width;
+        private float m_Height;
+
+        public Rect(float x, float y, float width, float height)
+        {
+            m_XMin = x;
+            m_YMin = y;
+            m_Width = width;
+            m_Height = height;
+        }
+
         public float x
         {
             get => m_XMin;

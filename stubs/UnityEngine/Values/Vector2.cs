@@ -6,6 +6,15 @@ namespace UnityEngine
 {
     public partial struct Vector2
     {
+        public float x;
+        public float y;
+
+        public Vector2(float x, float y)
+        {
+            this.x = x;
+            this.y = y;
+        }
+
         private const float kEpsilon = 0.00001f;
 
         public static Vector2 zero => new Vector2(0f, 0f);
