@@ -1,6 +1,9 @@
 using engineflats;
 
 using FlatBuffers;
+
+using UnityEngine;
+
 namespace GalroLio
 {
     /// <summary>
