@@ -1,9 +1,10 @@
 // Stand-in for Unity's player: sets the paths, registers the backend stand-in, loads scene 0, runs frames until
-// Application.Quit and types the lines of standard input as the keyboard.
+// Application.Quit and takes the lines of standard input as the keyboard and the mouse.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using TMPro;
@@ -86,8 +87,8 @@ namespace PlayerStandIn
 
         // The next line: "<Key>" presses that key (a KeyCode name, for the keys a line can't type: Escape, F1, ...);
         // ">path" clicks the active object whose hierarchy path ends with path, as the pointer would; "?" lists
-        // what can be clicked. Any other line goes into the focused input field, if one is, and Return is pressed
-        // for one frame.
+        // what can be clicked; "@x,z" moves the mouse over the world point (x, 0, z) (see Point). Any other line goes
+        // into the focused input field, if one is, and Return is pressed for one frame.
         private static bool TypeLine()
         {
             string line;
@@ -110,6 +111,11 @@ namespace PlayerStandIn
             if (line.StartsWith(">"))
             {
                 Click(line.Substring(1).Trim());
+                return;
+            }
+            if (line.StartsWith("@"))
+            {
+                Point(line.Substring(1).Trim());
                 return;
             }
             if (line == "?")
@@ -163,6 +169,62 @@ namespace PlayerStandIn
                 }
             }
             Console.WriteLine("Player: nothing to click at " + path + " (\"?\" lists what can be clicked)");
+        }
+
+        // "x,z [click|press|release] [left|right|middle]": the mouse moves to where the camera in use shows the world
+        // point (x, 0, z), and there clicks (the button goes down, and up in the next frame), presses (goes down and
+        // is held) or releases the button (left unless named).
+        private static void Point(string spec)
+        {
+            string[] words = spec.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] coordinates = words.Length > 0 ? words[0].Split(',') : new string[0];
+            string action = words.Length > 1 ? words[1] : null;
+            int button = words.Length > 2 ? Array.IndexOf(new[] { "left", "right", "middle" }, words[2]) : 0;
+            float x = 0f;
+            float z = 0f;
+            if (coordinates.Length != 2 || words.Length > 3 || button < 0 || (action != null && action != "click" && action != "press" && action != "release")
+                || !float.TryParse(coordinates[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                || !float.TryParse(coordinates[1], NumberStyles.Float, CultureInfo.InvariantCulture, out z))
+            {
+                Console.WriteLine("Player: \"@x,z\" moves the mouse over the world point (x, 0, z); then \"click\", \"press\" or \"release\" the left button, or add \"right\" or \"middle\"");
+                return;
+            }
+            string point = "(" + x.ToString(CultureInfo.InvariantCulture) + ", 0, " + z.ToString(CultureInfo.InvariantCulture) + ")";
+            Camera camera = CameraInUse();
+            Vector3 screen = camera == null ? Vector3.zero : camera.WorldToScreenPoint(new Vector3(x, 0f, z));
+            if (camera == null || screen.z <= 0f || screen.x < 0f || screen.x >= Screen.width || screen.y < 0f || screen.y >= Screen.height)
+            {
+                Console.WriteLine("Player: " + point + " is not on the screen");
+                return;
+            }
+            screen.z = 0f;
+            EngineHost.MovePointer(screen);
+            if (action == "click" || action == "press")
+            {
+                EngineHost.PressMouseButton(button);
+            }
+            if (action == "click" || action == "release")
+            {
+                EngineHost.ReleaseMouseButton(button);
+            }
+            RaycastHit hit;
+            string over = Physics.Raycast(camera.ScreenPointToRay(screen), out hit) ? ", over " + PathOf(hit.transform) : "";
+            Console.WriteLine("Player: mouse " + (action ?? "at") + (words.Length > 2 ? " " + words[2] : "") + " " + point + over);
+        }
+
+        // The enabled camera whose physics raycaster the event system asks (the game's or the campaign map's), else
+        // the main camera.
+        private static Camera CameraInUse()
+        {
+            foreach (PhysicsRaycaster raycaster in UnityEngine.Object.FindObjectsOfType<PhysicsRaycaster>())
+            {
+                Camera camera = raycaster.GetComponent<Camera>();
+                if (raycaster.isActiveAndEnabled && camera != null && camera.isActiveAndEnabled)
+                {
+                    return camera;
+                }
+            }
+            return Camera.main;
         }
 
         // The active and enabled behaviours that take a pointer click or can be selected, one per object.

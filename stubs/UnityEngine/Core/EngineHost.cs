@@ -11,6 +11,11 @@
 //   static Scene LoadScene(int buildIndex)          loads a scene now, replacing the loaded ones (the player's start).
 //   static void PressKey(KeyCode key)               the key is down (GetKey, GetKeyDown) in the next frame and up
 //                                                   (GetKeyUp) in the one after.
+//   static void MovePointer(Vector3 screenPosition) Input.mousePosition (pixels from the lower left corner) in the next
+//                                                   frame.
+//   static void PressMouseButton(int button)        the mouse button (0 left, 1 right, 2 middle) goes down (and is
+//   static void ReleaseMouseButton(int button)      held) or up in the next frame, where the pointer is then; one
+//                                                   button change a frame, in the order asked.
 //   static string DataPath                          Application.dataPath (streamingAssetsPath is DataPath/StreamingAssets).
 //   static string PersistentDataPath                where PlayerPrefs keeps its file.
 //   static GameObject BuildPrefab(params Type[] componentTypes)
@@ -70,6 +75,21 @@ namespace UnityEngine
         public static void PressKey(KeyCode key)
         {
             Input.Press(key);
+        }
+
+        public static void MovePointer(Vector3 screenPosition)
+        {
+            Input.MovePointer(screenPosition);
+        }
+
+        public static void PressMouseButton(int button)
+        {
+            Input.SetMouseButton(button, true);
+        }
+
+        public static void ReleaseMouseButton(int button)
+        {
+            Input.SetMouseButton(button, false);
         }
 
         public static GameObject BuildPrefab(params Type[] componentTypes)

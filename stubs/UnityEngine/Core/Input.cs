@@ -1,4 +1,5 @@
-// Stand-in for Unity's Input: only the keys the host presses (EngineHost.PressKey); the mouse reports nothing.
+// Stand-in for Unity's Input: the keys the host presses (EngineHost.PressKey), and the mouse's position and buttons as
+// the host moves and presses them (EngineHost.MovePointer, PressMouseButton, ReleaseMouseButton); no wheel.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,6 +22,8 @@ namespace UnityEngine
         KeypadEnter = 271,
         UpArrow = 273,
         DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276,
         Home = 278,
         PageUp = 280,
         PageDown = 281,
@@ -42,14 +45,68 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
 
+        // The pointer's frames to come: each a position and at most one button going down or up.
+        private sealed class PointerFrame
+        {
+            public Vector3 Position;
+            public int Button = -1;
+            public bool Down;
+        }
+
+        private static readonly List<PointerFrame> s_PointerQueue = new List<PointerFrame>();
+        private static Vector3 s_MousePosition;
+        private static readonly bool[] s_MouseHeld = new bool[3];
+        private static readonly bool[] s_MouseDown = new bool[3];
+        private static readonly bool[] s_MouseUp = new bool[3];
+
         internal static void Press(KeyCode key)
         {
             s_Queued.Add(key);
         }
 
-        // At the start of a frame: the queued keys go down (and are held) for this frame; last frame's go up.
+        // The pointer moves in the next frame that has no button change queued before it.
+        internal static void MovePointer(Vector3 position)
+        {
+            PointerFrame last = s_PointerQueue.Count > 0 ? s_PointerQueue[s_PointerQueue.Count - 1] : null;
+            if (last == null || last.Button >= 0)
+            {
+                last = new PointerFrame();
+                s_PointerQueue.Add(last);
+            }
+            last.Position = position;
+        }
+
+        // The button goes down or up where the pointer is then, one change a frame.
+        internal static void SetMouseButton(int button, bool down)
+        {
+            PointerFrame last = s_PointerQueue.Count > 0 ? s_PointerQueue[s_PointerQueue.Count - 1] : null;
+            if (last == null || last.Button >= 0)
+            {
+                last = new PointerFrame { Position = last != null ? last.Position : s_MousePosition };
+                s_PointerQueue.Add(last);
+            }
+            last.Button = button;
+            last.Down = down;
+        }
+
+        // At the start of a frame: the queued keys go down (and are held) for this frame; last frame's go up. The
+        // pointer takes its next queued frame.
         internal static void BeginFrame()
         {
+            System.Array.Clear(s_MouseDown, 0, s_MouseDown.Length);
+            System.Array.Clear(s_MouseUp, 0, s_MouseUp.Length);
+            if (s_PointerQueue.Count > 0)
+            {
+                PointerFrame frame = s_PointerQueue[0];
+                s_PointerQueue.RemoveAt(0);
+                s_MousePosition = frame.Position;
+                if (frame.Button >= 0 && s_MouseHeld[frame.Button] != frame.Down)
+                {
+                    s_MouseHeld[frame.Button] = frame.Down;
+                    (frame.Down ? s_MouseDown : s_MouseUp)[frame.Button] = true;
+                }
+            }
+
             s_Up.Clear();
             s_Up.UnionWith(s_Down);
             s_Up.ExceptWith(s_Queued);
@@ -63,6 +120,11 @@ namespace UnityEngine
             s_Queued.Clear();
             s_Down.Clear();
             s_Up.Clear();
+            s_PointerQueue.Clear();
+            s_MousePosition = Vector3.zero;
+            System.Array.Clear(s_MouseHeld, 0, s_MouseHeld.Length);
+            System.Array.Clear(s_MouseDown, 0, s_MouseDown.Length);
+            System.Array.Clear(s_MouseUp, 0, s_MouseUp.Length);
         }
 
         public static bool GetKey(KeyCode key)
@@ -87,7 +149,7 @@ namespace UnityEngine
 
         public static Vector3 mousePosition
         {
-            get { return Vector3.zero; }
+            get { return s_MousePosition; }
         }
 
         public static Vector2 mouseScrollDelta
@@ -97,17 +159,17 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button)
         {
-            return false;
+            return s_MouseHeld[button];
         }
 
         public static bool GetMouseButtonDown(int button)
         {
-            return false;
+            return s_MouseDown[button];
         }
 
         public static bool GetMouseButtonUp(int button)
         {
-            return false;
+            return s_MouseUp[button];
         }
 
         public static float GetAxisRaw(string axisName)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.EventSystems event data: BaseEventData and PointerEventData.
+// Stand-in for Unity's UnityEngine.EventSystems event data: BaseEventData, PointerEventData and AxisEventData.
 namespace UnityEngine.EventSystems
 {
     public class BaseEventData
@@ -44,5 +44,22 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 scrollDelta { get; set; }
+    }
+
+    // The directions the arrow keys give, by Unity's values.
+    public enum MoveDirection
+    {
+        Left = 0,
+        Right = 2
+    }
+
+    // A move of the selection (arrow keys).
+    public class AxisEventData : BaseEventData
+    {
+        public AxisEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+        }
+
+        public MoveDirection moveDir { get; set; }
     }
 }

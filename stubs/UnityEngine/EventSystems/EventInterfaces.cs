@@ -69,4 +69,9 @@ namespace UnityEngine.EventSystems
     {
         void OnSubmit(BaseEventData eventData);
     }
+
+    public interface IMoveHandler : IEventSystemHandler
+    {
+        void OnMove(AxisEventData eventData);
+    }
 }

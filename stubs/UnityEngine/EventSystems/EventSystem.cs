@@ -1,6 +1,8 @@
 // Stand-in for Unity's UnityEngine.EventSystems.EventSystem with its input module and raycaster bases.
-// No mouse: raycasts find nothing. The selected object gets OnUpdateSelected each frame, as the input module
-// would send it, so a focused input field can read the keyboard.
+// RaycastAll asks every active raycaster (a PhysicsRaycaster finds the colliders under the pointer; UI is not laid
+// out, so a GraphicRaycaster finds nothing). The selected object gets OnUpdateSelected each frame, as the input
+// module would send it, so a focused input field can read the keyboard, and a move event when an arrow key
+// (left or right) goes down.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -64,6 +66,13 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
+            foreach (BaseRaycaster raycaster in FindObjectsOfType<BaseRaycaster>())
+            {
+                if (raycaster.isActiveAndEnabled)
+                {
+                    raycaster.Raycast(eventData, raycastResults);
+                }
+            }
         }
 
         protected override void OnEnable()
@@ -88,6 +97,13 @@ namespace UnityEngine.EventSystems
             BaseEventData data = baseEventDataCache;
             data.Reset();
             ExecuteEvents.Execute(m_CurrentSelected, data, ExecuteEvents.updateSelectedHandler);
+
+            if (Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.RightArrow))
+            {
+                AxisEventData axis = new AxisEventData(this);
+                axis.moveDir = Input.GetKeyDown(KeyCode.LeftArrow) ? MoveDirection.Left : MoveDirection.Right;
+                ExecuteEvents.Execute(m_CurrentSelected, axis, ExecuteEvents.moveHandler);
+            }
         }
     }
 
@@ -116,6 +132,10 @@ namespace UnityEngine.EventSystems
 
     public abstract class BaseRaycaster : UIBehaviour
     {
+        // Appends what lies under the pointer, nearest first.
+        internal virtual void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        {
+        }
     }
 
     public struct RaycastResult

@@ -13,6 +13,8 @@ namespace UnityEngine.EventSystems
 
         public static EventFunction<IUpdateSelectedHandler> updateSelectedHandler { get; } = (handler, eventData) => handler.OnUpdateSelected(eventData);
 
+        public static EventFunction<IMoveHandler> moveHandler { get; } = (handler, eventData) => handler.OnMove((AxisEventData)eventData);
+
         // As in Unity: every enabled component of the active target that implements T gets the event, in
         // component order; returns whether any did.
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor)

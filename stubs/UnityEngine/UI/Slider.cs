@@ -1,9 +1,11 @@
 // Stand-in for Unity's UnityEngine.UI.Slider: range, whole-number steps, value and its event are kept; nothing is drawn.
+// A horizontal slider, left to right: a move event left or right steps it as Unity's does.
+using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-    public class Slider : Selectable
+    public class Slider : Selectable, IMoveHandler
     {
         [System.Serializable]
         public class SliderEvent : UnityEvent<float>
@@ -56,6 +58,22 @@ namespace UnityEngine.UI
         {
             get { return m_OnValueChanged; }
             set { m_OnValueChanged = value; }
+        }
+
+        // A whole number, or a tenth of the range.
+        private float stepSize
+        {
+            get { return m_WholeNumbers ? 1f : (m_MaxValue - m_MinValue) * 0.1f; }
+        }
+
+        public void OnMove(AxisEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable())
+            {
+                return;
+            }
+
+            Set(eventData.moveDir == MoveDirection.Left ? m_Value - stepSize : m_Value + stepSize);
         }
 
         // Clamped to the range (and rounded for whole numbers); the event fires when the value changes.

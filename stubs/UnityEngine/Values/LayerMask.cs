@@ -1,9 +1,14 @@
-// Stand-in for Unity's engine core (UnityEngine.CoreModule): LayerMask, knowing only Unity's built-in layers.
+// Stand-in for Unity's engine core (UnityEngine.CoreModule): LayerMask, with the layer table of the project settings:
+// Unity's built-in layers and the project's own ones that the code names.
 namespace UnityEngine
 {
     public struct LayerMask
     {
-        private static readonly string[] BuiltinLayers = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
+        // By layer number: 0-5 Unity's, from 8 the project's (what the mouse picks in the world: objects and characters).
+        private static readonly string[] Layers =
+        {
+            "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "MouseInteraction", "MouseInteractionCharacter"
+        };
 
         private int m_Mask;
 
@@ -25,12 +30,12 @@ namespace UnityEngine
             return mask;
         }
 
-        // The project's own layer names are not known here: they give -1, as an unknown name does in Unity.
+        // An unknown name gives -1.
         public static int NameToLayer(string layerName)
         {
-            for (int i = 0; i < BuiltinLayers.Length; i++)
+            for (int i = 0; i < Layers.Length; i++)
             {
-                if (BuiltinLayers[i] != null && BuiltinLayers[i] == layerName)
+                if (Layers[i] != null && Layers[i] == layerName)
                 {
                     return i;
                 }
