@@ -86,7 +86,7 @@ namespace Tests
             Assert.True(states.TryGetStateOfObject(player, StateType.Name, out state));
             Assert.Equal("player one", engineflats.NameState.GetRootAsNameState(state).Name);
             Assert.True(states.TryGetStateOfObject(company, StateType.ConstructionPossibilitiesStateType, out state));
-            Assert.Equal(new ushort[] { 100, 101 }, engineflats.ConstructionPossibilitiesState.GetRootAsConstructionPossibilitiesState(state).GetPossibleBuildablesArray());
+            Assert.Equal(new ushort[] { 100, 101, 102, 103, 104, 105, 106, 107, 108, 109 }, engineflats.ConstructionPossibilitiesState.GetRootAsConstructionPossibilitiesState(state).GetPossibleBuildablesArray());
             Assert.True(states.TryGetStateOfObject(company, StateType.Account, out state));
             Assert.Equal(100000, engineflats.AccountState.GetRootAsAccountState(state).Balance);
             Assert.True(states.TryGetStateOfObject(company, StateType.Company, out state));

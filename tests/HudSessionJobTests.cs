@@ -28,47 +28,24 @@ namespace Tests
         }
 
         /// <summary>
-        /// A named object the world puts on the tile, interactable from that tile.
+        /// The game data's buildables the jobs build: a trash can, a sampling station, an assembly table.
         /// </summary>
-        private uint Placed(short x, short y, string name)
-        {
-            World world = _game.World;
-            uint entity = world.NewEntity();
-            world.SetState(entity, StateType.TileTransform, Table(b =>
-            {
-                engineflats.TileTransformState.StartTileTransformState(b);
-                engineflats.TileTransformState.AddPosition(b, engineflats.Coordinate2.CreateCoordinate2(b, x, y));
-                return engineflats.TileTransformState.EndTileTransformState(b);
-            }));
-            world.SetState(entity, StateType.InteractableTiles, Table(b =>
-            {
-                engineflats.InteractableTilesState.StartInteractabletilesVector(b, 1);
-                engineflats.Coordinate2.CreateCoordinate2(b, 0, 0);
-                return engineflats.InteractableTilesState.CreateInteractableTilesState(b, b.EndVector());
-            }));
-            world.SetState(entity, StateType.Name, Table(b => engineflats.NameState.CreateNameState(b, b.CreateString(name))));
-            return entity;
-        }
+        private const ushort TrashCanBuildable = 105, SamplingStationBuildable = 104, AssemblyTableBuildable = 102;
 
         /// <summary>
-        /// A trash can the world puts on the tile, interactable from that tile.
+        /// What the player's build of the buildable on the tile makes in the world.
         /// </summary>
-        private uint TrashCan(short x, short y)
+        private uint Built(SessionManager session, ushort buildable, short x, short y)
         {
-            World world = _game.World;
-            uint entity = Placed(x, y, "Bin");
-            world.SetState(entity, StateType.TrashCan, Table(b => { b.StartObject(0); return new Offset<engineflats.NameState>(b.EndObject()); }));
-            world.SetState(entity, StateType.Inventory, Table(b => { engineflats.InventoryState.StartInventoryState(b); return engineflats.InventoryState.EndInventoryState(b); }));
-            return entity;
+            return _game.World.Build(session.Player.ID, x, y, 0, buildable);
         }
 
         [Fact]
         public void ALeftClickOnAnObjectInReachOpensItsPanelAndOnOneOutOfReachWalksThere()
         {
             SessionManager session = Playing();
-            uint near = TrashCan(1, 1);
-            uint far = TrashCan(30, 30);
-            _game.World.Publish(near, far);
+            uint near = Built(session, TrashCanBuildable, 1, 1);
+            uint far = Built(session, TrashCanBuildable, 30, 30);
             PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(far) != null);
             GameObject bin = session.IDManager.GetObject(near);
 
@@ -119,11 +96,14 @@ namespace Tests
         {
             SessionManager session = Playing();
             // Sampling the wooden case (module 1, the only one of the game data yielding research data).
-            uint station = Placed(1, 1, "Lab");
-            _game.World.SetState(station, StateType.SamplingStationStateType, Table(b => engineflats.SamplingStationState.CreateSamplingStationState(b,
-                1f, 5f, engineflats.SamplingStationMode.Sampling, engineflats.SamplingStationState.CreateAllowedModulesVector(b, new uint[] { 1 }), 1)));
-            _game.World.Publish(station);
-            PlayerStart.RunUntil(() => session.IDManager.GetObject(station) != null && session.InteractableTilesManager.GetInteractableTiles(station) != null);
+            // A wooden case (material 4) in the player's inventory, the station allowed to sample it, sampling it.
+            _game.World.SetState(session.Player.ID, StateType.Inventory, Table(b => engineflats.InventoryState.CreateInventoryState(b,
+                engineflats.InventoryState.CreateSlotsVector(b, new[] { engineflats.InventorySlot.CreateInventorySlot(b, 1 | 2, default, engineflats.InventorySlotContentType.Material, 4, 1) }))));
+            uint station = Built(session, SamplingStationBuildable, 1, 1);
+            _game.World.AllowSampling(station, 1, true);
+            _game.World.StartSampling(session.Player.ID, station, 1, 1);
+            PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(station) != null && session.StateSync.TryGetStateOfObject(station, StateType.SamplingStationStateType, out var sampling)
+                && engineflats.SamplingStationState.GetRootAsSamplingStationState(sampling).CurrentMode == engineflats.SamplingStationMode.Sampling);
 
             Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(station));
             var panel = session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(station).transform).GetComponentInChildren<SamplingPanel>();
@@ -266,9 +246,7 @@ namespace Tests
                     engineflats.InventorySlot.CreateInventorySlot(b, 1 | 2)
                 }))));
             world.Publish(session.Player.ID, StateType.Inventory);
-            uint station = Placed(1, 1, "Assembly table");
-            world.SetState(station, StateType.Assembly, Table(b => engineflats.AssemblyState.CreateAssemblyState(b, 0f, 2f)));
-            world.Publish(station);
+            uint station = Built(session, AssemblyTableBuildable, 1, 1);
             PlayerStart.RunUntil(() => session.IDManager.GetObject(station) != null && session.InteractableTilesManager.GetInteractableTiles(station) != null);
 
             Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(station));

@@ -156,6 +156,10 @@ namespace BackendStandIn
                         Queue(Frames.Response(requestID, Answer(requestType, new ByteBuffer(content, 4))));
                     }
                     break;
+
+                default:
+                    _world.Apply(_player, type, buffer);
+                    break;
             }
         }
 
@@ -186,7 +190,10 @@ namespace BackendStandIn
                     return SavegamesAnswer();
 
                 case RequestType.StartConveyorBeltRequest:
-                    return BitConverter.GetBytes(_world.NewEntity());
+                    {
+                        engineflats.Coordinate2 position = engineflats.Position.GetRootAsPosition(request).Coordinate.Value;
+                        return BitConverter.GetBytes(_world.StartConveyor(_player, position.X, position.Y));
+                    }
 
                 case RequestType.MaxAddConveyorSegmentsRequest:
                     return new byte[] { (byte)Math.Min(engineflats.ConveyorSegments.GetRootAsConveyorSegments(request).Distance, (ushort)byte.MaxValue) };
@@ -216,7 +223,7 @@ namespace BackendStandIn
                     }
 
                 default:
-                    return new byte[] { 1 };
+                    return _world.Answer(_player, type, request) ?? new byte[] { 1 };
             }
         }
 

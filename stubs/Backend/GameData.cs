@@ -19,6 +19,11 @@ namespace BackendStandIn
         public int StartingCapital { get; private set; }
         public ushort[] Buildables { get; private set; }
 
+        /// <summary>
+        /// The whole manifest, for the sections the world reads as it needs them.
+        /// </summary>
+        public JsonElement Root { get; private set; }
+
         readonly Dictionary<int, string> _models = new Dictionary<int, string>();
         readonly Dictionary<int, string> _names = new Dictionary<int, string>();
         readonly Dictionary<int, ushort> _firstCases = new Dictionary<int, ushort>();
@@ -36,6 +41,7 @@ namespace BackendStandIn
             using (JsonDocument document = JsonDocument.Parse(data.Json))
             {
                 JsonElement root = document.RootElement;
+                data.Root = root.Clone();
                 JsonElement tuning = root.GetProperty("TuningValues");
                 data.SecondsPerDay = tuning.GetProperty("SecondsPerDay").GetSingle();
                 data.StartingCapital = tuning.GetProperty("StartingCapital").GetInt32();
@@ -81,6 +87,16 @@ namespace BackendStandIn
         {
             ushort caseModule;
             return _firstCases.TryGetValue(productType, out caseModule) ? caseModule : (ushort)0;
+        }
+
+        /// <summary>
+        /// The entry of the section for the ID (e.g. "CrafterProperties", 100), false when the manifest has none.
+        /// </summary>
+        public bool TryGet(string section, int id, out JsonElement entry)
+        {
+            entry = default(JsonElement);
+            JsonElement entries;
+            return Root.TryGetProperty(section, out entries) && entries.TryGetProperty(id.ToString(), out entry);
         }
 
         public string Name(int objectType)

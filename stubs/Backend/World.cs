@@ -16,7 +16,7 @@ namespace BackendStandIn
     /// Each player has an entity and a company entity of its own, found again by the player's name. Changes are
     /// sent to every session that is in the game. All members lock the world, as sessions run on several threads.
     /// </summary>
-    public class World
+    public partial class World
     {
         public const uint GlobalObject = 1;
 
@@ -57,6 +57,7 @@ namespace BackendStandIn
             builder.Clear();
             var plot = engineflats.PlotState.CreatePlotState(builder, builder.CreateString(PlotScene));
             world.SetState(GlobalObject, StateType.PlotStateType, Frames.Finished(builder, plot.Value));
+            world.SetWorldObjects(modsFolder);
             return world;
         }
 
@@ -219,7 +220,7 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// Places the buildable at once, as an entity of the builder's company.
+        /// Places the buildable at once, as an entity of the builder's company, with the states of its kind.
         /// </summary>
         public uint Build(uint builder, short x, short y, byte rotation, ushort buildableID)
         {
@@ -232,6 +233,7 @@ namespace BackendStandIn
                 SetState(entity, StateType.ObjectLook, Frames.Finished(look, engineflats.ObjectLookState.CreateObjectLookState(look, model, true).Value));
                 SetState(entity, StateType.Name, NameState(Data.Name(buildableID) ?? string.Empty));
                 SetState(entity, StateType.PartOfCompanyState, PartOfCompany(CompanyOf(builder)));
+                SetBuiltStates(entity, buildableID);
                 Publish(entity);
                 return entity;
             }
