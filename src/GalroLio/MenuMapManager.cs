@@ -53,7 +53,8 @@ namespace GalroLio
             // match.
             _hitlayer = LayerMask.NameToLayer("MouseInteraction");
 
-            _levels = _environment_Campaignmap.GetComponentsInChildren<CampaignMap_Level>();
+            // The map is hidden while the main menu shows, so its levels are looked up inactive too.
+            _levels = _environment_Campaignmap.GetComponentsInChildren<CampaignMap_Level>(true);
         }
         public void UpdateChallengeData(Dictionary<string, GUI.LevelData> challenges)
         {

@@ -113,6 +113,7 @@ namespace BackendStandIn
                         var build = engineflats.BuildMessage.GetRootAsBuildMessage(buffer);
                         engineflats.Coordinate2 position = build.Position.Value;
                         _world.Build(_player, position.X, position.Y, build.Rotation, build.BuildableID);
+                        _world.Charge(_player, build.BuildableID);
                     }
                     break;
 

@@ -22,6 +22,7 @@ namespace BackendStandIn
         readonly Dictionary<int, string> _models = new Dictionary<int, string>();
         readonly Dictionary<int, string> _names = new Dictionary<int, string>();
         readonly Dictionary<int, ushort> _firstCases = new Dictionary<int, ushort>();
+        readonly Dictionary<int, int> _prices = new Dictionary<int, int>();
 
         public static string ManifestPath(string modsFolder, string mod)
         {
@@ -59,6 +60,7 @@ namespace BackendStandIn
                 foreach (JsonProperty buildable in root.GetProperty("BuildableProperties").EnumerateObject())
                 {
                     buildables.Add(ushort.Parse(buildable.Name));
+                    data._prices[int.Parse(buildable.Name)] = buildable.Value.GetProperty("BuildCost").GetInt32();
                 }
                 data.Buildables = buildables.ToArray();
             }
@@ -81,6 +83,15 @@ namespace BackendStandIn
         {
             ushort caseModule;
             return _firstCases.TryGetValue(productType, out caseModule) ? caseModule : (ushort)0;
+        }
+
+        /// <summary>
+        /// What building the buildable costs, or 0 when the manifest does not list it.
+        /// </summary>
+        public int Price(int buildableID)
+        {
+            int price;
+            return _prices.TryGetValue(buildableID, out price) ? price : 0;
         }
 
         public string Name(int objectType)

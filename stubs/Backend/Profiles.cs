@@ -9,7 +9,7 @@ namespace BackendStandIn
     /// Values are read and written on the active profile and stay with its slot while other slots are
     /// activated; SaveActiveProfile writes the active one to the file, and a slot exists once it is saved.
     /// </summary>
-    static class Profiles
+    public static class Profiles
     {
         static string _file;
         static Dictionary<int, Dictionary<string, string>> _stored;

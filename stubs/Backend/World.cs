@@ -16,7 +16,7 @@ namespace BackendStandIn
     /// Each player has an entity and a company entity of its own, found again by the player's name. Changes are
     /// sent to every session that is in the game. All members lock the world, as sessions run on several threads.
     /// </summary>
-    public class World
+    public partial class World
     {
         public const uint GlobalObject = 1;
 
@@ -57,6 +57,8 @@ namespace BackendStandIn
             builder.Clear();
             var plot = engineflats.PlotState.CreatePlotState(builder, builder.CreateString(PlotScene));
             world.SetState(GlobalObject, StateType.PlotStateType, Frames.Finished(builder, plot.Value));
+            world._level = Level.Read(modsFolder, world.Mod);
+            world.SetLevelStates();
             return world;
         }
 
@@ -75,6 +77,7 @@ namespace BackendStandIn
                 _players = saved.Players
             };
             world.Data = GameData.Read(modsFolder, world.Mod);
+            world._level = Level.Read(modsFolder, world.Mod);
             foreach (var entity in saved.Entities)
             {
                 var states = new SortedDictionary<ushort, byte[]>();
@@ -177,6 +180,7 @@ namespace BackendStandIn
                     _players[playerName] = player;
                     SetCompanyStates(company, playerName);
                     SetPlayerStates(player, company, playerName);
+                    StartLevel(company);
                     Publish(company, player);
                 }
                 session.Queue(TimeSync());

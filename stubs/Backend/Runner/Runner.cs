@@ -66,6 +66,7 @@ namespace BackendStandIn
             }
 
             Savegames.Open(Path.Combine(Path.GetFullPath(folder), "savegames"));
+            Profiles.Load(Path.Combine(Path.GetFullPath(folder), "profiles.json"));
             var server = new GameServer();
             server.StartBackend(savegame, singleSave, mod, false, load);
             World world = server.World;

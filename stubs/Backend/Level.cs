@@ -1,0 +1,277 @@
+// Stand-in for the game's native backend (DLLInterface): the campaign level or challenge a mod runs, read from its level.json.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using FlatBuffers;
+using GalroLio;
+using GalroLio.Backend;
+using engineflats;
+
+namespace BackendStandIn
+{
+    /// <summary>
+    /// A level's file, Mods/&lt;mod&gt;/level.json, as far as the server needs it. A level with Metrics is a challenge, one
+    /// with a milestones file beside it (milestones.json, in MilestoneDataLoader's format) a campaign level; freeplay is
+    /// neither. StartingCapital, if given, is the company's first balance in place of the game data's.
+    /// </summary>
+    public class Level
+    {
+        public const string MilestonesFile = "milestones.json";
+
+        public string ScriptName { get; set; }
+        public LevelType Type { get; set; }
+        public string MilestonesPath { get; set; }
+        public Goal[] Goals { get; set; } = new Goal[0];
+        public int PrimaryGoalIndex { get; set; }
+        public LevelMetrics Metrics { get; set; }
+        public long? StartingCapital { get; set; }
+        public Goal[] Milestones { get; set; } = new Goal[0];
+
+        public class Goal
+        {
+            public float Target { get; set; }
+            public string Unit { get; set; }
+        }
+
+        public class LevelMetrics
+        {
+            public float[] Tiers { get; set; }
+            public string Unit { get; set; }
+        }
+
+        class Milestone
+        {
+            public Goal Goal { get; set; }
+        }
+
+        class MilestonesData
+        {
+            public Milestone[] Data { get; set; }
+        }
+
+        /// <summary>
+        /// The mod's level, or null when the mod is no campaign level or challenge.
+        /// </summary>
+        public static Level Read(string modsFolder, string mod)
+        {
+            string folder = Path.Combine(modsFolder, mod);
+            string file = Path.Combine(folder, "level.json");
+            if (!File.Exists(file))
+            {
+                return null;
+            }
+            var level = JsonSerializer.Deserialize<Level>(File.ReadAllText(file));
+            level.ScriptName = mod;
+            level.MilestonesPath = Path.GetFullPath(Path.Combine(folder, MilestonesFile));
+            if (level.Metrics != null)
+            {
+                level.Type = LevelType.Challenge;
+            }
+            else if (File.Exists(level.MilestonesPath))
+            {
+                level.Type = LevelType.Campaign;
+                level.Milestones = JsonSerializer.Deserialize<MilestonesData>(File.ReadAllText(level.MilestonesPath)).Data.Select(milestone => milestone.Goal).ToArray();
+            }
+            return level.Type == LevelType.None || level.Goals.Length == 0 ? null : level;
+        }
+    }
+
+    /// <summary>
+    /// The level's part of the world: object 1 has the level's identifier and progress, and a campaign level's
+    /// milestones file or a challenge's goals; each company its milestones. A goal counts what the world keeps, by its
+    /// unit: credits the company's balance, buildings the objects it has built, employees its employees; the world keeps
+    /// no other, so any other goal stays at 0. The level ends when its primary goal is reached.
+    /// </summary>
+    public partial class World
+    {
+        const string Credits = "LVL_Unit_Credits";
+        const string Buildings = "LVL_Unit_Buildings";
+        const string Employees = "LVL_Unit_Employees";
+
+        Level _level;
+
+        /// <summary>
+        /// The level's states on object 1 at the start: its identifier, progress 0, and its milestones file or goals.
+        /// </summary>
+        void SetLevelStates()
+        {
+            if (_level == null)
+            {
+                return;
+            }
+            var builder = new FlatBufferBuilder(64);
+            StringOffset identifier = builder.CreateString(_level.ScriptName);
+            SetState(GlobalObject, StateType.LevelIdentifierStateType, Frames.Finished(builder, LevelIdentifier.CreateLevelIdentifier(builder, identifier, _level.Type).Value));
+            if (_level.Type == LevelType.Campaign)
+            {
+                builder.Clear();
+                StringOffset file = builder.CreateString(_level.MilestonesPath);
+                SetState(GlobalObject, StateType.MilestoneJsonStateType, Frames.Finished(builder, MilestoneJsonState.CreateMilestoneJsonState(builder, file).Value));
+            }
+            else
+            {
+                SetState(GlobalObject, StateType.GoalsStateType, GoalsOf(0));
+            }
+            SetState(GlobalObject, StateType.ProgressStateType, Progress(0f, ChallengeState.Pending));
+        }
+
+        /// <summary>
+        /// A company new in the level: its first balance, if the level gives one, and its milestones.
+        /// </summary>
+        void StartLevel(uint company)
+        {
+            if (_level == null)
+            {
+                return;
+            }
+            if (_level.StartingCapital.HasValue)
+            {
+                SetState(company, StateType.Account, Account(_level.StartingCapital.Value, false));
+            }
+            UpdateLevel(company);
+        }
+
+        /// <summary>
+        /// A build costs its buildable's price from the builder's company's account; a balance below zero puts the
+        /// company out of business. The level then sees the new building and balance.
+        /// </summary>
+        public void Charge(uint builder, ushort buildableID)
+        {
+            lock (this)
+            {
+                uint company = CompanyOf(builder);
+                byte[] state;
+                if (!_entities.TryGetValue(company, out var states) || !states.TryGetValue((ushort)StateType.Account, out state))
+                {
+                    return;
+                }
+                AccountState account = AccountState.GetRootAsAccountState(new ByteBuffer(state));
+                long balance = account.Balance - Data.Price(buildableID);
+                SetState(company, StateType.Account, Account(balance, account.OutOfBusiness || balance < 0));
+                Publish(company, StateType.Account);
+                UpdateLevel(company);
+            }
+        }
+
+        /// <summary>
+        /// The company's milestones (campaign) or the goals (challenge) as they now stand; while the level runs, its
+        /// progress too, and the end when the primary goal is reached.
+        /// </summary>
+        void UpdateLevel(uint company)
+        {
+            if (_level == null)
+            {
+                return;
+            }
+            if (_level.Type == LevelType.Campaign)
+            {
+                int next = Reached(company, _level.Milestones);
+                float progress = next < _level.Milestones.Length ? Count(company, _level.Milestones[next].Unit) : 0f;
+                var builder = new FlatBufferBuilder(32);
+                SetState(company, StateType.MilestoneStateType, Frames.Finished(builder, MilestoneState.CreateMilestoneState(builder, (byte)next, default(VectorOffset), progress).Value));
+                Publish(company, StateType.MilestoneStateType);
+            }
+            else
+            {
+                SetState(GlobalObject, StateType.GoalsStateType, GoalsOf(company));
+                Publish(GlobalObject, StateType.GoalsStateType);
+            }
+
+            var current = ProgressState.GetRootAsProgressState(new ByteBuffer(_entities[GlobalObject][(ushort)StateType.ProgressStateType]));
+            if (current.CurrentState != ChallengeState.Pending)
+            {
+                return;
+            }
+            Level.Goal primary = _level.Goals[_level.PrimaryGoalIndex];
+            bool success = Count(company, primary.Unit) >= primary.Target;
+            // A campaign level's progress is its goals reached in order, a challenge's its metric.
+            float reached = _level.Type == LevelType.Campaign ? Reached(company, _level.Goals) : Count(company, _level.Metrics.Unit);
+            SetState(GlobalObject, StateType.ProgressStateType, Progress(reached, success ? ChallengeState.Success : ChallengeState.Pending));
+            Publish(GlobalObject, StateType.ProgressStateType);
+            if (success)
+            {
+                EndLevel(reached);
+            }
+        }
+
+        /// <summary>
+        /// The news room's event: a campaign level may be played on, a challenge is over. The game is paused (the news
+        /// room's continue resumes it) and the progress goes into the active profile, where the map reads it.
+        /// </summary>
+        void EndLevel(float progress)
+        {
+            NoddyEventFlags flags = NoddyEventFlags.Success | NoddyEventFlags.BackToMapButton |
+                (_level.Type == LevelType.Campaign ? NoddyEventFlags.ContinueButton : NoddyEventFlags.MainMenuButton);
+            byte[] content = new byte[3];
+            BitConverter.TryWriteBytes(new Span<byte>(content, 0, 2), (ushort)EventType.NoddyDialogue);
+            content[2] = (byte)flags;
+            Publish(Frames.Frame(MessageType.EventMessage, content));
+            Profiles.SetValue(_level.ScriptName + "_progress", progress.ToString(CultureInfo.InvariantCulture));
+            Profiles.SaveActive();
+            SetTimescale(0);
+        }
+
+        /// <summary>
+        /// How many of the goals, in order, the company has reached.
+        /// </summary>
+        int Reached(uint company, Level.Goal[] goals)
+        {
+            int reached = 0;
+            while (reached < goals.Length && Count(company, goals[reached].Unit) >= goals[reached].Target)
+            {
+                reached++;
+            }
+            return reached;
+        }
+
+        float Count(uint company, string unit)
+        {
+            switch (unit)
+            {
+                case Credits:
+                    return AccountState.GetRootAsAccountState(new ByteBuffer(_entities[company][(ushort)StateType.Account])).Balance;
+                case Buildings:
+                    return Owned(company, StateType.TileTransform);
+                case Employees:
+                    return Owned(company, StateType.Employee);
+                default:
+                    return 0f;
+            }
+        }
+
+        /// <summary>
+        /// The company's entities that have the state.
+        /// </summary>
+        int Owned(uint company, StateType type)
+        {
+            return _entities.Keys.Count(entity => _entities[entity].ContainsKey((ushort)type) && CompanyOf(entity) == company);
+        }
+
+        byte[] GoalsOf(uint company)
+        {
+            var builder = new FlatBufferBuilder(64);
+            GoalsState.StartGoalsVector(builder, _level.Goals.Length);
+            for (int i = _level.Goals.Length - 1; i >= 0; i--)
+            {
+                GoalProgress.CreateGoalProgress(builder, company == 0 ? 0f : Count(company, _level.Goals[i].Unit), _level.Goals[i].Target);
+            }
+            return Frames.Finished(builder, GoalsState.CreateGoalsState(builder, builder.EndVector()).Value);
+        }
+
+        byte[] Progress(float progress, ChallengeState state)
+        {
+            var builder = new FlatBufferBuilder(32);
+            VectorOffset tiers = _level.Metrics == null ? default(VectorOffset) : ProgressState.CreateTiersVector(builder, _level.Metrics.Tiers);
+            return Frames.Finished(builder, ProgressState.CreateProgressState(builder, tiers, progress, state).Value);
+        }
+
+        static byte[] Account(long balance, bool outOfBusiness)
+        {
+            var builder = new FlatBufferBuilder(32);
+            return Frames.Finished(builder, AccountState.CreateAccountState(builder, balance, outOfBusiness).Value);
+        }
+    }
+}
