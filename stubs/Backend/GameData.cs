@@ -27,6 +27,7 @@ namespace BackendStandIn
         readonly Dictionary<int, string> _models = new Dictionary<int, string>();
         readonly Dictionary<int, string> _names = new Dictionary<int, string>();
         readonly Dictionary<int, ushort> _firstCases = new Dictionary<int, ushort>();
+        readonly Dictionary<int, int> _prices = new Dictionary<int, int>();
 
         public static string ManifestPath(string modsFolder, string mod)
         {
@@ -65,6 +66,7 @@ namespace BackendStandIn
                 foreach (JsonProperty buildable in root.GetProperty("BuildableProperties").EnumerateObject())
                 {
                     buildables.Add(ushort.Parse(buildable.Name));
+                    data._prices[int.Parse(buildable.Name)] = buildable.Value.GetProperty("BuildCost").GetInt32();
                 }
                 data.Buildables = buildables.ToArray();
             }
@@ -97,6 +99,15 @@ namespace BackendStandIn
             entry = default(JsonElement);
             JsonElement entries;
             return Root.TryGetProperty(section, out entries) && entries.TryGetProperty(id.ToString(), out entry);
+        }
+
+        /// <summary>
+        /// What building the buildable costs, or 0 when the manifest does not list it.
+        /// </summary>
+        public int Price(int buildableID)
+        {
+            int price;
+            return _prices.TryGetValue(buildableID, out price) ? price : 0;
         }
 
         public string Name(int objectType)

@@ -58,6 +58,8 @@ namespace BackendStandIn
             var plot = engineflats.PlotState.CreatePlotState(builder, builder.CreateString(PlotScene));
             world.SetState(GlobalObject, StateType.PlotStateType, Frames.Finished(builder, plot.Value));
             world.SetWorldObjects(modsFolder);
+            world._level = Level.Read(modsFolder, world.Mod);
+            world.SetLevelStates();
             return world;
         }
 
@@ -76,6 +78,7 @@ namespace BackendStandIn
                 _players = saved.Players
             };
             world.Data = GameData.Read(modsFolder, world.Mod);
+            world._level = Level.Read(modsFolder, world.Mod);
             foreach (var entity in saved.Entities)
             {
                 var states = new SortedDictionary<ushort, byte[]>();
@@ -178,6 +181,7 @@ namespace BackendStandIn
                     _players[playerName] = player;
                     SetCompanyStates(company, playerName);
                     SetPlayerStates(player, company, playerName);
+                    StartLevel(company);
                     Publish(company, player);
                 }
                 session.Queue(TimeSync());
