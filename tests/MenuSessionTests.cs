@@ -68,6 +68,44 @@ namespace Tests
         }
 
         [Fact]
+        public void TheDisclaimerHidesTheMenusButtonsUntilItIsDismissed()
+        {
+            _root = PlayerStart.ToMainMenu();
+            var freeplay = Fields.Get<MainMenu_Freeplay>(_root.MainMenu, "_freeplayChoice");
+
+            PlayerStart.Type(">_singleBtn");
+            Assert.False(freeplay.gameObject.activeSelf);
+
+            PlayerStart.Type(">_disclaimerBoxButton", ">_singleBtn");
+            Assert.True(freeplay.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AProfileMadeInTheProfileListIsSwitchedToAndAnotherDeleted()
+        {
+            GameRoot root = Menu();
+            var current = Fields.Get<ProfileSlot>(root.MainMenu, "_currentProfile");
+
+            // An empty slot of the list opens the editor; the new profile is the current one.
+            PlayerStart.Type(">_currentProfile", ">_profileList/ProfileSlot (1)", ">_nameInput", "Bolt Works", ">CompanyBrandingPanel(Clone)/_confirmButton",
+                ">CharacterCustomizerPanel(Clone)/_nameInput", "Bob", ">CharacterCustomizerPanel(Clone)/_confirmButton");
+            Assert.True(root.MainMenu.gameObject.activeSelf);
+            Assert.Equal(1, PlayerPrefs.GetInt("lastprofile"));
+            Assert.Equal("Bolt Works", Fields.Get<TMP_Text>(current, "_companyName").text);
+
+            // The current profile can't be deleted from the list; another one can, after the question.
+            PlayerStart.Type(">_currentProfile", ">_profileList/ProfileSlot (1)/_deleteButton");
+            Assert.False(root.ModalDialog.gameObject.activeSelf);
+            PlayerStart.Type(">_profileList/ProfileSlot (0)");
+            Assert.Equal("Acme Toys", Fields.Get<TMP_Text>(current, "_companyName").text);
+            PlayerStart.Type(">_currentProfile", ">_profileList/ProfileSlot (1)/_deleteButton", ">ModalDialogPanel(Clone)/GUIButton (0)");
+
+            Assert.False(DLLInterface.HasProfile(1));
+            Assert.True(DLLInterface.HasProfile(0));
+            Assert.Equal("Acme Toys", ProfileHelper.GetStringValue("companyname", ""));
+        }
+
+        [Fact]
         public void HeadstartStartsTheFreeplayModWithoutASavegame()
         {
             GameRoot root = Menu();

@@ -147,6 +147,10 @@ namespace DG.Tweening
             {
                 m_Started = true;
                 Startup();
+                if (!m_Active)
+                {
+                    return;
+                }
                 m_OnStart?.Invoke();
                 if (!m_Active)
                 {
@@ -287,7 +291,16 @@ namespace DG.Tweening
 
         internal override void Startup()
         {
-            m_StartValue = m_Getter();
+            // Safe mode: a target that can't be read (none, or destroyed) kills the tween.
+            try
+            {
+                m_StartValue = m_Getter();
+            }
+            catch (NullReferenceException)
+            {
+                m_Active = false;
+                return;
+            }
             if (m_ResolveEnd != null)
             {
                 m_EndValue = m_ResolveEnd(m_StartValue, m_EndValue);
