@@ -281,6 +281,31 @@ namespace Tests
         }
 
         [Fact]
+        public void TheCampaignMapShowsTheLastPlayedLevelsDetailsAndStartsIt()
+        {
+            GameRoot root = Menu();
+            LevelData level = LevelDataLoader.LoadAllLevelData()["base/campaign/level01"];
+            var overview = Fields.Get<LevelOverview>(root.MainMenu, "_levelOverview");
+            var details = Fields.Get<LevelDetails>(overview, "_challengeDetails");
+            // A session's end loads the menu's environment again, and the map takes its levels then.
+            PlayerStart.Type(">_singleBtn", ">_startNewGame");
+            PlayerStart.RunUntil(() => Running(root) && !root.MainMenu.gameObject.activeSelf);
+            PlayerStart.Type("<Escape>", "<Escape>", "<Escape>", ">_quitSessionBtn");
+            PlayerStart.RunUntil(() => Fields.Get<CampaignMap_Level[]>(Fields.Get<MenuMapManager>(root.MainMenu, "_menuMapManager"), "_levels").Length > 0);
+
+            // No level was played: the first is selected, its details and goals show.
+            PlayerStart.Type(">_levelsBtn");
+            PlayerStart.RunUntil(() => overview.gameObject.activeSelf);
+            Assert.Equal(level.Title, Fields.Get<TextMeshProUGUI>(details, "_title").text);
+            Assert.Equal(level.Goals.Length, Fields.Get<GUIList<ChallengeGoalItem>>(details, "_goalsList").Count);
+
+            // The stand-in has no highscores: the table has no pages to turn.
+            PlayerStart.Type(">_buttonShowHighscores", ">BtnPageNext", ">BtnBack", ">_challengeDetails/_startBtn");
+            PlayerStart.RunUntil(() => Running(root));
+            Assert.Equal(("campaign_level01", true, "base/campaign/level01", false, false), _server.Starts.Last());
+        }
+
+        [Fact]
         public void AboutShowsTheCreditsScrollingAndASecondClickHidesThem()
         {
             GameRoot root = Menu();
