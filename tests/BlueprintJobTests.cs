@@ -61,11 +61,11 @@ namespace Tests
                     engineflats.Coordinate2.CreateCoordinate2(b, 0, 0);
                     return engineflats.InteractableTilesState.CreateInteractableTilesState(b, b.EndVector());
                 })),
+                Record(Desk, StateType.ObjectLook, Table(b => engineflats.ObjectLookState.CreateObjectLookState(b, b.CreateString("desk"), true))),
                 Record(Desk, StateType.BlueprintDesigner, Table(b => engineflats.PartOfCompanyState.CreatePartOfCompanyState(b, company)))));
 
             // The player clicks the desk: the designer opens.
-            Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(Desk));
-            EngineHost.RunFrame(1f / 60f);
+            PlayerStart.Type("@1.5,0.5 click");
             BlueprintDesigner designer = UnityEngine.Object.FindObjectOfType<BlueprintDesigner>();
             Assert.NotNull(designer);
 

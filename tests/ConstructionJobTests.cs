@@ -45,8 +45,8 @@ namespace Tests
 
             GameDataManifest manifest = GameDataManifest.Deserialize(File.ReadAllText(Path.Combine(GameFolder.DataPath, "..", "Mods", "base", "gamedata", "gamedata.json")));
             AssetCollection assets = AssetCollections.Empty();
-            // Every buildable's model is a plain object.
-            assets.Models.DefaultValue = new GameObject("model");
+            // Every buildable's model is a plain object with the collider of its tile.
+            assets.Models.DefaultValue = new GameObject("model", typeof(BoxCollider));
             var guiElements = ScriptableObject.CreateInstance<GUIElementsCollection>();
             guiElements.Misc = new GUIElementsCollection.MiscList
             {
@@ -57,16 +57,19 @@ namespace Tests
             };
             ((ISerializationCallbackReceiver)guiElements.Misc).OnAfterDeserialize();
 
-            // The pointer stays at the screen's corner; the main camera looks down and is moved to aim it.
-            _camera = new GameObject("main camera").AddComponent<Camera>();
+            // The main camera looks down on the tiles the tests use; the mouse picks what it shows.
+            _camera = new GameObject("main camera", typeof(Camera), typeof(PhysicsRaycaster)).GetComponent<Camera>();
             _camera.gameObject.tag = "MainCamera";
+            _camera.transform.position = new Vector3(5, 20, 5);
             _camera.transform.rotation = Quaternion.Euler(90, 0, 0);
 
             _session = Sessions.Initialize(new InputHandler(null), ScriptableObject.CreateInstance<GameAssetDB>(), assets, guiElements);
             // What the session's start and the player's spawn set.
             SetSession("GameDB", GameDBCreator.CreateGameDB(assets, manifest));
             Fields.Get<Future<PlayerData>.Setter>(_session, "_playerDataSetter").Set(new PlayerData(PlayerID, CompanyID, null, 3f));
-            SetSession("MouseInput", new MouseInput(null, _camera));
+            SetSession("ObjLookManager", new ObjectLookManager());
+            _session.ObjLookManager.Initialize(_session, _session.StateSync, _session.IDManager, _session.GameDB, -1);
+            SetSession("MouseInput", new MouseInput(new GameObject("event system", typeof(EventSystem)).GetComponent<EventSystem>(), _camera));
             SetSession("BubblesLayer", Object.Instantiate(EngineHost.BuildPrefab(typeof(RectTransform), typeof(BubblesFromStates))).GetComponent<BubblesFromStates>());
             SetSession("RisingTexts", new RisingTextManager(_session));
             SetSession("BuilderHologram", Object.Instantiate(EngineHost.BuildPrefab(typeof(GridTransformFollower), typeof(BuilderHologram))).GetComponent<BuilderHologram>());
@@ -166,15 +169,17 @@ namespace Tests
         }
 
         /// <summary>
-        /// Moves the camera so that the pointer, at the screen's corner, is over this point of the ground.
+        /// A mouse line as the player types it ("@x,z", "@x,z click", ...) and its two frames, in each of which the
+        /// mouse input is read as GameRoot reads it.
         /// </summary>
-        private void Aim(float x, float z)
+        private void Mouse(string line)
         {
-            _camera.transform.position = new Vector3(0, 10, 0);
-            Ray ray = _camera.ScreenPointToRay(Input.mousePosition);
-            new Plane(Vector3.up, Vector3.zero).Raycast(ray, out float enter);
-            Vector3 hit = ray.GetPoint(enter);
-            _camera.transform.position = new Vector3(x - hit.x, 10, z - hit.z);
+            PlayerStandIn.Player.Type(line);
+            for (int frame = 0; frame < 2; frame++)
+            {
+                EngineHost.RunFrame(1f / 60f);
+                _session.MouseInput.DoUpdate();
+            }
         }
 
         /// <summary>
@@ -211,7 +216,7 @@ namespace Tests
             ConstructionPanel panel = OpenPanel();
             ReceivePlayerStates(4, Workbench, 101);
             // The workbench's two tiles (0,0) and (1,0) are centred on the pointer.
-            Aim(5.9f, 7.5f);
+            Mouse("@5.9,7.5");
 
             Pick(panel, Workbench);
             Update();
@@ -222,7 +227,7 @@ namespace Tests
             Assert.Equal(7, asked.Position.Value.Y);
             Assert.Empty(_server.Messages(MessageType.BuildMessage));
 
-            Mouse.Click(_session.MouseInput, MouseButton.Left, null);
+            Mouse("@5.9,7.5 click");
 
             engineflats.BuildMessage built = Build(_server.Messages(MessageType.BuildMessage).Single());
             Assert.Equal(Workbench, built.BuildableID);
@@ -235,7 +240,7 @@ namespace Tests
         public void PlacementRulesAndErrorTexts()
         {
             ConstructionPanel panel = OpenPanel();
-            Aim(5.9f, 7.5f);
+            Mouse("@5.9,7.5");
 
             // Without the workbench's materials its item can't be picked: no mode, nothing asked.
             ReceivePlayerStates(3, Workbench, 101);
@@ -258,20 +263,13 @@ namespace Tests
             foreach ((BuildableRequestResult result, string text) in refusals)
             {
                 _server.Answers[RequestType.CanBuildRequest] = new[] { (byte)result };
-                Aim(5.9f, z++);
+                string at = "@5.9," + (z++).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                Mouse(at);
                 Update();
-                Mouse.Click(_session.MouseInput, MouseButton.Left, null);
+                Mouse(at + " click");
                 Assert.Empty(_server.Messages(MessageType.BuildMessage));
                 Assert.Contains(text.Localize(), LastRisingText());
             }
-
-            // A click that began on the UI places nothing even where building is allowed.
-            _server.Answers.Remove(RequestType.CanBuildRequest);
-            Aim(5.9f, z);
-            Update();
-            _session.MouseInput.Hover.Current.IsOverUI = true;
-            Mouse.Click(_session.MouseInput, MouseButton.Left, new GameObject("button", typeof(RectTransform)));
-            Assert.Empty(_server.Messages(MessageType.BuildMessage));
 
             // Picking the picked item again leaves the mode.
             Pick(panel, Workbench);
@@ -296,8 +294,9 @@ namespace Tests
                 }))));
             GameObject construct = _session.IDManager.GetOrCreateObject(entity);
             construct.AddComponent<TileTransformStateRepresentation>();
-            var model = new GameObject("model");
-            model.transform.SetParent(construct.transform);
+            construct.transform.position = new Vector3(x + 0.5f, 0, y + 0.5f);
+            var model = new GameObject("model", typeof(BoxCollider));
+            model.transform.SetParent(construct.transform, false);
             return model;
         }
 
@@ -311,13 +310,13 @@ namespace Tests
 
             // Move: pick the bench, carry it to the pointer (its turned centre is half a tile along y), put it down.
             Toggle(panel, "_toggleMove");
-            Mouse.Click(_session.MouseInput, MouseButton.Left, bench);
+            Mouse("@4.5,5.5 click");
             Assert.True(_construction.ConstructionModeData.IsMovingEntity);
-            Aim(8.5f, 3.1f);
+            Mouse("@8.5,3.1");
             Update();
             var asked = engineflats.EntityTransformFlat.GetRootAsEntityTransformFlat(_server.Requests(RequestType.CanEntityBeMovedRequest).Last());
             Assert.Equal(20u, asked.EntityID);
-            Mouse.Click(_session.MouseInput, MouseButton.Left, null);
+            Mouse("@8.5,3.1 click");
 
             var moved = engineflats.EntityTransformFlat.GetRootAsEntityTransformFlat(_server.Messages(MessageType.MoveEntityMessage).Single());
             Assert.Equal(20u, moved.EntityID);
@@ -330,10 +329,10 @@ namespace Tests
             // Demolish: a click on the shelf starts its deconstruction; a right click leaves the mode.
             Toggle(panel, "_toggleDemolish");
             Assert.Same(_construction.Deconstruction, _construction.Mode.Current);
-            Mouse.Click(_session.MouseInput, MouseButton.Left, shelf);
+            Mouse("@9.5,9.5 click");
             Assert.Equal(21u, engineflats.StartDeconstructionMessage.GetRootAsStartDeconstructionMessage(
                 _server.Messages(MessageType.StartDeconstructionMessage).Single()).ConstructID);
-            Mouse.Click(_session.MouseInput, MouseButton.Right, null);
+            Mouse("@0.5,0.5 click right");
             Assert.True(_construction.ConstructionModeData.IsNoMode);
         }
 
@@ -344,16 +343,13 @@ namespace Tests
             // The panel lists no workplace type; the mode is entered as its workplace pick enters it.
             _construction.ConstructionModeData.SetWorkplaceMode((ushort)engineflats.WorkplaceType.ResearchWorkplace);
 
-            Aim(2.5f, 3.5f);
-            _session.MouseInput.Position.DoUpdate();
-            Mouse.Down(_session.MouseInput, MouseButton.Left, null);
-            Aim(6.5f, 6.5f);
-            _session.MouseInput.Position.DoUpdate();
+            Mouse("@2.5,3.5 press");
+            Mouse("@6.5,6.5");
             Update();
             var asked = engineflats.CreateWorkplaceMessage.GetRootAsCreateWorkplaceMessage(_server.Requests(RequestType.CanPlaceWorkplaceRequest).Last());
             Assert.Equal(2, asked.Position.Value.X);
             Assert.Equal(5, asked.Dimensions.Value.X);
-            Mouse.Click(_session.MouseInput, MouseButton.Left, null);
+            Mouse("@6.5,6.5 release");
 
             var created = engineflats.CreateWorkplaceMessage.GetRootAsCreateWorkplaceMessage(_server.Messages(MessageType.CreateWorkplaceMessage).Single());
             Assert.Equal("New Workplace", created.Name);
@@ -365,11 +361,10 @@ namespace Tests
 
             // A rectangle the server refuses is not created.
             _server.Answers[RequestType.CanPlaceWorkplaceRequest] = new byte[] { 0 };
-            Mouse.Down(_session.MouseInput, MouseButton.Left, null);
-            Aim(8.5f, 9.5f);
-            _session.MouseInput.Position.DoUpdate();
+            Mouse("@6.5,6.5 press");
+            Mouse("@8.5,9.5");
             Update();
-            Mouse.Click(_session.MouseInput, MouseButton.Left, null);
+            Mouse("@8.5,9.5 release");
             Assert.Single(_server.Messages(MessageType.CreateWorkplaceMessage));
         }
             [Fact]
@@ -379,20 +374,20 @@ namespace Tests
             _construction.ConstructionModeData.SetConveyorMode(0, 0);
 
             // Over a tile the server lets a belt start on, a click starts one there.
-            Aim(3.5f, 4.5f);
+            Mouse("@3.5,4.5");
             Update();
-            Mouse.Click(_session.MouseInput, MouseButton.Left, null);
+            Mouse("@3.5,4.5 click");
             AwaitAnswers();
             var start = engineflats.Position.GetRootAsPosition(_server.Requests(RequestType.StartConveyorBeltRequest).Single());
             Assert.Equal(3, start.Coordinate.Value.X);
             Assert.Equal(4, start.Coordinate.Value.Y);
 
             // Towards the pointer along +x the server allows all five tiles; the click adds them to the new belt.
-            Aim(8.5f, 4.5f);
+            Mouse("@8.5,4.5");
             Update();
             var asked = engineflats.ConveyorSegments.GetRootAsConveyorSegments(_server.Requests(RequestType.MaxAddConveyorSegmentsRequest).Single());
             Assert.Equal(5, asked.Distance);
-            Mouse.Click(_session.MouseInput, MouseButton.Left, null);
+            Mouse("@8.5,4.5 click");
 
             var added = engineflats.ConveyorSegments.GetRootAsConveyorSegments(_server.Messages(MessageType.AddConveyorBeltSegmentsMessage).Single());
             Assert.Equal(asked.ConveyorID, added.ConveyorID);

@@ -28,7 +28,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// A named object the world puts on the tile, interactable from that tile.
+        /// A named object the world puts on the tile, with its model, interactable from that tile.
         /// </summary>
         private uint Placed(short x, short y, string name)
         {
@@ -47,6 +47,7 @@ namespace Tests
                 return engineflats.InteractableTilesState.CreateInteractableTilesState(b, b.EndVector());
             }));
             world.SetState(entity, StateType.Name, Table(b => engineflats.NameState.CreateNameState(b, b.CreateString(name))));
+            world.SetState(entity, StateType.ObjectLook, Table(b => engineflats.ObjectLookState.CreateObjectLookState(b, b.CreateString(name), true)));
             return entity;
         }
 
@@ -67,18 +68,18 @@ namespace Tests
         {
             SessionManager session = Playing();
             uint near = TrashCan(1, 1);
-            uint far = TrashCan(30, 30);
+            uint far = TrashCan(6, 6);
             _game.World.Publish(near, far);
             PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(far) != null);
             GameObject bin = session.IDManager.GetObject(near);
 
-            Mouse.Click(session.MouseInput, MouseButton.Left, bin);
+            PlayerStart.Type("@1.5,1.5 click");
             InteractionWindow window = session.WindowManager.GetInteractionWindow(bin.transform);
             Assert.NotNull(window);
             Assert.NotNull(window.GetComponentInChildren<TrashCanPanel>());
             Assert.Empty(_server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage));
 
-            Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(far));
+            PlayerStart.Type("@6.5,6.5 click");
             PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage).Count == 1);
             var walk = engineflats.UIntAndByteMessage.GetRootAsUIntAndByteMessage(_server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage)[0]);
             Assert.Equal(far, walk.UintData);
@@ -87,10 +88,20 @@ namespace Tests
         }
 
         [Fact]
+        public void AClickOnTheGroundWalksThePlayerToItsTile()
+        {
+            Playing();
+
+            PlayerStart.Type("@2.5,3.5 click");
+            PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.WalkToPositionMessage).Count == 1);
+            var walk = engineflats.WalkToPositionMessage.GetRootAsWalkToPositionMessage(_server.Messages(GalroLio.Backend.MessageType.WalkToPositionMessage)[0]);
+            Assert.Equal((2, 3), ((int)walk.Target.Value.X, (int)walk.Target.Value.Y));
+        }
+
+        [Fact]
         public void AnObjectInTheHandIsPreviewedAndPutDownWhereTheWorldIsClicked()
         {
             SessionManager session = Playing();
-            session.GameDB.Assets.Models.DefaultValue = new GameObject("crate model");
             World world = _game.World;
             uint crate = world.NewEntity();
             world.SetState(crate, StateType.ObjectLook, Table(b => engineflats.ObjectLookState.CreateObjectLookState(b, b.CreateString("crate"), true)));
@@ -101,16 +112,17 @@ namespace Tests
             InteractionStateManager interaction = session.GameState.MainGame.InteractionState;
             PlayerStart.RunUntil(() => interaction.States.Current == interaction.ObjectPlacement);
             GameObject preview = Fields.Get<GameObject>(Fields.Get<PlacementInteraction>(interaction.ObjectPlacement, "_placementInteraction"), "_placementRepresentation");
-            Assert.Equal("crate model(Clone)", preview.transform.GetChild(0).name);
+            Assert.Equal("Model(Clone)", preview.transform.GetChild(0).name);
 
-            // Put down on the tile under the preview, which follows the cursor.
-            Vector3 at = preview.transform.position;
-            Mouse.Click(session.MouseInput, MouseButton.Left, null);
+            // The preview follows the mouse to its tile; a click there puts it down.
+            PlayerStart.Type("@2.5,3.5");
+            Assert.Equal(new Vector3(2.5f, 0f, 3.5f), preview.transform.position);
+            PlayerStart.Type("@2.5,3.5 click");
             PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.PutDownMessage).Count == 1);
             var putDown = engineflats.ObjectWithTileTransform.GetRootAsObjectWithTileTransform(_server.Messages(GalroLio.Backend.MessageType.PutDownMessage)[0]);
             Assert.Equal(crate, putDown.ObjectID);
-            Assert.Equal(Mathf.FloorToInt(at.x), putDown.TilePos.Value.X);
-            Assert.Equal(Mathf.FloorToInt(at.z), putDown.TilePos.Value.Y);
+            Assert.Equal(2, putDown.TilePos.Value.X);
+            Assert.Equal(3, putDown.TilePos.Value.Y);
             Assert.Equal(0, putDown.Rotation);
         }
 
@@ -125,7 +137,7 @@ namespace Tests
             _game.World.Publish(station);
             PlayerStart.RunUntil(() => session.IDManager.GetObject(station) != null && session.InteractableTilesManager.GetInteractableTiles(station) != null);
 
-            Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(station));
+            PlayerStart.Type("@1.5,1.5 click");
             var panel = session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(station).transform).GetComponentInChildren<SamplingPanel>();
             var modules = Fields.Get<GUIList<ModuleSamplingListItem>>(panel, "_moduleList");
             Assert.Equal(1, modules.Count);
@@ -271,7 +283,7 @@ namespace Tests
             world.Publish(station);
             PlayerStart.RunUntil(() => session.IDManager.GetObject(station) != null && session.InteractableTilesManager.GetInteractableTiles(station) != null);
 
-            Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(station));
+            PlayerStart.Type("@1.5,1.5 click");
             var panel = session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(station).transform).GetComponentInChildren<AssemblyPanel>();
             var list = Fields.Get<GUILongScrollList>(Fields.Get<BlueprintSelection>(panel, "_blueprintSelection"), "_list");
             Assert.Equal(1, list.Count);

@@ -227,11 +227,18 @@ namespace Tests
         public void AnEmployeeIsAssignedToAWorkplacePickedInTheWorldAndFired()
         {
             SessionManager session = MainGame();
-            // An employee without a workplace, and a free production workplace standing in the world.
+            // An employee without a workplace, and a free production workplace standing in the world at (2, 1).
             ReceiveEmployee(session);
             session.StateSync.ReceiveStateSyncPacket(Packet(
                 Record(Workplace, StateType.ProductionWorkplaceStateType, Table(b => ProductionWorkplace.CreateProductionWorkplace(b, 0))),
-                Record(Workplace, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b)))));
+                Record(Workplace, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
+                Record(Workplace, StateType.TileTransform, Table(b =>
+                {
+                    TileTransformState.StartTileTransformState(b);
+                    TileTransformState.AddPosition(b, engineflats.Coordinate2.CreateCoordinate2(b, 2, 1));
+                    return TileTransformState.EndTileTransformState(b);
+                })),
+                Record(Workplace, StateType.ObjectLook, Table(b => ObjectLookState.CreateObjectLookState(b, b.CreateString("workplace"), true)))));
 
             // The panel's prefab has one workplace slot.
             var prefabSlot = Fields.Get<AIEnvironmentSlotWidget>(session.GUIElements.Panels.Get<EmployeePanel>(), "_workplaceSelection");
@@ -246,7 +253,7 @@ namespace Tests
             var slot = Fields.Get<AIEnvironmentSlotWidget>(panel, "_workplaceSelection");
             Buttons.Click(Fields.Get<GUIButton>(slot, "_addButton"));
             Assert.Same(session.GameState.MainGame.InteractionState.ChooseObject, session.GameState.MainGame.InteractionState.States.Current);
-            Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetOrCreateObject(Workplace));
+            PlayerStart.Type("@2.5,1.5 click");
 
             Assert.Same(session.GameState.MainGame.InteractionState.General, session.GameState.MainGame.InteractionState.States.Current);
             Assert.Equal(new[] { (Employee, Workplace) }, _server.Messages(MessageType.SetAIWorkplaceMessage)

@@ -243,6 +243,34 @@ namespace Tests
         }
 
         [Fact]
+        public void TheMouseOverALevelOfTheMapHighlightsItAndItsClickSelectsIt()
+        {
+            GameRoot root = Menu();
+            var map = Fields.Get<MenuMapManager>(root.MainMenu, "_menuMapManager");
+            PlayerStart.Type(">_levelsBtn");
+            PlayerStart.RunUntil(() => Fields.Get<MenuMapState>(map, "_currentMapType") == MenuMapState.CampaignMap);
+            CampaignMap_Level second = UnityEngine.Object.FindObjectsOfType<CampaignMap_Level>().Single(level => level.LevelID == 2);
+
+            PlayerStart.Type("@-1.5,0");
+            Assert.Equal(CampaignMap_Level.Mode.Over, Fields.Get<CampaignMap_Level.Mode>(second, "_currentMode"));
+            PlayerStart.Type("@-1.5,0 click");
+            Assert.Same(second, Fields.Get<CampaignMap_Level>(map, "_selectedLevel"));
+            Assert.Equal(CampaignMap_Level.Mode.Selected, Fields.Get<CampaignMap_Level.Mode>(second, "_currentMode"));
+        }
+
+        [Fact]
+        public void TheMasterVolumeSliderSelectedInTheSettingsStepsWithTheArrowKeysAndTheValueIsKept()
+        {
+            Menu();
+            PlayerStart.Type(">_settingsBtn", ">_contentAudio/SettingSliderPrefab(Clone)/_slider", "<LeftArrow>", "<LeftArrow>", "<RightArrow>", "<LeftArrow>");
+
+            Assert.Equal(0.98f, GlobalSettings.AudioMaster.Value, 3);
+            // Kept for the next start, which reads the settings again.
+            GlobalSettings.LoadSettings();
+            Assert.Equal(0.98f, GlobalSettings.AudioMaster.Value, 3);
+        }
+
+        [Fact]
         public void AboutShowsTheCreditsScrollingAndASecondClickHidesThem()
         {
             GameRoot root = Menu();

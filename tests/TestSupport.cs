@@ -206,43 +206,6 @@ namespace Tests
         }
     }
 
-    internal static class Mouse
-    {
-        /// <summary>
-        /// What MouseEvents raises when the button goes down over the object (null: the world, no object): the
-        /// stand-in's Input reports no mouse buttons, so its DoUpdate never does. Hover and position are the
-        /// MouseInput's current ones.
-        /// </summary>
-        public static void Down(MouseInput input, MouseButton button, GameObject over)
-        {
-            input.Hover.Current.Object = over;
-            Raise(input, "MouseDown", button, new MouseButtonState { State = MouseButtonDownState.JustDown, HoverOnDown = input.Hover.Current, PositionOnDown = input.Position.Current });
-        }
-
-        /// <summary>
-        /// The release that ends a click begun over the object.
-        /// </summary>
-        public static void Click(MouseInput input, MouseButton button, GameObject over)
-        {
-            input.Hover.Current.Object = over;
-            Raise(input, "MouseUp", button, new MouseButtonState { State = MouseButtonDownState.JustUp, ClickCount = 1, HoverOnDown = input.Hover.Current, PositionOnDown = input.Position.Current });
-        }
-
-        private static void Raise(MouseInput input, string mouseEvent, MouseButton button, MouseButtonState buttonState)
-        {
-            var buttons = new MouseButtonStates();
-            if (button == MouseButton.Left) buttons.Left = buttonState;
-            if (button == MouseButton.Right) buttons.Right = buttonState;
-            if (button == MouseButton.Middle) buttons.Middle = buttonState;
-            var wheel = new MouseWheelState();
-            var state = new MouseState();
-            state.CopyFrom(ref buttons, ref input.Hover.Current, ref input.Position.Current, button, ref wheel);
-            var handlers = (MouseEvents.MouseEvent)typeof(MouseEvents).GetField(mouseEvent, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(input.Events);
-            handlers?.Invoke(state);
-        }
-    }
-
-
     internal static class PlayerStart
     {
         /// <summary>
