@@ -11,11 +11,11 @@
 //   static Scene LoadScene(int buildIndex)          loads a scene now, replacing the loaded ones (the player's start).
 //   static void PressKey(KeyCode key)               the key is down (GetKey, GetKeyDown) in the next frame and up
 //                                                   (GetKeyUp) in the one after.
-//   static void MovePointer(Vector3 screenPosition) Input.mousePosition (pixels from the lower left corner) in the next
-//                                                   frame.
-//   static void PressMouseButton(int button)        the mouse button (0 left, 1 right, 2 middle) goes down (and is
-//   static void ReleaseMouseButton(int button)      held) or up in the next frame, where the pointer is then; one
-//                                                   button change a frame, in the order asked.
+//   static void MovePointer(Vector3 screenPosition) the mouse moves there (Input.mousePosition, pixels from the lower
+//                                                   left corner) ...
+//   static void PressMouseButton(int button)        ... and the button (0 left, 1 right, 2 middle) goes down and is
+//   static void ReleaseMouseButton(int button)      held, or goes up: queued in the order asked, each frame takes the
+//                                                   next move and at most one button change.
 //   static string DataPath                          Application.dataPath (streamingAssetsPath is DataPath/StreamingAssets).
 //   static string PersistentDataPath                where PlayerPrefs keeps its file.
 //   static GameObject BuildPrefab(params Type[] componentTypes)
