@@ -88,6 +88,18 @@ namespace Tests
         }
 
         [Fact]
+        public void TheUseKeyBesideAnObjectOpensItsPanel()
+        {
+            SessionManager session = Playing();
+            uint bin = TrashCan(1, 0);
+            _game.World.Publish(bin);
+            PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(bin) != null);
+
+            PlayerStart.Type("<E>");
+            Assert.NotNull(session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(bin).transform).GetComponentInChildren<TrashCanPanel>());
+        }
+
+        [Fact]
         public void AClickOnTheGroundWalksThePlayerToItsTile()
         {
             Playing();
