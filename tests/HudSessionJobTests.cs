@@ -45,17 +45,17 @@ namespace Tests
         {
             SessionManager session = Playing();
             uint near = Built(session, TrashCanBuildable, 1, 1);
-            uint far = Built(session, TrashCanBuildable, 30, 30);
+            uint far = Built(session, TrashCanBuildable, 6, 6);
             PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(far) != null);
             GameObject bin = session.IDManager.GetObject(near);
 
-            Mouse.Click(session.MouseInput, MouseButton.Left, bin);
+            PlayerStart.Type("@1.5,1.5 click");
             InteractionWindow window = session.WindowManager.GetInteractionWindow(bin.transform);
             Assert.NotNull(window);
             Assert.NotNull(window.GetComponentInChildren<TrashCanPanel>());
             Assert.Empty(_server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage));
 
-            Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(far));
+            PlayerStart.Type("@6.5,6.5 click");
             PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage).Count == 1);
             var walk = engineflats.UIntAndByteMessage.GetRootAsUIntAndByteMessage(_server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage)[0]);
             Assert.Equal(far, walk.UintData);
@@ -64,10 +64,31 @@ namespace Tests
         }
 
         [Fact]
+        public void TheUseKeyBesideAnObjectOpensItsPanel()
+        {
+            SessionManager session = Playing();
+            uint bin = Built(session, TrashCanBuildable, 1, 0);
+            PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(bin) != null);
+
+            PlayerStart.Type("<E>");
+            Assert.NotNull(session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(bin).transform).GetComponentInChildren<TrashCanPanel>());
+        }
+
+        [Fact]
+        public void AClickOnTheGroundWalksThePlayerToItsTile()
+        {
+            Playing();
+
+            PlayerStart.Type("@2.5,3.5 click");
+            PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.WalkToPositionMessage).Count == 1);
+            var walk = engineflats.WalkToPositionMessage.GetRootAsWalkToPositionMessage(_server.Messages(GalroLio.Backend.MessageType.WalkToPositionMessage)[0]);
+            Assert.Equal((2, 3), ((int)walk.Target.Value.X, (int)walk.Target.Value.Y));
+        }
+
+        [Fact]
         public void AnObjectInTheHandIsPreviewedAndPutDownWhereTheWorldIsClicked()
         {
             SessionManager session = Playing();
-            session.GameDB.Assets.Models.DefaultValue = new GameObject("crate model");
             World world = _game.World;
             uint crate = world.NewEntity();
             world.SetState(crate, StateType.ObjectLook, Table(b => engineflats.ObjectLookState.CreateObjectLookState(b, b.CreateString("crate"), true)));
@@ -78,16 +99,17 @@ namespace Tests
             InteractionStateManager interaction = session.GameState.MainGame.InteractionState;
             PlayerStart.RunUntil(() => interaction.States.Current == interaction.ObjectPlacement);
             GameObject preview = Fields.Get<GameObject>(Fields.Get<PlacementInteraction>(interaction.ObjectPlacement, "_placementInteraction"), "_placementRepresentation");
-            Assert.Equal("crate model(Clone)", preview.transform.GetChild(0).name);
+            Assert.Equal("Model(Clone)", preview.transform.GetChild(0).name);
 
-            // Put down on the tile under the preview, which follows the cursor.
-            Vector3 at = preview.transform.position;
-            Mouse.Click(session.MouseInput, MouseButton.Left, null);
+            // The preview follows the mouse to its tile; a click there puts it down.
+            PlayerStart.Type("@2.5,3.5");
+            Assert.Equal(new Vector3(2.5f, 0f, 3.5f), preview.transform.position);
+            PlayerStart.Type("@2.5,3.5 click");
             PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.PutDownMessage).Count == 1);
             var putDown = engineflats.ObjectWithTileTransform.GetRootAsObjectWithTileTransform(_server.Messages(GalroLio.Backend.MessageType.PutDownMessage)[0]);
             Assert.Equal(crate, putDown.ObjectID);
-            Assert.Equal(Mathf.FloorToInt(at.x), putDown.TilePos.Value.X);
-            Assert.Equal(Mathf.FloorToInt(at.z), putDown.TilePos.Value.Y);
+            Assert.Equal(2, putDown.TilePos.Value.X);
+            Assert.Equal(3, putDown.TilePos.Value.Y);
             Assert.Equal(0, putDown.Rotation);
         }
 
@@ -105,7 +127,7 @@ namespace Tests
             PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(station) != null && session.StateSync.TryGetStateOfObject(station, StateType.SamplingStationStateType, out var sampling)
                 && engineflats.SamplingStationState.GetRootAsSamplingStationState(sampling).CurrentMode == engineflats.SamplingStationMode.Sampling);
 
-            Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(station));
+            PlayerStart.Type("@1.5,1.5 click");
             var panel = session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(station).transform).GetComponentInChildren<SamplingPanel>();
             var modules = Fields.Get<GUIList<ModuleSamplingListItem>>(panel, "_moduleList");
             Assert.Equal(1, modules.Count);
@@ -249,7 +271,7 @@ namespace Tests
             uint station = Built(session, AssemblyTableBuildable, 1, 1);
             PlayerStart.RunUntil(() => session.IDManager.GetObject(station) != null && session.InteractableTilesManager.GetInteractableTiles(station) != null);
 
-            Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(station));
+            PlayerStart.Type("@1.5,1.5 click");
             var panel = session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(station).transform).GetComponentInChildren<AssemblyPanel>();
             var list = Fields.Get<GUILongScrollList>(Fields.Get<BlueprintSelection>(panel, "_blueprintSelection"), "_list");
             Assert.Equal(1, list.Count);
