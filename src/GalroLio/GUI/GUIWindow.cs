@@ -17,13 +17,18 @@ namespace GalroLio.GUI
         [SerializeField] private TMP_Text _title;
         [SerializeField] private TMP_Text _subtitle;
         [SerializeField] private GameObject _titleBar;
-        [SerializeField] private GUIButton _closeButton;
+        [SerializeField] protected GUIButton _closeButton;
         [SerializeField] private RectTransform _content;
-        [SerializeField] private DraggableGUIElement _draggable;
+        [SerializeField] protected DraggableGUIElement _draggable;
 
         private bool _closing;
 
         public RectTransform Rect => transform as RectTransform;
+
+        /// <summary>
+        /// The part that BlinkHint pulses: the whole window here.
+        /// </summary>
+        protected virtual Transform Frame => transform;
 
         public GUIPanel Panel
         {
@@ -87,8 +92,8 @@ namespace GalroLio.GUI
         /// </summary>
         public void BlinkHint()
         {
-            transform.DOKill(true);
-            transform.DOPunchScale(Vector3.one * 0.05f, 0.3f);
+            Frame.DOKill(true);
+            Frame.DOPunchScale(Vector3.one * 0.05f, 0.3f);
         }
 
         public void DoUpdate()
@@ -109,8 +114,13 @@ namespace GalroLio.GUI
             _closing = true;
             if (Panel != null)
                 Panel.Close();
-            WindowClosed(this);
+            RaiseWindowClosed();
             _closing = false;
+        }
+
+        protected virtual void RaiseWindowClosed()
+        {
+            WindowClosed(this);
         }
 
         private void OnPanelClosed()

@@ -1,7 +1,5 @@
 using System;
-using DG.Tweening;
 using GalroLio.Assets;
-using TMPro;
 using UnityEngine;
 
 namespace GalroLio.GUI
@@ -13,19 +11,14 @@ namespace GalroLio.GUI
     /// Whoever opened the window listens to WindowClosed and destroys it.
     /// </summary>
     [RequireComponent(typeof(GUIWorldPos))]
-    public class InteractionWindow : MonoBehaviour, ICloseableWindow
+    public class InteractionWindow : GUIWindow
     {
-        public event Action<InteractionWindow> WindowClosed = delegate { };
+        public new event Action<InteractionWindow> WindowClosed = delegate { };
 
         [SerializeField] private RectTransform _frame;
-        [SerializeField] private DraggableGUIElement _draggable;
-        [SerializeField] private TMP_Text _title;
-        [SerializeField] private GUIButton _closeButton;
-        [SerializeField] private RectTransform _content;
 
         private GUIWorldPos _worldPos;
         private bool _worldSpace;
-        private bool _closing;
         private bool _frameDetached;
 
         public Transform Target
@@ -34,11 +27,7 @@ namespace GalroLio.GUI
             private set;
         }
 
-        public GUIPanel Panel
-        {
-            get;
-            private set;
-        }
+        protected override Transform Frame => _frame;
 
         /// <summary>
         /// With worldSpace the window follows the target's projection through the camera;
@@ -61,17 +50,7 @@ namespace GalroLio.GUI
 
         public void SetContentPanel(GUIPanel panel)
         {
-            if (Panel != null)
-                Panel.PanelClosed -= OnPanelClosed;
-
-            Panel = panel;
-            panel.transform.SetParent(_content, false);
-            panel.PanelClosed += OnPanelClosed;
-        }
-
-        public void SetTitle(string title)
-        {
-            _title.text = title;
+            SetPanelAsContent(panel);
         }
 
         /// <summary>
@@ -85,18 +64,6 @@ namespace GalroLio.GUI
             _frameDetached = true;
         }
 
-        public void BlinkHint()
-        {
-            _frame.DOKill(true);
-            _frame.DOPunchScale(Vector3.one * 0.05f, 0.3f);
-        }
-
-        public void DoUpdate()
-        {
-            if (Panel != null)
-                Panel.DoUpdate();
-        }
-
         public void DoLateUpdate()
         {
             if (_worldSpace)
@@ -105,20 +72,9 @@ namespace GalroLio.GUI
                 transform.position = Target.position;
         }
 
-        /// <summary>
-        /// Closes the panel, then raises WindowClosed.
-        /// </summary>
-        public void Close()
+        protected override void RaiseWindowClosed()
         {
-            // The panel's PanelClosed calls back into Close; the flag ends that round trip.
-            if (_closing)
-                return;
-
-            _closing = true;
-            if (Panel != null)
-                Panel.Close();
             WindowClosed(this);
-            _closing = false;
         }
 
         private void OnDestroy()
@@ -126,11 +82,6 @@ namespace GalroLio.GUI
             // A detached frame is no longer a child, so it goes with the window here.
             if (_frameDetached && _frame != null)
                 Destroy(_frame.gameObject);
-        }
-
-        private void OnPanelClosed()
-        {
-            Close();
         }
     }
 }
