@@ -28,57 +28,34 @@ namespace Tests
         }
 
         /// <summary>
-        /// A named object the world puts on the tile, interactable from that tile.
+        /// The game data's buildables the jobs build: a trash can, a sampling station, an assembly table.
         /// </summary>
-        private uint Placed(short x, short y, string name)
-        {
-            World world = _game.World;
-            uint entity = world.NewEntity();
-            world.SetState(entity, StateType.TileTransform, Table(b =>
-            {
-                engineflats.TileTransformState.StartTileTransformState(b);
-                engineflats.TileTransformState.AddPosition(b, engineflats.Coordinate2.CreateCoordinate2(b, x, y));
-                return engineflats.TileTransformState.EndTileTransformState(b);
-            }));
-            world.SetState(entity, StateType.InteractableTiles, Table(b =>
-            {
-                engineflats.InteractableTilesState.StartInteractabletilesVector(b, 1);
-                engineflats.Coordinate2.CreateCoordinate2(b, 0, 0);
-                return engineflats.InteractableTilesState.CreateInteractableTilesState(b, b.EndVector());
-            }));
-            world.SetState(entity, StateType.Name, Table(b => engineflats.NameState.CreateNameState(b, b.CreateString(name))));
-            return entity;
-        }
+        private const ushort TrashCanBuildable = 105, SamplingStationBuildable = 104, AssemblyTableBuildable = 102;
 
         /// <summary>
-        /// A trash can the world puts on the tile, interactable from that tile.
+        /// What the player's build of the buildable on the tile makes in the world.
         /// </summary>
-        private uint TrashCan(short x, short y)
+        private uint Built(SessionManager session, ushort buildable, short x, short y)
         {
-            World world = _game.World;
-            uint entity = Placed(x, y, "Bin");
-            world.SetState(entity, StateType.TrashCan, Table(b => { b.StartObject(0); return new Offset<engineflats.NameState>(b.EndObject()); }));
-            world.SetState(entity, StateType.Inventory, Table(b => { engineflats.InventoryState.StartInventoryState(b); return engineflats.InventoryState.EndInventoryState(b); }));
-            return entity;
+            return _game.World.Build(session.Player.ID, x, y, 0, buildable);
         }
 
         [Fact]
         public void ALeftClickOnAnObjectInReachOpensItsPanelAndOnOneOutOfReachWalksThereAndOpensIt()
         {
             SessionManager session = Playing();
-            uint near = TrashCan(1, 1);
-            uint far = TrashCan(30, 30);
-            _game.World.Publish(near, far);
+            uint near = Built(session, TrashCanBuildable, 1, 1);
+            uint far = Built(session, TrashCanBuildable, 6, 6);
             PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(far) != null);
             GameObject bin = session.IDManager.GetObject(near);
 
-            Mouse.Click(session.MouseInput, MouseButton.Left, bin);
+            PlayerStart.Type("@1.5,1.5 click");
             InteractionWindow window = session.WindowManager.GetInteractionWindow(bin.transform);
             Assert.NotNull(window);
             Assert.NotNull(window.GetComponentInChildren<TrashCanPanel>());
             Assert.Empty(_server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage));
 
-            Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(far));
+            PlayerStart.Type("@6.5,6.5 click");
             var walk = engineflats.UIntAndByteMessage.GetRootAsUIntAndByteMessage(_server.Messages(GalroLio.Backend.MessageType.WalkToInteractableMessage).Single());
             Assert.Equal(far, walk.UintData);
             Assert.Equal(0, walk.ByteData);
@@ -86,14 +63,39 @@ namespace Tests
 
             // The world puts the player on the far bin's tile and has the client open it.
             PlayerStart.RunUntil(() => session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(far).transform) != null);
-            Assert.Equal((30.5f, 30.5f), (session.Player.Object.transform.position.x, session.Player.Object.transform.position.z));
+            Assert.Equal((6.5f, 6.5f), (session.Player.Object.transform.position.x, session.Player.Object.transform.position.z));
+        }
+
+        [Fact]
+        public void TheUseKeyBesideAnObjectOpensItsPanel()
+        {
+            SessionManager session = Playing();
+            uint bin = Built(session, TrashCanBuildable, 1, 0);
+            PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(bin) != null);
+
+            PlayerStart.Type("<E>");
+            Assert.NotNull(session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(bin).transform).GetComponentInChildren<TrashCanPanel>());
+        }
+
+        [Fact]
+        public void AClickOnTheGroundWalksThePlayerToItsTile()
+        {
+            SessionManager session = Playing();
+
+            PlayerStart.Type("@2.5,3.5 click");
+            PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.WalkToPositionMessage).Count == 1);
+            var walk = engineflats.WalkToPositionMessage.GetRootAsWalkToPositionMessage(_server.Messages(GalroLio.Backend.MessageType.WalkToPositionMessage)[0]);
+            Assert.Equal((2, 3), ((int)walk.Target.Value.X, (int)walk.Target.Value.Y));
+            // The world's movable state puts the player in the middle of that tile, along x/z.
+            Transform body = session.Player.Object.transform;
+            PlayerStart.RunUntil(() => body.position.x == 2.5f);
+            Assert.Equal(3.5f, body.position.z);
         }
 
         [Fact]
         public void AnObjectInTheHandIsPreviewedAndPutDownWhereTheWorldIsClicked()
         {
             SessionManager session = Playing();
-            session.GameDB.Assets.Models.DefaultValue = new GameObject("crate model");
             World world = _game.World;
             uint crate = world.NewEntity();
             world.SetState(crate, StateType.ObjectLook, Table(b => engineflats.ObjectLookState.CreateObjectLookState(b, b.CreateString("crate"), true)));
@@ -104,16 +106,17 @@ namespace Tests
             InteractionStateManager interaction = session.GameState.MainGame.InteractionState;
             PlayerStart.RunUntil(() => interaction.States.Current == interaction.ObjectPlacement);
             GameObject preview = Fields.Get<GameObject>(Fields.Get<PlacementInteraction>(interaction.ObjectPlacement, "_placementInteraction"), "_placementRepresentation");
-            Assert.Equal("crate model(Clone)", preview.transform.GetChild(0).name);
+            Assert.Equal("Model(Clone)", preview.transform.GetChild(0).name);
 
-            // Put down on the tile under the preview, which follows the cursor.
-            Vector3 at = preview.transform.position;
-            Mouse.Click(session.MouseInput, MouseButton.Left, null);
+            // The preview follows the mouse to its tile; a click there puts it down.
+            PlayerStart.Type("@2.5,3.5");
+            Assert.Equal(new Vector3(2.5f, 0f, 3.5f), preview.transform.position);
+            PlayerStart.Type("@2.5,3.5 click");
             PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.PutDownMessage).Count == 1);
             var putDown = engineflats.ObjectWithTileTransform.GetRootAsObjectWithTileTransform(_server.Messages(GalroLio.Backend.MessageType.PutDownMessage)[0]);
             Assert.Equal(crate, putDown.ObjectID);
-            Assert.Equal(Mathf.FloorToInt(at.x), putDown.TilePos.Value.X);
-            Assert.Equal(Mathf.FloorToInt(at.z), putDown.TilePos.Value.Y);
+            Assert.Equal(2, putDown.TilePos.Value.X);
+            Assert.Equal(3, putDown.TilePos.Value.Y);
             Assert.Equal(0, putDown.Rotation);
         }
 
@@ -122,13 +125,16 @@ namespace Tests
         {
             SessionManager session = Playing();
             // Sampling the wooden case (module 1, the only one of the game data yielding research data).
-            uint station = Placed(1, 1, "Lab");
-            _game.World.SetState(station, StateType.SamplingStationStateType, Table(b => engineflats.SamplingStationState.CreateSamplingStationState(b,
-                1f, 5f, engineflats.SamplingStationMode.Sampling, engineflats.SamplingStationState.CreateAllowedModulesVector(b, new uint[] { 1 }), 1)));
-            _game.World.Publish(station);
-            PlayerStart.RunUntil(() => session.IDManager.GetObject(station) != null && session.InteractableTilesManager.GetInteractableTiles(station) != null);
+            // A wooden case (material 4) in the player's inventory, the station allowed to sample it, sampling it.
+            _game.World.SetState(session.Player.ID, StateType.Inventory, Table(b => engineflats.InventoryState.CreateInventoryState(b,
+                engineflats.InventoryState.CreateSlotsVector(b, new[] { engineflats.InventorySlot.CreateInventorySlot(b, 1 | 2, default, engineflats.InventorySlotContentType.Material, 4, 1) }))));
+            uint station = Built(session, SamplingStationBuildable, 1, 1);
+            _game.World.AllowSampling(station, 1, true);
+            _game.World.StartSampling(session.Player.ID, station, 1, 1);
+            PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(station) != null && session.StateSync.TryGetStateOfObject(station, StateType.SamplingStationStateType, out var sampling)
+                && engineflats.SamplingStationState.GetRootAsSamplingStationState(sampling).CurrentMode == engineflats.SamplingStationMode.Sampling);
 
-            Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(station));
+            PlayerStart.Type("@1.5,1.5 click");
             var panel = session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(station).transform).GetComponentInChildren<SamplingPanel>();
             var modules = Fields.Get<GUIList<ModuleSamplingListItem>>(panel, "_moduleList");
             Assert.Equal(1, modules.Count);
@@ -257,12 +263,10 @@ namespace Tests
                     engineflats.InventorySlot.CreateInventorySlot(b, 1 | 2)
                 }))));
             world.Publish(session.Player.ID, StateType.Inventory);
-            uint station = Placed(1, 1, "Assembly table");
-            world.SetState(station, StateType.Assembly, Table(b => engineflats.AssemblyState.CreateAssemblyState(b, 0f, 2f)));
-            world.Publish(station);
+            uint station = Built(session, AssemblyTableBuildable, 1, 1);
             PlayerStart.RunUntil(() => session.IDManager.GetObject(station) != null && session.InteractableTilesManager.GetInteractableTiles(station) != null);
 
-            Mouse.Click(session.MouseInput, MouseButton.Left, session.IDManager.GetObject(station));
+            PlayerStart.Type("@1.5,1.5 click");
             var panel = session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(station).transform).GetComponentInChildren<AssemblyPanel>();
             var list = Fields.Get<GUILongScrollList>(Fields.Get<BlueprintSelection>(panel, "_blueprintSelection"), "_list");
             Assert.Equal(1, list.Count);

@@ -68,6 +68,44 @@ namespace Tests
         }
 
         [Fact]
+        public void TheDisclaimerHidesTheMenusButtonsUntilItIsDismissed()
+        {
+            _root = PlayerStart.ToMainMenu();
+            var freeplay = Fields.Get<MainMenu_Freeplay>(_root.MainMenu, "_freeplayChoice");
+
+            PlayerStart.Type(">_singleBtn");
+            Assert.False(freeplay.gameObject.activeSelf);
+
+            PlayerStart.Type(">_disclaimerBoxButton", ">_singleBtn");
+            Assert.True(freeplay.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AProfileMadeInTheProfileListIsSwitchedToAndAnotherDeleted()
+        {
+            GameRoot root = Menu();
+            var current = Fields.Get<ProfileSlot>(root.MainMenu, "_currentProfile");
+
+            // An empty slot of the list opens the editor; the new profile is the current one.
+            PlayerStart.Type(">_currentProfile", ">_profileList/ProfileSlot (1)", ">_nameInput", "Bolt Works", ">CompanyBrandingPanel(Clone)/_confirmButton",
+                ">CharacterCustomizerPanel(Clone)/_nameInput", "Bob", ">CharacterCustomizerPanel(Clone)/_confirmButton");
+            Assert.True(root.MainMenu.gameObject.activeSelf);
+            Assert.Equal(1, PlayerPrefs.GetInt("lastprofile"));
+            Assert.Equal("Bolt Works", Fields.Get<TMP_Text>(current, "_companyName").text);
+
+            // The current profile can't be deleted from the list; another one can, after the question.
+            PlayerStart.Type(">_currentProfile", ">_profileList/ProfileSlot (1)/_deleteButton");
+            Assert.False(root.ModalDialog.gameObject.activeSelf);
+            PlayerStart.Type(">_profileList/ProfileSlot (0)");
+            Assert.Equal("Acme Toys", Fields.Get<TMP_Text>(current, "_companyName").text);
+            PlayerStart.Type(">_currentProfile", ">_profileList/ProfileSlot (1)/_deleteButton", ">ModalDialogPanel(Clone)/GUIButton (0)");
+
+            Assert.False(DLLInterface.HasProfile(1));
+            Assert.True(DLLInterface.HasProfile(0));
+            Assert.Equal("Acme Toys", ProfileHelper.GetStringValue("companyname", ""));
+        }
+
+        [Fact]
         public void HeadstartStartsTheFreeplayModWithoutASavegame()
         {
             GameRoot root = Menu();
@@ -240,6 +278,59 @@ namespace Tests
             PlayerStart.Type(">_levelOverview/_buttonCloseOverview");
             PlayerStart.RunUntil(() => mapState() == MenuMapState.MainMenu && main.gameObject.activeSelf && !overview.gameObject.activeSelf);
             Assert.True(Fields.Get<GUIButtonMainmenu>(root.MainMenu, "_singleBtn").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheCampaignMapShowsTheLastPlayedLevelsDetailsAndStartsIt()
+        {
+            GameRoot root = Menu();
+            LevelData level = LevelDataLoader.LoadAllLevelData()["base/campaign/level01"];
+            var overview = Fields.Get<LevelOverview>(root.MainMenu, "_levelOverview");
+            var details = Fields.Get<LevelDetails>(overview, "_challengeDetails");
+            // A session's end loads the menu's environment again, and the map takes its levels then.
+            PlayerStart.Type(">_singleBtn", ">_startNewGame");
+            PlayerStart.RunUntil(() => Running(root) && !root.MainMenu.gameObject.activeSelf);
+            PlayerStart.Type("<Escape>", "<Escape>", "<Escape>", ">_quitSessionBtn");
+            PlayerStart.RunUntil(() => Fields.Get<CampaignMap_Level[]>(Fields.Get<MenuMapManager>(root.MainMenu, "_menuMapManager"), "_levels").Length > 0);
+
+            // No level was played: the first is selected, its details and goals show.
+            PlayerStart.Type(">_levelsBtn");
+            PlayerStart.RunUntil(() => overview.gameObject.activeSelf);
+            Assert.Equal(level.Title, Fields.Get<TextMeshProUGUI>(details, "_title").text);
+            Assert.Equal(level.Goals.Length, Fields.Get<GUIList<ChallengeGoalItem>>(details, "_goalsList").Count);
+
+            // The stand-in has no highscores: the table has no pages to turn.
+            PlayerStart.Type(">_buttonShowHighscores", ">BtnPageNext", ">BtnBack", ">_challengeDetails/_startBtn");
+            PlayerStart.RunUntil(() => Running(root));
+            Assert.Equal(("campaign_level01", true, "base/campaign/level01", false, false), _server.Starts.Last());
+        }
+
+        [Fact]
+        public void TheMouseOverALevelOfTheMapHighlightsItAndItsClickSelectsIt()
+        {
+            GameRoot root = Menu();
+            var map = Fields.Get<MenuMapManager>(root.MainMenu, "_menuMapManager");
+            PlayerStart.Type(">_levelsBtn");
+            PlayerStart.RunUntil(() => Fields.Get<MenuMapState>(map, "_currentMapType") == MenuMapState.CampaignMap);
+            CampaignMap_Level second = UnityEngine.Object.FindObjectsOfType<CampaignMap_Level>().Single(level => level.LevelID == 2);
+
+            PlayerStart.Type("@-1.5,0");
+            Assert.Equal(CampaignMap_Level.Mode.Over, Fields.Get<CampaignMap_Level.Mode>(second, "_currentMode"));
+            PlayerStart.Type("@-1.5,0 click");
+            Assert.Same(second, Fields.Get<CampaignMap_Level>(map, "_selectedLevel"));
+            Assert.Equal(CampaignMap_Level.Mode.Selected, Fields.Get<CampaignMap_Level.Mode>(second, "_currentMode"));
+        }
+
+        [Fact]
+        public void TheMasterVolumeSliderSelectedInTheSettingsStepsWithTheArrowKeysAndTheValueIsKept()
+        {
+            Menu();
+            PlayerStart.Type(">_settingsBtn", ">_contentAudio/SettingSliderPrefab(Clone)/_slider", "<LeftArrow>", "<LeftArrow>", "<RightArrow>", "<LeftArrow>");
+
+            Assert.Equal(0.98f, GlobalSettings.AudioMaster.Value, 3);
+            // Kept for the next start, which reads the settings again.
+            GlobalSettings.LoadSettings();
+            Assert.Equal(0.98f, GlobalSettings.AudioMaster.Value, 3);
         }
 
         [Fact]

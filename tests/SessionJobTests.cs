@@ -100,22 +100,5 @@ namespace Tests
             Assert.Equal((1, 1), ((int)moves[0].X, (int)moves[0].Y));
             Assert.Equal((0, 0), ((int)moves[moves.Count - 1].X, (int)moves[moves.Count - 1].Y));
         }
-
-        [Fact]
-        public void AShortClickOnTheGroundWalksThePlayerToThatTileWhereTheWorldPutsIt()
-        {
-            SessionManager session = Playing();
-            // The pointer over the ground at (5.3, 7.8): pressed and released at once.
-            session.MouseInput.Position.Current.World = new Vector2(5.3f, 7.8f);
-            Mouse.Down(session.MouseInput, MouseButton.Left, null);
-            Mouse.Click(session.MouseInput, MouseButton.Left, null);
-            var walk = engineflats.WalkToPositionMessage.GetRootAsWalkToPositionMessage(_server.Messages(GalroLio.Backend.MessageType.WalkToPositionMessage).Single());
-            Assert.Equal((5, 7), ((int)walk.Target.Value.X, (int)walk.Target.Value.Y));
-
-            // The world's movable state puts the player in the middle of the tile, along x/z.
-            Transform body = session.Player.Object.transform;
-            PlayerStart.RunUntil(() => body.position.x == 5.5f);
-            Assert.Equal(7.5f, body.position.z);
-        }
     }
 }

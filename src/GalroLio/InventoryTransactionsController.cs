@@ -1,5 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
+using FlatBuffers;
+using TMPro;
+using UnityEngine;
+
+
 namespace GalroLio
 {
     /// <summary>

@@ -1,3 +1,6 @@
+using UnityEngine;
+
+
 namespace GalroLio
 {
     /// <summary>

@@ -19,9 +19,15 @@ namespace BackendStandIn
         public int StartingCapital { get; private set; }
         public ushort[] Buildables { get; private set; }
 
+        /// <summary>
+        /// The whole manifest, for the sections the world reads as it needs them.
+        /// </summary>
+        public JsonElement Root { get; private set; }
+
         readonly Dictionary<int, string> _models = new Dictionary<int, string>();
         readonly Dictionary<int, string> _names = new Dictionary<int, string>();
         readonly Dictionary<int, ushort> _firstCases = new Dictionary<int, ushort>();
+        readonly Dictionary<int, int> _prices = new Dictionary<int, int>();
 
         public static string ManifestPath(string modsFolder, string mod)
         {
@@ -36,6 +42,7 @@ namespace BackendStandIn
             using (JsonDocument document = JsonDocument.Parse(data.Json))
             {
                 JsonElement root = document.RootElement;
+                data.Root = root.Clone();
                 JsonElement tuning = root.GetProperty("TuningValues");
                 data.SecondsPerDay = tuning.GetProperty("SecondsPerDay").GetSingle();
                 data.StartingCapital = tuning.GetProperty("StartingCapital").GetInt32();
@@ -59,6 +66,7 @@ namespace BackendStandIn
                 foreach (JsonProperty buildable in root.GetProperty("BuildableProperties").EnumerateObject())
                 {
                     buildables.Add(ushort.Parse(buildable.Name));
+                    data._prices[int.Parse(buildable.Name)] = buildable.Value.GetProperty("BuildCost").GetInt32();
                 }
                 data.Buildables = buildables.ToArray();
             }
@@ -81,6 +89,25 @@ namespace BackendStandIn
         {
             ushort caseModule;
             return _firstCases.TryGetValue(productType, out caseModule) ? caseModule : (ushort)0;
+        }
+
+        /// <summary>
+        /// The entry of the section for the ID (e.g. "CrafterProperties", 100), false when the manifest has none.
+        /// </summary>
+        public bool TryGet(string section, int id, out JsonElement entry)
+        {
+            entry = default(JsonElement);
+            JsonElement entries;
+            return Root.TryGetProperty(section, out entries) && entries.TryGetProperty(id.ToString(), out entry);
+        }
+
+        /// <summary>
+        /// What building the buildable costs, or 0 when the manifest does not list it.
+        /// </summary>
+        public int Price(int buildableID)
+        {
+            int price;
+            return _prices.TryGetValue(buildableID, out price) ? price : 0;
         }
 
         public string Name(int objectType)

@@ -59,6 +59,9 @@ namespace BackendStandIn
             builder.Clear();
             var plot = engineflats.PlotState.CreatePlotState(builder, builder.CreateString(PlotScene));
             world.SetState(GlobalObject, StateType.PlotStateType, Frames.Finished(builder, plot.Value));
+            world.SetWorldObjects(modsFolder);
+            world._level = Level.Read(modsFolder, world.Mod);
+            world.SetLevelStates();
             return world;
         }
 
@@ -77,6 +80,7 @@ namespace BackendStandIn
                 _players = saved.Players
             };
             world.Data = GameData.Read(modsFolder, world.Mod);
+            world._level = Level.Read(modsFolder, world.Mod);
             world.ReadCompanyData(modsFolder);
             foreach (var entity in saved.Entities)
             {
@@ -180,6 +184,7 @@ namespace BackendStandIn
                     _players[playerName] = player;
                     SetCompanyStates(company, playerName);
                     SetPlayerStates(player, company, playerName);
+                    StartLevel(company);
                     Publish(company, player);
                 }
                 session.Queue(TimeSync());
@@ -222,7 +227,7 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// Places the buildable at once, as an entity of the builder's company.
+        /// Places the buildable at once, as an entity of the builder's company, with the states of its kind.
         /// </summary>
         public uint Build(uint builder, short x, short y, byte rotation, ushort buildableID)
         {
@@ -235,6 +240,7 @@ namespace BackendStandIn
                 SetState(entity, StateType.ObjectLook, Frames.Finished(look, engineflats.ObjectLookState.CreateObjectLookState(look, model, true).Value));
                 SetState(entity, StateType.Name, NameState(Data.Name(buildableID) ?? string.Empty));
                 SetState(entity, StateType.PartOfCompanyState, PartOfCompany(CompanyOf(builder)));
+                SetBuiltStates(entity, buildableID);
                 Publish(entity);
                 return entity;
             }

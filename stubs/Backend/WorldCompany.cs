@@ -1,5 +1,5 @@
 // Stand-in for the game's native backend (DLLInterface): what the world holds for the companies and their players, and
-// the player's messages about them (walking, chat, pet, employees, research project, inventories and hand, notifications).
+// the player's messages about them (walking, chat, pet, employees, inventories and hand).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,9 +7,15 @@ using System.Linq;
 using FlatBuffers;
 using GalroLio.Backend;
 using GalroLio.GoodCompanion;
+using engineflats;
 
 namespace BackendStandIn
 {
+    /// <summary>
+    /// A new company gets what its panels read (research, success tokens, applicants), a new player an inventory and
+    /// a pet; the world starts with the handbook and the interface open. Each message is applied at once and the
+    /// changed states (or the event) go to the sessions: a walk ends where it goes at once, as nothing is simulated.
+    /// </summary>
     public partial class World
     {
         /// <summary>
@@ -58,11 +64,10 @@ namespace BackendStandIn
             int pages = File.Exists(handbook) ? GoodCompanionData.Deserialize(File.ReadAllText(handbook)).Pages.Length : 0;
             var builder = new FlatBufferBuilder(32);
             byte[] unlocked = Enumerable.Range(0, pages).Select(page => (byte)page).ToArray();
-            SetState(GlobalObject, StateType.HandbookStateType,
-                Frames.Finished(builder, engineflats.ByteArray.CreateByteArray(builder, engineflats.ByteArray.CreateBytesVector(builder, unlocked)).Value));
+            SetState(GlobalObject, StateType.HandbookStateType, Frames.Finished(builder, ByteArray.CreateByteArray(builder, ByteArray.CreateBytesVector(builder, unlocked)).Value));
             builder.Clear();
             const byte everySection = 1 | 2 | 4 | 8 | 16 | 32;
-            SetState(GlobalObject, StateType.UIGatingStateType, Frames.Finished(builder, engineflats.ByteMessage.CreateByteMessage(builder, everySection).Value));
+            SetState(GlobalObject, StateType.UIGatingStateType, Frames.Finished(builder, ByteMessage.CreateByteMessage(builder, everySection).Value));
         }
 
         /// <summary>
@@ -72,19 +77,15 @@ namespace BackendStandIn
         /// </summary>
         void SetCompanyStartStates(uint company)
         {
-            var builder = new FlatBufferBuilder(128);
-            Offset<engineflats.InProgressResearchProject>[] open = _manifest.DevelopmentProjects.Where(project => project.Value.RequiredProjects.Length == 0)
-                .Select(project => InProgress(builder, (ushort)project.Key, project.Value.RequiredData)).ToArray();
-            SetState(company, StateType.ResearchProjectsStateType, Frames.Finished(builder,
-                engineflats.ResearchProjectsState.CreateResearchProjectsState(builder, engineflats.ResearchProjectsState.CreateResearchProjectsVector(builder, open)).Value));
-            builder.Clear();
+            SetResearchProjects(company, _manifest.DevelopmentProjects.Where(project => project.Value.RequiredProjects.Length == 0)
+                .ToDictionary(project => (ushort)project.Key, project => project.Value.RequiredData.Select(data => (data.DataTypeID, data.Amount)).ToList()));
+            var builder = new FlatBufferBuilder(64);
             ushort[] hidden = _manifest.DevelopmentProjects.Where(project => project.Value.IsHidden).Select(project => (ushort)project.Key).ToArray();
             SetState(company, StateType.HiddenResearchStateType, Frames.Finished(builder,
-                engineflats.HiddenResearchState.CreateHiddenResearchState(builder, engineflats.HiddenResearchState.CreateHiddenResearchProjectsVector(builder, hidden)).Value));
+                HiddenResearchState.CreateHiddenResearchState(builder, HiddenResearchState.CreateHiddenResearchProjectsVector(builder, hidden)).Value));
             builder.Clear();
             SetState(company, StateType.FinishedResearchProjectsStateType, Frames.Finished(builder,
-                engineflats.FinishedResearchProjectsState.CreateFinishedResearchProjectsState(builder,
-                    engineflats.FinishedResearchProjectsState.CreateResearchProjectsVector(builder, new ushort[0])).Value));
+                FinishedResearchProjectsState.CreateFinishedResearchProjectsState(builder, FinishedResearchProjectsState.CreateResearchProjectsVector(builder, new ushort[0])).Value));
             var made = new List<uint>();
             foreach (SuccessTokenDataManifest.SuccessTokenManifest token in _successTokens)
             {
@@ -94,10 +95,9 @@ namespace BackendStandIn
                     string identifier = token.Points.Length > 1 ? token.Identifier + "_" + part : token.Identifier;
                     builder.Clear();
                     SetState(entity, StateType.SuccessTokenStateType, Frames.Finished(builder,
-                        engineflats.SuccessTokenState.CreateSuccessTokenState(builder, builder.CreateString(identifier), (byte)token.Points[part]).Value));
+                        SuccessTokenState.CreateSuccessTokenState(builder, builder.CreateString(identifier), (byte)token.Points[part]).Value));
                     builder.Clear();
-                    SetState(entity, StateType.SuccessTokenProgressStateType, Frames.Finished(builder,
-                        engineflats.SuccessTokenProgressState.CreateSuccessTokenProgressState(builder).Value));
+                    SetState(entity, StateType.SuccessTokenProgressStateType, Frames.Finished(builder, SuccessTokenProgressState.CreateSuccessTokenProgressState(builder).Value));
                     SetState(entity, StateType.PartOfCompanyState, PartOfCompany(company));
                     made.Add(entity);
                 }
@@ -106,7 +106,7 @@ namespace BackendStandIn
             {
                 uint entity = NewEntity();
                 builder.Clear();
-                SetState(entity, StateType.ApplicantStateType, Frames.Finished(builder, engineflats.ApplicantState.CreateApplicantState(builder,
+                SetState(entity, StateType.ApplicantStateType, Frames.Finished(builder, ApplicantState.CreateApplicantState(builder,
                     (ushort)_manifest.TuningValues.EmployeeHirePrice, (ushort)_manifest.TuningValues.EmployeeWage, Time).Value));
                 SetState(entity, StateType.Name, NameState(name));
                 SetState(entity, StateType.PartOfCompanyState, PartOfCompany(company));
@@ -121,34 +121,93 @@ namespace BackendStandIn
         /// </summary>
         void SetPlayerStartStates(uint player)
         {
-            SetState(player, StateType.Inventory, EmptyInventory(PlayerInventorySlots));
+            SetSlots(player, Enumerable.Range(0, PlayerInventorySlots).Select(i => new Slot { Flags = EmptySlotRestrictions }).ToList());
             uint pet = NewEntity();
             SetState(pet, StateType.Name, NameState(string.Empty));
             var builder = new FlatBufferBuilder(16);
-            SetState(player, StateType.PetOwnerStateType, Frames.Finished(builder, engineflats.PetOwnerState.CreatePetOwnerState(builder, pet).Value));
+            SetState(player, StateType.PetOwnerStateType, Frames.Finished(builder, PetOwnerState.CreatePetOwnerState(builder, pet).Value));
             Publish(pet);
         }
 
-        static byte[] EmptyInventory(int slots)
+        /// <summary>
+        /// The player's messages about itself, its pet and its company's employees; false for the others.
+        /// </summary>
+        public bool ApplyCompany(ClientSession session, uint player, MessageType type, ByteBuffer message)
         {
-            var builder = new FlatBufferBuilder(64);
-            var empty = new Offset<engineflats.InventorySlot>[slots];
-            for (int i = 0; i < slots; i++)
+            switch (type)
             {
-                empty[i] = engineflats.InventorySlot.CreateInventorySlot(builder, EmptySlotRestrictions);
+                case MessageType.MovementChangeMessage:
+                    {
+                        var move = MovementChangeMessage.GetRootAsMovementChangeMessage(message);
+                        ChangeMovement(player, move.Time, move.X, move.Y);
+                    }
+                    return true;
+                case MessageType.WalkToPositionMessage:
+                    {
+                        engineflats.Coordinate2 target = WalkToPositionMessage.GetRootAsWalkToPositionMessage(message).Target.Value;
+                        WalkTo(player, target.X, target.Y);
+                    }
+                    return true;
+                case MessageType.WalkToInteractableMessage:
+                    {
+                        var walk = UIntAndByteMessage.GetRootAsUIntAndByteMessage(message);
+                        WalkToInteractable(session, player, walk.UintData, walk.ByteData);
+                    }
+                    return true;
+                case MessageType.ChatMessage:
+                    Chat(player, chatflats.SendChatMessage.GetRootAsSendChatMessage(message).Message);
+                    return true;
+                case MessageType.SetPlayerPetStateMessage:
+                    SetPet(player, PetState.GetRootAsPetState(message));
+                    return true;
+                case MessageType.FireEmployeeMessage:
+                    Fire(message.GetUint(message.Position));
+                    return true;
+                case MessageType.SetAIWorkplaceMessage:
+                    {
+                        var assign = UIntPairMessage.GetRootAsUIntPairMessage(message);
+                        SetWorkplace(assign.First, assign.Second);
+                    }
+                    return true;
+                case MessageType.PutDownMessage:
+                    {
+                        var putDown = ObjectWithTileTransform.GetRootAsObjectWithTileTransform(message);
+                        engineflats.Coordinate2 tile = putDown.TilePos.Value;
+                        PutDown(player, putDown.ObjectID, tile.X, tile.Y, putDown.Rotation);
+                    }
+                    return true;
             }
-            return Frames.Finished(builder, engineflats.InventoryState.CreateInventoryState(builder, engineflats.InventoryState.CreateSlotsVector(builder, empty)).Value);
+            return false;
         }
 
-        bool TryGetState(uint entity, StateType type, out ByteBuffer state)
+        /// <summary>
+        /// The answers to the player's requests about its company and its hand; null for the other request types.
+        /// </summary>
+        public byte[] AnswerCompany(uint player, RequestType type, ByteBuffer request)
         {
-            state = null;
-            if (!_entities.TryGetValue(entity, out var states) || !states.TryGetValue((ushort)type, out byte[] bytes))
+            switch (type)
             {
-                return false;
+                case RequestType.HireEmployeeRequest:
+                    {
+                        var builder = new FlatBufferBuilder(16);
+                        return Frames.Finished(builder, UIntMessage.CreateUIntMessage(builder, Hire(player, request.GetUint(request.Position))).Value);
+                    }
+                case RequestType.InventoryAutoTransferRequest:
+                    {
+                        var transfer = InventoryAutoTransferRequest.GetRootAsInventoryAutoTransferRequest(request);
+                        ushort moved = AutoTransfer(transfer.FromEntityID, transfer.GetToEntitiesArray() ?? new uint[0], transfer.FromSlot, transfer.Amount);
+                        var builder = new FlatBufferBuilder(16);
+                        return Frames.Finished(builder, InventoryTransferAnswer.CreateInventoryTransferAnswer(builder, moved).Value);
+                    }
+                case RequestType.PutIntoHandSlotRequest:
+                case RequestType.TakeFromHandSlotRequest:
+                case RequestType.SwapWithHandSlotRequest:
+                    {
+                        var transfer = HandSlotTransferMessage.GetRootAsHandSlotTransferMessage(request);
+                        return new byte[] { HandTransfer(player, type, transfer.InventoryEntity, transfer.Slot, transfer.Amount) };
+                    }
             }
-            state = new ByteBuffer(bytes);
-            return true;
+            return null;
         }
 
         /// <summary>
@@ -156,11 +215,12 @@ namespace BackendStandIn
         /// </summary>
         (float X, float Y) PositionAt(uint entity, float time)
         {
-            if (!TryGetState(entity, StateType.Movable, out ByteBuffer state))
+            ByteBuffer state = State(entity, StateType.Movable);
+            if (state == null)
             {
                 return (0f, 0f);
             }
-            var movable = engineflats.MovableState.GetRootAsMovableState(state);
+            var movable = MovableState.GetRootAsMovableState(state);
             engineflats.Vector2 position = movable.Position.Value;
             engineflats.Vector2 velocity = movable.Velocity.Value;
             float elapsed = time - movable.AtTime;
@@ -170,11 +230,11 @@ namespace BackendStandIn
         static byte[] Movable(float time, float x, float y, float velocityX, float velocityY)
         {
             var builder = new FlatBufferBuilder(32);
-            engineflats.MovableState.StartMovableState(builder);
-            engineflats.MovableState.AddAtTime(builder, time);
-            engineflats.MovableState.AddPosition(builder, engineflats.Vector2.CreateVector2(builder, x, y));
-            engineflats.MovableState.AddVelocity(builder, engineflats.Vector2.CreateVector2(builder, velocityX, velocityY));
-            return Frames.Finished(builder, engineflats.MovableState.EndMovableState(builder).Value);
+            MovableState.StartMovableState(builder);
+            MovableState.AddAtTime(builder, time);
+            MovableState.AddPosition(builder, engineflats.Vector2.CreateVector2(builder, x, y));
+            MovableState.AddVelocity(builder, engineflats.Vector2.CreateVector2(builder, velocityX, velocityY));
+            return Frames.Finished(builder, MovableState.EndMovableState(builder).Value);
         }
 
         /// <summary>
@@ -211,15 +271,15 @@ namespace BackendStandIn
         {
             lock (this)
             {
-                if (!TryGetState(target, StateType.TileTransform, out ByteBuffer state))
+                ByteBuffer state = State(target, StateType.TileTransform);
+                if (state == null)
                 {
                     return;
                 }
-                engineflats.Coordinate2 tile = engineflats.TileTransformState.GetRootAsTileTransformState(state).Position.Value;
+                engineflats.Coordinate2 tile = TileTransformState.GetRootAsTileTransformState(state).Position.Value;
                 WalkTo(player, tile.X, tile.Y);
                 var builder = new FlatBufferBuilder(16);
-                session.Queue(Event(EventType.OpenInteractable,
-                    Frames.Finished(builder, engineflats.UIntAndByteMessage.CreateUIntAndByteMessage(builder, target, interaction).Value)));
+                session.Queue(Event(EventType.OpenInteractable, Frames.Finished(builder, UIntAndByteMessage.CreateUIntAndByteMessage(builder, target, interaction).Value)));
             }
         }
 
@@ -246,31 +306,33 @@ namespace BackendStandIn
 
         /// <summary>
         /// The player's pet becomes what the player says (an empty asset keeps the pet's); the first time it appears
-        /// next to the player, with an empty inventory.
+        /// where the player stands, with an empty inventory.
         /// </summary>
-        public void SetPet(uint player, engineflats.PetState pet)
+        public void SetPet(uint player, PetState pet)
         {
             lock (this)
             {
-                if (!TryGetState(player, StateType.PetOwnerStateType, out ByteBuffer owner))
+                ByteBuffer owner = State(player, StateType.PetOwnerStateType);
+                if (owner == null)
                 {
                     return;
                 }
-                uint entity = engineflats.PetOwnerState.GetRootAsPetOwnerState(owner).PetEntity;
+                uint entity = PetOwnerState.GetRootAsPetOwnerState(owner).PetEntity;
                 string asset = pet.AssetName;
-                if (TryGetState(entity, StateType.PetStateType, out ByteBuffer old))
+                ByteBuffer old = State(entity, StateType.PetStateType);
+                if (old != null)
                 {
-                    asset = string.IsNullOrEmpty(asset) ? engineflats.PetState.GetRootAsPetState(old).AssetName : asset;
+                    asset = string.IsNullOrEmpty(asset) ? PetState.GetRootAsPetState(old).AssetName : asset;
                 }
                 else
                 {
                     (float X, float Y) position = PositionAt(player, Time);
-                    SetState(entity, StateType.Movable, Movable(Time, position.X + 1f, position.Y, 0f, 0f));
-                    SetState(entity, StateType.Inventory, EmptyInventory(PetInventorySlots));
+                    SetState(entity, StateType.Movable, Movable(Time, position.X, position.Y, 0f, 0f));
+                    SetSlots(entity, Enumerable.Range(0, PetInventorySlots).Select(i => new Slot { Flags = EmptySlotRestrictions }).ToList());
                 }
                 var builder = new FlatBufferBuilder(64);
                 StringOffset name = string.IsNullOrEmpty(asset) ? default(StringOffset) : builder.CreateString(asset);
-                SetState(entity, StateType.PetStateType, Frames.Finished(builder, engineflats.PetState.CreatePetState(builder, name, pet.Visible, pet.Behaviour).Value));
+                SetState(entity, StateType.PetStateType, Frames.Finished(builder, PetState.CreatePetState(builder, name, pet.Visible, pet.Behaviour).Value));
                 Publish(entity);
             }
         }
@@ -283,40 +345,40 @@ namespace BackendStandIn
         {
             lock (this)
             {
-                if (!TryGetState(applicant, StateType.ApplicantStateType, out ByteBuffer state))
+                ByteBuffer state = State(applicant, StateType.ApplicantStateType);
+                if (state == null)
                 {
                     return 0;
                 }
-                var application = engineflats.ApplicantState.GetRootAsApplicantState(state);
+                var application = ApplicantState.GetRootAsApplicantState(state);
                 uint company = CompanyOf(player);
                 RemoveState(applicant, StateType.ApplicantStateType);
                 var builder = new FlatBufferBuilder(32);
-                SetState(applicant, StateType.Employee, Frames.Finished(builder,
-                    engineflats.EmployeeState.CreateEmployeeState(builder, (engineflats.Gender)(applicant % 2), false, Time).Value));
+                SetState(applicant, StateType.Employee, Frames.Finished(builder, EmployeeState.CreateEmployeeState(builder, (Gender)(applicant % 2), false, Time).Value));
                 builder.Clear();
-                SetState(applicant, StateType.AIStateType, Frames.Finished(builder, engineflats.AIState.CreateAIState(builder).Value));
+                SetState(applicant, StateType.AIStateType, Frames.Finished(builder, AIState.CreateAIState(builder).Value));
                 builder.Clear();
-                SetState(applicant, StateType.RecurringCosts, Frames.Finished(builder, engineflats.RecurringCostsState.CreateRecurringCostsState(builder, application.Wage).Value));
+                SetState(applicant, StateType.RecurringCosts, Frames.Finished(builder, RecurringCostsState.CreateRecurringCostsState(builder, application.Wage).Value));
                 (float X, float Y) position = PositionAt(player, Time);
                 SetState(applicant, StateType.Movable, Movable(Time, position.X, position.Y + 1f, 0f, 0f));
                 SetState(applicant, StateType.PartOfCompanyState, PartOfCompany(company));
                 // The only look parts the world knows are those its players chose.
                 SetState(applicant, StateType.CharacterLook, _entities[player][(ushort)StateType.CharacterLook]);
                 Publish(applicant);
-                Charge(company, application.HiringCost);
-                Notify(company, "NOT_Employee_Hired", "name:" + EntityName(applicant));
+                Notify(company, "NOT_Employee_Hired", NotificationType.Custom, 0, "name:" + EntityName(applicant));
+                Pay(company, application.HiringCost);
                 return applicant;
             }
         }
 
         /// <summary>
-        /// The employee leaves the company and the world.
+        /// The employee leaves its workplace, the company and the world.
         /// </summary>
         public void Fire(uint employee)
         {
             lock (this)
             {
-                if (!TryGetState(employee, StateType.Employee, out _))
+                if (State(employee, StateType.Employee) == null)
                 {
                     return;
                 }
@@ -324,7 +386,8 @@ namespace BackendStandIn
                 string name = EntityName(employee);
                 SetWorkplace(employee, 0);
                 Delete(employee);
-                Notify(company, "NOT_Employee_Fired", "name:" + name);
+                Notify(company, "NOT_Employee_Fired", NotificationType.Custom, 0, "name:" + name);
+                UpdateLevel(company);
             }
         }
 
@@ -335,16 +398,16 @@ namespace BackendStandIn
         {
             lock (this)
             {
-                if (!TryGetState(employee, StateType.AIStateType, out ByteBuffer state))
+                ByteBuffer state = State(employee, StateType.AIStateType);
+                if (state == null)
                 {
                     return;
                 }
-                var ai = engineflats.AIState.GetRootAsAIState(state);
+                var ai = AIState.GetRootAsAIState(state);
                 AssignWorkplace(ai.Workplace, employee, 0);
                 AssignWorkplace(workplace, 0, employee);
                 var builder = new FlatBufferBuilder(32);
-                SetState(employee, StateType.AIStateType, Frames.Finished(builder,
-                    engineflats.AIState.CreateAIState(builder, ai.CurrentBehaviour, workplace, ai.InterruptBlocked).Value));
+                SetState(employee, StateType.AIStateType, Frames.Finished(builder, AIState.CreateAIState(builder, ai.CurrentBehaviour, workplace, ai.InterruptBlocked).Value));
                 Publish(employee, StateType.AIStateType);
             }
         }
@@ -355,101 +418,24 @@ namespace BackendStandIn
         void AssignWorkplace(uint workplace, uint from, uint to)
         {
             var builder = new FlatBufferBuilder(16);
-            if (TryGetState(workplace, StateType.ProductionWorkplaceStateType, out ByteBuffer production)
-                && engineflats.ProductionWorkplace.GetRootAsProductionWorkplace(production).AssignedEmployee == from)
+            ByteBuffer production = State(workplace, StateType.ProductionWorkplaceStateType);
+            ByteBuffer research = State(workplace, StateType.ResearchWorkplaceStateType);
+            if (production != null && ProductionWorkplace.GetRootAsProductionWorkplace(production).AssignedEmployee == from)
             {
-                SetState(workplace, StateType.ProductionWorkplaceStateType, Frames.Finished(builder, engineflats.ProductionWorkplace.CreateProductionWorkplace(builder, to).Value));
+                SetState(workplace, StateType.ProductionWorkplaceStateType, Frames.Finished(builder, ProductionWorkplace.CreateProductionWorkplace(builder, to).Value));
                 Publish(workplace, StateType.ProductionWorkplaceStateType);
             }
-            else if (TryGetState(workplace, StateType.ResearchWorkplaceStateType, out ByteBuffer research)
-                && engineflats.ResearchWorkplace.GetRootAsResearchWorkplace(research).AssignedEmployee == from)
+            else if (research != null && ResearchWorkplace.GetRootAsResearchWorkplace(research).AssignedEmployee == from)
             {
-                SetState(workplace, StateType.ResearchWorkplaceStateType, Frames.Finished(builder, engineflats.ResearchWorkplace.CreateResearchWorkplace(builder, to).Value));
+                SetState(workplace, StateType.ResearchWorkplaceStateType, Frames.Finished(builder, ResearchWorkplace.CreateResearchWorkplace(builder, to).Value));
                 Publish(workplace, StateType.ResearchWorkplaceStateType);
             }
         }
 
-        /// <summary>
-        /// The player's company researches the project from now on, if it is one the company can research.
-        /// </summary>
-        public void SwitchResearchProject(uint player, ushort project)
-        {
-            lock (this)
-            {
-                uint company = CompanyOf(player);
-                if (!TryGetState(company, StateType.ResearchProjectsStateType, out ByteBuffer state))
-                {
-                    return;
-                }
-                var projects = engineflats.ResearchProjectsState.GetRootAsResearchProjectsState(state);
-                if (!Enumerable.Range(0, projects.ResearchProjectsLength).Any(i => projects.ResearchProjects(i).Value.ResearchProjectID == project))
-                {
-                    return;
-                }
-                var builder = new FlatBufferBuilder(16);
-                SetState(company, StateType.CurrentResearchProjectStateType, Frames.Finished(builder,
-                    engineflats.CurrentResearchProjectState.CreateCurrentResearchProjectState(builder, project).Value));
-                Publish(company, StateType.CurrentResearchProjectStateType);
-            }
-        }
-
-        static Offset<engineflats.InProgressResearchProject> InProgress(FlatBufferBuilder builder, ushort project, SamplingDataYieldManifest[] remaining)
-        {
-            engineflats.InProgressResearchProject.StartRemainingSamplingDataVector(builder, remaining.Length);
-            for (int i = remaining.Length - 1; i >= 0; i--)
-            {
-                engineflats.SamplingDataTypeAmount.CreateSamplingDataTypeAmount(builder, remaining[i].DataTypeID, remaining[i].Amount);
-            }
-            return engineflats.InProgressResearchProject.CreateInProgressResearchProject(builder, project, builder.EndVector());
-        }
-
-        /// <summary>
-        /// A dismissed notification is gone.
-        /// </summary>
-        public void TriggerNotification(uint notification, engineflats.NotificationFunction function)
-        {
-            lock (this)
-            {
-                if (function == engineflats.NotificationFunction.Dismiss && TryGetState(notification, StateType.NotificationStateType, out _))
-                {
-                    Delete(notification);
-                }
-            }
-        }
-
-        /// <summary>
-        /// A notification for the company, its text the localization key with its replacement parameters.
-        /// </summary>
-        void Notify(uint company, string key, params string[] parameters)
-        {
-            uint entity = NewEntity();
-            var builder = new FlatBufferBuilder(64);
-            StringOffset text = builder.CreateString(key);
-            VectorOffset replacements = engineflats.NotificationState.CreateReplacementParametersVector(builder, parameters.Select(builder.CreateString).ToArray());
-            SetState(entity, StateType.NotificationStateType, Frames.Finished(builder, engineflats.NotificationState.CreateNotificationState(builder, text, replacements,
-                engineflats.NotificationType.Custom, default(StringOffset), 0, engineflats.NotificationFlags.CanBeDismissed, Time).Value));
-            SetState(entity, StateType.PartOfCompanyState, PartOfCompany(company));
-            Publish(entity);
-        }
-
-        /// <summary>
-        /// The company's balance goes down by the amount.
-        /// </summary>
-        void Charge(uint company, long amount)
-        {
-            if (!TryGetState(company, StateType.Account, out ByteBuffer state))
-            {
-                return;
-            }
-            var account = engineflats.AccountState.GetRootAsAccountState(state);
-            var builder = new FlatBufferBuilder(32);
-            SetState(company, StateType.Account, Frames.Finished(builder, engineflats.AccountState.CreateAccountState(builder, account.Balance - amount, account.OutOfBusiness).Value));
-            Publish(company, StateType.Account);
-        }
-
         string EntityName(uint entity)
         {
-            return TryGetState(entity, StateType.Name, out ByteBuffer state) ? engineflats.NameState.GetRootAsNameState(state).Name : string.Empty;
+            ByteBuffer state = State(entity, StateType.Name);
+            return state == null ? string.Empty : engineflats.NameState.GetRootAsNameState(state).Name;
         }
 
         void RemoveState(uint entity, StateType type)
@@ -461,92 +447,16 @@ namespace BackendStandIn
             Publish(Frames.Frame(MessageType.RemoveStateMessage, record));
         }
 
-        void Delete(uint entity)
+        Slot Hand(uint player)
         {
-            _entities.Remove(entity);
-            var builder = new FlatBufferBuilder(16);
-            Publish(Frames.Frame(MessageType.ObjectDeletedMessage, Frames.Finished(builder, engineflats.ObjectDeleted.CreateObjectDeleted(builder, entity).Value)));
+            return ReadSlot(PlayerHandState.GetRootAsPlayerHandState(State(player, StateType.PlayerHandState)).Slot.Value);
         }
 
-        /// <summary>
-        /// One inventory slot as the world keeps it: its restriction flags and restrictions (type, amount), and what it holds.
-        /// </summary>
-        class WorldSlot
-        {
-            public byte Flags;
-            public List<(ushort TypeID, ushort Amount)> Restrictions = new List<(ushort, ushort)>();
-            public engineflats.InventorySlotContentType Content;
-            public ushort Material;
-            public ushort Amount;
-            public uint Entity;
-
-            public bool IsEmpty
-            {
-                get { return Content == engineflats.InventorySlotContentType.Empty; }
-            }
-
-            public static WorldSlot Read(engineflats.InventorySlot flat)
-            {
-                var slot = new WorldSlot { Flags = flat.RestrictionFlags, Content = flat.ContentType, Material = flat.ContentMaterialID, Amount = flat.ContentMaterialAmount, Entity = flat.ContentEntity };
-                for (int i = 0; i < flat.RestrictionsLength; i++)
-                {
-                    engineflats.InventorySlotRestriction restriction = flat.Restrictions(i).Value;
-                    slot.Restrictions.Add((restriction.TypeID, restriction.Amount));
-                }
-                return slot;
-            }
-
-            public Offset<engineflats.InventorySlot> Write(FlatBufferBuilder builder)
-            {
-                VectorOffset restrictions = default(VectorOffset);
-                if (Restrictions.Count > 0)
-                {
-                    engineflats.InventorySlot.StartRestrictionsVector(builder, Restrictions.Count);
-                    for (int i = Restrictions.Count - 1; i >= 0; i--)
-                    {
-                        engineflats.InventorySlotRestriction.CreateInventorySlotRestriction(builder, Restrictions[i].TypeID, Restrictions[i].Amount);
-                    }
-                    restrictions = builder.EndVector();
-                }
-                return engineflats.InventorySlot.CreateInventorySlot(builder, Flags, restrictions, Content, Material, Amount, Entity);
-            }
-        }
-
-        List<WorldSlot> ReadInventory(uint entity)
-        {
-            if (!TryGetState(entity, StateType.Inventory, out ByteBuffer state))
-            {
-                return null;
-            }
-            var inventory = engineflats.InventoryState.GetRootAsInventoryState(state);
-            var slots = new List<WorldSlot>();
-            for (int i = 0; i < inventory.SlotsLength; i++)
-            {
-                slots.Add(WorldSlot.Read(inventory.Slots(i).Value));
-            }
-            return slots;
-        }
-
-        void WriteInventory(uint entity, List<WorldSlot> slots)
-        {
-            var builder = new FlatBufferBuilder(128);
-            Offset<engineflats.InventorySlot>[] written = slots.Select(slot => slot.Write(builder)).ToArray();
-            SetState(entity, StateType.Inventory, Frames.Finished(builder, engineflats.InventoryState.CreateInventoryState(builder,
-                engineflats.InventoryState.CreateSlotsVector(builder, written)).Value));
-            Publish(entity, StateType.Inventory);
-        }
-
-        WorldSlot ReadHand(uint player)
-        {
-            TryGetState(player, StateType.PlayerHandState, out ByteBuffer state);
-            return WorldSlot.Read(engineflats.PlayerHandState.GetRootAsPlayerHandState(state).Slot.Value);
-        }
-
-        void WriteHand(uint player, WorldSlot hand)
+        void SetHand(uint player, Slot hand)
         {
             var builder = new FlatBufferBuilder(64);
-            Offset<engineflats.InventorySlot> slot = hand.Write(builder);
-            SetState(player, StateType.PlayerHandState, Frames.Finished(builder, engineflats.PlayerHandState.CreatePlayerHandState(builder, slot).Value));
+            Offset<InventorySlot> slot = WriteSlot(builder, hand);
+            SetState(player, StateType.PlayerHandState, Frames.Finished(builder, PlayerHandState.CreatePlayerHandState(builder, slot).Value));
             Publish(player, StateType.PlayerHandState);
         }
 
@@ -554,106 +464,95 @@ namespace BackendStandIn
         /// How much of the content's kind the slot takes in: an entity only into an empty slot, a material up to its
         /// restriction's amount or else its stack size.
         /// </summary>
-        int Room(WorldSlot slot, WorldSlot content)
+        int Room(Slot slot, Slot content)
         {
+            bool empty = slot.Type == InventorySlotContentType.Empty;
             if ((slot.Flags & CanPut) == 0)
             {
                 return 0;
             }
-            if (content.Content == engineflats.InventorySlotContentType.Entity)
+            if (content.Type == InventorySlotContentType.Entity)
             {
-                return slot.IsEmpty && (slot.Flags & HasToBeMaterial) == 0 ? 1 : 0;
+                return empty && (slot.Flags & HasToBeMaterial) == 0 ? 1 : 0;
             }
-            (ushort TypeID, ushort Amount) restriction = slot.Restrictions.Count > 0 ? slot.Restrictions[0] : ((ushort)0, (ushort)0);
+            (ushort TypeID, ushort Amount) restriction = slot.Restrictions.Length > 0 ? slot.Restrictions[0] : ((ushort)0, (ushort)0);
             if ((slot.Flags & HasToBeEntity) != 0 || (restriction.TypeID != 0 && restriction.TypeID != content.Material)
-                || (!slot.IsEmpty && (slot.Content != content.Content || slot.Material != content.Material)))
+                || (!empty && (slot.Type != content.Type || slot.Material != content.Material)))
             {
                 return 0;
             }
             int capacity = restriction.Amount > 0 ? restriction.Amount : _manifest.Materials[content.Material].StackSize;
-            return Math.Max(0, capacity - (slot.IsEmpty ? 0 : slot.Amount));
+            return Math.Max(0, capacity - (empty ? 0 : slot.Amount));
         }
 
         /// <summary>
         /// Moves up to the amount (0: all) from one slot into the other, as much as it takes in; the amount moved.
         /// </summary>
-        int Move(WorldSlot from, WorldSlot to, int amount)
+        int Move(Slot from, Slot to, int amount)
         {
-            if (from.IsEmpty || (from.Flags & CanTake) == 0)
+            if (from.Type == InventorySlotContentType.Empty || (from.Flags & CanTake) == 0)
             {
                 return 0;
             }
-            int held = from.Content == engineflats.InventorySlotContentType.Entity ? 1 : from.Amount;
+            bool material = from.Type == InventorySlotContentType.Material;
+            int held = material ? from.Amount : 1;
             int moved = Math.Min(Math.Min(amount == 0 ? held : amount, held), Room(to, from));
             if (moved == 0)
             {
                 return 0;
             }
-            to.Content = from.Content;
-            to.Material = from.Material;
-            to.Entity = from.Entity;
-            to.Amount = (ushort)(to.Amount + (from.Content == engineflats.InventorySlotContentType.Material ? moved : 0));
-            if (from.Content == engineflats.InventorySlotContentType.Material && moved < from.Amount)
+            (to.Type, to.Material, to.Entity) = (from.Type, from.Material, from.Entity);
+            to.Amount = (ushort)(to.Amount + (material ? moved : 0));
+            from.Amount = (ushort)(material ? from.Amount - moved : 0);
+            if (from.Amount == 0)
             {
-                from.Amount = (ushort)(from.Amount - moved);
-            }
-            else
-            {
-                from.Content = engineflats.InventorySlotContentType.Empty;
-                from.Material = 0;
-                from.Amount = 0;
-                from.Entity = 0;
+                (from.Type, from.Material, from.Entity) = (InventorySlotContentType.Empty, 0, 0);
             }
             return moved;
         }
 
         /// <summary>
         /// The hand-slot requests: the amount (0: all) from the inventory's slot into the empty hand, from the hand into
-        /// the slot, or the two swapped. 1 when something moved, else 0.
+        /// the slot, or the two swapped where each takes what the other holds. 1 when something moved, else 0.
         /// </summary>
-        public byte PutIntoHand(uint player, uint inventory, ushort slot, ushort amount)
-        {
-            return HandTransfer(player, inventory, slot, (hand, other) => Move(other, hand, amount) > 0);
-        }
-
-        public byte TakeFromHand(uint player, uint inventory, ushort slot, ushort amount)
-        {
-            return HandTransfer(player, inventory, slot, (hand, other) => Move(hand, other, amount) > 0);
-        }
-
-        public byte SwapWithHand(uint player, uint inventory, ushort slot)
-        {
-            return HandTransfer(player, inventory, slot, (hand, other) =>
-            {
-                var emptied = new WorldSlot { Flags = other.Flags, Restrictions = other.Restrictions };
-                int held = hand.Content == engineflats.InventorySlotContentType.Entity ? 1 : hand.Amount;
-                if ((!other.IsEmpty && (other.Flags & CanTake) == 0) || (!hand.IsEmpty && Room(emptied, hand) < held))
-                {
-                    return false;
-                }
-                var taken = new WorldSlot { Content = other.Content, Material = other.Material, Amount = other.Amount, Entity = other.Entity };
-                (other.Content, other.Material, other.Amount, other.Entity) = (hand.Content, hand.Material, hand.Amount, hand.Entity);
-                (hand.Content, hand.Material, hand.Amount, hand.Entity) = (taken.Content, taken.Material, taken.Amount, taken.Entity);
-                return true;
-            });
-        }
-
-        byte HandTransfer(uint player, uint inventory, ushort slot, Func<WorldSlot, WorldSlot, bool> transfer)
+        byte HandTransfer(uint player, RequestType type, uint inventory, ushort index, ushort amount)
         {
             lock (this)
             {
-                List<WorldSlot> slots = ReadInventory(inventory);
-                if (slots == null || slot >= slots.Count)
+                List<Slot> slots = Slots(inventory);
+                if (slots == null || index >= slots.Count)
                 {
                     return 0;
                 }
-                WorldSlot hand = ReadHand(player);
-                if (!transfer(hand, slots[slot]))
+                Slot slot = slots[index];
+                Slot hand = Hand(player);
+                bool moved;
+                if (type == RequestType.PutIntoHandSlotRequest)
+                {
+                    moved = Move(slot, hand, amount) > 0;
+                }
+                else if (type == RequestType.TakeFromHandSlotRequest)
+                {
+                    moved = Move(hand, slot, amount) > 0;
+                }
+                else
+                {
+                    var emptied = new Slot { Flags = slot.Flags, Restrictions = slot.Restrictions };
+                    moved = (slot.Type == InventorySlotContentType.Empty || (slot.Flags & CanTake) != 0)
+                        && (hand.Type == InventorySlotContentType.Empty || Room(emptied, hand) >= (hand.Type == InventorySlotContentType.Entity ? 1 : hand.Amount));
+                    if (moved)
+                    {
+                        (slot.Type, slot.Material, slot.Amount, slot.Entity, hand.Type, hand.Material, hand.Amount, hand.Entity) =
+                            (hand.Type, hand.Material, hand.Amount, hand.Entity, slot.Type, slot.Material, slot.Amount, slot.Entity);
+                    }
+                }
+                if (!moved)
                 {
                     return 0;
                 }
-                WriteInventory(inventory, slots);
-                WriteHand(player, hand);
+                SetSlots(inventory, slots);
+                Publish(inventory, StateType.Inventory);
+                SetHand(player, hand);
                 return 1;
             }
         }
@@ -662,46 +561,36 @@ namespace BackendStandIn
         /// The amount (0: all) of the slot goes to the other inventories, onto slots of the same material first, then
         /// into empty ones; the amount moved.
         /// </summary>
-        public ushort AutoTransfer(uint inventory, uint[] targets, ushort slot, ushort amount)
+        public ushort AutoTransfer(uint inventory, uint[] targets, ushort index, ushort amount)
         {
             lock (this)
             {
-                List<WorldSlot> slots = ReadInventory(inventory);
-                if (slots == null || slot >= slots.Count)
+                List<Slot> slots = Slots(inventory);
+                if (slots == null || index >= slots.Count)
                 {
                     return 0;
                 }
-                WorldSlot from = slots[slot];
+                Slot from = slots[index];
                 int left = amount == 0 ? Math.Max(from.Amount, (ushort)1) : amount;
                 int moved = 0;
                 foreach (uint target in targets.Distinct().Where(target => target != inventory))
                 {
-                    List<WorldSlot> other = ReadInventory(target);
-                    if (other == null)
-                    {
-                        continue;
-                    }
+                    List<Slot> other = Slots(target);
                     int before = moved;
-                    foreach (WorldSlot to in other.Where(to => !to.IsEmpty).Concat(other.Where(to => to.IsEmpty)))
+                    foreach (Slot to in other == null ? new List<Slot>() : other.OrderBy(to => to.Type == InventorySlotContentType.Empty).ToList())
                     {
-                        moved += Move(from, to, left - moved);
-                        if (moved == left || from.IsEmpty)
-                        {
-                            break;
-                        }
+                        moved += moved < left ? Move(from, to, left - moved) : 0;
                     }
                     if (moved > before)
                     {
-                        WriteInventory(target, other);
-                    }
-                    if (moved == left || from.IsEmpty)
-                    {
-                        break;
+                        SetSlots(target, other);
+                        Publish(target, StateType.Inventory);
                     }
                 }
                 if (moved > 0)
                 {
-                    WriteInventory(inventory, slots);
+                    SetSlots(inventory, slots);
+                    Publish(inventory, StateType.Inventory);
                 }
                 return (ushort)moved;
             }
@@ -714,15 +603,15 @@ namespace BackendStandIn
         {
             lock (this)
             {
-                WorldSlot hand = ReadHand(player);
-                if (hand.Content != engineflats.InventorySlotContentType.Entity || hand.Entity != entity || !_entities.ContainsKey(entity))
+                Slot hand = Hand(player);
+                if (hand.Type != InventorySlotContentType.Entity || hand.Entity != entity || !_entities.ContainsKey(entity))
                 {
                     return;
                 }
-                Move(hand, new WorldSlot { Flags = CanPut }, 0);
+                Move(hand, new Slot { Flags = CanPut }, 0);
                 SetState(entity, StateType.TileTransform, TileTransform(x, y, rotation));
                 Publish(entity, StateType.TileTransform);
-                WriteHand(player, hand);
+                SetHand(player, hand);
             }
         }
     }

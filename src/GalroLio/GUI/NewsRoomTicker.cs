@@ -1,4 +1,8 @@
 using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
+
 namespace GalroLio.GUI
 {
     /// <summary>

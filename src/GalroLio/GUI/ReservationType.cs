@@ -1,4 +1,10 @@
 using System;
+using DarkTonic.MasterAudio;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
 namespace GalroLio.GUI
 {
     /// <summary>
@@ -21,13 +27,5 @@ namespace GalroLio.GUI
         /// later.
         /// </summary>
         All = 0b11111111
-    }
-
-    public static class FlagExtentions
-    {
-        /// <summary>
-        /// True only when every bit in hasFlags is set; asking for None always returns true.
-        /// </summary>
-        public static bool HasFlags(this ReservationType type, ReservationType hasFlags) => (type & hasFlags) == hasFlags;
     }
 }

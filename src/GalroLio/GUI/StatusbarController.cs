@@ -1,6 +1,9 @@
 using FlatBuffers;
 
 using engineflats;
+
+using UnityEngine;
+
 namespace GalroLio.GUI
 {
     /// <summary>
