@@ -365,7 +365,7 @@ namespace BackendStandIn
                 // The only look parts the world knows are those its players chose.
                 SetState(applicant, StateType.CharacterLook, _entities[player][(ushort)StateType.CharacterLook]);
                 Publish(applicant);
-                Notify(company, "NOT_Employee_Hired", NotificationType.Custom, 0, "name:" + EntityName(applicant));
+                Notify(company, "NOTIF_Employee_Hired", NotificationType.Custom, 0, "name:" + EntityName(applicant));
                 Pay(company, application.HiringCost);
                 return applicant;
             }
@@ -386,7 +386,7 @@ namespace BackendStandIn
                 string name = EntityName(employee);
                 SetWorkplace(employee, 0);
                 Delete(employee);
-                Notify(company, "NOT_Employee_Fired", NotificationType.Custom, 0, "name:" + name);
+                Notify(company, "NOTIF_Employee_Fired", NotificationType.Custom, 0, "name:" + name);
                 UpdateLevel(company);
             }
         }
