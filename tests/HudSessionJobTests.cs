@@ -118,6 +118,11 @@ namespace Tests
             Assert.Equal(2, putDown.TilePos.Value.X);
             Assert.Equal(3, putDown.TilePos.Value.Y);
             Assert.Equal(0, putDown.Rotation);
+
+            // The world puts the crate on that tile and empties the hand, which ends the placement.
+            PlayerStart.RunUntil(() => interaction.States.Current != interaction.ObjectPlacement);
+            var tile = engineflats.TileTransformState.GetRootAsTileTransformState(session.StateSync.GetStateOfObject(crate, StateType.TileTransform)).Position.Value;
+            Assert.Equal((2, 3), ((int)tile.X, (int)tile.Y));
         }
 
         [Fact]
