@@ -28,6 +28,11 @@ namespace BackendStandIn
         const string PlotsFolder = "plots";
 
         /// <summary>
+        /// The model of a building's sale sign.
+        /// </summary>
+        const string SaleSignModel = "bld_forsale_sign";
+
+        /// <summary>
         /// The conveyors' buildable: the first with ConveyorProperties.IsConveyor.
         /// </summary>
         ushort ConveyorBuildable
@@ -88,6 +93,8 @@ namespace BackendStandIn
                     uint sign = NewEntity();
                     SetState(sign, StateType.TileTransform, TileTransform(position.GetProperty("X").GetInt16(), position.GetProperty("Y").GetInt16(), point.GetProperty("Orientation").GetByte()));
                     SetState(sign, StateType.InteractableTiles, InteractableTiles(new[] { (0, 0) }));
+                    builder.Clear();
+                    SetState(sign, StateType.ObjectLook, Frames.Finished(builder, ObjectLookState.CreateObjectLookState(builder, builder.CreateString(SaleSignModel), true).Value));
                     SetState(sign, StateType.BuildingForSalePointStateType, EmptyTable());
                     builder.Clear();
                     SetState(sign, StateType.PartOfBuildingStateType, Frames.Finished(builder, PartOfBuildingState.CreatePartOfBuildingState(builder, entity).Value));
@@ -822,13 +829,6 @@ namespace BackendStandIn
                 SetState(building, StateType.BuildingStateType, Building(current.BuildingIndex, true, current.Price));
                 SetState(building, StateType.PartOfCompanyState, PartOfCompany(CompanyOf(player)));
                 Publish(building);
-                foreach (uint sign in _entities.Where(entity => entity.Value.ContainsKey((ushort)StateType.BuildingForSalePointStateType)).Select(entity => entity.Key).ToList())
-                {
-                    if (PartOfBuildingState.GetRootAsPartOfBuildingState(State(sign, StateType.PartOfBuildingStateType)).BuildingID == building)
-                    {
-                        Delete(sign);
-                    }
-                }
                 uint company = CompanyOf(player);
                 ByteBuffer account = State(company, StateType.Account);
                 if (account != null)
@@ -839,6 +839,13 @@ namespace BackendStandIn
                     Publish(company, StateType.Account);
                 }
                 Notify(company, "NOTIF_Building_Bought", NotificationType.Custom, building, "price:" + current.Price);
+                foreach (uint sign in _entities.Where(entity => entity.Value.ContainsKey((ushort)StateType.BuildingForSalePointStateType)).Select(entity => entity.Key).ToList())
+                {
+                    if (PartOfBuildingState.GetRootAsPartOfBuildingState(State(sign, StateType.PartOfBuildingStateType)).BuildingID == building)
+                    {
+                        Delete(sign);
+                    }
+                }
             }
         }
 
