@@ -23,11 +23,7 @@ namespace Tests
     {
         const uint Employee = 9001;
         const uint Workplace = 9002;
-        const uint Crafter = 9003;
-        const uint Shelf = 9004;
         const uint Foyer = 9005;
-        const uint Building = 9006;
-        const uint SaleSign = 9007;
 
         /// <summary>
         /// A freeplay session from the main menu until the main game runs; beforeMainGame may give it the states the
@@ -110,16 +106,19 @@ namespace Tests
         public void ALogisticsConnectionDraggedBetweenTwoSlotsAsksForItsResultShowsItAndIsMade()
         {
             SessionManager session = MainGame();
-            // A crafter putting out wood and a shelf taking it in, named, with icons, standing in the world.
-            session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(Crafter, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString("Saw")))),
-                Record(Crafter, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
-                Record(Crafter, StateType.Icon, Table(b => IconState.CreateIconState(b, b.CreateString("icons_objects/saw")))),
-                Record(Crafter, StateType.LogisticsStateType, Logistics(ReservationFlags.Output)),
-                Record(Shelf, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString("Shelf")))),
-                Record(Shelf, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
-                Record(Shelf, StateType.Icon, Table(b => IconState.CreateIconState(b, b.CreateString("icons_objects/shelf")))),
-                Record(Shelf, StateType.LogisticsStateType, Logistics(ReservationFlags.Input))));
+            // A crafter putting out wood and a shelf taking it in, named, with icons, as the world holds them.
+            World world = _game.World;
+            uint crafter = world.NewEntity();
+            uint shelf = world.NewEntity();
+            foreach ((uint entity, string name, ReservationFlags reservation) in new[] { (crafter, "Saw", ReservationFlags.Output), (shelf, "Shelf", ReservationFlags.Input) })
+            {
+                world.SetState(entity, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString(name))));
+                world.SetState(entity, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b)));
+                world.SetState(entity, StateType.Icon, Table(b => IconState.CreateIconState(b, b.CreateString("icons_objects/" + name.ToLower()))));
+                world.SetState(entity, StateType.LogisticsStateType, Logistics(reservation));
+            }
+            world.Publish(crafter, shelf);
+            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(shelf, StateType.LogisticsStateType));
 
             // The panel's prefab hints at one shortcut.
             var hint = Fields.Get<LogisticsEditPanelHint>(session.GUIElements.Panels.Get<LogisticsEditPanel>(), "_hint");
@@ -136,20 +135,22 @@ namespace Tests
             var left = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
 
             // Dragged from the crafter's slot onto the shelf's: the result is asked for and shown.
-            ((IPointerEnterHandler)WidgetSlot(Crafter)).OnPointerEnter(left);
-            ((IBeginDragHandler)WidgetSlot(Crafter)).OnBeginDrag(left);
-            ((IPointerExitHandler)WidgetSlot(Crafter)).OnPointerExit(left);
-            ((IPointerEnterHandler)WidgetSlot(Shelf)).OnPointerEnter(left);
+            ((IPointerEnterHandler)WidgetSlot(crafter)).OnPointerEnter(left);
+            ((IBeginDragHandler)WidgetSlot(crafter)).OnBeginDrag(left);
+            ((IPointerExitHandler)WidgetSlot(crafter)).OnPointerExit(left);
+            ((IPointerEnterHandler)WidgetSlot(shelf)).OnPointerEnter(left);
             var toLabel = Fields.Get<TMPro.TMP_Text>(panel, "_toEntityLabel");
             PlayerStart.RunUntil(() => toLabel.text == "Shelf");
             var asked = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(_server.Requests(RequestType.BatchedLogisticsConnectionResult).Single());
-            Assert.Equal((Crafter, 0, Shelf, 0, (uint)LogisticsConnectionMode.Replace),
+            Assert.Equal((crafter, 0, shelf, 0, (uint)LogisticsConnectionMode.Replace),
                 (asked.Connection.Value.From.EntityId, asked.Connection.Value.From.Slot, asked.Connection.Value.To.EntityId, asked.Connection.Value.To.Slot, asked.Mode));
 
             // Released there: the connection is asked to be made.
-            ((IEndDragHandler)WidgetSlot(Crafter)).OnEndDrag(left);
+            ((IEndDragHandler)WidgetSlot(crafter)).OnEndDrag(left);
             var made = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(_server.Requests(RequestType.CreateBatchedLogisticsConnection).Single());
-            Assert.Equal((Crafter, Shelf), (made.Connection.Value.From.EntityId, made.Connection.Value.To.EntityId));
+            Assert.Equal((crafter, shelf), (made.Connection.Value.From.EntityId, made.Connection.Value.To.EntityId));
+            // The world makes it: the shelf's slot takes the crafter's output.
+            PlayerStart.RunUntil(() => LogisticsState.GetRootAsLogisticsState(session.StateSync.GetStateOfObject(shelf, StateType.LogisticsStateType)).Slots(0).Value.InputConnectionsLength == 1);
         }
 
         [Fact]
@@ -177,26 +178,6 @@ namespace Tests
 
             panel.Close();
             Assert.Empty(foyer.GetComponentsInChildren<MeshRenderer>());
-        }
-
-        [Fact]
-        public void ABuildingForSaleShowsItsPriceAndIsBought()
-        {
-            SessionManager session = MainGame();
-            // The plot's data holds a building of two blocks; it is for sale at 25000, its sign standing in the world.
-            session.Plots.PlotData.Buildings = new[] { new GalroLio.EditorUtil.Building(1) { Size = 2, Area = { new Coordinate2(0, 0), new Coordinate2(1, 0) } } };
-            session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(Building, StateType.BuildingStateType, Table(b => BuildingState.CreateBuildingState(b, 1, false, 25000))),
-                Record(SaleSign, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
-                Record(SaleSign, StateType.PartOfBuildingStateType, Table(b => PartOfBuildingState.CreatePartOfBuildingState(b, Building))),
-                Record(SaleSign, StateType.BuildingForSalePointStateType, EmptyTable())));
-
-            // Clicked in the world, the sign's panel shows the building's price; buy unlocks the building.
-            Assert.True(session.GameState.MainGame.InteractionState.General.OpenPanelInteractions.OpenPanel(SaleSign));
-            BuildingForSalePanel panel = UnityEngine.Object.FindObjectOfType<BuildingForSalePanel>();
-            Assert.Equal(25000.ToMonetaryString(), Fields.Get<TMPro.TMP_Text>(panel, "_priceLabel").text);
-            Buttons.Click(Fields.Get<GUIButton>(panel, "_buyButton"));
-            Assert.Equal(new[] { Building }, _server.Messages(MessageType.UnlockBuildingMessage).Select(content => content.GetUint(0)));
         }
 
         [Fact]

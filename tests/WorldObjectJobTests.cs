@@ -63,6 +63,7 @@ namespace Tests
 
             GameObject clicked = Clicked(session, sign);
             var panel = session.WindowManager.GetInteractionWindow(clicked.transform).GetComponentInChildren<BuildingForSalePanel>();
+            Assert.Equal(20000.ToMonetaryString(), Fields.Get<TMP_Text>(panel, "_priceLabel").text);
             Buttons.Click(Fields.Get<GUIButton>(panel, "_buyButton"));
 
             PlayerStart.RunUntil(() => engineflats.BuildingState.GetRootAsBuildingState(session.StateSync.GetStateOfObject(building, StateType.BuildingStateType)).Unlocked);

@@ -124,6 +124,10 @@ namespace BackendStandIn
                     slots.Add(new Slot { Flags = EmptySlotRestrictions });
                 }
                 SetSlots(entity, slots);
+                if (entry.GetProperty("IsLogistic").GetBoolean())
+                {
+                    SetLogistics(entity, new Logistics { Restrictions = Enumerable.Repeat(-1, slots.Count).ToArray() });
+                }
             }
             if (Data.TryGet("CrafterProperties", buildableID, out entry))
             {
@@ -328,6 +332,44 @@ namespace BackendStandIn
                     return new byte[] { SwitchPalletMode(UIntMessage.GetRootAsUIntMessage(request).UintData) };
                 case RequestType.RemoveLastConveyorSegment:
                     return new byte[] { RemoveLastConveyorSegment(request.GetUint(request.Position)) };
+                case RequestType.CreateBatchedLogisticsConnection:
+                    {
+                        var create = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(request);
+                        LogisticsConnection connection = create.Connection.Value;
+                        return new byte[] { Connect(connection.From.EntityId, connection.From.Slot, connection.To.EntityId, connection.To.Slot, (LogisticsConnectionMode)create.Mode) };
+                    }
+                case RequestType.BreakLogisticsConnectionRequest:
+                    {
+                        var connection = BreakLogisticsConnectionRequest.GetRootAsBreakLogisticsConnectionRequest(request);
+                        return new byte[] { Connect(connection.From.Value.EntityId, connection.From.Value.Slot, connection.To.Value.EntityId, connection.To.Value.Slot,
+                            LogisticsConnectionMode.Remove) };
+                    }
+                case RequestType.BreakAllConnectionsRequest:
+                    {
+                        engineflats.ConnectionEntity center = BreakAllConnectionsRequest.GetRootAsBreakAllConnectionsRequest(request).Center.Value;
+                        return new byte[] { BreakAllConnections(center.EntityId, center.Slot) };
+                    }
+                case RequestType.ChangeBandwidthRequest:
+                    {
+                        var change = ChangeBandwidthRequest.GetRootAsChangeBandwidthRequest(request);
+                        return new byte[] { ChangeLogistics(change.At.Value.EntityId, change.At.Value.Slot, slot =>
+                            slot.Outputs = slot.Outputs.Select(output => (output.Entity, output.Slot, Math.Max(1u, change.Increase ? output.Split + 1 : output.Split - 1))).ToList()) };
+                    }
+                case RequestType.ChangePriorityRequest:
+                    {
+                        var change = ChangePriorityRequest.GetRootAsChangePriorityRequest(request);
+                        engineflats.ConnectionEntity to = change.To.Value;
+                        return new byte[] { ChangeLogistics(change.From.Value.EntityId, change.From.Value.Slot, slot =>
+                        {
+                            int index = slot.Outputs.FindIndex(output => output.Entity == to.EntityId && output.Slot == to.Slot);
+                            if (index >= 0)
+                            {
+                                var output = slot.Outputs[index];
+                                slot.Outputs.RemoveAt(index);
+                                slot.Outputs.Insert(Math.Clamp(index + change.Delta, 0, slot.Outputs.Count), output);
+                            }
+                        }) };
+                    }
             }
             return null;
         }
@@ -1063,6 +1105,204 @@ namespace BackendStandIn
                 SetState(blueprint, StateType.BlueprintLookStateType, Frames.Finished(builder, BlueprintLookState.EndBlueprintLookState(builder).Value));
                 Publish(blueprint, StateType.BlueprintLookStateType);
             }
+        }
+
+        /// <summary>
+        /// The connection slot index of a new slot, as the client sends it, and of a collapsed widget's whole object.
+        /// </summary>
+        const int NewLogisticsSlot = -1, WholeLogisticsObject = -2;
+
+        /// <summary>
+        /// Connects the output of the one slot to the input of the other (replacing the slot's other outputs, adding,
+        /// or removing): 1 when done, 0 when either slot is missing. A new slot (or a collapsed object) of an object
+        /// that takes reservations gets one for the source's item.
+        /// </summary>
+        public byte Connect(uint fromEntity, int fromSlot, uint toEntity, int toSlot, LogisticsConnectionMode mode)
+        {
+            lock (this)
+            {
+                Logistics from = LogisticsOf(fromEntity);
+                Logistics to = toEntity == fromEntity ? from : LogisticsOf(toEntity);
+                LogisticsSlotData source = from?.Slots.Find(slot => slot.Slot == fromSlot);
+                if (source == null || to == null)
+                {
+                    return 0;
+                }
+                if (mode == LogisticsConnectionMode.Replace)
+                {
+                    foreach ((uint entity, int slot, uint split) in source.Outputs)
+                    {
+                        Connect(fromEntity, fromSlot, entity, slot, LogisticsConnectionMode.Remove);
+                    }
+                    from = LogisticsOf(fromEntity);
+                    to = toEntity == fromEntity ? from : LogisticsOf(toEntity);
+                    source = from.Slots.Find(slot => slot.Slot == fromSlot);
+                }
+                if ((toSlot == NewLogisticsSlot || toSlot == WholeLogisticsObject) && mode != LogisticsConnectionMode.Remove && to.ReservationAvailable)
+                {
+                    toSlot = to.Slots.Count == 0 ? 0 : to.Slots.Max(slot => slot.Slot) + 1;
+                    to.Slots.Add(new LogisticsSlotData { Type = ReservationFlags.Input, Mask = ReservationFlags.Input, Item = source.Item, Id = source.Id, Slot = toSlot, InputAvailable = true });
+                }
+                LogisticsSlotData target = to.Slots.Find(slot => slot.Slot == toSlot);
+                if (target == null)
+                {
+                    return 0;
+                }
+                source.Outputs.RemoveAll(output => output.Entity == toEntity && output.Slot == toSlot);
+                target.Inputs.RemoveAll(input => input.Entity == fromEntity && input.Slot == fromSlot);
+                if (mode != LogisticsConnectionMode.Remove)
+                {
+                    source.Outputs.Add((toEntity, toSlot, 1u));
+                    target.Inputs.Add((fromEntity, fromSlot));
+                }
+                SetLogistics(fromEntity, from);
+                if (toEntity != fromEntity)
+                {
+                    SetLogistics(toEntity, to);
+                }
+                Publish(fromEntity, StateType.LogisticsStateType);
+                Publish(toEntity, StateType.LogisticsStateType);
+                return 1;
+            }
+        }
+
+        /// <summary>
+        /// Every connection of the slot, both ways, goes.
+        /// </summary>
+        public byte BreakAllConnections(uint entity, int slotIndex)
+        {
+            lock (this)
+            {
+                LogisticsSlotData slot = LogisticsOf(entity)?.Slots.Find(candidate => candidate.Slot == slotIndex);
+                if (slot == null)
+                {
+                    return 0;
+                }
+                foreach ((uint target, int targetSlot, uint split) in slot.Outputs)
+                {
+                    Connect(entity, slotIndex, target, targetSlot, LogisticsConnectionMode.Remove);
+                }
+                foreach ((uint source, int sourceSlot) in slot.Inputs)
+                {
+                    Connect(source, sourceSlot, entity, slotIndex, LogisticsConnectionMode.Remove);
+                }
+                return 1;
+            }
+        }
+
+        /// <summary>
+        /// The slot of the entity's logistics as changed: 1 when done, 0 for no such slot.
+        /// </summary>
+        byte ChangeLogistics(uint entity, int slotIndex, Action<LogisticsSlotData> change)
+        {
+            lock (this)
+            {
+                Logistics logistics = LogisticsOf(entity);
+                LogisticsSlotData slot = logistics?.Slots.Find(candidate => candidate.Slot == slotIndex);
+                if (slot == null)
+                {
+                    return 0;
+                }
+                change(slot);
+                SetLogistics(entity, logistics);
+                Publish(entity, StateType.LogisticsStateType);
+                return 1;
+            }
+        }
+
+        /// <summary>
+        /// An object's logistics: which reservation each inventory slot is kept for (-1 none), and its reservations'
+        /// slots with their connections.
+        /// </summary>
+        class Logistics
+        {
+            public int[] Restrictions = new int[0];
+            public bool ReservationAvailable = true;
+            public ReservationComponentFlags Flags = ReservationComponentFlags.Push | ReservationComponentFlags.Pull | ReservationComponentFlags.ChangeableByPlayer;
+            public List<LogisticsSlotData> Slots = new List<LogisticsSlotData>();
+        }
+
+        class LogisticsSlotData
+        {
+            public ReservationFlags Type;
+            public ReservationFlags Mask;
+            public ItemTypes Item;
+            public uint Id;
+            public int Slot;
+            public List<(uint Entity, int Slot, uint Split)> Outputs = new List<(uint, int, uint)>();
+            public List<(uint Entity, int Slot)> Inputs = new List<(uint, int)>();
+            public bool OutputAvailable;
+            public bool InputAvailable;
+        }
+
+        Logistics LogisticsOf(uint entity)
+        {
+            ByteBuffer state = State(entity, StateType.LogisticsStateType);
+            if (state == null)
+            {
+                return null;
+            }
+            var flat = LogisticsState.GetRootAsLogisticsState(state);
+            var logistics = new Logistics
+            {
+                Restrictions = Enumerable.Range(0, flat.InventoryRestrictionsLength).Select(flat.InventoryRestrictions).ToArray(),
+                ReservationAvailable = flat.ReservationAvailable,
+                Flags = flat.ReservationComponentFlags
+            };
+            for (int i = 0; i < flat.SlotsLength; i++)
+            {
+                engineflats.LogisticsSlot slot = flat.Slots(i).Value;
+                LogisticsReservation reservation = slot.Reservation.Value;
+                var data = new LogisticsSlotData
+                {
+                    Type = reservation.ReservationType, Mask = reservation.AcceptsReservationMask, Item = reservation.ItemType.Type, Id = reservation.ItemType.Id,
+                    Slot = (int)reservation.Slot, OutputAvailable = slot.OutputConnectionAvailable, InputAvailable = slot.InputConnectionAvailable
+                };
+                for (int j = 0; j < slot.OutputConnectionsLength; j++)
+                {
+                    OutputConnectionEntity output = slot.OutputConnections(j).Value;
+                    data.Outputs.Add((output.ConnectionEntity.EntityId, output.ConnectionEntity.Slot, output.SplitValue));
+                }
+                for (int j = 0; j < slot.InputConnectionsLength; j++)
+                {
+                    data.Inputs.Add((slot.InputConnections(j).Value.EntityId, slot.InputConnections(j).Value.Slot));
+                }
+                logistics.Slots.Add(data);
+            }
+            return logistics;
+        }
+
+        void SetLogistics(uint entity, Logistics logistics)
+        {
+            var builder = new FlatBufferBuilder(128);
+            var slots = new Offset<engineflats.LogisticsSlot>[logistics.Slots.Count];
+            for (int i = 0; i < slots.Length; i++)
+            {
+                LogisticsSlotData slot = logistics.Slots[i];
+                engineflats.LogisticsSlot.StartOutputConnectionsVector(builder, slot.Outputs.Count);
+                for (int j = slot.Outputs.Count - 1; j >= 0; j--)
+                {
+                    OutputConnectionEntity.CreateOutputConnectionEntity(builder, slot.Outputs[j].Entity, slot.Outputs[j].Slot, slot.Outputs[j].Split);
+                }
+                VectorOffset outputs = builder.EndVector();
+                engineflats.LogisticsSlot.StartInputConnectionsVector(builder, slot.Inputs.Count);
+                for (int j = slot.Inputs.Count - 1; j >= 0; j--)
+                {
+                    engineflats.ConnectionEntity.CreateConnectionEntity(builder, slot.Inputs[j].Entity, slot.Inputs[j].Slot);
+                }
+                VectorOffset inputs = builder.EndVector();
+                engineflats.LogisticsSlot.StartLogisticsSlot(builder);
+                engineflats.LogisticsSlot.AddReservation(builder, LogisticsReservation.CreateLogisticsReservation(builder, slot.Type, slot.Mask, slot.Item, slot.Id, (uint)slot.Slot));
+                engineflats.LogisticsSlot.AddOutputConnections(builder, outputs);
+                engineflats.LogisticsSlot.AddInputConnections(builder, inputs);
+                engineflats.LogisticsSlot.AddOutputConnectionAvailable(builder, slot.OutputAvailable);
+                engineflats.LogisticsSlot.AddInputConnectionAvailable(builder, slot.InputAvailable);
+                slots[i] = engineflats.LogisticsSlot.EndLogisticsSlot(builder);
+            }
+            VectorOffset restrictions = LogisticsState.CreateInventoryRestrictionsVector(builder, logistics.Restrictions);
+            VectorOffset list = LogisticsState.CreateSlotsVector(builder, slots);
+            SetState(entity, StateType.LogisticsStateType, Frames.Finished(builder, LogisticsState.CreateLogisticsState(builder, restrictions, list,
+                logistics.ReservationAvailable, logistics.Flags).Value));
         }
 
         /// <summary>
