@@ -159,6 +159,11 @@ namespace BackendStandIn
             if (Data.TryGet("BlueprintDesignerProperties", buildableID, out entry))
             {
                 SetState(entity, StateType.BlueprintDesigner, EmptyTable());
+                uint company = CompanyOf(entity);
+                if (_entities.ContainsKey(company) && State(company, StateType.ProductionPossibilitiesStateType) == null)
+                {
+                    SetProductionPossibilities(company);
+                }
             }
             if (Data.TryGet("LogisticsWorkplaceProperties", buildableID, out entry))
             {
@@ -683,9 +688,37 @@ namespace BackendStandIn
             SetState(company, StateType.FinishedResearchProjectsStateType, Frames.Finished(builder, FinishedResearchProjectsState.CreateFinishedResearchProjectsState(builder, done).Value));
             Publish(company, StateType.FinishedResearchProjectsStateType);
             SetCurrentResearchProject(company, 0);
+            SetProductionPossibilities(company);
             JsonElement manifest;
             Data.TryGet("DevelopmentProjects", project, out manifest);
             Notify(company, "NOTIF_Research_Finished", NotificationType.ResearchProject, project, "project:" + manifest.GetProperty("Name").GetString());
+        }
+
+        /// <summary>
+        /// What the company may design and make: every material, and the modules and product types that no research
+        /// project unlocks or that a finished one has unlocked.
+        /// </summary>
+        void SetProductionPossibilities(uint company)
+        {
+            List<ushort> finished = FinishedResearchProjects(company);
+            var locked = new HashSet<ushort>();
+            var lockedProducts = new HashSet<ushort>();
+            foreach (JsonProperty project in Data.Root.GetProperty("DevelopmentProjects").EnumerateObject())
+            {
+                if (!finished.Contains(ushort.Parse(project.Name)))
+                {
+                    locked.UnionWith(project.Value.GetProperty("UnlocksModules").EnumerateArray().Select(module => module.GetUInt16()));
+                    lockedProducts.UnionWith(project.Value.GetProperty("UnlocksProductTypes").EnumerateArray().Select(product => product.GetUInt16()));
+                }
+            }
+            Func<string, ushort[]> ids = section => Data.Root.GetProperty(section).EnumerateObject().Select(entry => ushort.Parse(entry.Name)).ToArray();
+            var builder = new FlatBufferBuilder(64);
+            VectorOffset materials = ProductionPossibilitiesState.CreatePossibleMaterialTypesVector(builder, ids("Materials"));
+            VectorOffset modules = ProductionPossibilitiesState.CreatePossibleModuleTypesVector(builder, ids("Modules").Where(module => !locked.Contains(module)).ToArray());
+            VectorOffset products = ProductionPossibilitiesState.CreatePossibleProductTypesVector(builder, ids("ProductTypes").Where(product => !lockedProducts.Contains(product)).ToArray());
+            SetState(company, StateType.ProductionPossibilitiesStateType, Frames.Finished(builder,
+                ProductionPossibilitiesState.CreateProductionPossibilitiesState(builder, materials, modules, products).Value));
+            Publish(company, StateType.ProductionPossibilitiesStateType);
         }
 
         /// <summary>
