@@ -180,150 +180,162 @@ namespace BackendStandIn
         /// </summary>
         public bool Apply(uint player, MessageType type, ByteBuffer message)
         {
-            switch (type)
+            lock (this)
             {
-                case MessageType.MoveEntityMessage:
-                    {
-                        var move = EntityTransformFlat.GetRootAsEntityTransformFlat(message);
-                        engineflats.Coordinate2 position = move.Position.Value;
-                        MoveEntity(move.EntityID, position.X, position.Y, move.Rotation);
-                    }
-                    return true;
-                case MessageType.StartDeconstructionMessage:
-                    Delete(StartDeconstructionMessage.GetRootAsStartDeconstructionMessage(message).ConstructID);
-                    return true;
-                case MessageType.SwitchSelectedModuleMessage:
-                    {
-                        var select = UIntAndUShortMessage.GetRootAsUIntAndUShortMessage(message);
-                        SelectCraftingModule(player, select.UintData, select.UshortData);
-                    }
-                    return true;
-                case MessageType.StartCraftingMessage:
-                    {
-                        var start = UIntAndByteMessage.GetRootAsUIntAndByteMessage(message);
-                        StartCrafting(player, start.UintData, start.ByteData);
-                    }
-                    return true;
-                case MessageType.StopCraftingMessage:
-                    StopCrafting(message.GetUint(message.Position));
-                    return true;
-                case MessageType.StartAssemblyMessage:
-                    {
-                        var start = UIntAndByteMessage.GetRootAsUIntAndByteMessage(message);
-                        StartAssembly(player, start.UintData, start.ByteData);
-                    }
-                    return true;
-                case MessageType.CancelAssemblyMessage:
-                    CancelAssembly(message.GetUint(message.Position));
-                    return true;
-                case MessageType.StartResearchMessage:
-                    {
-                        var start = StartResearchMessage.GetRootAsStartResearchMessage(message);
-                        StartResearch(start.StationID, start.DataTypeID, start.Amount);
-                    }
-                    return true;
-                case MessageType.StopResearchMessage:
-                    StopResearch(message.GetUint(message.Position));
-                    return true;
-                case MessageType.SwitchCurrentResearchProjectMessage:
-                    SwitchResearchProject(CompanyOf(player), message.GetUshort(message.Position));
-                    return true;
-                case MessageType.StartSamplingMessage:
-                    {
-                        var start = StartSamplingMessage.GetRootAsStartSamplingMessage(message);
-                        StartSampling(player, start.StationID, start.ModuleID, start.Amount);
-                    }
-                    return true;
-                case MessageType.StopSamplingMessage:
-                    StopSampling(message.GetUint(message.Position));
-                    return true;
-                case MessageType.AllowModuleForSamplingMessage:
-                case MessageType.DisallowModuleForSamplingMessage:
-                    {
-                        var allow = UIntAndUShortMessage.GetRootAsUIntAndUShortMessage(message);
-                        AllowSampling(allow.UintData, allow.UshortData, type == MessageType.AllowModuleForSamplingMessage);
-                    }
-                    return true;
-                case MessageType.RemoveTrashMessage:
-                    RemoveTrash(message.GetUint(message.Position));
-                    return true;
-                case MessageType.IncreaseMaterialOrderMessage:
-                case MessageType.DecreaseMaterialOrderMessage:
-                    {
-                        var order = SetMaterialOrderMessage.GetRootAsSetMaterialOrderMessage(message);
-                        ChangeMaterialOrder(order.ObjectID, order.MaterialID, type == MessageType.IncreaseMaterialOrderMessage);
-                    }
-                    return true;
-                case MessageType.UnlockBuildingMessage:
-                    UnlockBuilding(player, message.GetUint(message.Position));
-                    return true;
-                case MessageType.AddConveyorBeltSegmentsMessage:
-                    {
-                        var segments = ConveyorSegments.GetRootAsConveyorSegments(message);
-                        AddConveyorSegments(segments.ConveyorID, segments.Direction, segments.Distance);
-                    }
-                    return true;
-                case MessageType.CreateWorkplaceMessage:
-                    {
-                        var workplace = CreateWorkplaceMessage.GetRootAsCreateWorkplaceMessage(message);
-                        engineflats.Coordinate2 position = workplace.Position.Value;
-                        CreateWorkplace(player, workplace.Name, position.X, position.Y, workplace.WorkType);
-                    }
-                    return true;
-                case MessageType.RemoveBlueprintMessage:
-                    if (State(message.GetUint(message.Position), StateType.BlueprintDefinition) != null)
-                    {
-                        Delete(message.GetUint(message.Position));
-                    }
-                    return true;
-                case MessageType.DuplicateBlueprintMessage:
-                    DuplicateBlueprint(message.GetUint(message.Position));
-                    return true;
-                case MessageType.SetBlueprintSettingsMessage:
-                    {
-                        var settings = SetBlueprintSettings.GetRootAsSetBlueprintSettings(message);
-                        ChangeBlueprint(settings.BlueprintID, settings.Name, settings.CaseModuleID, null);
-                    }
-                    return true;
-                case MessageType.MoveBlueprintGridModule:
-                    {
-                        var move = GridModuleAndBlueprint.GetRootAsGridModuleAndBlueprint(message);
-                        BlueprintGridModule module = move.GridModule.Value;
-                        ChangeBlueprint(move.BlueprintID, null, null, modules =>
+                switch (type)
+                {
+                    case MessageType.MoveEntityMessage:
                         {
-                            if (module.ModuleID < modules.Count)
-                            {
-                                modules[module.ModuleID] = (modules[module.ModuleID].Module, module.PosX, module.PosY, module.Rotation);
-                            }
-                        });
-                    }
-                    return true;
-                case MessageType.RemoveBlueprintGridModule:
-                    {
-                        var remove = UIntAndByteMessage.GetRootAsUIntAndByteMessage(message);
-                        ChangeBlueprint(remove.UintData, null, null, modules =>
+                            var move = EntityTransformFlat.GetRootAsEntityTransformFlat(message);
+                            engineflats.Coordinate2 position = move.Position.Value;
+                            MoveEntity(move.EntityID, position.X, position.Y, move.Rotation);
+                        }
+                        return true;
+                    case MessageType.StartDeconstructionMessage:
                         {
-                            if (remove.ByteData < modules.Count)
+                            uint construct = StartDeconstructionMessage.GetRootAsStartDeconstructionMessage(message).ConstructID;
+                            if (State(construct, StateType.ConstructState) != null)
                             {
-                                modules.RemoveAt(remove.ByteData);
+                                Delete(construct);
                             }
-                        });
-                    }
-                    return true;
-                case MessageType.ChangeBlueprintLook:
-                    {
-                        var look = ChangeBlueprintLookMessage.GetRootAsChangeBlueprintLookMessage(message);
-                        ChangeBlueprintLook(look.BlueprintID, look.Look.Value.FormFactor, look.Look.Value.Color);
-                    }
-                    return true;
-                case MessageType.NotificationFunctionTriggeredMessage:
-                    if (NotificationFunctionTriggeredMessage.GetRootAsNotificationFunctionTriggeredMessage(message).Function == NotificationFunction.Dismiss)
-                    {
-                        Delete(NotificationFunctionTriggeredMessage.GetRootAsNotificationFunctionTriggeredMessage(message).NotificationID);
-                    }
-                    return true;
+                        }
+                        return true;
+                    case MessageType.SwitchSelectedModuleMessage:
+                        {
+                            var select = UIntAndUShortMessage.GetRootAsUIntAndUShortMessage(message);
+                            SelectCraftingModule(player, select.UintData, select.UshortData);
+                        }
+                        return true;
+                    case MessageType.StartCraftingMessage:
+                        {
+                            var start = UIntAndByteMessage.GetRootAsUIntAndByteMessage(message);
+                            StartCrafting(player, start.UintData, start.ByteData);
+                        }
+                        return true;
+                    case MessageType.StopCraftingMessage:
+                        StopCrafting(message.GetUint(message.Position));
+                        return true;
+                    case MessageType.StartAssemblyMessage:
+                        {
+                            var start = UIntAndByteMessage.GetRootAsUIntAndByteMessage(message);
+                            StartAssembly(player, start.UintData, start.ByteData);
+                        }
+                        return true;
+                    case MessageType.CancelAssemblyMessage:
+                        CancelAssembly(message.GetUint(message.Position));
+                        return true;
+                    case MessageType.StartResearchMessage:
+                        {
+                            var start = StartResearchMessage.GetRootAsStartResearchMessage(message);
+                            StartResearch(start.StationID, start.DataTypeID, start.Amount);
+                        }
+                        return true;
+                    case MessageType.StopResearchMessage:
+                        StopResearch(message.GetUint(message.Position));
+                        return true;
+                    case MessageType.SwitchCurrentResearchProjectMessage:
+                        SwitchResearchProject(CompanyOf(player), message.GetUshort(message.Position));
+                        return true;
+                    case MessageType.StartSamplingMessage:
+                        {
+                            var start = StartSamplingMessage.GetRootAsStartSamplingMessage(message);
+                            StartSampling(player, start.StationID, start.ModuleID, start.Amount);
+                        }
+                        return true;
+                    case MessageType.StopSamplingMessage:
+                        StopSampling(message.GetUint(message.Position));
+                        return true;
+                    case MessageType.AllowModuleForSamplingMessage:
+                    case MessageType.DisallowModuleForSamplingMessage:
+                        {
+                            var allow = UIntAndUShortMessage.GetRootAsUIntAndUShortMessage(message);
+                            AllowSampling(allow.UintData, allow.UshortData, type == MessageType.AllowModuleForSamplingMessage);
+                        }
+                        return true;
+                    case MessageType.RemoveTrashMessage:
+                        RemoveTrash(message.GetUint(message.Position));
+                        return true;
+                    case MessageType.IncreaseMaterialOrderMessage:
+                    case MessageType.DecreaseMaterialOrderMessage:
+                        {
+                            var order = SetMaterialOrderMessage.GetRootAsSetMaterialOrderMessage(message);
+                            ChangeMaterialOrder(order.ObjectID, order.MaterialID, type == MessageType.IncreaseMaterialOrderMessage);
+                        }
+                        return true;
+                    case MessageType.UnlockBuildingMessage:
+                        UnlockBuilding(player, message.GetUint(message.Position));
+                        return true;
+                    case MessageType.AddConveyorBeltSegmentsMessage:
+                        {
+                            var segments = ConveyorSegments.GetRootAsConveyorSegments(message);
+                            AddConveyorSegments(segments.ConveyorID, segments.Direction, segments.Distance);
+                        }
+                        return true;
+                    case MessageType.CreateWorkplaceMessage:
+                        {
+                            var workplace = CreateWorkplaceMessage.GetRootAsCreateWorkplaceMessage(message);
+                            engineflats.Coordinate2 position = workplace.Position.Value;
+                            CreateWorkplace(player, workplace.Name, position.X, position.Y, workplace.WorkType);
+                        }
+                        return true;
+                    case MessageType.RemoveBlueprintMessage:
+                        if (State(message.GetUint(message.Position), StateType.BlueprintDefinition) != null)
+                        {
+                            Delete(message.GetUint(message.Position));
+                        }
+                        return true;
+                    case MessageType.DuplicateBlueprintMessage:
+                        DuplicateBlueprint(message.GetUint(message.Position));
+                        return true;
+                    case MessageType.SetBlueprintSettingsMessage:
+                        {
+                            var settings = SetBlueprintSettings.GetRootAsSetBlueprintSettings(message);
+                            ChangeBlueprint(settings.BlueprintID, settings.Name, settings.CaseModuleID, null);
+                        }
+                        return true;
+                    case MessageType.MoveBlueprintGridModule:
+                        {
+                            var move = GridModuleAndBlueprint.GetRootAsGridModuleAndBlueprint(message);
+                            BlueprintGridModule module = move.GridModule.Value;
+                            ChangeBlueprint(move.BlueprintID, null, null, modules =>
+                            {
+                                if (module.ModuleID < modules.Count)
+                                {
+                                    modules[module.ModuleID] = (modules[module.ModuleID].Module, module.PosX, module.PosY, module.Rotation);
+                                }
+                            });
+                        }
+                        return true;
+                    case MessageType.RemoveBlueprintGridModule:
+                        {
+                            var remove = UIntAndByteMessage.GetRootAsUIntAndByteMessage(message);
+                            ChangeBlueprint(remove.UintData, null, null, modules =>
+                            {
+                                if (remove.ByteData < modules.Count)
+                                {
+                                    modules.RemoveAt(remove.ByteData);
+                                }
+                            });
+                        }
+                        return true;
+                    case MessageType.ChangeBlueprintLook:
+                        {
+                            var look = ChangeBlueprintLookMessage.GetRootAsChangeBlueprintLookMessage(message);
+                            ChangeBlueprintLook(look.BlueprintID, look.Look.Value.FormFactor, look.Look.Value.Color);
+                        }
+                        return true;
+                    case MessageType.NotificationFunctionTriggeredMessage:
+                        {
+                            var triggered = NotificationFunctionTriggeredMessage.GetRootAsNotificationFunctionTriggeredMessage(message);
+                            if (triggered.Function == NotificationFunction.Dismiss && State(triggered.NotificationID, StateType.NotificationStateType) != null)
+                            {
+                                Delete(triggered.NotificationID);
+                            }
+                        }
+                        return true;
+                }
+                return false;
             }
-            return false;
         }
 
         /// <summary>
@@ -383,7 +395,7 @@ namespace BackendStandIn
         {
             lock (this)
             {
-                if (_entities.ContainsKey(entity))
+                if (State(entity, StateType.TileTransform) != null)
                 {
                     SetState(entity, StateType.TileTransform, TileTransform(x, y, rotation));
                     Publish(entity, StateType.TileTransform);
