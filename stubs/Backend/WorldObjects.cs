@@ -28,6 +28,11 @@ namespace BackendStandIn
         const string PlotsFolder = "plots";
 
         /// <summary>
+        /// The model of a building's sale sign.
+        /// </summary>
+        const string SaleSignModel = "bld_forsale_sign";
+
+        /// <summary>
         /// The conveyors' buildable: the first with ConveyorProperties.IsConveyor.
         /// </summary>
         ushort ConveyorBuildable
@@ -88,6 +93,8 @@ namespace BackendStandIn
                     uint sign = NewEntity();
                     SetState(sign, StateType.TileTransform, TileTransform(position.GetProperty("X").GetInt16(), position.GetProperty("Y").GetInt16(), point.GetProperty("Orientation").GetByte()));
                     SetState(sign, StateType.InteractableTiles, InteractableTiles(new[] { (0, 0) }));
+                    builder.Clear();
+                    SetState(sign, StateType.ObjectLook, Frames.Finished(builder, ObjectLookState.CreateObjectLookState(builder, builder.CreateString(SaleSignModel), true).Value));
                     SetState(sign, StateType.BuildingForSalePointStateType, EmptyTable());
                     builder.Clear();
                     SetState(sign, StateType.PartOfBuildingStateType, Frames.Finished(builder, PartOfBuildingState.CreatePartOfBuildingState(builder, entity).Value));
@@ -117,6 +124,10 @@ namespace BackendStandIn
                     slots.Add(new Slot { Flags = EmptySlotRestrictions });
                 }
                 SetSlots(entity, slots);
+                if (entry.GetProperty("IsLogistic").GetBoolean())
+                {
+                    SetLogistics(entity, new Logistics { Restrictions = Enumerable.Repeat(-1, slots.Count).ToArray() });
+                }
             }
             if (Data.TryGet("CrafterProperties", buildableID, out entry))
             {
@@ -148,6 +159,11 @@ namespace BackendStandIn
             if (Data.TryGet("BlueprintDesignerProperties", buildableID, out entry))
             {
                 SetState(entity, StateType.BlueprintDesigner, EmptyTable());
+                uint company = CompanyOf(entity);
+                if (_entities.ContainsKey(company) && State(company, StateType.ProductionPossibilitiesStateType) == null)
+                {
+                    SetProductionPossibilities(company);
+                }
             }
             if (Data.TryGet("LogisticsWorkplaceProperties", buildableID, out entry))
             {
@@ -164,150 +180,162 @@ namespace BackendStandIn
         /// </summary>
         public bool Apply(uint player, MessageType type, ByteBuffer message)
         {
-            switch (type)
+            lock (this)
             {
-                case MessageType.MoveEntityMessage:
-                    {
-                        var move = EntityTransformFlat.GetRootAsEntityTransformFlat(message);
-                        engineflats.Coordinate2 position = move.Position.Value;
-                        MoveEntity(move.EntityID, position.X, position.Y, move.Rotation);
-                    }
-                    return true;
-                case MessageType.StartDeconstructionMessage:
-                    Delete(StartDeconstructionMessage.GetRootAsStartDeconstructionMessage(message).ConstructID);
-                    return true;
-                case MessageType.SwitchSelectedModuleMessage:
-                    {
-                        var select = UIntAndUShortMessage.GetRootAsUIntAndUShortMessage(message);
-                        SelectCraftingModule(player, select.UintData, select.UshortData);
-                    }
-                    return true;
-                case MessageType.StartCraftingMessage:
-                    {
-                        var start = UIntAndByteMessage.GetRootAsUIntAndByteMessage(message);
-                        StartCrafting(player, start.UintData, start.ByteData);
-                    }
-                    return true;
-                case MessageType.StopCraftingMessage:
-                    StopCrafting(message.GetUint(message.Position));
-                    return true;
-                case MessageType.StartAssemblyMessage:
-                    {
-                        var start = UIntAndByteMessage.GetRootAsUIntAndByteMessage(message);
-                        StartAssembly(player, start.UintData, start.ByteData);
-                    }
-                    return true;
-                case MessageType.CancelAssemblyMessage:
-                    CancelAssembly(message.GetUint(message.Position));
-                    return true;
-                case MessageType.StartResearchMessage:
-                    {
-                        var start = StartResearchMessage.GetRootAsStartResearchMessage(message);
-                        StartResearch(start.StationID, start.DataTypeID, start.Amount);
-                    }
-                    return true;
-                case MessageType.StopResearchMessage:
-                    StopResearch(message.GetUint(message.Position));
-                    return true;
-                case MessageType.SwitchCurrentResearchProjectMessage:
-                    SwitchResearchProject(CompanyOf(player), message.GetUshort(message.Position));
-                    return true;
-                case MessageType.StartSamplingMessage:
-                    {
-                        var start = StartSamplingMessage.GetRootAsStartSamplingMessage(message);
-                        StartSampling(player, start.StationID, start.ModuleID, start.Amount);
-                    }
-                    return true;
-                case MessageType.StopSamplingMessage:
-                    StopSampling(message.GetUint(message.Position));
-                    return true;
-                case MessageType.AllowModuleForSamplingMessage:
-                case MessageType.DisallowModuleForSamplingMessage:
-                    {
-                        var allow = UIntAndUShortMessage.GetRootAsUIntAndUShortMessage(message);
-                        AllowSampling(allow.UintData, allow.UshortData, type == MessageType.AllowModuleForSamplingMessage);
-                    }
-                    return true;
-                case MessageType.RemoveTrashMessage:
-                    RemoveTrash(message.GetUint(message.Position));
-                    return true;
-                case MessageType.IncreaseMaterialOrderMessage:
-                case MessageType.DecreaseMaterialOrderMessage:
-                    {
-                        var order = SetMaterialOrderMessage.GetRootAsSetMaterialOrderMessage(message);
-                        ChangeMaterialOrder(order.ObjectID, order.MaterialID, type == MessageType.IncreaseMaterialOrderMessage);
-                    }
-                    return true;
-                case MessageType.UnlockBuildingMessage:
-                    UnlockBuilding(player, message.GetUint(message.Position));
-                    return true;
-                case MessageType.AddConveyorBeltSegmentsMessage:
-                    {
-                        var segments = ConveyorSegments.GetRootAsConveyorSegments(message);
-                        AddConveyorSegments(segments.ConveyorID, segments.Direction, segments.Distance);
-                    }
-                    return true;
-                case MessageType.CreateWorkplaceMessage:
-                    {
-                        var workplace = CreateWorkplaceMessage.GetRootAsCreateWorkplaceMessage(message);
-                        engineflats.Coordinate2 position = workplace.Position.Value;
-                        CreateWorkplace(player, workplace.Name, position.X, position.Y, workplace.WorkType);
-                    }
-                    return true;
-                case MessageType.RemoveBlueprintMessage:
-                    if (State(message.GetUint(message.Position), StateType.BlueprintDefinition) != null)
-                    {
-                        Delete(message.GetUint(message.Position));
-                    }
-                    return true;
-                case MessageType.DuplicateBlueprintMessage:
-                    DuplicateBlueprint(message.GetUint(message.Position));
-                    return true;
-                case MessageType.SetBlueprintSettingsMessage:
-                    {
-                        var settings = SetBlueprintSettings.GetRootAsSetBlueprintSettings(message);
-                        ChangeBlueprint(settings.BlueprintID, settings.Name, settings.CaseModuleID, null);
-                    }
-                    return true;
-                case MessageType.MoveBlueprintGridModule:
-                    {
-                        var move = GridModuleAndBlueprint.GetRootAsGridModuleAndBlueprint(message);
-                        BlueprintGridModule module = move.GridModule.Value;
-                        ChangeBlueprint(move.BlueprintID, null, null, modules =>
+                switch (type)
+                {
+                    case MessageType.MoveEntityMessage:
                         {
-                            if (module.ModuleID < modules.Count)
-                            {
-                                modules[module.ModuleID] = (modules[module.ModuleID].Module, module.PosX, module.PosY, module.Rotation);
-                            }
-                        });
-                    }
-                    return true;
-                case MessageType.RemoveBlueprintGridModule:
-                    {
-                        var remove = UIntAndByteMessage.GetRootAsUIntAndByteMessage(message);
-                        ChangeBlueprint(remove.UintData, null, null, modules =>
+                            var move = EntityTransformFlat.GetRootAsEntityTransformFlat(message);
+                            engineflats.Coordinate2 position = move.Position.Value;
+                            MoveEntity(move.EntityID, position.X, position.Y, move.Rotation);
+                        }
+                        return true;
+                    case MessageType.StartDeconstructionMessage:
                         {
-                            if (remove.ByteData < modules.Count)
+                            uint construct = StartDeconstructionMessage.GetRootAsStartDeconstructionMessage(message).ConstructID;
+                            if (State(construct, StateType.ConstructState) != null)
                             {
-                                modules.RemoveAt(remove.ByteData);
+                                Delete(construct);
                             }
-                        });
-                    }
-                    return true;
-                case MessageType.ChangeBlueprintLook:
-                    {
-                        var look = ChangeBlueprintLookMessage.GetRootAsChangeBlueprintLookMessage(message);
-                        ChangeBlueprintLook(look.BlueprintID, look.Look.Value.FormFactor, look.Look.Value.Color);
-                    }
-                    return true;
-                case MessageType.NotificationFunctionTriggeredMessage:
-                    if (NotificationFunctionTriggeredMessage.GetRootAsNotificationFunctionTriggeredMessage(message).Function == NotificationFunction.Dismiss)
-                    {
-                        Delete(NotificationFunctionTriggeredMessage.GetRootAsNotificationFunctionTriggeredMessage(message).NotificationID);
-                    }
-                    return true;
+                        }
+                        return true;
+                    case MessageType.SwitchSelectedModuleMessage:
+                        {
+                            var select = UIntAndUShortMessage.GetRootAsUIntAndUShortMessage(message);
+                            SelectCraftingModule(player, select.UintData, select.UshortData);
+                        }
+                        return true;
+                    case MessageType.StartCraftingMessage:
+                        {
+                            var start = UIntAndByteMessage.GetRootAsUIntAndByteMessage(message);
+                            StartCrafting(player, start.UintData, start.ByteData);
+                        }
+                        return true;
+                    case MessageType.StopCraftingMessage:
+                        StopCrafting(message.GetUint(message.Position));
+                        return true;
+                    case MessageType.StartAssemblyMessage:
+                        {
+                            var start = UIntAndByteMessage.GetRootAsUIntAndByteMessage(message);
+                            StartAssembly(player, start.UintData, start.ByteData);
+                        }
+                        return true;
+                    case MessageType.CancelAssemblyMessage:
+                        CancelAssembly(message.GetUint(message.Position));
+                        return true;
+                    case MessageType.StartResearchMessage:
+                        {
+                            var start = StartResearchMessage.GetRootAsStartResearchMessage(message);
+                            StartResearch(start.StationID, start.DataTypeID, start.Amount);
+                        }
+                        return true;
+                    case MessageType.StopResearchMessage:
+                        StopResearch(message.GetUint(message.Position));
+                        return true;
+                    case MessageType.SwitchCurrentResearchProjectMessage:
+                        SwitchResearchProject(CompanyOf(player), message.GetUshort(message.Position));
+                        return true;
+                    case MessageType.StartSamplingMessage:
+                        {
+                            var start = StartSamplingMessage.GetRootAsStartSamplingMessage(message);
+                            StartSampling(player, start.StationID, start.ModuleID, start.Amount);
+                        }
+                        return true;
+                    case MessageType.StopSamplingMessage:
+                        StopSampling(message.GetUint(message.Position));
+                        return true;
+                    case MessageType.AllowModuleForSamplingMessage:
+                    case MessageType.DisallowModuleForSamplingMessage:
+                        {
+                            var allow = UIntAndUShortMessage.GetRootAsUIntAndUShortMessage(message);
+                            AllowSampling(allow.UintData, allow.UshortData, type == MessageType.AllowModuleForSamplingMessage);
+                        }
+                        return true;
+                    case MessageType.RemoveTrashMessage:
+                        RemoveTrash(message.GetUint(message.Position));
+                        return true;
+                    case MessageType.IncreaseMaterialOrderMessage:
+                    case MessageType.DecreaseMaterialOrderMessage:
+                        {
+                            var order = SetMaterialOrderMessage.GetRootAsSetMaterialOrderMessage(message);
+                            ChangeMaterialOrder(order.ObjectID, order.MaterialID, type == MessageType.IncreaseMaterialOrderMessage);
+                        }
+                        return true;
+                    case MessageType.UnlockBuildingMessage:
+                        UnlockBuilding(player, message.GetUint(message.Position));
+                        return true;
+                    case MessageType.AddConveyorBeltSegmentsMessage:
+                        {
+                            var segments = ConveyorSegments.GetRootAsConveyorSegments(message);
+                            AddConveyorSegments(segments.ConveyorID, segments.Direction, segments.Distance);
+                        }
+                        return true;
+                    case MessageType.CreateWorkplaceMessage:
+                        {
+                            var workplace = CreateWorkplaceMessage.GetRootAsCreateWorkplaceMessage(message);
+                            engineflats.Coordinate2 position = workplace.Position.Value;
+                            CreateWorkplace(player, workplace.Name, position.X, position.Y, workplace.WorkType);
+                        }
+                        return true;
+                    case MessageType.RemoveBlueprintMessage:
+                        if (State(message.GetUint(message.Position), StateType.BlueprintDefinition) != null)
+                        {
+                            Delete(message.GetUint(message.Position));
+                        }
+                        return true;
+                    case MessageType.DuplicateBlueprintMessage:
+                        DuplicateBlueprint(message.GetUint(message.Position));
+                        return true;
+                    case MessageType.SetBlueprintSettingsMessage:
+                        {
+                            var settings = SetBlueprintSettings.GetRootAsSetBlueprintSettings(message);
+                            ChangeBlueprint(settings.BlueprintID, settings.Name, settings.CaseModuleID, null);
+                        }
+                        return true;
+                    case MessageType.MoveBlueprintGridModule:
+                        {
+                            var move = GridModuleAndBlueprint.GetRootAsGridModuleAndBlueprint(message);
+                            BlueprintGridModule module = move.GridModule.Value;
+                            ChangeBlueprint(move.BlueprintID, null, null, modules =>
+                            {
+                                if (module.ModuleID < modules.Count)
+                                {
+                                    modules[module.ModuleID] = (modules[module.ModuleID].Module, module.PosX, module.PosY, module.Rotation);
+                                }
+                            });
+                        }
+                        return true;
+                    case MessageType.RemoveBlueprintGridModule:
+                        {
+                            var remove = UIntAndByteMessage.GetRootAsUIntAndByteMessage(message);
+                            ChangeBlueprint(remove.UintData, null, null, modules =>
+                            {
+                                if (remove.ByteData < modules.Count)
+                                {
+                                    modules.RemoveAt(remove.ByteData);
+                                }
+                            });
+                        }
+                        return true;
+                    case MessageType.ChangeBlueprintLook:
+                        {
+                            var look = ChangeBlueprintLookMessage.GetRootAsChangeBlueprintLookMessage(message);
+                            ChangeBlueprintLook(look.BlueprintID, look.Look.Value.FormFactor, look.Look.Value.Color);
+                        }
+                        return true;
+                    case MessageType.NotificationFunctionTriggeredMessage:
+                        {
+                            var triggered = NotificationFunctionTriggeredMessage.GetRootAsNotificationFunctionTriggeredMessage(message);
+                            if (triggered.Function == NotificationFunction.Dismiss && State(triggered.NotificationID, StateType.NotificationStateType) != null)
+                            {
+                                Delete(triggered.NotificationID);
+                            }
+                        }
+                        return true;
+                }
+                return false;
             }
-            return false;
         }
 
         /// <summary>
@@ -321,6 +349,44 @@ namespace BackendStandIn
                     return new byte[] { SwitchPalletMode(UIntMessage.GetRootAsUIntMessage(request).UintData) };
                 case RequestType.RemoveLastConveyorSegment:
                     return new byte[] { RemoveLastConveyorSegment(request.GetUint(request.Position)) };
+                case RequestType.CreateBatchedLogisticsConnection:
+                    {
+                        var create = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(request);
+                        LogisticsConnection connection = create.Connection.Value;
+                        return new byte[] { Connect(connection.From.EntityId, connection.From.Slot, connection.To.EntityId, connection.To.Slot, (LogisticsConnectionMode)create.Mode) };
+                    }
+                case RequestType.BreakLogisticsConnectionRequest:
+                    {
+                        var connection = BreakLogisticsConnectionRequest.GetRootAsBreakLogisticsConnectionRequest(request);
+                        return new byte[] { Connect(connection.From.Value.EntityId, connection.From.Value.Slot, connection.To.Value.EntityId, connection.To.Value.Slot,
+                            LogisticsConnectionMode.Remove) };
+                    }
+                case RequestType.BreakAllConnectionsRequest:
+                    {
+                        engineflats.ConnectionEntity center = BreakAllConnectionsRequest.GetRootAsBreakAllConnectionsRequest(request).Center.Value;
+                        return new byte[] { BreakAllConnections(center.EntityId, center.Slot) };
+                    }
+                case RequestType.ChangeBandwidthRequest:
+                    {
+                        var change = ChangeBandwidthRequest.GetRootAsChangeBandwidthRequest(request);
+                        return new byte[] { ChangeLogistics(change.At.Value.EntityId, change.At.Value.Slot, slot =>
+                            slot.Outputs = slot.Outputs.Select(output => (output.Entity, output.Slot, Math.Max(1u, change.Increase ? output.Split + 1 : output.Split - 1))).ToList()) };
+                    }
+                case RequestType.ChangePriorityRequest:
+                    {
+                        var change = ChangePriorityRequest.GetRootAsChangePriorityRequest(request);
+                        engineflats.ConnectionEntity to = change.To.Value;
+                        return new byte[] { ChangeLogistics(change.From.Value.EntityId, change.From.Value.Slot, slot =>
+                        {
+                            int index = slot.Outputs.FindIndex(output => output.Entity == to.EntityId && output.Slot == to.Slot);
+                            if (index >= 0)
+                            {
+                                var output = slot.Outputs[index];
+                                slot.Outputs.RemoveAt(index);
+                                slot.Outputs.Insert(Math.Clamp(index + change.Delta, 0, slot.Outputs.Count), output);
+                            }
+                        }) };
+                    }
             }
             return null;
         }
@@ -329,7 +395,7 @@ namespace BackendStandIn
         {
             lock (this)
             {
-                if (_entities.ContainsKey(entity))
+                if (State(entity, StateType.TileTransform) != null)
                 {
                     SetState(entity, StateType.TileTransform, TileTransform(x, y, rotation));
                     Publish(entity, StateType.TileTransform);
@@ -634,9 +700,37 @@ namespace BackendStandIn
             SetState(company, StateType.FinishedResearchProjectsStateType, Frames.Finished(builder, FinishedResearchProjectsState.CreateFinishedResearchProjectsState(builder, done).Value));
             Publish(company, StateType.FinishedResearchProjectsStateType);
             SetCurrentResearchProject(company, 0);
+            SetProductionPossibilities(company);
             JsonElement manifest;
             Data.TryGet("DevelopmentProjects", project, out manifest);
             Notify(company, "NOTIF_Research_Finished", NotificationType.ResearchProject, project, "project:" + manifest.GetProperty("Name").GetString());
+        }
+
+        /// <summary>
+        /// What the company may design and make: every material, and the modules and product types that no research
+        /// project unlocks or that a finished one has unlocked.
+        /// </summary>
+        void SetProductionPossibilities(uint company)
+        {
+            List<ushort> finished = FinishedResearchProjects(company);
+            var locked = new HashSet<ushort>();
+            var lockedProducts = new HashSet<ushort>();
+            foreach (JsonProperty project in Data.Root.GetProperty("DevelopmentProjects").EnumerateObject())
+            {
+                if (!finished.Contains(ushort.Parse(project.Name)))
+                {
+                    locked.UnionWith(project.Value.GetProperty("UnlocksModules").EnumerateArray().Select(module => module.GetUInt16()));
+                    lockedProducts.UnionWith(project.Value.GetProperty("UnlocksProductTypes").EnumerateArray().Select(product => product.GetUInt16()));
+                }
+            }
+            Func<string, ushort[]> ids = section => Data.Root.GetProperty(section).EnumerateObject().Select(entry => ushort.Parse(entry.Name)).ToArray();
+            var builder = new FlatBufferBuilder(64);
+            VectorOffset materials = ProductionPossibilitiesState.CreatePossibleMaterialTypesVector(builder, ids("Materials"));
+            VectorOffset modules = ProductionPossibilitiesState.CreatePossibleModuleTypesVector(builder, ids("Modules").Where(module => !locked.Contains(module)).ToArray());
+            VectorOffset products = ProductionPossibilitiesState.CreatePossibleProductTypesVector(builder, ids("ProductTypes").Where(product => !lockedProducts.Contains(product)).ToArray());
+            SetState(company, StateType.ProductionPossibilitiesStateType, Frames.Finished(builder,
+                ProductionPossibilitiesState.CreateProductionPossibilitiesState(builder, materials, modules, products).Value));
+            Publish(company, StateType.ProductionPossibilitiesStateType);
         }
 
         /// <summary>
@@ -822,13 +916,6 @@ namespace BackendStandIn
                 SetState(building, StateType.BuildingStateType, Building(current.BuildingIndex, true, current.Price));
                 SetState(building, StateType.PartOfCompanyState, PartOfCompany(CompanyOf(player)));
                 Publish(building);
-                foreach (uint sign in _entities.Where(entity => entity.Value.ContainsKey((ushort)StateType.BuildingForSalePointStateType)).Select(entity => entity.Key).ToList())
-                {
-                    if (PartOfBuildingState.GetRootAsPartOfBuildingState(State(sign, StateType.PartOfBuildingStateType)).BuildingID == building)
-                    {
-                        Delete(sign);
-                    }
-                }
                 uint company = CompanyOf(player);
                 ByteBuffer account = State(company, StateType.Account);
                 if (account != null)
@@ -839,6 +926,13 @@ namespace BackendStandIn
                     Publish(company, StateType.Account);
                 }
                 Notify(company, "NOTIF_Building_Bought", NotificationType.Custom, building, "price:" + current.Price);
+                foreach (uint sign in _entities.Where(entity => entity.Value.ContainsKey((ushort)StateType.BuildingForSalePointStateType)).Select(entity => entity.Key).ToList())
+                {
+                    if (PartOfBuildingState.GetRootAsPartOfBuildingState(State(sign, StateType.PartOfBuildingStateType)).BuildingID == building)
+                    {
+                        Delete(sign);
+                    }
+                }
             }
         }
 
@@ -1056,6 +1150,204 @@ namespace BackendStandIn
                 SetState(blueprint, StateType.BlueprintLookStateType, Frames.Finished(builder, BlueprintLookState.EndBlueprintLookState(builder).Value));
                 Publish(blueprint, StateType.BlueprintLookStateType);
             }
+        }
+
+        /// <summary>
+        /// The connection slot index of a new slot, as the client sends it, and of a collapsed widget's whole object.
+        /// </summary>
+        const int NewLogisticsSlot = -1, WholeLogisticsObject = -2;
+
+        /// <summary>
+        /// Connects the output of the one slot to the input of the other (replacing the slot's other outputs, adding,
+        /// or removing): 1 when done, 0 when either slot is missing. A new slot (or a collapsed object) of an object
+        /// that takes reservations gets one for the source's item.
+        /// </summary>
+        public byte Connect(uint fromEntity, int fromSlot, uint toEntity, int toSlot, LogisticsConnectionMode mode)
+        {
+            lock (this)
+            {
+                Logistics from = LogisticsOf(fromEntity);
+                Logistics to = toEntity == fromEntity ? from : LogisticsOf(toEntity);
+                LogisticsSlotData source = from?.Slots.Find(slot => slot.Slot == fromSlot);
+                if (source == null || to == null)
+                {
+                    return 0;
+                }
+                if (mode == LogisticsConnectionMode.Replace)
+                {
+                    foreach ((uint entity, int slot, uint split) in source.Outputs)
+                    {
+                        Connect(fromEntity, fromSlot, entity, slot, LogisticsConnectionMode.Remove);
+                    }
+                    from = LogisticsOf(fromEntity);
+                    to = toEntity == fromEntity ? from : LogisticsOf(toEntity);
+                    source = from.Slots.Find(slot => slot.Slot == fromSlot);
+                }
+                if ((toSlot == NewLogisticsSlot || toSlot == WholeLogisticsObject) && mode != LogisticsConnectionMode.Remove && to.ReservationAvailable)
+                {
+                    toSlot = to.Slots.Count == 0 ? 0 : to.Slots.Max(slot => slot.Slot) + 1;
+                    to.Slots.Add(new LogisticsSlotData { Type = ReservationFlags.Input, Mask = ReservationFlags.Input, Item = source.Item, Id = source.Id, Slot = toSlot, InputAvailable = true });
+                }
+                LogisticsSlotData target = to.Slots.Find(slot => slot.Slot == toSlot);
+                if (target == null)
+                {
+                    return 0;
+                }
+                source.Outputs.RemoveAll(output => output.Entity == toEntity && output.Slot == toSlot);
+                target.Inputs.RemoveAll(input => input.Entity == fromEntity && input.Slot == fromSlot);
+                if (mode != LogisticsConnectionMode.Remove)
+                {
+                    source.Outputs.Add((toEntity, toSlot, 1u));
+                    target.Inputs.Add((fromEntity, fromSlot));
+                }
+                SetLogistics(fromEntity, from);
+                if (toEntity != fromEntity)
+                {
+                    SetLogistics(toEntity, to);
+                }
+                Publish(fromEntity, StateType.LogisticsStateType);
+                Publish(toEntity, StateType.LogisticsStateType);
+                return 1;
+            }
+        }
+
+        /// <summary>
+        /// Every connection of the slot, both ways, goes.
+        /// </summary>
+        public byte BreakAllConnections(uint entity, int slotIndex)
+        {
+            lock (this)
+            {
+                LogisticsSlotData slot = LogisticsOf(entity)?.Slots.Find(candidate => candidate.Slot == slotIndex);
+                if (slot == null)
+                {
+                    return 0;
+                }
+                foreach ((uint target, int targetSlot, uint split) in slot.Outputs)
+                {
+                    Connect(entity, slotIndex, target, targetSlot, LogisticsConnectionMode.Remove);
+                }
+                foreach ((uint source, int sourceSlot) in slot.Inputs)
+                {
+                    Connect(source, sourceSlot, entity, slotIndex, LogisticsConnectionMode.Remove);
+                }
+                return 1;
+            }
+        }
+
+        /// <summary>
+        /// The slot of the entity's logistics as changed: 1 when done, 0 for no such slot.
+        /// </summary>
+        byte ChangeLogistics(uint entity, int slotIndex, Action<LogisticsSlotData> change)
+        {
+            lock (this)
+            {
+                Logistics logistics = LogisticsOf(entity);
+                LogisticsSlotData slot = logistics?.Slots.Find(candidate => candidate.Slot == slotIndex);
+                if (slot == null)
+                {
+                    return 0;
+                }
+                change(slot);
+                SetLogistics(entity, logistics);
+                Publish(entity, StateType.LogisticsStateType);
+                return 1;
+            }
+        }
+
+        /// <summary>
+        /// An object's logistics: which reservation each inventory slot is kept for (-1 none), and its reservations'
+        /// slots with their connections.
+        /// </summary>
+        class Logistics
+        {
+            public int[] Restrictions = new int[0];
+            public bool ReservationAvailable = true;
+            public ReservationComponentFlags Flags = ReservationComponentFlags.Push | ReservationComponentFlags.Pull | ReservationComponentFlags.ChangeableByPlayer;
+            public List<LogisticsSlotData> Slots = new List<LogisticsSlotData>();
+        }
+
+        class LogisticsSlotData
+        {
+            public ReservationFlags Type;
+            public ReservationFlags Mask;
+            public ItemTypes Item;
+            public uint Id;
+            public int Slot;
+            public List<(uint Entity, int Slot, uint Split)> Outputs = new List<(uint, int, uint)>();
+            public List<(uint Entity, int Slot)> Inputs = new List<(uint, int)>();
+            public bool OutputAvailable;
+            public bool InputAvailable;
+        }
+
+        Logistics LogisticsOf(uint entity)
+        {
+            ByteBuffer state = State(entity, StateType.LogisticsStateType);
+            if (state == null)
+            {
+                return null;
+            }
+            var flat = LogisticsState.GetRootAsLogisticsState(state);
+            var logistics = new Logistics
+            {
+                Restrictions = Enumerable.Range(0, flat.InventoryRestrictionsLength).Select(flat.InventoryRestrictions).ToArray(),
+                ReservationAvailable = flat.ReservationAvailable,
+                Flags = flat.ReservationComponentFlags
+            };
+            for (int i = 0; i < flat.SlotsLength; i++)
+            {
+                engineflats.LogisticsSlot slot = flat.Slots(i).Value;
+                LogisticsReservation reservation = slot.Reservation.Value;
+                var data = new LogisticsSlotData
+                {
+                    Type = reservation.ReservationType, Mask = reservation.AcceptsReservationMask, Item = reservation.ItemType.Type, Id = reservation.ItemType.Id,
+                    Slot = (int)reservation.Slot, OutputAvailable = slot.OutputConnectionAvailable, InputAvailable = slot.InputConnectionAvailable
+                };
+                for (int j = 0; j < slot.OutputConnectionsLength; j++)
+                {
+                    OutputConnectionEntity output = slot.OutputConnections(j).Value;
+                    data.Outputs.Add((output.ConnectionEntity.EntityId, output.ConnectionEntity.Slot, output.SplitValue));
+                }
+                for (int j = 0; j < slot.InputConnectionsLength; j++)
+                {
+                    data.Inputs.Add((slot.InputConnections(j).Value.EntityId, slot.InputConnections(j).Value.Slot));
+                }
+                logistics.Slots.Add(data);
+            }
+            return logistics;
+        }
+
+        void SetLogistics(uint entity, Logistics logistics)
+        {
+            var builder = new FlatBufferBuilder(128);
+            var slots = new Offset<engineflats.LogisticsSlot>[logistics.Slots.Count];
+            for (int i = 0; i < slots.Length; i++)
+            {
+                LogisticsSlotData slot = logistics.Slots[i];
+                engineflats.LogisticsSlot.StartOutputConnectionsVector(builder, slot.Outputs.Count);
+                for (int j = slot.Outputs.Count - 1; j >= 0; j--)
+                {
+                    OutputConnectionEntity.CreateOutputConnectionEntity(builder, slot.Outputs[j].Entity, slot.Outputs[j].Slot, slot.Outputs[j].Split);
+                }
+                VectorOffset outputs = builder.EndVector();
+                engineflats.LogisticsSlot.StartInputConnectionsVector(builder, slot.Inputs.Count);
+                for (int j = slot.Inputs.Count - 1; j >= 0; j--)
+                {
+                    engineflats.ConnectionEntity.CreateConnectionEntity(builder, slot.Inputs[j].Entity, slot.Inputs[j].Slot);
+                }
+                VectorOffset inputs = builder.EndVector();
+                engineflats.LogisticsSlot.StartLogisticsSlot(builder);
+                engineflats.LogisticsSlot.AddReservation(builder, LogisticsReservation.CreateLogisticsReservation(builder, slot.Type, slot.Mask, slot.Item, slot.Id, (uint)slot.Slot));
+                engineflats.LogisticsSlot.AddOutputConnections(builder, outputs);
+                engineflats.LogisticsSlot.AddInputConnections(builder, inputs);
+                engineflats.LogisticsSlot.AddOutputConnectionAvailable(builder, slot.OutputAvailable);
+                engineflats.LogisticsSlot.AddInputConnectionAvailable(builder, slot.InputAvailable);
+                slots[i] = engineflats.LogisticsSlot.EndLogisticsSlot(builder);
+            }
+            VectorOffset restrictions = LogisticsState.CreateInventoryRestrictionsVector(builder, logistics.Restrictions);
+            VectorOffset list = LogisticsState.CreateSlotsVector(builder, slots);
+            SetState(entity, StateType.LogisticsStateType, Frames.Finished(builder, LogisticsState.CreateLogisticsState(builder, restrictions, list,
+                logistics.ReservationAvailable, logistics.Flags).Value));
         }
 
         /// <summary>
