@@ -67,7 +67,7 @@ namespace Tests
         public void TheUseKeyBesideAnObjectOpensItsPanel()
         {
             SessionManager session = Playing();
-            uint bin = Built(session, TrashCanBuildable, 1, 0);
+            uint bin = Built(session, TrashCanBuildable, -1, 0);
             PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(bin) != null);
 
             PlayerStart.Type("<E>");

@@ -28,7 +28,8 @@ namespace Tests
         {
             PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(entity) != null);
             GameObject clicked = session.IDManager.GetObject(entity);
-            Mouse.Click(session.MouseInput, MouseButton.Left, clicked);
+            Vector3 centre = clicked.GetComponentInChildren<Collider>().bounds.center;
+            PlayerStart.Type(string.Format(System.Globalization.CultureInfo.InvariantCulture, "@{0},{1} click", centre.x, centre.z));
             return clicked;
         }
 
