@@ -198,8 +198,8 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// The news room's event: a campaign level may be played on, a challenge is over. The game is paused (the news
-        /// room's continue resumes it) and the progress goes into the active profile, where the map reads it.
+        /// The news room's event: a campaign level may be played on, a challenge is over. The progress goes into the
+        /// active profile, where the map reads it.
         /// </summary>
         void EndLevel(float progress)
         {
@@ -211,7 +211,6 @@ namespace BackendStandIn
             Publish(Frames.Frame(MessageType.EventMessage, content));
             Profiles.SetValue(_level.ScriptName + "_progress", progress.ToString(CultureInfo.InvariantCulture));
             Profiles.SaveActive();
-            SetTimescale(0);
         }
 
         /// <summary>
