@@ -70,23 +70,6 @@ namespace Tests
         }
 
         /// <summary>
-        /// The challenge panel's prefab as the game's holds it: a trophy and a label per tier; gives back the packet.
-        /// </summary>
-        static byte[] TierPrefabs(SessionManager session, byte[] packet)
-        {
-            var progress = Fields.Get<ChallengeProgressWidget>(session.GUIElements.Panels.Get<ChallengePanel>(0), "_progress");
-            var trophies = Enumerable.Range(0, 3).Select(i => Prefabs.Build<ChallengeTrophyItem>()).ToArray();
-            var labels = Enumerable.Range(0, 3).Select(i => new GameObject("tier", typeof(RectTransform)).AddComponent<TMPro.TextMeshProUGUI>()).ToArray();
-            foreach (Component part in trophies.Concat<Component>(labels))
-            {
-                part.transform.SetParent(progress.transform);
-            }
-            Fields.Set(progress, "_tierTrophies", trophies);
-            Fields.Set(progress, "_tierLabels", labels);
-            return packet;
-        }
-
-        /// <summary>
         /// The logistics state of an object with one slot of wood, its reservation slot 0.
         /// </summary>
         static byte[] Logistics(ReservationFlags reservation)
@@ -197,30 +180,6 @@ namespace Tests
             Assert.Equal(25000.ToMonetaryString(), Fields.Get<TMPro.TMP_Text>(panel, "_priceLabel").text);
             Buttons.Click(Fields.Get<GUIButton>(panel, "_buyButton"));
             Assert.Equal(new[] { Building }, _server.Messages(MessageType.UnlockBuildingMessage).Select(content => content.GetUint(0)));
-        }
-
-        [Fact]
-        public void AChallengeShowsItsPanelWithTheChallengesDataAndProgress()
-        {
-            // A challenge's level and its progress (three tiers) and goals on object 1, sent at the start; the panel's
-            // prefab has a trophy and a label per tier.
-            SessionManager session = MainGame(start => start.StateSync.ReceiveStateSyncPacket(TierPrefabs(start, Packet(
-                Record(1, StateType.LevelIdentifierStateType, Table(b => LevelIdentifier.CreateLevelIdentifier(b, b.CreateString("base/challenges/challenge01"), LevelType.Challenge))),
-                Record(1, StateType.ProgressStateType, Table(b => ProgressState.CreateProgressState(b, ProgressState.CreateTiersVector(b, new[] { 100000f, 150000f, 250000f }), 120000f))),
-                Record(1, StateType.GoalsStateType, Table(b =>
-                {
-                    GoalsState.StartGoalsVector(b, 2);
-                    GoalProgress.CreateGoalProgress(b, 0f, 1f);
-                    GoalProgress.CreateGoalProgress(b, 40000f, 100000f);
-                    return GoalsState.CreateGoalsState(b, b.EndVector());
-                }))))));
-
-            ChallengePanel panel = UnityEngine.Object.FindObjectOfType<ChallengePanel>();
-            // The main game opened the challenge's panel: its title, the progress in its metric's unit, its goals.
-            Assert.Equal("Money Maker", Fields.Get<TMPro.TMP_Text>(panel, "_titleText").text);
-            Assert.Equal("120 000 credits", Fields.Get<TMPro.TMP_Text>(Fields.Get<ChallengeProgressWidget>(panel, "_progress"), "_currentValue").text);
-            var goals = Fields.Get<GUIList<ChallengeGoalItem>>(panel, "_goalsList");
-            Assert.Equal(2, goals.Count);
         }
 
         [Fact]

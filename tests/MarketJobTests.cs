@@ -282,36 +282,11 @@ namespace Tests
             Assert.All(worth.Samples, sample => Assert.Equal(0f, sample.y));
         }
         [Fact]
-        public void MilestoneBarShowsTheProgressTowardsTheUpcomingMilestone()
-        {
-            // The campaign's milestones, in the file the level's state names.
-            string file = Path.Combine(_folder, "milestones.json");
-            File.WriteAllText(file, "{\"Data\":[" +
-                "{\"Title\":\"First sales\",\"Goal\":{\"Description\":\"Sell toys\",\"Target\":100,\"Unit\":\"toys\"},\"MessageTexts\":[],\"Rewards\":[]}," +
-                "{\"Title\":\"Big business\",\"Goal\":{\"Description\":\"Earn\",\"Target\":5000,\"Unit\":\"credits\"},\"MessageTexts\":[],\"Rewards\":[]}]}");
-
-            // The main game opens the bar with its controller in a campaign.
-            MilestonesPanel panel = Prefabs.Instantiate<MilestonesPanel>();
-            new MilestonesPanelControl(_session, panel);
-            _session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(1, StateType.MilestoneJsonStateType, Table(b => MilestoneJsonState.CreateMilestoneJsonState(b, b.CreateString(file)))),
-                Record(Company, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 0, default, 40f)))));
-
-            var mainBar = Fields.Get<MilestoneMainBar>(panel, "_mainBar");
-            Assert.Equal("First sales", Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarUpcomingText").text);
-            Assert.Equal("40/100 toys", Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarProgressText").text);
-            Assert.Equal(0.4f, Fields.Get<UnityEngine.UI.Image>(mainBar, "_mainBarProgressBar").fillAmount);
-
-            // The first reached: the second is upcoming.
-            _session.StateSync.ReceiveStateSyncPacket(Record(Company, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 1, default, 1250f))));
-            Assert.Equal("Big business", Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarUpcomingText").text);
-            Assert.Equal("1250/5000 credits", Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarProgressText").text);
-        }
-        [Fact]
         public void MilestoneStateWaitsForItsDefinitionsAndPastTheLastTheBarIsComplete()
         {
-            string file = Path.Combine(_folder, "milestones.json");
-            File.WriteAllText(file, "{\"Data\":[{\"Title\":\"First sales\",\"Goal\":{\"Description\":\"Sell toys\",\"Target\":100,\"Unit\":\"toys\"},\"MessageTexts\":[],\"Rewards\":[]}]}");
+            // The first campaign level's milestones as shipped: two, the first a building.
+            string file = Path.Combine(GameFolder.DataPath, "..", "Mods", "base", "campaign", "level01", "milestones.json");
+            string firstProgress = "0/1 " + Localizer.Instance["LVL_Unit_Buildings"];
             MilestonesPanel panel = Prefabs.Instantiate<MilestonesPanel>();
             panel.gameObject.SetActive(false);
             new MilestonesPanelControl(_session, panel);
@@ -319,21 +294,21 @@ namespace Tests
             var progressText = Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarProgressText");
 
             // The company's state before the definitions shows the bar but no progress yet.
-            _session.StateSync.ReceiveStateSyncPacket(Record(Company, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 0, default, 30f))));
+            _session.StateSync.ReceiveStateSyncPacket(Record(Company, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 0, default, 0f))));
             Assert.True(panel.gameObject.activeSelf);
             Assert.Equal(string.Empty, progressText.text);
 
             // The definitions bring the state that came before them.
             _session.StateSync.ReceiveStateSyncPacket(Record(1, StateType.MilestoneJsonStateType, Table(b => MilestoneJsonState.CreateMilestoneJsonState(b, b.CreateString(file)))));
-            Assert.Equal("30/100 toys", progressText.text);
+            Assert.Equal(firstProgress, progressText.text);
             Assert.True(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
 
             // Another company's milestones are not the player's.
             _session.StateSync.ReceiveStateSyncPacket(Record(Company + 10, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 0, default, 99f))));
-            Assert.Equal("30/100 toys", progressText.text);
+            Assert.Equal(firstProgress, progressText.text);
 
             // Past the last milestone the complete bar replaces the progress bar.
-            _session.StateSync.ReceiveStateSyncPacket(Record(Company, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 1, default, 0f))));
+            _session.StateSync.ReceiveStateSyncPacket(Record(Company, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 2, default, 0f))));
             Assert.False(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
             Assert.True(Fields.Get<GameObject>(panel, "_completeBar").activeSelf);
         }

@@ -1,0 +1,165 @@
+using System;
+using System.Linq;
+using engineflats;
+using GalroLio;
+using GalroLio.GUI;
+using TMPro;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>
+    /// [levels] J11, J23, J24, J47, J48: campaign levels and challenges started from the campaign map as the player
+    /// starts them, their states and their end coming from the backend stand-in's world as the level's files in
+    /// game/Mods give them. The game runs with console=true: until the player has a pointer to place a building, a
+    /// build is a Lua line typed into the console that sends it, and a level other than the last played one is picked
+    /// with the line that does what a click on the map does.
+    /// </summary>
+    [Collection("Engine")]
+    public class LevelJobTests : PlayerRun
+    {
+        const string LevelOne = "base/campaign/level01";
+        const string ChallengeOne = "base/challenges/challenge01";
+
+        public LevelJobTests()
+        {
+            string[] original = Environment.GetCommandLineArgs();
+            CommandLine.Set(original[0], "console=true");
+            try
+            {
+                _root = PlayerStart.ToMainMenu();
+            }
+            finally
+            {
+                CommandLine.Set(original);
+            }
+            PlayerStart.Type(">_disclaimerBoxButton", ">_levelsBtn");
+            PlayerStart.RunUntil(() => Fields.Get<LevelOverview>(_root.MainMenu, "_levelOverview").gameObject.activeSelf);
+        }
+
+        static string Build(int x)
+        {
+            return "root.CurrentSession.MsgSender:SendBuildMessage(Coordinate2(" + x + ", 3), 0, 100)";
+        }
+
+        /// <summary>
+        /// Lines typed into the console, opened for them and closed after.
+        /// </summary>
+        static void Console(params string[] lines)
+        {
+            PlayerStart.Type("<BackQuote>");
+            PlayerStart.Type(lines);
+            PlayerStart.Type("<BackQuote>");
+        }
+
+        CampaignMap_Level[] MapLevels()
+        {
+            return Fields.Get<CampaignMap_Level[]>(Fields.Get<MenuMapManager>(_root.MainMenu, "_menuMapManager"), "_levels");
+        }
+
+        /// <summary>
+        /// The level picked on the map (the map opens on the last played, level 1 at first) started with its start
+        /// button, until the main game runs.
+        /// </summary>
+        SessionManager Start(int levelID = 1)
+        {
+            if (levelID != 1)
+            {
+                Console("luanet.import_type('UnityEngine.Object').FindObjectOfType(luanet.ctype(MenuMapManager)):SelectLevel(" + levelID + ", true)");
+            }
+            PlayerStart.Type(">_startBtn");
+            PlayerStart.RunUntil(() => _root.CurrentSession != null && _root.CurrentSession.GameState != null &&
+                _root.CurrentSession.GameState.CurrentState == _root.CurrentSession.GameState.MainGame);
+            return _root.CurrentSession;
+        }
+
+        static AccountState Account(SessionManager session)
+        {
+            return AccountState.GetRootAsAccountState(session.StateSync.GetStateOfObject(session.PlayerData.Value.CompanyID, StateType.Account));
+        }
+
+        [Fact]
+        public void ACampaignLevelStartedFromTheMapShowsItsFirstMilestone()
+        {
+            Start();
+
+            Assert.Equal(LevelOne, _server.Starts.Single().Mod);
+            // The milestones of the level's own file, the first one upcoming.
+            var bar = Object.FindObjectOfType<MilestoneMainBar>();
+            Assert.Equal("First workshop", Fields.Get<TMP_Text>(bar, "_mainBarUpcomingText").text);
+            Assert.Equal("0/1 buildings", Fields.Get<TMP_Text>(bar, "_mainBarProgressText").text);
+        }
+
+        [Fact]
+        public void ACampaignLevelsGoalReachedShowsItsResultInTheNewsRoomAndBackOnTheMapTheNextLevelIsUnlocked()
+        {
+            Assert.False(MapLevels().Single(level => level.LevelID == 2).IsUnlocked);
+            Start();
+
+            // The level's first goal is a building: the first one ends the level.
+            Console(Build(2));
+            var news = Object.FindObjectOfType<NewsRoomPanel>();
+            PlayerStart.RunUntil(() => news.gameObject.activeSelf);
+            Assert.Equal("Congratulations!", Fields.Get<TMP_Text>(news, "_title").text);
+            var screen = Fields.Get<NewsRoomScreen_Campaign>(Object.FindObjectOfType<NewsRoomManager>(), "_campaignScreen");
+            PlayerStart.RunUntil(() => screen.gameObject.activeInHierarchy);
+            Assert.Equal("A Humble Start", Fields.Get<TMP_Text>(screen, "_levelName").text);
+            Assert.True(Fields.Get<GameObject>(screen, "_goal1Trophy").activeSelf);
+            Assert.False(Fields.Get<GameObject>(screen, "_goal2Trophy").activeSelf);
+            // On the way the next milestone came up.
+            Assert.Equal("1/3 buildings", Fields.Get<TMP_Text>(Object.FindObjectOfType<MilestoneMainBar>(), "_mainBarProgressText").text);
+            Assert.Equal(1, ProfileHelper.GetIntValue(LevelOne + "_progress"));
+
+            PlayerStart.Type(">_mapButton");
+            PlayerStart.RunUntil(() => _root.CurrentSession == null && Fields.Get<LevelOverview>(_root.MainMenu, "_levelOverview").gameObject.activeSelf);
+            Assert.True(MapLevels().Single(level => level.LevelID == 2).IsUnlocked);
+        }
+
+        [Fact]
+        public void AChallengeStartedFromTheMapShowsItsPanelWithItsGoalsAndProgress()
+        {
+            Start(3);
+
+            Assert.Equal(ChallengeOne, _server.Starts.Single().Mod);
+            ChallengePanel panel = Object.FindObjectOfType<ChallengePanel>();
+            Assert.Equal("Money Maker", Fields.Get<TMP_Text>(panel, "_titleText").text);
+            // Its goals as far as the world keeps them: the balance it starts with, bankruptcy not counted.
+            var goals = Fields.Get<GUIList<ChallengeGoalItem>>(panel, "_goalsList");
+            Assert.Equal(new[] { ("Earn 100 000 credits", "1 000 / 100 000 credits"), ("Do not go bankrupt", "0 / 1 ") },
+                Enumerable.Range(0, goals.Count).Select(i => (Fields.Get<ItemTextComponent>(goals[i], "_label").Text, Fields.Get<ItemTextComponent>(goals[i], "_progressLabel").Text)));
+            Assert.Equal("1 000 credits", Fields.Get<TMP_Text>(Fields.Get<ChallengeProgressWidget>(panel, "_progress"), "_currentValue").text);
+        }
+
+        [Fact]
+        public void AChallengeStartedWithLittleMoneyEndsInTheGameOverDialogWhenABuildTakesTheBalanceBelowZero()
+        {
+            SessionManager session = Start(3);
+
+            // 1 000 credits at the start, 500 a workbench: two leave the account empty, still in business.
+            Console(Build(2), Build(4));
+            PlayerStart.RunUntil(() => Account(session).Balance == 0);
+            Assert.False(Account(session).OutOfBusiness);
+            Assert.False(_root.ModalDialog.gameObject.activeSelf);
+
+            Console(Build(6));
+            PlayerStart.RunUntil(() => _root.ModalDialog.gameObject.activeSelf);
+            Assert.Equal(-500, Account(session).Balance);
+            Assert.True(Account(session).OutOfBusiness);
+            Assert.Equal("Game over", Fields.Get<TMP_Text>(_root.ModalDialog, "_title").text);
+        }
+
+        [Fact]
+        public void InFreeplayABuildCostsItsPriceAndThereIsNoLevel()
+        {
+            SessionManager session = PlayerStart.ToMainGame(_root);
+
+            Console(Build(2));
+            PlayerStart.RunUntil(() => Account(session).Balance == 99500);
+            Assert.False(session.StateSync.HasObjectState(1, StateType.LevelIdentifierStateType));
+            Assert.Null(Object.FindObjectOfType<MilestonesPanel>());
+            Assert.Null(Object.FindObjectOfType<ChallengePanel>());
+        }
+    }
+}
