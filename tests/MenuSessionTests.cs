@@ -326,8 +326,9 @@ namespace Tests
             Menu();
             Assert.False(GlobalSettings.AutoPause.Value);
 
-            // The game page's first toggle is auto-pause.
-            PlayerStart.Type(">_settingsBtn", ">_contentGame/SettingTogglePrefab(Clone)/_toggle");
+            // The window shows one page at a time; left from the first goes round to the last, the game page, whose
+            // first toggle is auto-pause.
+            PlayerStart.Type(">_settingsBtn", ">_btnLeft", ">_contentGame/SettingTogglePrefab(Clone)/_toggle");
             Assert.True(GlobalSettings.AutoPause.Value);
             Assert.False(GlobalSettings.AutoPauseDesign.Value);
 
