@@ -170,39 +170,40 @@ namespace Tests
         [Fact]
         public void TheMusicPlayerShowsTheSessionsSongAndPausesSkipsAndShufflesIt()
         {
-            _root = PlayerStart.ToMainMenu();
-            PlayerStart.Type(">_disclaimerBoxButton");
-            // The session's playlist as the game's MasterAudio holds it: two songs.
-            var songs = new DarkTonic.MasterAudio.MasterAudio.Playlist { playlistName = "Pre-Selection_01" };
-            foreach (var (name, length) in new[] { ("Dawn", 200f), ("Dusk", 100f) })
-            {
-                var clip = new AudioClip { name = name, length = length };
-                songs.MusicSettings.Add(new DarkTonic.MasterAudio.MusicSetting { songName = name, clip = clip });
-            }
-            DarkTonic.MasterAudio.MasterAudio.Instance.musicPlaylists.Add(songs);
-            PlayerStart.ToMainGame(_root);
+            Playing();
             var playlist = DarkTonic.MasterAudio.MasterAudio.Instance.GetComponent<DarkTonic.MasterAudio.PlaylistController>();
 
-            Buttons.Click(Object.FindObjectOfType<Statusbar>().ButtonOpenMusicPlayer);
+            PlayerStart.Type(">ButtonOpenMusicPlayer");
             var panel = Object.FindObjectOfType<MusicplayerPanel>();
-            Assert.NotNull(panel);
             var bar = Fields.Get<ProgressBar>(panel, "MusicProgressBar");
             var label = Fields.Get<TMPro.TMP_Text>(bar, "_label");
+            var time = Fields.Get<TMPro.TMP_Text>(bar, "_progressText");
             string playing = playlist.CurrentPlaylistClip.name;
             Assert.Equal(playing, label.text);
+            string length = playing == "Factory Floor" ? "3:00" : "2:30";
+            Assert.EndsWith(" / " + length, time.text);
 
-            var playPause = Fields.Get<GUIButton>(panel, "ButtonPlayPause");
-            Buttons.Click(playPause);
+            // Paused, the time stands; played again, it goes on.
+            PlayerStart.Type(">ButtonPlayPause");
             Assert.Equal(DarkTonic.MasterAudio.PlaylistController.PlaylistStates.Paused, playlist.PlaylistState);
-            Buttons.Click(playPause);
+            string paused = time.text;
+            for (int i = 0; i < 150; i++)
+            {
+                EngineHost.RunFrame(1f / 60f);
+            }
+            Assert.Equal(paused, time.text);
+            PlayerStart.Type(">ButtonPlayPause");
             Assert.Equal(DarkTonic.MasterAudio.PlaylistController.PlaylistStates.Playing, playlist.PlaylistState);
+            PlayerStart.RunUntil(() => time.text != paused);
 
-            Buttons.Click(Fields.Get<GUIButton>(panel, "ButtonSkip"));
-            string next = playing == "Dawn" ? "Dusk" : "Dawn";
+            // Skip plays the other song.
+            PlayerStart.Type(">ButtonSkip");
+            string next = playing == "Factory Floor" ? "Night Shift" : "Factory Floor";
             Assert.Equal(next, playlist.CurrentPlaylistClip.name);
             Assert.Equal(next, label.text);
+            Assert.EndsWith(" / " + (next == "Factory Floor" ? "3:00" : "2:30"), time.text);
 
-            Fields.Get<GUIToggle>(panel, "ToggleShuffle").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
+            PlayerStart.Type(">ToggleShuffle");
             Assert.True(playlist.isShuffle);
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for Master Audio (DarkTonic.MasterAudio): a sound library that plays nothing. Sounds are accepted and answered,
-// buses keep their volume, and the playlist controller keeps its playlist, song, state and shuffle.
+// buses keep their volume, and the playlist controller keeps its playlist, song, state, shuffle and the song's position.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -233,6 +233,29 @@ namespace DarkTonic.MasterAudio
             }
         }
 
+        // The song's position runs while it plays (on unscaled time, as audio does); at the end of its clip the next
+        // song starts.
+        private void Update()
+        {
+            AudioClip clip = CurrentPlaylistClip;
+            if (_state != PlaylistStates.Playing || clip == null || clip.length <= 0f)
+            {
+                return;
+            }
+            CurrentPlaylistSource.time += Time.unscaledDeltaTime;
+            if (CurrentPlaylistSource.time >= clip.length)
+            {
+                if (isShuffle)
+                {
+                    PlayRandomSong();
+                }
+                else
+                {
+                    PlayNextSong();
+                }
+            }
+        }
+
         public void PlayNextSong()
         {
             List<MusicSetting> songs = Songs;
@@ -244,9 +267,14 @@ namespace DarkTonic.MasterAudio
             PlaySong(songs[(index + 1) % songs.Count]);
         }
 
+        // Another song than the one playing, where the playlist has another.
         public void PlayRandomSong()
         {
-            List<MusicSetting> songs = Songs;
+            List<MusicSetting> songs = new List<MusicSetting>(Songs);
+            if (songs.Count > 1)
+            {
+                songs.Remove(_currentSong);
+            }
             if (songs.Count == 0)
             {
                 return;
