@@ -68,6 +68,27 @@ namespace Tests
         }
 
         [Fact]
+        public void TheMenuShowsTheShippedNewsAndChangelogNewestFirstAndPages()
+        {
+            GameRoot root = Menu();
+            var changelog = Fields.Get<MainMenu_Changelog>(root.MainMenu, "_changelog");
+            var entries = Fields.Get<MainMenu_Changelog_Entry[]>(changelog, "_changelogEntries");
+            var page = Fields.Get<TextMeshProUGUI>(changelog, "_controlTextPageNumber");
+
+            Assert.Equal(" +++ Welcome to the main menu +++ Two new challenges are open on the campaign map +++ ",
+                Fields.Get<TextMeshProUGUI>(Fields.Get<MainMenu_Newsticker>(root.MainMenu, "_newsticker"), "NewsText").text);
+            Assert.Equal("2/2", page.text);
+            Assert.Equal("Savegames", Fields.Get<TextMeshProUGUI>(entries[1], "_logHeadline").text);
+            Assert.False(entries[0].gameObject.activeSelf);
+
+            PlayerStart.Type(">_controlBtnPrevPage");
+            Assert.Equal("1/2", page.text);
+            Assert.True(entries[0].gameObject.activeSelf);
+            Assert.False(entries[1].gameObject.activeSelf);
+            Assert.Equal("First playable build", Fields.Get<TextMeshProUGUI>(entries[0], "_logHeadline").text);
+        }
+
+        [Fact]
         public void TheDisclaimerHidesTheMenusButtonsUntilItIsDismissed()
         {
             _root = PlayerStart.ToMainMenu();
