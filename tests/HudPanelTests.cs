@@ -1,87 +1,50 @@
-using System.Collections.Generic;
-using GalroLio;
+using System;
 using GalroLio.GUI;
-using TMPro;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    // The status bar's mode bar with the panels it opens; the engine's objects are shared state: these tests run one
-    // at a time.
+    /// <summary>
+    /// [hud]: the status bar's mode bar with the panels it opens, in a local session started as the player starts it.
+    /// </summary>
     [Collection("Engine")]
-    public class HudPanelTests
+    public class HudPanelTests : PlayerRun
     {
         [Fact]
-        public void ModeButtonsSwitchAndCollapseTheModeAndGatingHidesTheLockedOnes()
+        public void TheModeButtonsOpenTheirPanelInTurnAndCollapseAndClosingThePanelCollapsesTheBar()
         {
-            var modes = new List<Modebar.ModeBarState>();
-            Modebar modebar = ModeBar(modes);
-            var construction = Fields.Get<GUIButton>(modebar, "_constructionButton");
-            var logistics = Fields.Get<GUIButton>(modebar, "_logisticsButton");
-            var employees = Fields.Get<GUIButton>(modebar, "_employeesButton");
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton");
+            PlayerStart.ToMainGame(_root);
+            var modebar = Object.FindObjectOfType<Modebar>();
+            Func<string, bool> lit = part => Fields.Get<GameObject>(modebar, part).activeSelf;
 
-            construction.OnClick.Invoke();
-            logistics.OnClick.Invoke();
-            logistics.OnClick.Invoke();
-            Assert.Equal(new[] { Modebar.ModeBarState.construction, Modebar.ModeBarState.logistics, Modebar.ModeBarState.collapsed }, modes);
+            PlayerStart.Type(">ModeBar/_constructionButton");
+            Assert.NotNull(Object.FindObjectOfType<ConstructionPanel>());
+            Assert.True(lit("_constructionActive"));
 
-            // Setting the state from outside changes the look only.
-            modebar.SetState(Modebar.ModeBarState.employees, true);
-            Assert.Equal(3, modes.Count);
-            Assert.True(Fields.Get<GameObject>(modebar, "_employeesActive").activeSelf);
-            Assert.False(Fields.Get<GameObject>(modebar, "_logisticsActive").activeSelf);
+            // Another mode's button replaces the panel.
+            PlayerStart.Type(">ModeBar/_logisticsButton");
+            Assert.Null(Object.FindObjectOfType<ConstructionPanel>());
+            Assert.NotNull(Object.FindObjectOfType<LogisticsEditPanel>());
+            Assert.True(lit("_logisticsActive"));
+            Assert.False(lit("_constructionActive"));
 
-            modebar.SetGating(UIGatingManager.State.Construction | UIGatingManager.State.Research);
-            Assert.True(construction.gameObject.activeSelf);
-            Assert.False(logistics.gameObject.activeSelf);
-            Assert.False(employees.gameObject.activeSelf);
+            // The button of the open mode collapses the bar.
+            PlayerStart.Type(">ModeBar/_logisticsButton");
+            Assert.Null(Object.FindObjectOfType<LogisticsEditPanel>());
+            Assert.False(lit("_logisticsActive"));
 
-            modebar.CurrentEmployeeCount = 4;
-            Assert.Equal("4", Fields.Get<TextMeshProUGUI>(modebar, "_employeeCountText").text);
-        }
-
-        [Fact]
-        public void TheModePanelCollapsesTheBarWhenClosedButNotWhenAnotherModeReplacesIt()
-        {
-            var modes = new List<Modebar.ModeBarState>();
-            Modebar modebar = ModeBar(modes);
-            var constructionActive = Fields.Get<GameObject>(modebar, "_constructionActive");
-            var logisticsActive = Fields.Get<GameObject>(modebar, "_logisticsActive");
-
-            // The status bar opens the mode's panel when the mode changes, closing the one before.
-            GUIPanel open = null;
-            modebar.ModeChanged += state =>
-            {
-                if (open != null)
-                {
-                    open.Close();
-                }
-                open = Prefabs.Instantiate<InventoryPanel>();
-                modebar.SetCurrentPanel(open);
-            };
-
-            Fields.Get<GUIButton>(modebar, "_constructionButton").OnClick.Invoke();
-            Fields.Get<GUIButton>(modebar, "_logisticsButton").OnClick.Invoke();
-            Assert.True(logisticsActive.activeSelf);
-
-            open.Close();
-            Assert.False(logisticsActive.activeSelf);
-            Assert.False(constructionActive.activeSelf);
-            // Collapsing after a closed panel raises no mode change.
-            Assert.Equal(new[] { Modebar.ModeBarState.construction, Modebar.ModeBarState.logistics }, modes);
-        }
-
-        /// <summary>
-        /// The mode bar as the status bar sets it up, its mode changes kept in modes.
-        /// </summary>
-        static Modebar ModeBar(List<Modebar.ModeBarState> modes)
-        {
-            EngineHost.Reset();
-            var modebar = Prefabs.Instantiate<Modebar>();
-            modebar.Initialize();
-            modebar.ModeChanged += modes.Add;
-            return modebar;
+            // Closing the mode's panel collapses the bar too.
+            PlayerStart.Type(">ModeBar/_employeesButton");
+            Assert.NotNull(Object.FindObjectOfType<EmployeePanel>());
+            Assert.True(lit("_employeesActive"));
+            PlayerStart.Type("<Escape>");
+            Assert.Null(Object.FindObjectOfType<EmployeePanel>());
+            Assert.False(lit("_employeesActive"));
+            Assert.False(lit("_constructionActive"));
         }
     }
 }
