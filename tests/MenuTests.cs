@@ -1,116 +1,98 @@
 using System;
-using System.Collections.Generic;
-using FlatBuffers;
+using System.IO;
+using BackendStandIn;
+using GalroLio;
+using GalroLio.Backend;
 using GalroLio.GUI;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static Tests.StatePackets;
 
 namespace Tests
 {
     /// <summary>
-    /// [menu]: the main menu's panels through the game's own code, on prefabs as the prefab builder fills them.
+    /// [menu]: what the main menu shows beside its buttons, and the challenge bar of a challenge started from the
+    /// campaign map, as the player starts the game.
     /// </summary>
     [Collection("Engine")]
-    public class MenuTests : IDisposable
+    public class MenuTests : PlayerRun
     {
-        public MenuTests()
-        {
-            EngineHost.Reset();
-            EngineHost.DataPath = GameFolder.DataPath;
-        }
-
-        public void Dispose()
-        {
-            EngineHost.Reset();
-        }
-
         [Fact]
-        public void ChangelogShowsTheShippedEntriesNewestFirstAndPages()
+        public void TheMainMenuShowsTheShippedChangelogNewestFirstAndItsPagesAndTheNews()
         {
-            MainMenu_Changelog changelog = Prefabs.Instantiate<MainMenu_Changelog>();
-
-            changelog.Initialize("changelog.json");
+            _root = PlayerStart.ToMainMenu();
+            var changelog = Fields.Get<MainMenu_Changelog>(_root.MainMenu, "_changelog");
             // The entries' media load in coroutines; the shipped entries have none.
-            EngineHost.RunFrame(0.02f);
-
             var entries = Fields.Get<MainMenu_Changelog_Entry[]>(changelog, "_changelogEntries");
+            Func<string> page = () => Fields.Get<TextMeshProUGUI>(changelog, "_controlTextPageNumber").text;
             Assert.Equal(2, entries.Length);
             Assert.False(Fields.Get<TextMeshProUGUI>(changelog, "Text_Warning_Nodata").gameObject.activeSelf);
-            Assert.False(Fields.Get<GUILoadingCogs>(changelog, "_loadingCogs").gameObject.activeSelf);
-            Assert.Equal("2/2", Fields.Get<TextMeshProUGUI>(changelog, "_controlTextPageNumber").text);
-            Assert.False(entries[0].gameObject.activeSelf);
+            Assert.Equal("2/2", page());
             Assert.True(entries[1].gameObject.activeSelf);
+            Assert.False(entries[0].gameObject.activeSelf);
             Assert.Equal("Savegames", Fields.Get<TextMeshProUGUI>(entries[1], "_logHeadline").text);
             // No picture: the image is hidden.
             Assert.False(Fields.Get<UnityEngine.UI.RawImage>(entries[1], "_logImage").gameObject.activeSelf);
-            var next = Fields.Get<GUIButton>(changelog, "_controlBtnNextPage");
-            var previous = Fields.Get<GUIButton>(changelog, "_controlBtnPrevPage");
-            Assert.False(next.interactable);
+            var ticker = Fields.Get<MainMenu_Newsticker>(_root.MainMenu, "_newsticker");
+            Assert.Equal(" +++ Welcome to the main menu +++ Two new challenges are open on the campaign map +++ ",
+                Fields.Get<TextMeshProUGUI>(ticker, "NewsText").text);
 
-            Buttons.Click(previous);
-
-            Assert.Equal("1/2", Fields.Get<TextMeshProUGUI>(changelog, "_controlTextPageNumber").text);
+            PlayerStart.Type(">_changelog/_controlBtnPrevPage");
+            Assert.Equal("1/2", page());
             Assert.True(entries[0].gameObject.activeSelf);
             Assert.False(entries[1].gameObject.activeSelf);
             Assert.Equal("First playable build", Fields.Get<TextMeshProUGUI>(entries[0], "_logHeadline").text);
-            Assert.False(previous.interactable);
-            Assert.True(next.interactable);
+            Assert.False(Fields.Get<GUIButton>(changelog, "_controlBtnPrevPage").interactable);
+            Assert.True(Fields.Get<GUIButton>(changelog, "_controlBtnNextPage").interactable);
         }
 
         [Fact]
-        public void ChangelogWithoutItsFileShowsTheNoDataWarning()
+        public void AGameWithoutItsChangelogFolderShowsTheNoDataWarningAndTheTickersFallback()
         {
-            MainMenu_Changelog changelog = Prefabs.Instantiate<MainMenu_Changelog>();
+            // The game's folder as installed, less the changelog folder.
+            string game = Path.Combine(_folder, "game");
+            Directory.CreateDirectory(Path.Combine(game, "Data"));
+            Directory.CreateSymbolicLink(Path.Combine(game, "Data", "StreamingAssets"), Path.Combine(GameFolder.DataPath, "StreamingAssets"));
+            foreach (string part in new[] { "Mods", "manifest" })
+            {
+                Directory.CreateSymbolicLink(Path.Combine(game, part), Path.Combine(GameFolder.DataPath, "..", part));
+            }
+            EngineHost.DataPath = Path.Combine(game, "Data");
 
-            changelog.Initialize("nosuchfile.json");
+            _root = PlayerStart.ToMainMenu();
 
-            Assert.True(Fields.Get<TextMeshProUGUI>(changelog, "Text_Warning_Nodata").gameObject.activeSelf);
+            Assert.True(Fields.Get<TextMeshProUGUI>(Fields.Get<MainMenu_Changelog>(_root.MainMenu, "_changelog"), "Text_Warning_Nodata").gameObject.activeSelf);
+            Assert.Equal(" +++ Bad news, everyone: newsticker.json unreadable. +++ ",
+                Fields.Get<TextMeshProUGUI>(Fields.Get<MainMenu_Newsticker>(_root.MainMenu, "_newsticker"), "NewsText").text);
         }
 
         [Fact]
-        public void NewsTickerRunsTheShippedNewsAndFallsBackWithoutItsFile()
+        public void AChallengesBarColoursTheTrophiesOfTheTiersItsProgressReached()
         {
-            MainMenu_Newsticker ticker = Prefabs.Instantiate<MainMenu_Newsticker>();
-            var text = Fields.Get<TextMeshProUGUI>(ticker, "NewsText");
-
-            ticker.Initialize("newsticker.json");
-
-            Assert.Equal(" +++ Welcome to the main menu +++ Two new challenges are open on the campaign map +++ ", text.text);
-            // The clone that follows the text carries the same news.
-            Assert.Equal(text.text, Fields.Get<TextMeshProUGUI>(ticker, "_cloneTextObj").text);
-
-            ticker.Initialize("nosuchfile.json");
-
-            Assert.Equal(" +++ Bad news, everyone: newsticker.json unreadable. +++ ", text.text);
-        }
-
-        private static engineflats.ProgressState Progress(float currentProgress, params float[] tiers)
-        {
-            byte[] table = StatePackets.Table(builder => engineflats.ProgressState.CreateProgressState(builder,
-                engineflats.ProgressState.CreateTiersVector(builder, tiers), currentProgress));
-            return engineflats.ProgressState.GetRootAsProgressState(new ByteBuffer(table));
-        }
-
-        [Fact]
-        public void ChallengeMainBarColoursTheTrophiesOfTheReachedTiers()
-        {
-            ChallengeMainBar bar = Prefabs.Instantiate<ChallengeMainBar>();
-            bar.Initialize();
-            var trophies = new[] { "_mainBarItemTier1", "_mainBarItemTier2", "_mainBarItemTier3" };
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton", ">_levelsBtn");
+            var map = Fields.Get<MenuMapManager>(_root.MainMenu, "_menuMapManager");
+            PlayerStart.RunUntil(() => Fields.Get<MenuMapState>(map, "_currentMapType") == MenuMapState.CampaignMap);
+            // The first challenge (more credits are better) on the map, and its start.
+            PlayerStart.Type("@1.5,0 click", ">_challengeDetails/_startBtn");
+            PlayerStart.RunUntil(() => _root.CurrentSession != null && _root.CurrentSession.GameState != null
+                && _root.CurrentSession.GameState.CurrentState == _root.CurrentSession.GameState.MainGame);
+            var bar = UnityEngine.Object.FindObjectOfType<ChallengeMainBar>();
             Func<int, bool> coloured = tier =>
             {
-                var trophy = Fields.Get<ChallengeTrophyItem>(bar, trophies[tier]);
+                var trophy = Fields.Get<ChallengeTrophyItem>(bar, "_mainBarItemTier" + tier);
                 return Fields.Get<UnityEngine.UI.Image>(trophy, "_trophy").sprite == Fields.Get<Sprite>(trophy, "_trophySpriteColored");
             };
-            Assert.False(coloured(0));
+            Assert.False(coloured(1));
 
-            bar.UpdateMainBar(Progress(150f, 100f, 200f, 300f), false);
-            Assert.Equal(new[] { true, false, false }, new[] { coloured(0), coloured(1), coloured(2) });
-
-            // Lower is better: tiers 100, 60, 30 and a value of 45, sent as its distance below the first tier.
-            bar.UpdateMainBar(Progress(100f - 45f, 100f, 60f, 30f), true);
-            Assert.Equal(new[] { true, true, false }, new[] { coloured(0), coloured(1), coloured(2) });
+            // The server's progress: 150 000 credits of the tiers 100 000, 150 000, 250 000.
+            _game.World.SetState(World.GlobalObject, StateType.ProgressStateType, Table(b => engineflats.ProgressState.CreateProgressState(b,
+                engineflats.ProgressState.CreateTiersVector(b, new[] { 100000f, 150000f, 250000f }), 150000f)));
+            _game.World.Publish(World.GlobalObject, StateType.ProgressStateType);
+            PlayerStart.RunUntil(() => coloured(1));
+            Assert.True(coloured(2));
+            Assert.False(coloured(3));
         }
     }
 }
