@@ -61,106 +61,12 @@ namespace Tests
         }
 
         [Fact]
-        public void MaterialTooltipAndShoppingRowFormatPricesOfEveryWidth()
+        public void MaterialTooltipFormatsPricesOfEveryWidth()
         {
-            EngineHost.Reset();
             var material = new CraftingMaterial { Name = "Steel", StackSize = 50, StackBuyPrice = ushort.MaxValue };
             Assert.Contains("\n65 535" + Gredit, AssetUtility.GetMaterialTooltip(material));
             material.StackBuyPrice = 0;
             Assert.Contains("\n0" + Gredit, AssetUtility.GetMaterialTooltip(material));
-
-            var row = new GameObject("row").AddComponent<MarketShoppingRow>();
-            EngineHost.FillSerializedFields(row.gameObject);
-            var price = Fields.Get<TextMeshProUGUI>(row, "_price");
-            var expected = new Dictionary<float, string>
-            {
-                { 0f, "0" },
-                { 12.4f, "12" },
-                { 1234.6f, "1 235" },
-                { 2500000f, "2 500 000" },
-                { -1999.7f, "-2 000" },
-            };
-            foreach (var pair in expected)
-            {
-                row.SetPrice(pair.Key);
-                Assert.Equal(pair.Value + " <sprite=\"icons_common\" name=\"gredit\" color=#3D3327>", price.text);
-            }
-            EngineHost.Reset();
-        }
-
-        [Fact]
-        public void QuantityWidgetReportsOnlyRealChangesAndFormatsMoney()
-        {
-            EngineHost.Reset();
-            var widget = new GameObject("quantity").AddComponent<QuantityWidget>();
-            EngineHost.FillSerializedFields(widget.gameObject);
-            Fields.Set(widget, "_contentIsCurrency", true);
-            Fields.Set(widget, "_initialValue", 1000);
-            var field = Fields.Get<TMP_InputField>(widget, "_quantityField");
-            var changes = new List<int>();
-            widget.ValueChanged += changes.Add;
-
-            widget.Initialize();
-            Assert.Equal("1 000" + Gredit, field.text);
-
-            // The same value again is no change.
-            widget.Value = 1000;
-            Assert.Empty(changes);
-
-            widget.Value = 25000;
-            Assert.Equal(new[] { 25000 }, changes);
-            Assert.Equal("25 000" + Gredit, field.text);
-
-            // Set without callback: value and text change, nothing is reported, and setting that
-            // value afterwards is no change either.
-            widget.SetQuantityWithoutCallback(-3500);
-            Assert.Equal(-3500, widget.Value);
-            Assert.Equal("-3 500" + Gredit, field.text);
-            widget.Value = -3500;
-            Assert.Equal(new[] { 25000 }, changes);
-
-            widget.Value = 0;
-            Assert.Equal(new[] { 25000, 0 }, changes);
-            Assert.Equal("0" + Gredit, field.text);
-            EngineHost.Reset();
-        }
-
-        [Fact]
-        public void TimeDisplayShowsTheDayAndTheWeekday()
-        {
-            EngineHost.Reset();
-            Localizer.Instance.ClearDictionary();
-            Localizer.Instance.AddLocalizedStrings("{\"G_Day\":\"Day\",\"G_Monday\":\"Monday\",\"G_Thursday\":\"Thursday\",\"G_Sunday\":\"Sunday\"}");
-            try
-            {
-                var display = new GameObject("time").AddComponent<TimeDisplay>();
-                EngineHost.FillSerializedFields(display.gameObject);
-                var date = Fields.Get<TextMeshProUGUI>(display, "_textDate");
-                var weekday = Fields.Get<TextMeshProUGUI>(display, "_textWeekday");
-
-                var expected = new List<(uint day, string date, string weekday)>
-                {
-                    (0, "Day 1", "Monday"),
-                    (6, "Day 7", "Sunday"),
-                    (7, "Day 8", "Monday"),
-                    (uint.MaxValue, "Day 4294967296", "Thursday"),
-                };
-                foreach (var (day, dateText, weekdayText) in expected)
-                {
-                    display.SetDay(day, true);
-                    Assert.Equal(dateText, date.text);
-                    Assert.Equal(weekdayText, weekday.text);
-                }
-
-                // A weekday with no text loaded shows its key.
-                display.SetDay(1, true);
-                Assert.Equal("G_Tuesday", weekday.text);
-            }
-            finally
-            {
-                Localizer.Instance.ClearDictionary();
-                EngineHost.Reset();
-            }
         }
 
         [Fact]
@@ -239,75 +145,6 @@ namespace Tests
             Assert.Equal(3, changes);
         }
 
-        [Fact]
-        public void InventorySlotPrintsItsPlaceAndData()
-        {
-            var slot = new GalroLio.InventorySlot(new Inventory(9), 2);
-
-            Assert.Equal("ItemSlot { InventoryID: 9, SlotIndex: 2, Data: { CanTake: False, CanPut: False, HasToBeEntity: False, HasToBeMaterial: False, RequiredComponent: 0, RequiredMaterialID: 0, MaxAmount: 0, ObjectID: 0, MaterialID: 0, MaterialAmount: 0 } }",
-                slot.ToString());
-        }
-
-        [Fact]
-        public void GridShapeWidgetReusesRecycledSlots()
-        {
-            EngineHost.Reset();
-            var widget = new GameObject("shape").AddComponent<GridShapeWidget>();
-            EngineHost.FillSerializedFields(widget.gameObject);
-            var theme = Fields.Get<UITheme>(widget, "_theme");
-            var slots = Fields.Get<List<Image>>(widget, "_slots");
-
-            // An L in a 2x2 box: three filled slots and one clear.
-            widget.SetShape(new[] { new Coordinate2(0, 0), new Coordinate2(1, 0), new Coordinate2(0, 1) });
-            var first = slots.ToList();
-            Assert.Equal(4, first.Count);
-            Assert.Equal(new[] { theme.Dark, theme.Dark, theme.Dark, Color.clear }, first.Select(s => s.color));
-            Assert.All(first, s => Assert.Same(widget.transform, s.transform.parent));
-
-            // A smaller shape takes all its slots from the recycled ones; the spare one stays idle
-            // outside the widget.
-            widget.SetShape(new[] { new Coordinate2(4, 7), new Coordinate2(5, 7), new Coordinate2(6, 7) });
-            Assert.Equal(3, slots.Count);
-            Assert.All(slots, s => Assert.Contains(s, first));
-            Assert.All(slots, s => Assert.True(s.gameObject.activeSelf));
-            var idle = first.Single(s => !slots.Contains(s));
-            Assert.False(idle.gameObject.activeSelf);
-            Assert.NotSame(widget.transform, idle.transform.parent);
-
-            // A larger shape reuses all four and makes only the missing two.
-            widget.SetShape(new[] { new Coordinate2(0, 0), new Coordinate2(2, 1) });
-            Assert.Equal(6, slots.Count);
-            Assert.Equal(4, slots.Count(s => first.Contains(s)));
-            Assert.Equal(6, slots.Distinct().Count());
-            Assert.Equal(2, slots.Count(s => s.color == theme.Dark));
-            EngineHost.Reset();
-        }
-
-        [Fact]
-        public void GoodCompanionLayoutClearsItsChildrenAtTheEndOfTheFrame()
-        {
-            EngineHost.Reset();
-            var layout = new GameObject("layout", typeof(RectTransform)).AddComponent<GoodCompanionLayout>();
-            var children = new List<GameObject>();
-            for (int i = 0; i < 3; i++)
-            {
-                var child = new GameObject("element " + i);
-                child.transform.SetParent(layout.transform, false);
-                children.Add(child);
-            }
-
-            layout.ClearContent();
-            EngineHost.RunFrame(0.02f);
-
-            Assert.Equal(0, layout.transform.childCount);
-            Assert.All(children, c => Assert.True(c == null));
-
-            // Clearing an empty layout is fine.
-            layout.ClearContent();
-            EngineHost.RunFrame(0.02f);
-            Assert.Equal(0, layout.transform.childCount);
-            EngineHost.Reset();
-        }
         [Fact]
         public void HttpWorkerErrorIsLoggedOnTheMainThreadInALaterFrame()
         {

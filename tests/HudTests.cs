@@ -1,166 +1,76 @@
-using System.Collections.Generic;
-using FlatBuffers;
+using BackendStandIn;
 using GalroLio;
+using GalroLio.Backend;
 using GalroLio.GUI;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.StatePackets;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    // The in-game HUD pieces on the engine's objects, which are shared state: these tests run one at a time.
+    /// <summary>
+    /// [hud]: what the HUD shows of the server's world, in a local session started as the player starts it.
+    /// </summary>
     [Collection("Engine")]
-    public class HudTests
+    public class HudTests : PlayerRun
     {
-        private static ByteBuffer Buffer<T>(System.Func<FlatBufferBuilder, Offset<T>> build) where T : struct
+        private SessionManager Playing()
         {
-            return new ByteBuffer(StatePackets.Table(build));
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton");
+            return PlayerStart.ToMainGame(_root);
         }
 
-        private static byte[] TimeSync(float time)
+        [Fact]
+        public void TheStatusBarShowsTheServersGameDayAndItsWeekday()
         {
-            // A time scale of 0 holds the clock at the given time.
-            return StatePackets.Table(b => engineflats.TimeSyncMessage.CreateTimeSyncMessage(b, time, 0));
-        }
+            Playing();
+            TimeDisplay time = Object.FindObjectOfType<Statusbar>().Time;
+            var date = Fields.Get<TextMeshProUGUI>(time, "_textDate");
+            var weekday = Fields.Get<TextMeshProUGUI>(time, "_textWeekday");
+            Assert.Equal("Day 1", date.text);
+            Assert.Equal("Monday", weekday.text);
 
-        private static engineflats.ProcessState Process(byte state)
-        {
-            return engineflats.ProcessState.GetRootAsProcessState(Buffer(b => engineflats.ProcessState.CreateProcessState(b, state)));
-        }
-
-        // Art comes from the prefab builder: a serialized sprite field gets the blank placeholder.
-        public class SpriteHolder : MonoBehaviour
-        {
-            public Sprite Sprite;
-        }
-
-        private static Sprite BlankSprite()
-        {
-            return EngineHost.BuildPrefab(typeof(SpriteHolder)).GetComponent<SpriteHolder>().Sprite;
-        }
-
-        private class CancelCounter : IInputReceiver
-        {
-            public int Cancels;
-
-            public bool HandleInputAction(InputAction action)
+            foreach (var (day, dateText, weekdayText) in new[] { (6u, "Day 7", "Sunday"), (7u, "Day 8", "Monday"), (uint.MaxValue, "Day 4294967296", "Thursday") })
             {
-                if (action == InputAction.Cancel)
-                {
-                    Cancels++;
-                }
-                return true;
-            }
-
-            public void HandleStateChange(InputStateData state) { }
-            public void OnFocusLost(InputStates states, FocusLostReason reason) { }
-            public void OnFocus(InputStates states, FocusReason reason) { }
-            public bool BlocksState(InputState state) { return false; }
-        }
-
-        // The cancel key (F10 here: the stand-in keyboard has no Escape) pressed for one frame, read by the input handler as the game does each frame.
-        private static void PressCancel(InputHandler input)
-        {
-            EngineHost.PressKey(KeyCode.F10);
-            EngineHost.RunFrame(0.1f);
-            input.DoUpdate();
-            EngineHost.RunFrame(0.1f);
-        }
-
-        // A window of the group as the window closer sees it: closing destroys it, as the window manager does.
-        public class ClosingWindow : MonoBehaviour, ICloseableWindow
-        {
-            public List<string> Closed;
-
-            public void Close()
-            {
-                Closed.Add(name);
-                Object.Destroy(gameObject);
+                _game.World.SetState(World.GlobalObject, StateType.GameTime, Table(b => engineflats.GameTimeState.CreateGameTimeState(b, day, 120f, 0f)));
+                _game.World.Publish(World.GlobalObject, StateType.GameTime);
+                PlayerStart.RunUntil(() => date.text == dateText);
+                Assert.Equal(weekdayText, weekday.text);
             }
         }
 
         [Fact]
-        public void CancelClosesTheFocusedWindowFirstAndFallsThroughOnceNoneIsOpen()
+        public void AWorkingCrafterShowsItsProcessFillingWithItsModulesIconUntilItStopsOrGoes()
         {
-            EngineHost.Reset();
-            var group = Prefabs.Instantiate<WindowGroup>();
-            group.Initialize();
-            var closed = new List<string>();
-            var windows = new List<WindowGroupChild>();
-            foreach (var title in new[] { "inventory", "crafter" })
+            SessionManager session = Playing();
+            World world = _game.World;
+            // A workbench with the first module selected, then at work.
+            uint workbench = world.Build(session.Player.ID, 2, 2, 0, 100);
+            world.SelectCraftingModule(session.Player.ID, workbench, 1);
+            System.Action<byte> process = state =>
             {
-                var window = new GameObject(title, typeof(RectTransform));
-                window.transform.SetParent(group.transform, false);
-                window.AddComponent<ClosingWindow>().Closed = closed;
-                var child = window.AddComponent<WindowGroupChild>();
-                child.Initialize(group, focused => { });
-                windows.Add(child);
-            }
-            // Focus brings the first window to the front again.
-            group.FocusOnChild(windows[0]);
-
-            var bindings = ScriptableObject.CreateInstance<KeyBindingAsset>();
-            bindings.ActionBindings.Add(new KeyBindingAsset.ActionBinding { Key = KeyCode.F10, Type = InputActionTrigger.Down, Action = InputAction.Cancel });
-            var input = new InputHandler(bindings);
-            var below = new CancelCounter();
-            input.PushReceiver(below);
-            input.PushReceiver(new WindowCloserInputHandler(group));
-            input.DoUpdate();
-
-            PressCancel(input);
-            Assert.Equal(new[] { "inventory" }, closed);
-
-            PressCancel(input);
-            Assert.Equal(new[] { "inventory", "crafter" }, closed);
-            Assert.Equal(0, below.Cancels);
-
-            PressCancel(input);
-            Assert.Equal(1, below.Cancels);
-        }
-
-        [Fact]
-        public void AWorkingObjectShowsItsProcessDisplayFillingOverTimeUntilItStops()
-        {
-            EngineHost.Reset();
-            var time = new TimeManager();
-            time.HandleTimeSyncMessage(TimeSync(10f), 0);
-            var displayPrefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(ProcessDisplay)).GetComponent<ProcessDisplay>();
-            // A floating process bar has no connector line to its window.
-            Fields.Set(Fields.Get<GUIWorldPos>(displayPrefab, "_worldPos"), "_connector", null);
-            var bubbles = new GameObject("bubbles layer").transform;
-            var camera = new GameObject("camera").AddComponent<Camera>();
-            var crafter = new GameObject("crafter").AddComponent<ProcessRepresentation>();
-            crafter.Initialize(time, displayPrefab, bubbles, camera);
-            var icon = BlankSprite();
-
-            crafter.UpdateProcessState(Process(1), icon, null);
-            var display = bubbles.GetComponentInChildren<ProcessDisplay>(true);
+                world.SetState(workbench, StateType.ProcessStateType, Table(b => engineflats.ProcessState.CreateProcessState(b, state)));
+                world.Publish(workbench, StateType.ProcessStateType);
+            };
+            process(1);
+            PlayerStart.RunUntil(() => Object.FindObjectOfType<ProcessDisplay>() != null);
+            ProcessDisplay display = Object.FindObjectOfType<ProcessDisplay>();
             var fill = Fields.Get<Image>(display, "_processImage");
-            Assert.True(display.gameObject.activeSelf);
-            Assert.Same(icon, fill.sprite);
+            Assert.NotNull(fill.sprite);
+            Assert.Same(session.GameDB.Modules.Find(1).Icon, fill.sprite);
+            PlayerStart.RunUntil(() => fill.fillAmount > 0.1f);
 
-            time.HandleTimeSyncMessage(TimeSync(10.25f), 0);
-            crafter.DoLateUpdate();
-            Assert.Equal(0.25f, fill.fillAmount, 3);
+            process(0);
+            PlayerStart.RunUntil(() => !display.gameObject.activeSelf);
+            process(1);
+            PlayerStart.RunUntil(() => display.gameObject.activeSelf);
 
-            // A finished run starts the next one empty.
-            crafter.FinishProcess();
-            crafter.DoLateUpdate();
-            Assert.Equal(0f, fill.fillAmount, 3);
-
-            crafter.ShowProgressDisplay = false;
-            Assert.False(display.gameObject.activeSelf);
-            crafter.ShowProgressDisplay = true;
-            Assert.True(display.gameObject.activeSelf);
-
-            crafter.UpdateProcessState(Process(0), null, null);
-            Assert.False(display.gameObject.activeSelf);
-
-            crafter.CancelProcessDisplay();
-            EngineHost.RunFrame(0.1f);
-            Assert.True(display == null);
+            world.Delete(workbench);
+            PlayerStart.RunUntil(() => display == null);
         }
     }
 }

@@ -1,39 +1,45 @@
 using System;
 using System.Linq;
 using engineflats;
+using GalroLio;
 using GalroLio.Assets;
 using GalroLio.Backend;
 using GalroLio.GUI;
 using UnityEngine;
+using BackendStandIn;
 using Xunit;
 using static Tests.StatePackets;
 
 namespace Tests
 {
     /// <summary>
-    /// [flat-market]: company and research tables, decoded by the game's code that reads them.
+    /// [flat-market]: company and research tables, decoded by the game's code that reads them; the company's account in
+    /// a session as the player starts it.
     /// </summary>
     [Collection("Engine")]
-    public class MarketStateTests : IDisposable
+    public class MarketStateTests : PlayerRun
     {
-        public void Dispose()
-        {
-            EngineHost.Reset();
-        }
-
         [Fact]
-        public void AccountStatesOfACompanyReachItsRepresentationBeforeAndAfterWatching()
+        public void TheCompanysAccountStateReachesItsRepresentationAndTheStatusBarsMoney()
         {
-            var sync = new StateSynchronizer();
-            var company = new GameObject("company").AddComponent<CompanyStateRepresentation>();
-            sync.ReceiveStateSyncPacket(Record(2, StateType.Account, Table(b => AccountState.CreateAccountState(b, -5000000001L))));
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton");
+            SessionManager session = PlayerStart.ToMainGame(_root);
+            uint company = session.PlayerData.Value.CompanyID;
+            var money = Fields.Get<TMPro.TMP_Text>(UnityEngine.Object.FindObjectOfType<Statusbar>().Money, "_textMoney");
+            // The server's account state of the company; the company's representation takes its balance.
+            Action<long> account = balance =>
+            {
+                _game.World.SetState(company, StateType.Account, Table(b => AccountState.CreateAccountState(b, balance)));
+                _game.World.Publish(company, StateType.Account);
+                PlayerStart.RunUntil(() => session.IDManager.GetObject(company).GetComponent<CompanyStateRepresentation>().CurrentAccountBalance == balance);
+            };
 
-            // As CompanyStateManager does: states that arrived before watching are processed too.
-            States.Process(sync, StateType.Account, (id, buffer) => company.UpdateAccountState(AccountState.GetRootAsAccountState(buffer)));
-            Assert.Equal(-5000000001L, company.CurrentAccountBalance);
-
-            sync.ReceiveStateSyncPacket(Record(2, StateType.Account, Table(b => AccountState.CreateAccountState(b, long.MaxValue, true))));
-            Assert.Equal(long.MaxValue, company.CurrentAccountBalance);
+            account(-1234567L);
+            Assert.Equal("-1 234 567 <sprite=\"icons_common\" name=\"gredit\" tint>", money.text);
+            // Balances past the int range are kept whole.
+            account(-5000000001L);
+            account(long.MaxValue);
         }
 
         [Fact]

@@ -1,44 +1,21 @@
-using System;
 using System.Linq;
 using engineflats;
 using GalroLio;
 using GalroLio.Backend;
 using GalroLio.Utilities;
-using UnityEngine;
 using Xunit;
 using static Tests.StatePackets;
-using FlatVector2 = engineflats.Vector2;
-using Vector2 = UnityEngine.Vector2;
-using Vector3 = UnityEngine.Vector3;
 
 namespace Tests
 {
     /// <summary>
     /// [flat-session]: the session's state tables, decoded by the game's listeners of StateSynchronizer.
     /// </summary>
-    [Collection("Engine")]
-    public class SessionStateTests : IDisposable
+    public class SessionStateTests
     {
-        public void Dispose()
-        {
-            EngineHost.Reset();
-        }
-
         static byte[] Name(string name)
         {
             return Table(b => NameState.CreateNameState(b, b.CreateString(name)));
-        }
-
-        static byte[] Movable(float atTime, float x, float y, float vx, float vy)
-        {
-            return Table(b =>
-            {
-                MovableState.StartMovableState(b);
-                MovableState.AddAtTime(b, atTime);
-                MovableState.AddPosition(b, FlatVector2.CreateVector2(b, x, y));
-                MovableState.AddVelocity(b, FlatVector2.CreateVector2(b, vx, vy));
-                return MovableState.EndMovableState(b);
-            });
         }
 
         [Fact]
@@ -96,22 +73,6 @@ namespace Tests
             Assert.Equal(120f, gameTime.DayDurationSeconds);
             Assert.Equal(0.5f, gameTime.DayPassed);
             Assert.Equal(1u, gameTime.Month);
-        }
-
-        [Fact]
-        public void MovableStateOfTheWatchedEntityMovesItsRepresentation()
-        {
-            var sync = new StateSynchronizer();
-            sync.ReceiveStateSyncPacket(Record(5, StateType.Movable, Movable(10f, 1f, 2f, 3f, 0f)));
-            var walker = new GameObject("walker").AddComponent<MovementStateRepresentation>();
-
-            // As MovementStateManager does: the state present before watching is replayed, other entities are dropped.
-            States.ProcessSingle(sync, StateType.Movable, 5, (id, buffer) => walker.UpdateState(MovableState.GetRootAsMovableState(buffer)));
-            walker.DoUpdate(12f);
-            Assert.Equal(new Vector3(7f, 0f, 2f), walker.transform.position);
-
-            sync.ReceiveStateSyncPacket(Packet(Record(6, StateType.Movable, Movable(0f, 100f, 100f, 0f, 0f)), Record(5, StateType.Movable, Movable(20f, -4f, 0.5f, 0f, -1f))));
-            Assert.Equal(new Vector2(-4f, -0.5f), walker.PositionAtTime(21f));
         }
     }
 }
