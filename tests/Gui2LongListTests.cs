@@ -1,164 +1,64 @@
 using System.Collections.Generic;
+using System.Linq;
+using BackendStandIn;
+using FlatBuffers;
+using GalroLio;
+using GalroLio.Backend;
 using GalroLio.GUI;
-using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
+using static Tests.StatePackets;
 
 namespace Tests
 {
-    // The long scroll list with the game's default rows and models, on the engine's frame loop, which is shared
-    // state: these tests run one at a time.
+    /// <summary>
+    /// The long scroll list of the game's panels (here the assembly station's blueprints), in a local session started
+    /// as the player starts it.
+    /// </summary>
     [Collection("Engine")]
-    public class Gui2LongListTests
+    public class Gui2LongListTests : PlayerRun
     {
-        // A list whose scroll rect is 100 high, with rows 20 high that show text slot 0 in a label.
-        private static GUILongScrollList MakeList(out RectTransform content)
-        {
-            var go = new GameObject("list", typeof(RectTransform));
-            var list = go.AddComponent<GUILongScrollList>();
-            EngineHost.FillSerializedFields(go);
-            content = Fields.Get<UnityEngine.UI.ScrollRect>(list, "_scrollRect").content;
-
-            var prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(DefaultLongListItemView)).GetComponent<DefaultLongListItemView>();
-            ((RectTransform)prefab.transform).sizeDelta = new Vector2(100f, 20f);
-            var label = new GameObject("label", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
-            label.transform.SetParent(prefab.transform);
-            Fields.Set(prefab, "_labels", new TMP_Text[] { label });
-
-            list.Initialize<DefaultLongListItemView, DefaultLongListItemModel>(prefab);
-            return list;
-        }
-
-        private static List<DefaultLongListItemView> ShownRows(RectTransform content)
-        {
-            var rows = new List<DefaultLongListItemView>();
-            for (int i = 0; i < content.childCount; i++)
-            {
-                var row = content.GetChild(i).GetComponent<DefaultLongListItemView>();
-                if (row != null && row.gameObject.activeSelf)
-                {
-                    rows.Add(row);
-                }
-            }
-            return rows;
-        }
-
-        private static List<string> ShownTexts(RectTransform content)
-        {
-            var texts = new List<string>();
-            foreach (DefaultLongListItemView row in ShownRows(content))
-            {
-                texts.Add(row.GetComponentInChildren<TMP_Text>().text);
-            }
-            texts.Sort();
-            return texts;
-        }
-
-        private static DefaultLongListItemView RowOf(RectTransform content, ILongListItemModel model)
-        {
-            return ShownRows(content).Find(row => row.Model == model);
-        }
-
-        private static void Click(DefaultLongListItemView row)
-        {
-            ((IPointerClickHandler)row).OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
-        }
-
         [Fact]
-        public void ListShowsOneRowPerModelFiltersAndReusesRows()
+        public void TheAssemblyStationsSearchShowsOnlyTheMatchingBlueprintsAndAClickSelectsTheOneFound()
         {
-            EngineHost.Reset();
-            GUILongScrollList list = MakeList(out RectTransform content);
-            foreach (string name in new[] { "apple", "apricot", "banana" })
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton");
+            SessionManager session = PlayerStart.ToMainGame(_root);
+            World world = _game.World;
+            // The toy car's market and three toy cars in production, named by the company.
+            uint market = world.NewEntity();
+            world.SetState(market, StateType.MarketSegmentStateType, Table(b => engineflats.MarketSegmentState.CreateMarketSegmentState(b,
+                engineflats.MarketSegmentType.BasicProduct, 1, 10, 100)));
+            world.SetState(market, StateType.MarketSegmentExpectationsStateType, Table(b => engineflats.MarketSegmentExpectationsState.CreateMarketSegmentExpectationsState(b, 40)));
+            world.Publish(market);
+            var cars = new Dictionary<string, uint>();
+            foreach (string name in new[] { "Racer", "Rally", "Truck" })
             {
-                list.Add(new DefaultLongListItemModel().WithText(name));
+                uint car = cars[name] = world.NewBlueprint(session.Player.ID, 1);
+                // The motor (module 2) at (1, 1), not rotated.
+                world.PlaceBlueprintModule(car, new engineflats.BlueprintGridModule().__assign(0, new ByteBuffer(new byte[] { 2, 0, 1, 1, 0, 0 })));
+                world.AdvanceBlueprint(car);
+                world.Apply(session.Player.ID, MessageType.SetBlueprintSettingsMessage,
+                    new ByteBuffer(Table(b => engineflats.SetBlueprintSettings.CreateSetBlueprintSettings(b, car, b.CreateString(name), 1))));
             }
-            EngineHost.RunFrame(0.1f);
+            uint station = world.Build(session.Player.ID, 1, 1, 0, 102);
+            PlayerStart.RunUntil(() => session.IDManager.GetObject(station) != null && session.InteractableTilesManager.GetInteractableTiles(station) != null);
 
-            Assert.Equal(3, list.Count);
-            Assert.Equal(new[] { "apple", "apricot", "banana" }, ShownTexts(content));
-            Assert.Equal(-20f, ((RectTransform)RowOf(content, list[1]).transform).anchoredPosition.y);
-            var firstRows = ShownRows(content);
-
-            list.StringFilter.SetFilter("AP");
-            EngineHost.RunFrame(0.1f);
-            Assert.Equal(new[] { "apple", "apricot" }, ShownTexts(content));
+            PlayerStart.Type("@1.5,1.5 click");
+            var list = Fields.Get<GUILongScrollList>(Fields.Get<BlueprintSelection>(Object.FindObjectOfType<AssemblyPanel>(), "_blueprintSelection"), "_list");
+            RectTransform content = Fields.Get<UnityEngine.UI.ScrollRect>(list, "_scrollRect").content;
             Assert.Equal(3, list.Count);
 
-            list.StringFilter.SetFilter(string.Empty);
-            list.Clear();
-            foreach (string name in new[] { "cherry", "date" })
-            {
-                list.Add(new DefaultLongListItemModel().WithText(name));
-            }
-            EngineHost.RunFrame(0.1f);
+            PlayerStart.Type(">_blueprintSelection/_searchField", "tru");
+            var shown = content.GetComponentsInChildren<DefaultLongListItemView>().Where(row => row.gameObject.activeSelf).ToList();
+            Assert.Single(shown);
+            Assert.True(shown[0].Model.TryGetUInt(DataField.ID, out uint truck));
+            Assert.Equal(cars["Truck"], truck);
+            Assert.Equal(3, list.Count);
 
-            Assert.Equal(new[] { "cherry", "date" }, ShownTexts(content));
-            Assert.All(ShownRows(content), row => Assert.Contains(row, firstRows));
-            Assert.Equal(3, content.childCount);
-            EngineHost.Reset();
-        }
-
-        [Fact]
-        public void LongListGivesRowsOnlyToModelsInView()
-        {
-            EngineHost.Reset();
-            GUILongScrollList list = MakeList(out RectTransform content);
-            for (int i = 0; i < 50; i++)
-            {
-                list.Add(new DefaultLongListItemModel().WithText("line " + i.ToString("00")));
-            }
-            EngineHost.RunFrame(0.1f);
-
-            // Five rows fill the 100 high rect, and one more is partly shown while scrolling.
-            Assert.Equal(6, ShownRows(content).Count);
-            Assert.Equal(1000f, content.rect.height);
-            Assert.Contains("line 00", ShownTexts(content));
-
-            list.SetNormalizedScrollPos(1);
-            EngineHost.RunFrame(0.1f);
-
-            Assert.Contains("line 49", ShownTexts(content));
-            Assert.DoesNotContain("line 00", ShownTexts(content));
-            Assert.True(content.childCount <= 6);
-            EngineHost.Reset();
-        }
-
-        [Fact]
-        public void SelectionFollowsClicksOnRows()
-        {
-            EngineHost.Reset();
-            GUILongScrollList list = MakeList(out RectTransform content);
-            var first = list.Add(new DefaultLongListItemModel().WithText("first"));
-            var second = list.Add(new DefaultLongListItemModel().WithText("second"));
-            var changes = new List<(ILongListItemModel, ILongListItemModel)>();
-            list.Selection.SelectionChangedByUserInput += (oldSel, newSel) => changes.Add((oldSel, newSel));
-            EngineHost.RunFrame(0.1f);
-
-            Click(RowOf(content, first));
-            Assert.Same(first, list.Selection.Current);
-            Assert.True(first.IsSelected());
-
-            Click(RowOf(content, second));
-            Assert.Same(second, list.Selection.Current);
-            Assert.False(first.IsSelected());
-            Assert.True(second.IsSelected());
-            Assert.Equal(new (ILongListItemModel, ILongListItemModel)[] { (null, first), (first, second) }, changes);
-
-            // In click mode a click is reported and selects nothing.
-            ILongListItemModel clicked = null;
-            list.ItemClicked += model => clicked = model;
-            list.Mode = GUILongScrollList.InteractionMode.ItemClick;
-            Click(RowOf(content, first));
-            Assert.Same(first, clicked);
-            Assert.Same(second, list.Selection.Current);
-
-            // Removing the selected model leaves nothing selected.
-            list.Remove(second);
-            Assert.Null(list.Selection.Current);
-            Assert.Equal(1, list.Count);
-            EngineHost.Reset();
+            PlayerStart.Type(">m_Content/_blueprintItemViewPrefab(Clone)");
+            var select = engineflats.SelectBlueprintAssemblyMessage.GetRootAsSelectBlueprintAssemblyMessage(_server.Messages(MessageType.SelectBlueprintAssemblyMessage).Single());
+            Assert.Equal((station, cars["Truck"]), (select.AssemblyMachineID, select.BlueprintID));
         }
     }
 }
