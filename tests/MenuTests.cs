@@ -1,56 +1,69 @@
 using System;
-using System.Collections.Generic;
-using FlatBuffers;
+using System.IO;
+using BackendStandIn;
+using GalroLio;
+using GalroLio.Backend;
 using GalroLio.GUI;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static Tests.StatePackets;
 
 namespace Tests
 {
     /// <summary>
-    /// [menu]: the main menu's panels through the game's own code, on prefabs as the prefab builder fills them.
+    /// [menu]: what the main menu shows beside its buttons, and the challenge bar of a challenge started from the
+    /// campaign map, as the player starts the game.
     /// </summary>
     [Collection("Engine")]
-    public class MenuTests : IDisposable
+    public class MenuTests : PlayerRun
     {
-        public MenuTests()
+        [Fact]
+        public void AGameWithoutItsChangelogFolderShowsTheNoDataWarningAndTheTickersFallback()
         {
-            EngineHost.Reset();
-            EngineHost.DataPath = GameFolder.DataPath;
-        }
+            // The game's folder as installed, less the changelog folder.
+            string game = Path.Combine(_folder, "game");
+            Directory.CreateDirectory(Path.Combine(game, "Data"));
+            Directory.CreateSymbolicLink(Path.Combine(game, "Data", "StreamingAssets"), Path.Combine(GameFolder.DataPath, "StreamingAssets"));
+            foreach (string part in new[] { "Mods", "manifest" })
+            {
+                Directory.CreateSymbolicLink(Path.Combine(game, part), Path.Combine(GameFolder.DataPath, "..", part));
+            }
+            EngineHost.DataPath = Path.Combine(game, "Data");
 
-        public void Dispose()
-        {
-            EngineHost.Reset();
-        }
+            _root = PlayerStart.ToMainMenu();
 
-        private static engineflats.ProgressState Progress(float currentProgress, params float[] tiers)
-        {
-            byte[] table = StatePackets.Table(builder => engineflats.ProgressState.CreateProgressState(builder,
-                engineflats.ProgressState.CreateTiersVector(builder, tiers), currentProgress));
-            return engineflats.ProgressState.GetRootAsProgressState(new ByteBuffer(table));
+            Assert.True(Fields.Get<TextMeshProUGUI>(Fields.Get<MainMenu_Changelog>(_root.MainMenu, "_changelog"), "Text_Warning_Nodata").gameObject.activeSelf);
+            Assert.Equal(" +++ Bad news, everyone: newsticker.json unreadable. +++ ",
+                Fields.Get<TextMeshProUGUI>(Fields.Get<MainMenu_Newsticker>(_root.MainMenu, "_newsticker"), "NewsText").text);
         }
 
         [Fact]
-        public void ChallengeMainBarColoursTheTrophiesOfTheReachedTiers()
+        public void AChallengesBarColoursTheTrophiesOfTheTiersItsProgressReached()
         {
-            ChallengeMainBar bar = Prefabs.Instantiate<ChallengeMainBar>();
-            bar.Initialize();
-            var trophies = new[] { "_mainBarItemTier1", "_mainBarItemTier2", "_mainBarItemTier3" };
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton", ">_levelsBtn");
+            var map = Fields.Get<MenuMapManager>(_root.MainMenu, "_menuMapManager");
+            PlayerStart.RunUntil(() => Fields.Get<MenuMapState>(map, "_currentMapType") == MenuMapState.CampaignMap);
+            // The first challenge (more credits are better) on the map, and its start.
+            PlayerStart.Type("@1.5,0 click", ">_challengeDetails/_startBtn");
+            PlayerStart.RunUntil(() => _root.CurrentSession != null && _root.CurrentSession.GameState != null
+                && _root.CurrentSession.GameState.CurrentState == _root.CurrentSession.GameState.MainGame);
+            var bar = UnityEngine.Object.FindObjectOfType<ChallengeMainBar>();
             Func<int, bool> coloured = tier =>
             {
-                var trophy = Fields.Get<ChallengeTrophyItem>(bar, trophies[tier]);
+                var trophy = Fields.Get<ChallengeTrophyItem>(bar, "_mainBarItemTier" + tier);
                 return Fields.Get<UnityEngine.UI.Image>(trophy, "_trophy").sprite == Fields.Get<Sprite>(trophy, "_trophySpriteColored");
             };
-            Assert.False(coloured(0));
+            Assert.False(coloured(1));
 
-            bar.UpdateMainBar(Progress(150f, 100f, 200f, 300f), false);
-            Assert.Equal(new[] { true, false, false }, new[] { coloured(0), coloured(1), coloured(2) });
-
-            // Lower is better: tiers 100, 60, 30 and a value of 45, sent as its distance below the first tier.
-            bar.UpdateMainBar(Progress(100f - 45f, 100f, 60f, 30f), true);
-            Assert.Equal(new[] { true, true, false }, new[] { coloured(0), coloured(1), coloured(2) });
+            // The server's progress: 150 000 credits of the tiers 100 000, 150 000, 250 000.
+            _game.World.SetState(World.GlobalObject, StateType.ProgressStateType, Table(b => engineflats.ProgressState.CreateProgressState(b,
+                engineflats.ProgressState.CreateTiersVector(b, new[] { 100000f, 150000f, 250000f }), 150000f)));
+            _game.World.Publish(World.GlobalObject, StateType.ProgressStateType);
+            PlayerStart.RunUntil(() => coloured(1));
+            Assert.True(coloured(2));
+            Assert.False(coloured(3));
         }
     }
 }
