@@ -186,7 +186,7 @@ namespace Tests
 
             PlayerStart.Type(">_singleBtn");
             var freeplay = Fields.Get<MainMenu_Freeplay>(root.MainMenu, "_freeplayChoice");
-            Buttons.Click(Listed(freeplay)[0].Button);
+            PlayerStart.Click(Listed(freeplay)[0].Button);
             PlayerStart.Type(">_loadGame");
             PlayerStart.RunUntil(() => Running(root));
 
@@ -204,7 +204,7 @@ namespace Tests
             SessionManager first = root.CurrentSession;
 
             PlayerStart.Type("<Escape>", "<Escape>", "<Escape>", ">_loadBtn");
-            Buttons.Click(Listed(Fields.Get<ChooseSaveLoadFile>(root.MainMenu, "_chooseLoad"))[0].Button);
+            PlayerStart.Click(Listed(Fields.Get<ChooseSaveLoadFile>(root.MainMenu, "_chooseLoad"))[0].Button);
             PlayerStart.Type(">_chooseLoad/_saveLoadButton");
             PlayerStart.RunUntil(() => root.CurrentSession != null && root.CurrentSession != first && Running(root));
 
@@ -218,8 +218,7 @@ namespace Tests
             GameRoot root = Menu();
             PlayerStart.Type(">_singleBtn", ">_startNewGame");
             PlayerStart.RunUntil(() => Running(root) && !root.MainMenu.gameObject.activeSelf);
-            // The status bar's menu button.
-            root.MainMenu.Activate();
+            PlayerStart.Type(">ButtonOpenMenu");
             var saveButton = Fields.Get<GUIButtonMainmenu>(root.MainMenu, "_saveBtn");
             Assert.False(saveButton.interactable);
 
@@ -248,7 +247,7 @@ namespace Tests
             var freeplay = Fields.Get<MainMenu_Freeplay>(root.MainMenu, "_freeplayChoice");
             Assert.Equal(2, Listed(freeplay).Count);
 
-            Buttons.Click(Listed(freeplay).First(item => item.Savefilename == "FRP_first").DeleteButton);
+            PlayerStart.Click(Listed(freeplay).First(item => item.Savefilename == "FRP_first").DeleteButton);
             PlayerStart.Type(">ModalDialogPanel(Clone)/GUIButton (0)");
 
             Assert.False(File.Exists(Path.Combine(Savegames.Folder, "FRP_first")));
@@ -270,14 +269,14 @@ namespace Tests
             Assert.StartsWith("first (", Listed(freeplay).First(item => item.Savefilename == "FRP_first").Text.text);
 
             // Cancel keeps it.
-            Buttons.Click(Listed(freeplay)[0].DeleteButton);
+            PlayerStart.Click(Listed(freeplay)[0].DeleteButton);
             PlayerStart.Type(">ModalDialogPanel(Clone)/GUIButton (1)");
             Assert.Equal(3, Directory.GetFiles(Savegames.Folder).Length);
             Assert.False(root.ModalDialog.gameObject.activeSelf);
 
             // Gone behind the menu's back: the delete fails, the dialog closes, the list stays as it was.
             File.Delete(Path.Combine(Savegames.Folder, "FRP_first"));
-            Buttons.Click(Listed(freeplay).First(item => item.Savefilename == "FRP_first").DeleteButton);
+            PlayerStart.Click(Listed(freeplay).First(item => item.Savefilename == "FRP_first").DeleteButton);
             PlayerStart.Type(">ModalDialogPanel(Clone)/GUIButton (0)");
             Assert.Equal(2, Listed(freeplay).Count);
             Assert.False(root.ModalDialog.gameObject.activeSelf);

@@ -98,7 +98,7 @@ namespace Tests
             Assert.False(leaveButton.gameObject.activeSelf);
 
             // Continue goes on with the game.
-            Buttons.Click(continueButton);
+            PlayerStart.Click(continueButton);
             Assert.False(panel.gameObject.activeSelf);
             PlayerStart.RunUntil(() => Timescales().Length == 1);
             Assert.Equal(new byte[] { 1 }, Timescales());
@@ -114,7 +114,7 @@ namespace Tests
             Assert.True(leaveButton.gameObject.activeSelf);
 
             // The main menu button leaves the session for the main menu.
-            Buttons.Click(leaveButton);
+            PlayerStart.Click(leaveButton);
             PlayerStart.RunUntil(() => _root.SessionState == null);
             Assert.True(_root.MainMenu.gameObject.activeSelf);
             Assert.Equal(MainMenu.State.OutsideSession, Fields.Get<MainMenu.State>(_root.MainMenu, "_menuState"));

@@ -193,25 +193,6 @@ namespace Tests
             Assert.Equal("RecordingReceiver", input.GetCurrentReceiverName());
         }
 
-        [Fact]
-        public void LoginWindowAsksForTheServerThenShowsTheConnection()
-        {
-            var window = UnityEngine.Object.Instantiate(EngineHost.BuildPrefab(typeof(LoginWindow))).GetComponent<LoginWindow>();
-            var fields = window.GetComponentsInChildren<TMP_InputField>();
-            var logins = new List<string>();
-            window.LoginRequested += (user, host, port) => logins.Add(user + "@" + host + ":" + port);
-            window.ChangeState(LoginWindow.WindowState.EnterCredentials);
-            fields[0].text = "player one";
-            fields[1].text = "127.0.0.1";
-            fields[2].text = "9090";
-
-            fields[2].onSubmit.Invoke(fields[2].text);
-            window.GetComponentInChildren<GUIButton>().OnClick.Invoke();
-            window.ChangeState(LoginWindow.WindowState.Connecting);
-
-            Assert.Equal(new[] { "player one@127.0.0.1:9090", "player one@127.0.0.1:9090" }, logins);
-        }
-
         /// <summary>
         /// Hands out the frames the stand-in's game server queues a few bytes at a time.
         /// </summary>

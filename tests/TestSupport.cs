@@ -268,6 +268,36 @@ namespace Tests
         }
 
         /// <summary>
+        /// The player's click line for the object (its path, and its number among the objects the player lists with
+        /// that path), typed.
+        /// </summary>
+        public static void Click(Component part)
+        {
+            string path = PathOf(part.transform);
+            int before = 0;
+            var seen = new List<GameObject>();
+            foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>())
+            {
+                if ((behaviour is IPointerClickHandler || behaviour is ISelectHandler) && behaviour.isActiveAndEnabled && !seen.Contains(behaviour.gameObject))
+                {
+                    seen.Add(behaviour.gameObject);
+                    if (behaviour.gameObject == part.gameObject)
+                    {
+                        Type(">" + path + (before > 0 ? " #" + (before + 1) : ""));
+                        return;
+                    }
+                    before += PathOf(behaviour.transform) == path ? 1 : 0;
+                }
+            }
+            Xunit.Assert.Fail(path + " can't be clicked");
+        }
+
+        private static string PathOf(Transform transform)
+        {
+            return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
+        }
+
+        /// <summary>
         /// Frames until done, for up to 10 seconds: the backend's answers come on other threads.
         /// </summary>
         public static void RunUntil(Func<bool> done)

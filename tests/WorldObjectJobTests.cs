@@ -50,7 +50,7 @@ namespace Tests
             var panel = session.WindowManager.GetInteractionWindow(clicked.transform).GetComponentInChildren<TrashCanPanel>();
             TMP_Text amount = Fields.Get<TextMeshProUGUI>(Fields.Get<InventoryBag>(panel, "_inventoryBag").First(), "_amountText");
             Assert.Equal("5", amount.text);
-            Buttons.Click(Fields.Get<GUIButton>(panel, "_removeTrashButton"));
+            PlayerStart.Click(Fields.Get<GUIButton>(panel, "_removeTrashButton"));
             PlayerStart.RunUntil(() => amount.text == string.Empty);
         }
 
@@ -65,7 +65,7 @@ namespace Tests
             GameObject clicked = Clicked(session, sign);
             var panel = session.WindowManager.GetInteractionWindow(clicked.transform).GetComponentInChildren<BuildingForSalePanel>();
             Assert.Equal(20000.ToMonetaryString(), Fields.Get<TMP_Text>(panel, "_priceLabel").text);
-            Buttons.Click(Fields.Get<GUIButton>(panel, "_buyButton"));
+            PlayerStart.Click(Fields.Get<GUIButton>(panel, "_buyButton"));
 
             PlayerStart.RunUntil(() => engineflats.BuildingState.GetRootAsBuildingState(session.StateSync.GetStateOfObject(building, StateType.BuildingStateType)).Unlocked);
             Assert.Equal(100000 - 20000, engineflats.AccountState.GetRootAsAccountState(session.StateSync.GetStateOfObject(session.Player.CompanyID, StateType.Account)).Balance);

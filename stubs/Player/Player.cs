@@ -86,8 +86,8 @@ namespace PlayerStandIn
         }
 
         // The next line: "<Key>" presses that key (a KeyCode name, for the keys a line can't type: Escape, F1, ...);
-        // ">path" clicks the active object whose hierarchy path ends with path, as the pointer would; "?" lists
-        // what can be clicked; "@x,z" moves the mouse over the world point (x, 0, z) (see Point). Any other line goes
+        // ">path" clicks the active object whose hierarchy path ends with path, as the pointer would (">path #n" the
+        // n-th of several); "?" lists what can be clicked; "@x,z" moves the mouse over the world point (x, 0, z) (see Point). Any other line goes
         // into the focused input field, if one is, and Return is pressed for one frame.
         private static bool TypeLine()
         {
@@ -120,9 +120,14 @@ namespace PlayerStandIn
             }
             if (line == "?")
             {
+                // A path that more than one object has is followed by its number among them: "path #2".
+                List<string> listed = new List<string>();
                 foreach (MonoBehaviour clickable in Clickables())
                 {
-                    Console.WriteLine("Player: >" + PathOf(clickable.transform));
+                    string path = PathOf(clickable.transform);
+                    int count = listed.FindAll(other => other == path).Count;
+                    listed.Add(path);
+                    Console.WriteLine("Player: >" + path + (count > 0 ? " #" + (count + 1) : ""));
                 }
                 return;
             }
@@ -138,10 +143,22 @@ namespace PlayerStandIn
 
         private static void Click(string path)
         {
+            // "path #n": the n-th of the objects whose paths end so, in the order "?" lists them.
+            int hash = path.LastIndexOf(" #", StringComparison.Ordinal);
+            int skip;
+            if (hash > 0 && int.TryParse(path.Substring(hash + 2), NumberStyles.None, CultureInfo.InvariantCulture, out skip) && skip > 0)
+            {
+                path = path.Substring(0, hash).TrimEnd();
+                skip--;
+            }
+            else
+            {
+                skip = 0;
+            }
             foreach (MonoBehaviour clickable in Clickables())
             {
                 string clickablePath = PathOf(clickable.transform);
-                if (clickablePath == path || clickablePath.EndsWith("/" + path))
+                if ((clickablePath == path || clickablePath.EndsWith("/" + path)) && skip-- == 0)
                 {
                     // As the input module: the press selects what can be selected there (an input field gets focus),
                     // the release clicks.
