@@ -86,7 +86,14 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh { get; set; }
+        // Serialized as m_Mesh, as in Unity.
+        private Mesh m_Mesh;
+
+        public Mesh sharedMesh
+        {
+            get => m_Mesh;
+            set => m_Mesh = value;
+        }
 
         public Transform[] bones { get; set; } = new Transform[0];
 
