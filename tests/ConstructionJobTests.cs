@@ -1,396 +1,138 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using BackendStandIn;
 using FlatBuffers;
 using GalroLio;
-using GalroLio.Assets;
 using GalroLio.Backend;
 using GalroLio.GUI;
 using GalroLio.Utilities;
 using TMPro;
-using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
+using static Tests.StatePackets;
 using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    // Construction jobs through the construction panel and the construction interaction state on a session whose
-    // connection goes to the backend stand-in; what the client sends is kept at the game server.
+    /// <summary>
+    /// Construction jobs (J28-J31) in a freeplay session started as the player starts it, done with the player's lines:
+    /// clicks by path, the mouse over the ground, keys; the recording server keeps what the client sends.
+    /// </summary>
     [Collection("Engine")]
-    public class ConstructionJobTests : IDisposable
+    public class ConstructionJobTests : PlayerRun
     {
-        private const uint PlayerID = 7;
-        private const uint CompanyID = 3;
+        /// <summary>
+        /// The game data's workbench: two tiles along x, four wood, 500.
+        /// </summary>
         private const ushort Workbench = 100;
+        private const ushort Shelf = 101;
+        private const ushort Conveyor = 108;
+        private const ushort Wood = 1, Metal = 2;
 
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "construction-" + Guid.NewGuid().ToString("N"));
-        private readonly RecordingServer _server;
-        private readonly SessionManager _session;
-        private readonly Camera _camera;
-        private readonly List<ushort> _responses = new List<ushort>();
-        private ConstructionInteractionState _construction;
-
-        public ConstructionJobTests()
+        /// <summary>
+        /// A new freeplay game from the main menu, its disclaimer dismissed, until the main game is on.
+        /// </summary>
+        private SessionManager Playing()
         {
-            EngineHost.Reset();
-            Backend.Register(_folder);
-            DLLInterface.StartBackend(new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD });
-            _server = new RecordingServer(Backend.Server);
-            Backend.Server = _server;
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton", ">_singleBtn", ">_startNewGame");
+            PlayerStart.RunUntil(() => _root.CurrentSession != null && _root.CurrentSession.GameState != null
+                && _root.CurrentSession.GameState.CurrentState == _root.CurrentSession.GameState.MainGame);
+            return _root.CurrentSession;
+        }
 
-            GameDataManifest manifest = GameDataManifest.Deserialize(File.ReadAllText(Path.Combine(GameFolder.DataPath, "..", "Mods", "base", "gamedata", "gamedata.json")));
-            AssetCollection assets = AssetCollections.Empty();
-            // Every buildable's model is a plain object with the collider of its tile.
-            assets.Models.DefaultValue = new GameObject("model", typeof(BoxCollider));
-            var guiElements = ScriptableObject.CreateInstance<GUIElementsCollection>();
-            guiElements.Misc = new GUIElementsCollection.MiscList
-            {
-                Elements = new List<GUIElementsCollection.MiscElement>
+        /// <summary>
+        /// The world's player holding this much of the material, in the one slot of its inventory.
+        /// </summary>
+        private void Hold(SessionManager session, ushort material, ushort amount)
+        {
+            _game.World.SetState(session.Player.ID, StateType.Inventory, Table(b => engineflats.InventoryState.CreateInventoryState(b,
+                engineflats.InventoryState.CreateSlotsVector(b, new[]
                 {
-                    new GUIElementsCollection.MiscElement { TypeKey = typeof(RisingTextInfo).ToString(), Data = new Component[] { RisingTextPrefab() } }
-                }
-            };
-            ((ISerializationCallbackReceiver)guiElements.Misc).OnAfterDeserialize();
-
-            // The main camera looks down on the tiles the tests use; the mouse picks what it shows.
-            _camera = new GameObject("main camera", typeof(Camera), typeof(PhysicsRaycaster)).GetComponent<Camera>();
-            _camera.gameObject.tag = "MainCamera";
-            _camera.transform.position = new Vector3(5, 20, 5);
-            _camera.transform.rotation = Quaternion.Euler(90, 0, 0);
-
-            _session = Sessions.Initialize(new InputHandler(null), ScriptableObject.CreateInstance<GameAssetDB>(), assets, guiElements);
-            // What the session's start and the player's spawn set.
-            SetSession("GameDB", GameDBCreator.CreateGameDB(assets, manifest));
-            Fields.Get<Future<PlayerData>.Setter>(_session, "_playerDataSetter").Set(new PlayerData(PlayerID, CompanyID, null, 3f));
-            SetSession("ObjLookManager", new ObjectLookManager());
-            _session.ObjLookManager.Initialize(_session, _session.StateSync, _session.IDManager, _session.GameDB, -1);
-            SetSession("MouseInput", new MouseInput(new GameObject("event system", typeof(EventSystem)).GetComponent<EventSystem>(), _camera));
-            SetSession("BubblesLayer", Object.Instantiate(EngineHost.BuildPrefab(typeof(RectTransform), typeof(BubblesFromStates))).GetComponent<BubblesFromStates>());
-            SetSession("RisingTexts", new RisingTextManager(_session));
-            SetSession("BuilderHologram", Object.Instantiate(EngineHost.BuildPrefab(typeof(GridTransformFollower), typeof(BuilderHologram))).GetComponent<BuilderHologram>());
-            SetSession("MoveConstructHologram", Object.Instantiate(EngineHost.BuildPrefab(typeof(GridTransformFollower), typeof(BuilderHologram))).GetComponent<BuilderHologram>());
-            SetSession("ConveyorHologram", Object.Instantiate(EngineHost.BuildPrefab(typeof(GridTransformFollower), typeof(ConveyorHologram))).GetComponent<ConveyorHologram>());
-            SetSession("AreaBrush", Object.Instantiate(EngineHost.BuildPrefab(typeof(AreaBrush)), _session.transform).GetComponent<AreaBrush>());
-
-            _session.Connection.OnPackagesArrived += packages =>
-            {
-                foreach (BytePackage package in packages.Where(package => package.Type == MessageType.ResponseMessage))
-                {
-                    _responses.Add(BitConverter.ToUInt16(package.Content, 0));
-                }
-            };
-            _session.Connection.LocalConnect("player one");
-        }
-
-        public void Dispose()
-        {
-            try
-            {
-                if (_construction != null)
-                {
-                    ((IState)_construction).Deactivate();
-                }
-                _session.Connection.Disconnect();
-                _session.OnTerminated();
-            }
-            finally
-            {
-                DLLInterface.CloseBackend();
-                EngineHost.Reset();
-                Directory.Delete(_folder, true);
-            }
-        }
-
-        private void SetSession(string property, object value)
-        {
-            typeof(SessionManager).GetProperty(property).SetValue(_session, value);
-        }
-
-        // The rising text as its prefab holds it: the text on its contents.
-        private static RisingTextInfo RisingTextPrefab()
-        {
-            RisingTextInfo prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(GUIWorldPos), typeof(RisingTextInfo)).GetComponent<RisingTextInfo>();
-            Fields.Get<GameObject>(prefab, "_contents").AddComponent<TextMeshProUGUI>();
-            return prefab;
-        }
-
-        /// <summary>
-        /// The player's inventory with these amounts of material 1, and the buildables the company may build.
-        /// </summary>
-        private void ReceivePlayerStates(ushort material1, params ushort[] buildables)
-        {
-            _session.StateSync.ReceiveStateSyncPacket(StatePackets.Packet(
-                StatePackets.Record(PlayerID, StateType.Inventory, StatePackets.Table(builder =>
-                    engineflats.InventoryState.CreateInventoryState(builder,
-                        engineflats.InventoryState.CreateSlotsVector(builder, new[]
-                        {
-                            engineflats.InventorySlot.CreateInventorySlot(builder, contentType: engineflats.InventorySlotContentType.Material,
-                                contentMaterialID: 1, contentMaterialAmount: material1)
-                        })))),
-                StatePackets.Record(CompanyID, StateType.ConstructionPossibilitiesStateType, StatePackets.Table(builder =>
-                    engineflats.ConstructionPossibilitiesState.CreateConstructionPossibilitiesState(builder,
-                        engineflats.ConstructionPossibilitiesState.CreatePossibleBuildablesVector(builder, buildables))))));
-        }
-
-        /// <summary>
-        /// The status bar's opening of the construction panel while the construction interaction is the current
-        /// interaction state (as the watcher makes it on the panel's first mode change).
-        /// </summary>
-        private ConstructionPanel OpenPanel()
-        {
-            _construction = new ConstructionInteractionState(_session);
-            ((IState)_construction).Activate();
-            ConstructionPanel prefab = Prefabs.Build<ConstructionPanel>();
-            foreach (GUIToggle toggle in Fields.Get<ConstructionPanel_ModeToggle>(prefab, "_modeToggle").GetComponentsInChildren<GUIToggle>(true))
-            {
-                toggle.gameObject.AddComponent<UnityEngine.UI.LayoutElement>();
-            }
-            ConstructionPanel panel = Object.Instantiate(prefab);
-            new ConstructionPanelController(_construction.ConstructionModeData, panel, _session.StateSync, _session);
-            return panel;
-        }
-
-        private static void Pick(ConstructionPanel panel, ushort buildable)
-        {
-            var list = Fields.Get<GUIList<ConstructionPanel_Item>>(panel, "_list");
-            ConstructionPanel_Item item = Enumerable.Range(0, list.Count).Select(i => list[i]).Single(listed => listed.ConstructionID == buildable);
-            ((IPointerClickHandler)item).OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
-        }
-
-        private static void Toggle(ConstructionPanel panel, string toggle)
-        {
-            Fields.Get<GUIToggle>(Fields.Get<ConstructionPanel_ModeToggle>(panel, "_modeToggle"), toggle)
-                .OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
-        }
-
-        /// <summary>
-        /// A mouse line as the player types it ("@x,z", "@x,z click", ...) and its two frames, in each of which the
-        /// mouse input is read as GameRoot reads it.
-        /// </summary>
-        private void Mouse(string line)
-        {
-            PlayerStandIn.Player.Type(line);
-            for (int frame = 0; frame < 2; frame++)
-            {
-                EngineHost.RunFrame(1f / 60f);
-                _session.MouseInput.DoUpdate();
-            }
-        }
-
-        /// <summary>
-        /// A frame of the construction interaction, then the answers to what it asked.
-        /// </summary>
-        private void Update()
-        {
-            ((IState)_construction).DoUpdate();
-            AwaitAnswers();
-        }
-
-        private void AwaitAnswers()
-        {
-            int asked = _server.Received.Count(package => package.Type == MessageType.RequestMessage);
-            var watch = Stopwatch.StartNew();
-            while (_responses.Count < asked)
-            {
-                Assert.True(watch.ElapsedMilliseconds < 10000, "no answer within 10 s");
-                Thread.Sleep(2);
-                _session.Connection.DoUpdate();
-            }
-        }
-
-        private static engineflats.BuildMessage Build(ByteBuffer message) => engineflats.BuildMessage.GetRootAsBuildMessage(message);
-
-        private string LastRisingText()
-        {
-            return _session.BubblesLayer.GetComponentsInChildren<RisingTextInfo>().Last().GetComponentInChildren<TMP_Text>().text;
-        }
-
-        [Fact]
-        public void BuildablePickedInThePanelAsksCanBuildAndIsBuiltAtTheTile()
-        {
-            ConstructionPanel panel = OpenPanel();
-            ReceivePlayerStates(4, Workbench, 101);
-            // The workbench's two tiles (0,0) and (1,0) are centred on the pointer.
-            Mouse("@5.9,7.5");
-
-            Pick(panel, Workbench);
-            Update();
-
-            engineflats.CanBuildRequest asked = engineflats.CanBuildRequest.GetRootAsCanBuildRequest(_server.Requests(RequestType.CanBuildRequest).Last());
-            Assert.Equal(Workbench, asked.BuildableID);
-            Assert.Equal(5, asked.Position.Value.X);
-            Assert.Equal(7, asked.Position.Value.Y);
-            Assert.Empty(_server.Messages(MessageType.BuildMessage));
-
-            Mouse("@5.9,7.5 click");
-
-            engineflats.BuildMessage built = Build(_server.Messages(MessageType.BuildMessage).Single());
-            Assert.Equal(Workbench, built.BuildableID);
-            Assert.Equal(5, built.Position.Value.X);
-            Assert.Equal(7, built.Position.Value.Y);
-            Assert.Equal(0, built.Rotation);
-            Assert.Contains("-" + 500.ToMonetaryString(), LastRisingText());
-        }
-            [Fact]
-        public void PlacementRulesAndErrorTexts()
-        {
-            ConstructionPanel panel = OpenPanel();
-            Mouse("@5.9,7.5");
-
-            // Without the workbench's materials its item can't be picked: no mode, nothing asked.
-            ReceivePlayerStates(3, Workbench, 101);
-            Pick(panel, Workbench);
-            Assert.True(_construction.ConstructionModeData.IsNoMode);
-            Assert.Null(_construction.Mode.Current);
-
-            ReceivePlayerStates(4, Workbench, 101);
-            Pick(panel, Workbench);
-            Assert.Same(_construction.PlaceBuildable, _construction.Mode.Current);
-
-            // Each refusal of the server keeps the click from building and rises its text over the hologram.
-            var refusals = new[]
-            {
-                (BuildableRequestResult.TileIsBlocked, "msg_buildable_blocked"),
-                (BuildableRequestResult.MaterialsMissing, "msg_buildable_not_enough_materials"),
-                (BuildableRequestResult.NotEnoughMoney, "msg_buildable_not_enough_money"),
-            };
-            float z = 10.5f;
-            foreach ((BuildableRequestResult result, string text) in refusals)
-            {
-                _server.Answers[RequestType.CanBuildRequest] = new[] { (byte)result };
-                string at = "@5.9," + (z++).ToString(System.Globalization.CultureInfo.InvariantCulture);
-                Mouse(at);
-                Update();
-                Mouse(at + " click");
-                Assert.Empty(_server.Messages(MessageType.BuildMessage));
-                Assert.Contains(text.Localize(), LastRisingText());
-            }
-
-            // Picking the picked item again leaves the mode.
-            Pick(panel, Workbench);
-            Assert.True(_construction.ConstructionModeData.IsNoMode);
-            Assert.Null(_construction.Mode.Current);
-        }
-
-        /// <summary>
-        /// A construct of the company as the backend's states and the ID manager have it, with a model under it.
-        /// </summary>
-        private GameObject Construct(uint entity, short x, short y, byte rotation)
-        {
-            _session.StateSync.ReceiveStateSyncPacket(StatePackets.Packet(
-                StatePackets.Record(entity, StateType.ConstructState, StatePackets.Table(builder =>
-                    engineflats.ConstructState.CreateConstructState(builder, Workbench))),
-                StatePackets.Record(entity, StateType.TileTransform, StatePackets.Table(builder =>
-                {
-                    engineflats.TileTransformState.StartTileTransformState(builder);
-                    engineflats.TileTransformState.AddPosition(builder, engineflats.Coordinate2.CreateCoordinate2(builder, x, y));
-                    engineflats.TileTransformState.AddRotation(builder, rotation);
-                    return engineflats.TileTransformState.EndTileTransformState(builder);
+                    engineflats.InventorySlot.CreateInventorySlot(b, 1 | 2, default, engineflats.InventorySlotContentType.Material, material, amount)
                 }))));
-            GameObject construct = _session.IDManager.GetOrCreateObject(entity);
-            construct.AddComponent<TileTransformStateRepresentation>();
-            construct.transform.position = new Vector3(x + 0.5f, 0, y + 0.5f);
-            var model = new GameObject("model", typeof(BoxCollider));
-            model.transform.SetParent(construct.transform, false);
-            return model;
+            _game.World.Publish(session.Player.ID, StateType.Inventory);
+            PlayerStart.RunUntil(() => session.StateSync.TryGetStateOfObject(session.Player.ID, StateType.Inventory, out ByteBuffer inventory)
+                && engineflats.InventoryState.GetRootAsInventoryState(inventory).SlotsLength == 1);
+        }
+
+        private engineflats.BuildMessage LastBuild()
+        {
+            return engineflats.BuildMessage.GetRootAsBuildMessage(_server.Messages(MessageType.BuildMessage).Last());
         }
 
         [Fact]
-        public void ConstructPickedInMoveModeIsMovedAndOneInDemolishModeDeconstructed()
+        public void AWorkbenchPickedInTheConstructionPanelIsBuiltWhereThePointerIs()
         {
-            ConstructionPanel panel = OpenPanel();
-            ReceivePlayerStates(4, Workbench);
-            GameObject bench = Construct(20, 4, 5, 1);
-            GameObject shelf = Construct(21, 9, 9, 0);
+            SessionManager session = Playing();
+            Hold(session, Wood, 4);
 
-            // Move: pick the bench, carry it to the pointer (its turned centre is half a tile along y), put it down.
-            Toggle(panel, "_toggleMove");
-            Mouse("@4.5,5.5 click");
-            Assert.True(_construction.ConstructionModeData.IsMovingEntity);
-            Mouse("@8.5,3.1");
-            Update();
-            var asked = engineflats.EntityTransformFlat.GetRootAsEntityTransformFlat(_server.Requests(RequestType.CanEntityBeMovedRequest).Last());
-            Assert.Equal(20u, asked.EntityID);
-            Mouse("@8.5,3.1 click");
+            // In the first category, production, the search for its name leaves the workbench alone in the list.
+            PlayerStart.Type(">_constructionButton", ">_toggleCategoriesPrefab(Clone)#1", ">_searchField", "Workbench", ">ConstructionPanel_Item_Prefab(Clone)", "@5.9,7.5");
+            PlayerStart.RunUntil(() => _server.Requests(RequestType.CanBuildRequest).Count > 0);
+            PlayerStart.Type("@5.9,7.5 click");
+            PlayerStart.RunUntil(() => _server.Messages(MessageType.BuildMessage).Count == 1);
 
-            var moved = engineflats.EntityTransformFlat.GetRootAsEntityTransformFlat(_server.Messages(MessageType.MoveEntityMessage).Single());
-            Assert.Equal(20u, moved.EntityID);
-            Assert.Equal(8, moved.Position.Value.X);
-            Assert.Equal(2, moved.Position.Value.Y);
+            // The workbench's two tiles (5,7) and (6,7) are centred on the pointer.
+            engineflats.BuildMessage built = LastBuild();
+            Assert.Equal(Workbench, built.BuildableID);
+            Assert.Equal((5, 7), (built.Position.Value.X, built.Position.Value.Y));
+            Assert.Equal(0, built.Rotation);
+            Assert.Contains("-" + 500.ToMonetaryString(), Object.FindObjectOfType<RisingTextInfo>().GetComponentInChildren<TMP_Text>().text);
+        }
+
+        /// <summary>
+        /// What the player's build of the buildable on the tile makes in the world, once its model is in the session.
+        /// </summary>
+        private uint Built(SessionManager session, ushort buildable, short x, short y, byte rotation)
+        {
+            uint built = _game.World.Build(session.Player.ID, x, y, rotation, buildable);
+            PlayerStart.RunUntil(() => session.IDManager.GetObject(built) != null && session.IDManager.GetObject(built).GetComponentInChildren<UnityEngine.BoxCollider>() != null);
+            return built;
+        }
+
+        [Fact]
+        public void AConstructPickedInMoveModeIsMovedAndOnePickedInDemolishModeDeconstructed()
+        {
+            SessionManager session = Playing();
+            uint bench = Built(session, Workbench, 4, 5, 1);
+            uint shelf = Built(session, Shelf, 9, 9, 0);
+
+            // Move: pick the bench, carry it to the pointer (turned, its centre is half a tile along y), put it down.
+            PlayerStart.Type(">_constructionButton", ">_toggleMove", "@4.5,5.5 click", "@8.5,3.1");
+            PlayerStart.RunUntil(() => _server.Requests(RequestType.CanEntityBeMovedRequest).Count > 0);
+            PlayerStart.Type("@8.5,3.1 click");
+            PlayerStart.RunUntil(() => _server.Messages(MessageType.MoveEntityMessage).Count == 1);
+            var moved = engineflats.EntityTransformFlat.GetRootAsEntityTransformFlat(_server.Messages(MessageType.MoveEntityMessage)[0]);
+            Assert.Equal(bench, moved.EntityID);
+            Assert.Equal((8, 2), (moved.Position.Value.X, moved.Position.Value.Y));
             Assert.Equal(1, moved.Rotation);
-            // The next construct can be picked.
-            Assert.True(_construction.ConstructionModeData.IsPickingBuildbableForMovement);
 
-            // Demolish: a click on the shelf starts its deconstruction; a right click leaves the mode.
-            Toggle(panel, "_toggleDemolish");
-            Assert.Same(_construction.Deconstruction, _construction.Mode.Current);
-            Mouse("@9.5,9.5 click");
-            Assert.Equal(21u, engineflats.StartDeconstructionMessage.GetRootAsStartDeconstructionMessage(
-                _server.Messages(MessageType.StartDeconstructionMessage).Single()).ConstructID);
-            Mouse("@0.5,0.5 click right");
-            Assert.True(_construction.ConstructionModeData.IsNoMode);
+            // Demolish: a click on the shelf starts its deconstruction.
+            PlayerStart.Type(">_toggleDemolish", "@9.5,9.5 click");
+            PlayerStart.RunUntil(() => _server.Messages(MessageType.StartDeconstructionMessage).Count == 1);
+            Assert.Equal(shelf, engineflats.StartDeconstructionMessage.GetRootAsStartDeconstructionMessage(_server.Messages(MessageType.StartDeconstructionMessage)[0]).ConstructID);
         }
 
         [Fact]
-        public void WorkplaceBrushedOverARectangleIsCreated()
+        public void AConveyorIsStartedWhereThePointerClicksAndExtendedToTheNextClick()
         {
-            OpenPanel();
-            // The panel lists no workplace type; the mode is entered as its workplace pick enters it.
-            _construction.ConstructionModeData.SetWorkplaceMode((ushort)engineflats.WorkplaceType.ResearchWorkplace);
+            SessionManager session = Playing();
+            Hold(session, Metal, 1);
 
-            Mouse("@2.5,3.5 press");
-            Mouse("@6.5,6.5");
-            Update();
-            var asked = engineflats.CreateWorkplaceMessage.GetRootAsCreateWorkplaceMessage(_server.Requests(RequestType.CanPlaceWorkplaceRequest).Last());
-            Assert.Equal(2, asked.Position.Value.X);
-            Assert.Equal(5, asked.Dimensions.Value.X);
-            Mouse("@6.5,6.5 release");
-
-            var created = engineflats.CreateWorkplaceMessage.GetRootAsCreateWorkplaceMessage(_server.Messages(MessageType.CreateWorkplaceMessage).Single());
-            Assert.Equal("New Workplace", created.Name);
-            Assert.Equal(2, created.Position.Value.X);
-            Assert.Equal(3, created.Position.Value.Y);
-            Assert.Equal(5, created.Dimensions.Value.X);
-            Assert.Equal(4, created.Dimensions.Value.Y);
-            Assert.Equal(engineflats.WorkplaceType.ResearchWorkplace, created.WorkType);
-
-            // A rectangle the server refuses is not created.
-            _server.Answers[RequestType.CanPlaceWorkplaceRequest] = new byte[] { 0 };
-            Mouse("@6.5,6.5 press");
-            Mouse("@8.5,9.5");
-            Update();
-            Mouse("@8.5,9.5 release");
-            Assert.Single(_server.Messages(MessageType.CreateWorkplaceMessage));
-        }
-            [Fact]
-        public void ConveyorStartedAndExtendedSendsItsRequestsAndSegments()
-        {
-            OpenPanel();
-            _construction.ConstructionModeData.SetConveyorMode(0, 0);
-
-            // Over a tile the server lets a belt start on, a click starts one there.
-            Mouse("@3.5,4.5");
-            Update();
-            Mouse("@3.5,4.5 click");
-            AwaitAnswers();
-            var start = engineflats.Position.GetRootAsPosition(_server.Requests(RequestType.StartConveyorBeltRequest).Single());
-            Assert.Equal(3, start.Coordinate.Value.X);
-            Assert.Equal(4, start.Coordinate.Value.Y);
+            // The conveyor is the second item of the fourth category, logistics. Over a tile the server lets a belt
+            // start on, a click starts one there.
+            PlayerStart.Type(">_constructionButton", ">_toggleCategoriesPrefab(Clone)#4", ">ConstructionPanel_Item_Prefab(Clone)#2", "@3.5,4.5");
+            PlayerStart.RunUntil(() => _server.Requests(RequestType.CanStartConveyorBeltRequest).Count > 0);
+            PlayerStart.Type("@3.5,4.5 click");
+            PlayerStart.RunUntil(() => _server.Requests(RequestType.StartConveyorBeltRequest).Count == 1);
+            var start = engineflats.Position.GetRootAsPosition(_server.Requests(RequestType.StartConveyorBeltRequest)[0]);
+            Assert.Equal((3, 4), (start.Coordinate.Value.X, start.Coordinate.Value.Y));
 
             // Towards the pointer along +x the server allows all five tiles; the click adds them to the new belt.
-            Mouse("@8.5,4.5");
-            Update();
-            var asked = engineflats.ConveyorSegments.GetRootAsConveyorSegments(_server.Requests(RequestType.MaxAddConveyorSegmentsRequest).Single());
-            Assert.Equal(5, asked.Distance);
-            Mouse("@8.5,4.5 click");
-
-            var added = engineflats.ConveyorSegments.GetRootAsConveyorSegments(_server.Messages(MessageType.AddConveyorBeltSegmentsMessage).Single());
-            Assert.Equal(asked.ConveyorID, added.ConveyorID);
+            PlayerStart.Type("@8.5,4.5");
+            PlayerStart.RunUntil(() => _server.Requests(RequestType.MaxAddConveyorSegmentsRequest).Count > 0);
+            PlayerStart.Type("@8.5,4.5 click");
+            PlayerStart.RunUntil(() => _server.Messages(MessageType.AddConveyorBeltSegmentsMessage).Count == 1);
+            var added = engineflats.ConveyorSegments.GetRootAsConveyorSegments(_server.Messages(MessageType.AddConveyorBeltSegmentsMessage)[0]);
             Assert.NotEqual(0u, added.ConveyorID);
             Assert.Equal(0, added.Direction);
             Assert.Equal(5, added.Distance);

@@ -120,9 +120,12 @@ namespace PlayerStandIn
             }
             if (line == "?")
             {
-                foreach (MonoBehaviour clickable in Clickables())
+                List<string> paths = Clickables().ConvertAll(clickable => PathOf(clickable.transform));
+                for (int i = 0; i < paths.Count; i++)
                 {
-                    Console.WriteLine("Player: >" + PathOf(clickable.transform));
+                    // Objects of the same path are told apart by their place on the screen, from the top.
+                    int same = paths.FindAll(path => path == paths[i]).Count;
+                    Console.WriteLine("Player: >" + paths[i] + (same > 1 ? "#" + (paths.GetRange(0, i + 1).FindAll(path => path == paths[i]).Count) : ""));
                 }
                 return;
             }
@@ -136,12 +139,23 @@ namespace PlayerStandIn
             EngineHost.PressKey(KeyCode.Return);
         }
 
+        // "path" or "path#n": the first or the n-th object whose path ends with path.
         private static void Click(string path)
         {
+            int hash = path.LastIndexOf('#');
+            int nth;
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out nth))
+            {
+                path = path.Substring(0, hash);
+            }
+            else
+            {
+                nth = 1;
+            }
             foreach (MonoBehaviour clickable in Clickables())
             {
                 string clickablePath = PathOf(clickable.transform);
-                if (clickablePath == path || clickablePath.EndsWith("/" + path))
+                if ((clickablePath == path || clickablePath.EndsWith("/" + path)) && --nth == 0)
                 {
                     // As the input module: the press selects what can be selected there (an input field gets focus),
                     // the release clicks.
