@@ -79,13 +79,48 @@ namespace Tests
             Assert.Contains("-" + 500.ToMonetaryString(), Object.FindObjectOfType<RisingTextInfo>().GetComponentInChildren<TMP_Text>().text);
         }
 
+        [Fact]
+        public void TheWorkbenchNeedsItsMaterialsAndARefusedTileIsNotBuiltOn()
+        {
+            SessionManager session = Playing();
+            Hold(session, Wood, 3);
+            string[] pickWorkbench = { ">_toggleCategoriesPrefab(Clone)#1", ">_searchField", "Workbench", ">ConstructionPanel_Item_Prefab(Clone)" };
+
+            // Without its four wood the workbench can't be picked: the pointer asks nothing.
+            PlayerStart.Type(">_constructionButton");
+            PlayerStart.Type(pickWorkbench);
+            PlayerStart.Type("@5.9,7.5", "@5.9,8.5");
+            Assert.Empty(_server.Requests(RequestType.CanBuildRequest));
+
+            // Each refusal of the server keeps the click from building and rises its text over the hologram.
+            Hold(session, Wood, 4);
+            PlayerStart.Type(pickWorkbench);
+            var refusals = new[]
+            {
+                (BuildableRequestResult.TileIsBlocked, "msg_buildable_blocked"),
+                (BuildableRequestResult.MaterialsMissing, "msg_buildable_not_enough_materials"),
+                (BuildableRequestResult.NotEnoughMoney, "msg_buildable_not_enough_money"),
+            };
+            int z = 10;
+            foreach ((BuildableRequestResult result, string text) in refusals)
+            {
+                _server.Answers[RequestType.CanBuildRequest] = new[] { (byte)result };
+                int asked = _server.Requests(RequestType.CanBuildRequest).Count;
+                PlayerStart.Type("@5.9," + z + ".5");
+                PlayerStart.RunUntil(() => _server.Requests(RequestType.CanBuildRequest).Count > asked);
+                PlayerStart.Type("@5.9," + z++ + ".5 click");
+                Assert.Empty(_server.Messages(MessageType.BuildMessage));
+                Assert.Contains(text.Localize(), Object.FindObjectsOfType<RisingTextInfo>().Last().GetComponentInChildren<TMP_Text>().text);
+            }
+        }
+
         /// <summary>
         /// What the player's build of the buildable on the tile makes in the world, once its model is in the session.
         /// </summary>
         private uint Built(SessionManager session, ushort buildable, short x, short y, byte rotation)
         {
             uint built = _game.World.Build(session.Player.ID, x, y, rotation, buildable);
-            PlayerStart.RunUntil(() => session.IDManager.GetObject(built) != null && session.IDManager.GetObject(built).GetComponentInChildren<UnityEngine.BoxCollider>() != null);
+            PlayerStart.RunUntil(() => session.IDManager.DoesIDExist(built) && session.IDManager.GetObject(built).GetComponentInChildren<UnityEngine.BoxCollider>() != null);
             return built;
         }
 
