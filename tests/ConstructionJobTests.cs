@@ -105,12 +105,11 @@ namespace Tests
             foreach ((BuildableRequestResult result, string text) in refusals)
             {
                 _server.Answers[RequestType.CanBuildRequest] = new[] { (byte)result };
-                int asked = _server.Requests(RequestType.CanBuildRequest).Count;
                 PlayerStart.Type("@5.9," + z + ".5");
-                PlayerStart.RunUntil(() => _server.Requests(RequestType.CanBuildRequest).Count > asked);
+                PlayerStart.RunUntil(() => Fields.Get<BuildableRequestResult>(session.BuilderHologram, "_currentRequestResult") == result);
                 PlayerStart.Type("@5.9," + z++ + ".5 click");
                 Assert.Empty(_server.Messages(MessageType.BuildMessage));
-                Assert.Contains(text.Localize(), Object.FindObjectsOfType<RisingTextInfo>().Last().GetComponentInChildren<TMP_Text>().text);
+                Assert.Contains(Object.FindObjectsOfType<RisingTextInfo>(), rising => rising.GetComponentInChildren<TMP_Text>().text.Contains(text.Localize()));
             }
         }
 
@@ -171,6 +170,8 @@ namespace Tests
             Assert.NotEqual(0u, added.ConveyorID);
             Assert.Equal(0, added.Direction);
             Assert.Equal(5, added.Distance);
+            // The world's belt shows its six pieces.
+            PlayerStart.RunUntil(() => Object.FindObjectsOfType<ConveyorSegment>().Length == 6);
         }
     }
 }
