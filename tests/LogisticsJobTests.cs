@@ -7,7 +7,6 @@ using GalroLio;
 using GalroLio.Backend;
 using GalroLio.GUI;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 using static Tests.StatePackets;
 
@@ -23,8 +22,6 @@ namespace Tests
     {
         const uint Employee = 9001;
         const uint Workplace = 9002;
-        const uint Crafter = 9003;
-        const uint Shelf = 9004;
         const uint Foyer = 9005;
         const uint Building = 9006;
         const uint SaleSign = 9007;
@@ -100,56 +97,47 @@ namespace Tests
             });
         }
 
-        static LogisticsWidgetSlot WidgetSlot(uint entity)
+        /// <summary>
+        /// An object of the player's build, with the logistics state of one slot of wood (its reservation slot 0) and
+        /// an icon, as the backend holds them.
+        /// </summary>
+        uint BuiltWithLogistics(SessionManager session, ushort buildable, short x, ReservationFlags reservation, string icon)
         {
-            LogisticsWidget widget = UnityEngine.Object.FindObjectsOfType<LogisticsWidget>().Single(w => w.EntityID == entity);
-            return widget.GetSlotWithSlotIndex(0);
+            uint built = _game.World.Build(session.Player.ID, x, 1, 0, buildable);
+            _game.World.SetState(built, StateType.LogisticsStateType, Logistics(reservation));
+            _game.World.SetState(built, StateType.Icon, Table(b => IconState.CreateIconState(b, b.CreateString(icon))));
+            _game.World.Publish(built);
+            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(built, StateType.LogisticsStateType));
+            return built;
         }
 
         [Fact]
         public void ALogisticsConnectionDraggedBetweenTwoSlotsAsksForItsResultShowsItAndIsMade()
         {
-            SessionManager session = MainGame();
-            // A crafter putting out wood and a shelf taking it in, named, with icons, standing in the world.
-            session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(Crafter, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString("Saw")))),
-                Record(Crafter, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
-                Record(Crafter, StateType.Icon, Table(b => IconState.CreateIconState(b, b.CreateString("icons_objects/saw")))),
-                Record(Crafter, StateType.LogisticsStateType, Logistics(ReservationFlags.Output)),
-                Record(Shelf, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString("Shelf")))),
-                Record(Shelf, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
-                Record(Shelf, StateType.Icon, Table(b => IconState.CreateIconState(b, b.CreateString("icons_objects/shelf")))),
-                Record(Shelf, StateType.LogisticsStateType, Logistics(ReservationFlags.Input))));
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton", ">_singleBtn", ">_startNewGame");
+            PlayerStart.RunUntil(() => _root.CurrentSession != null && _root.CurrentSession.GameState != null
+                && _root.CurrentSession.GameState.CurrentState == _root.CurrentSession.GameState.MainGame);
+            SessionManager session = _root.CurrentSession;
+            // A workbench putting out wood and a shelf taking it in.
+            uint bench = BuiltWithLogistics(session, 100, 1, ReservationFlags.Output, "icons_objects/saw");
+            uint shelf = BuiltWithLogistics(session, 101, 4, ReservationFlags.Input, "icons_objects/shelf");
 
-            // The panel's prefab hints at one shortcut.
-            var hint = Fields.Get<LogisticsEditPanelHint>(session.GUIElements.Panels.Get<LogisticsEditPanel>(), "_hint");
-            var description = new GameObject("description", typeof(RectTransform)).AddComponent<TMPro.TextMeshProUGUI>();
-            var icon = new GameObject("icon", typeof(RectTransform)).AddComponent<UnityEngine.UI.Image>();
-            description.transform.SetParent(hint.transform);
-            icon.transform.SetParent(hint.transform);
-            Fields.Set(hint, "_shortcut_descriptions", new[] { description });
-            Fields.Set(hint, "_shortcut_icons", new[] { icon });
-
-            // The mode bar's logistics mode: the panel and a widget per object.
-            session.GameState.MainGame.OpenLogisticsModePanel();
-            LogisticsEditPanel panel = UnityEngine.Object.FindObjectOfType<LogisticsEditPanel>();
-            var left = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
-
-            // Dragged from the crafter's slot onto the shelf's: the result is asked for and shown.
-            ((IPointerEnterHandler)WidgetSlot(Crafter)).OnPointerEnter(left);
-            ((IBeginDragHandler)WidgetSlot(Crafter)).OnBeginDrag(left);
-            ((IPointerExitHandler)WidgetSlot(Crafter)).OnPointerExit(left);
-            ((IPointerEnterHandler)WidgetSlot(Shelf)).OnPointerEnter(left);
-            var toLabel = Fields.Get<TMPro.TMP_Text>(panel, "_toEntityLabel");
+            // The mode bar's logistics mode shows a widget for each, the bench's first; the widget under the pointer
+            // comes to the front (listed last). The bench's slot is dragged onto the shelf's: the result is asked for
+            // and shown.
+            const string Slot = "_slotListContentRect/_slotPrefab(Clone)";
+            PlayerStart.Type(">_logisticsButton", ">" + Slot + "#1 press", ">" + Slot + "#1 move");
+            var toLabel = Fields.Get<TMPro.TMP_Text>(UnityEngine.Object.FindObjectOfType<LogisticsEditPanel>(), "_toEntityLabel");
             PlayerStart.RunUntil(() => toLabel.text == "Shelf");
             var asked = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(_server.Requests(RequestType.BatchedLogisticsConnectionResult).Single());
-            Assert.Equal((Crafter, 0, Shelf, 0, (uint)LogisticsConnectionMode.Replace),
+            Assert.Equal((bench, 0, shelf, 0, (uint)LogisticsConnectionMode.Replace),
                 (asked.Connection.Value.From.EntityId, asked.Connection.Value.From.Slot, asked.Connection.Value.To.EntityId, asked.Connection.Value.To.Slot, asked.Mode));
 
             // Released there: the connection is asked to be made.
-            ((IEndDragHandler)WidgetSlot(Crafter)).OnEndDrag(left);
+            PlayerStart.Type(">" + Slot + "#2 release");
             var made = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(_server.Requests(RequestType.CreateBatchedLogisticsConnection).Single());
-            Assert.Equal((Crafter, Shelf), (made.Connection.Value.From.EntityId, made.Connection.Value.To.EntityId));
+            Assert.Equal((bench, shelf), (made.Connection.Value.From.EntityId, made.Connection.Value.To.EntityId));
         }
 
         [Fact]

@@ -19,6 +19,10 @@ namespace PlayerStandIn
 
         private static readonly ConcurrentQueue<string> s_Lines = new ConcurrentQueue<string>();
 
+        // The UI object the pointer is over, and the one the left button went down on while it is held.
+        private static GameObject s_Over;
+        private static GameObject s_Pressed;
+
         public static int Main()
         {
             string root = FindRepositoryRoot();
@@ -123,7 +127,7 @@ namespace PlayerStandIn
                 List<string> paths = Clickables().ConvertAll(clickable => PathOf(clickable.transform));
                 for (int i = 0; i < paths.Count; i++)
                 {
-                    // Objects of the same path are told apart by their place on the screen, from the top.
+                    // Objects of the same path are told apart by their place in the hierarchy.
                     int same = paths.FindAll(path => path == paths[i]).Count;
                     Console.WriteLine("Player: >" + paths[i] + (same > 1 ? "#" + (paths.GetRange(0, i + 1).FindAll(path => path == paths[i]).Count) : ""));
                 }
@@ -139,9 +143,19 @@ namespace PlayerStandIn
             EngineHost.PressKey(KeyCode.Return);
         }
 
-        // "path" or "path#n": the first or the n-th object whose path ends with path.
+        // "path" or "path#n": the first or the n-th object whose path ends with path; then "press", "move" or
+        // "release" for a drag there.
         private static void Click(string path)
         {
+            string action = null;
+            foreach (string word in new[] { "press", "move", "release" })
+            {
+                if (path.EndsWith(" " + word))
+                {
+                    action = word;
+                    path = path.Substring(0, path.Length - word.Length - 1);
+                }
+            }
             int hash = path.LastIndexOf('#');
             int nth;
             if (hash > 0 && int.TryParse(path.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out nth))
@@ -157,6 +171,12 @@ namespace PlayerStandIn
                 string clickablePath = PathOf(clickable.transform);
                 if ((clickablePath == path || clickablePath.EndsWith("/" + path)) && --nth == 0)
                 {
+                    if (action != null)
+                    {
+                        Console.WriteLine("Player: " + action + " " + clickablePath);
+                        Drag(clickable.gameObject, action);
+                        return;
+                    }
                     // As the input module: the press selects what can be selected there (an input field gets focus),
                     // the release clicks.
                     Console.WriteLine("Player: click " + clickablePath);
@@ -183,6 +203,58 @@ namespace PlayerStandIn
                 }
             }
             Console.WriteLine("Player: nothing to click at " + path + " (\"?\" lists what can be clicked)");
+        }
+
+        // The left button dragging over the UI, as the input module sends it: the pointer leaves what it was over and
+        // enters the target (and their parents up to the one they share); a press goes down on the target and begins
+        // to drag it; while pressed a move drags; a release goes up and ends the drag where it went down.
+        private static void Drag(GameObject target, string action)
+        {
+            PointerEventData pointer = new PointerEventData(EventSystem.current);
+            pointer.button = PointerEventData.InputButton.Left;
+            if (target != s_Over)
+            {
+                for (Transform left = s_Over == null ? null : s_Over.transform; left != null && !target.transform.IsChildOf(left); left = left.parent)
+                {
+                    Send<IPointerExitHandler>(left.gameObject, handler => handler.OnPointerExit(pointer));
+                }
+                for (Transform entered = target.transform; entered != null && (s_Over == null || !s_Over.transform.IsChildOf(entered)); entered = entered.parent)
+                {
+                    Send<IPointerEnterHandler>(entered.gameObject, handler => handler.OnPointerEnter(pointer));
+                }
+                s_Over = target;
+            }
+            if (action == "press")
+            {
+                s_Pressed = target;
+                Send<IPointerDownHandler>(target, handler => handler.OnPointerDown(pointer));
+                Send<IBeginDragHandler>(target, handler => handler.OnBeginDrag(pointer));
+            }
+            else if (s_Pressed != null)
+            {
+                Send<IDragHandler>(s_Pressed, handler => handler.OnDrag(pointer));
+            }
+            if (action == "release" && s_Pressed != null)
+            {
+                Send<IPointerUpHandler>(s_Pressed, handler => handler.OnPointerUp(pointer));
+                Send<IEndDragHandler>(s_Pressed, handler => handler.OnEndDrag(pointer));
+                s_Pressed = null;
+            }
+        }
+
+        private static void Send<T>(GameObject target, Action<T> send)
+        {
+            foreach (T handler in target.GetComponents<T>())
+            {
+                try
+                {
+                    send(handler);
+                }
+                catch (Exception e)
+                {
+                    UnityEngine.Debug.LogException(e);
+                }
+            }
         }
 
         // "x,z [click|press|release] [left|right|middle]": the mouse moves to where the camera in use shows the world
