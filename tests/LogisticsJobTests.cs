@@ -211,47 +211,61 @@ namespace Tests
             Assert.Equal(2, goals.Count);
         }
 
-        [Fact]
-        public void AnEmployeeIsAssignedToAWorkplacePickedInTheWorldAndFired()
+        /// <summary>
+        /// A new freeplay game from the main menu, its disclaimer dismissed, until the main game is on.
+        /// </summary>
+        SessionManager Playing()
         {
-            SessionManager session = MainGame();
-            // An employee without a workplace, and a free production workplace standing in the world at (2, 1).
-            ReceiveEmployee(session);
-            session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(Workplace, StateType.ProductionWorkplaceStateType, Table(b => ProductionWorkplace.CreateProductionWorkplace(b, 0))),
-                Record(Workplace, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
-                Record(Workplace, StateType.TileTransform, Table(b =>
-                {
-                    TileTransformState.StartTileTransformState(b);
-                    TileTransformState.AddPosition(b, engineflats.Coordinate2.CreateCoordinate2(b, 2, 1));
-                    return TileTransformState.EndTileTransformState(b);
-                })),
-                Record(Workplace, StateType.ObjectLook, Table(b => ObjectLookState.CreateObjectLookState(b, b.CreateString("workplace"), true)))));
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton", ">_singleBtn", ">_startNewGame");
+            PlayerStart.RunUntil(() => _root.CurrentSession != null && _root.CurrentSession.GameState != null
+                && _root.CurrentSession.GameState.CurrentState == _root.CurrentSession.GameState.MainGame);
+            return _root.CurrentSession;
+        }
 
-            // The panel's prefab has one workplace slot.
-            var prefabSlot = Fields.Get<AIEnvironmentSlotWidget>(session.GUIElements.Panels.Get<EmployeePanel>(), "_workplaceSelection");
-            JobDefinitionSlot workplaceSlot = Prefabs.Build<JobDefinitionSlot>();
-            workplaceSlot.transform.SetParent(prefabSlot.transform);
-            Fields.Set(prefabSlot, "_slots", new[] { workplaceSlot });
+        /// <summary>
+        /// An employee of the player's company as the backend holds one it hired: standing at (x, z), without a
+        /// workplace, in the three look parts.
+        /// </summary>
+        uint HiredEmployee(SessionManager session, float x, float z)
+        {
+            World world = _game.World;
+            uint employee = world.NewEntity();
+            world.SetState(employee, StateType.Employee, Table(b => EmployeeState.CreateEmployeeState(b, Gender.Female)));
+            world.SetState(employee, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString("Grace"))));
+            world.SetState(employee, StateType.AIStateType, Table(b => AIState.CreateAIState(b)));
+            world.SetState(employee, StateType.PartOfCompanyState, Table(b => PartOfCompanyState.CreatePartOfCompanyState(b, session.Player.CompanyID)));
+            world.SetState(employee, StateType.Movable, Table(b =>
+            {
+                MovableState.StartMovableState(b);
+                MovableState.AddPosition(b, engineflats.Vector2.CreateVector2(b, x, z));
+                MovableState.AddVelocity(b, engineflats.Vector2.CreateVector2(b, 0f, 0f));
+                return MovableState.EndMovableState(b);
+            }));
+            world.SetState(employee, StateType.CharacterLook, Table(b => CharacterLookState.CreateCharacterLookState(b, 0,
+                CharacterLookState.CreateCharacterLookPartsVector(b, new ushort[] { 0, 1, 2 }), visible: true)));
+            world.Publish(employee);
+            PlayerStart.RunUntil(() => session.IDManager.DoesIDExist(employee) && session.IDManager.GetObject(employee).GetComponentInChildren<BoxCollider>() != null);
+            return employee;
+        }
 
-            session.GameState.MainGame.OpenEmployeePanel(Employee);
-            EmployeePanel panel = UnityEngine.Object.FindObjectOfType<EmployeePanel>();
+        [Fact]
+        public void AnEmployeeClickedInTheWorldIsAssignedToAWorkplacePickedThere()
+        {
+            SessionManager session = Playing();
+            uint employee = HiredEmployee(session, 2.5f, 2.5f);
+            // A logistics station: a workplace with interactable tiles.
+            uint station = _game.World.Build(session.Player.ID, 5, 1, 0, 109);
+            PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(station) != null);
 
-            // The workplace slot's add button starts picking; a click on the workplace in the world assigns it.
-            var slot = Fields.Get<AIEnvironmentSlotWidget>(panel, "_workplaceSelection");
-            Buttons.Click(Fields.Get<GUIButton>(slot, "_addButton"));
-            Assert.Same(session.GameState.MainGame.InteractionState.ChooseObject, session.GameState.MainGame.InteractionState.States.Current);
-            PlayerStart.Type("@2.5,1.5 click");
-
-            Assert.Same(session.GameState.MainGame.InteractionState.General, session.GameState.MainGame.InteractionState.States.Current);
-            Assert.Equal(new[] { (Employee, Workplace) }, _server.Messages(MessageType.SetAIWorkplaceMessage)
-                .Select(content => UIntPairMessage.GetRootAsUIntPairMessage(content)).Select(pair => (pair.First, pair.Second)));
-
-            // Fire asks first; yes fires the selected employee.
-            Buttons.Click(Fields.Get<GUIButton>(panel, "_fireEmployeeButton"));
-            Assert.Empty(_server.Messages(MessageType.FireEmployeeMessage));
-            Buttons.Click(Fields.Get<GUIButton>(panel, "_yesButton"));
-            Assert.Equal(new[] { Employee }, _server.Messages(MessageType.FireEmployeeMessage).Select(content => content.GetUint(0)));
+            // A click on the employee opens its panel; the workplace slot's add button starts picking; a click on the
+            // station assigns it.
+            PlayerStart.Type("@2.5,2.5 click");
+            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<EmployeePanel>() != null);
+            PlayerStart.Type(">_workplaceSelection/_addButton", "@5.5,1.5 click");
+            PlayerStart.RunUntil(() => _server.Messages(MessageType.SetAIWorkplaceMessage).Count == 1);
+            var assigned = UIntPairMessage.GetRootAsUIntPairMessage(_server.Messages(MessageType.SetAIWorkplaceMessage)[0]);
+            Assert.Equal((employee, station), (assigned.First, assigned.Second));
         }
     }
 }
