@@ -250,7 +250,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AnEmployeeClickedInTheWorldIsAssignedToAWorkplacePickedThere()
+        public void AnEmployeeClickedInTheWorldIsAssignedToAWorkplacePickedThereAndFired()
         {
             SessionManager session = Playing();
             uint employee = HiredEmployee(session, 2.5f, 2.5f);
@@ -266,6 +266,13 @@ namespace Tests
             PlayerStart.RunUntil(() => _server.Messages(MessageType.SetAIWorkplaceMessage).Count == 1);
             var assigned = UIntPairMessage.GetRootAsUIntPairMessage(_server.Messages(MessageType.SetAIWorkplaceMessage)[0]);
             Assert.Equal((employee, station), (assigned.First, assigned.Second));
+
+            // Fire asks first; yes fires the employee.
+            PlayerStart.Type(">_fireEmployeeButton");
+            Assert.Empty(_server.Messages(MessageType.FireEmployeeMessage));
+            PlayerStart.Type(">_yesButton");
+            PlayerStart.RunUntil(() => _server.Messages(MessageType.FireEmployeeMessage).Count == 1);
+            Assert.Equal(employee, _server.Messages(MessageType.FireEmployeeMessage)[0].GetUint(0));
         }
     }
 }
