@@ -7,7 +7,6 @@ using GalroLio;
 using GalroLio.Backend;
 using GalroLio.GUI;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 using static Tests.StatePackets;
 
@@ -79,60 +78,48 @@ namespace Tests
             });
         }
 
-        static LogisticsWidgetSlot WidgetSlot(uint entity)
+        /// <summary>
+        /// An object of the player's build, with the logistics state of one slot of wood (its reservation slot 0) and
+        /// an icon, as the backend holds them.
+        /// </summary>
+        uint BuiltWithLogistics(SessionManager session, ushort buildable, short x, ReservationFlags reservation, string icon)
         {
-            LogisticsWidget widget = UnityEngine.Object.FindObjectsOfType<LogisticsWidget>().Single(w => w.EntityID == entity);
-            return widget.GetSlotWithSlotIndex(0);
+            uint built = _game.World.Build(session.Player.ID, x, 1, 0, buildable);
+            _game.World.SetState(built, StateType.LogisticsStateType, Logistics(reservation));
+            _game.World.SetState(built, StateType.Icon, Table(b => IconState.CreateIconState(b, b.CreateString(icon))));
+            _game.World.Publish(built);
+            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(built, StateType.LogisticsStateType));
+            return built;
         }
 
         [Fact]
         public void ALogisticsConnectionDraggedBetweenTwoSlotsAsksForItsResultShowsItAndIsMade()
         {
-            SessionManager session = MainGame();
-            // A crafter putting out wood and a shelf taking it in, named, with icons, as the world holds them.
-            World world = _game.World;
-            uint crafter = world.NewEntity();
-            uint shelf = world.NewEntity();
-            foreach ((uint entity, string name, ReservationFlags reservation) in new[] { (crafter, "Saw", ReservationFlags.Output), (shelf, "Shelf", ReservationFlags.Input) })
-            {
-                world.SetState(entity, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString(name))));
-                world.SetState(entity, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b)));
-                world.SetState(entity, StateType.Icon, Table(b => IconState.CreateIconState(b, b.CreateString("icons_objects/" + name.ToLower()))));
-                world.SetState(entity, StateType.LogisticsStateType, Logistics(reservation));
-            }
-            world.Publish(crafter, shelf);
-            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(shelf, StateType.LogisticsStateType));
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton", ">_singleBtn", ">_startNewGame");
+            PlayerStart.RunUntil(() => _root.CurrentSession != null && _root.CurrentSession.GameState != null
+                && _root.CurrentSession.GameState.CurrentState == _root.CurrentSession.GameState.MainGame);
+            SessionManager session = _root.CurrentSession;
+            // A workbench putting out wood and a shelf taking it in.
+            uint bench = BuiltWithLogistics(session, 100, 1, ReservationFlags.Output, "icons_objects/saw");
+            uint shelf = BuiltWithLogistics(session, 101, 4, ReservationFlags.Input, "icons_objects/shelf");
 
-            // The panel's prefab hints at one shortcut.
-            var hint = Fields.Get<LogisticsEditPanelHint>(session.GUIElements.Panels.Get<LogisticsEditPanel>(), "_hint");
-            var description = new GameObject("description", typeof(RectTransform)).AddComponent<TMPro.TextMeshProUGUI>();
-            var icon = new GameObject("icon", typeof(RectTransform)).AddComponent<UnityEngine.UI.Image>();
-            description.transform.SetParent(hint.transform);
-            icon.transform.SetParent(hint.transform);
-            Fields.Set(hint, "_shortcut_descriptions", new[] { description });
-            Fields.Set(hint, "_shortcut_icons", new[] { icon });
-
-            // The mode bar's logistics mode: the panel and a widget per object.
-            session.GameState.MainGame.OpenLogisticsModePanel();
-            LogisticsEditPanel panel = UnityEngine.Object.FindObjectOfType<LogisticsEditPanel>();
-            var left = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
-
-            // Dragged from the crafter's slot onto the shelf's: the result is asked for and shown.
-            ((IPointerEnterHandler)WidgetSlot(crafter)).OnPointerEnter(left);
-            ((IBeginDragHandler)WidgetSlot(crafter)).OnBeginDrag(left);
-            ((IPointerExitHandler)WidgetSlot(crafter)).OnPointerExit(left);
-            ((IPointerEnterHandler)WidgetSlot(shelf)).OnPointerEnter(left);
-            var toLabel = Fields.Get<TMPro.TMP_Text>(panel, "_toEntityLabel");
+            // The mode bar's logistics mode shows a widget for each, the bench's first; the widget under the pointer
+            // comes to the front (listed last). The bench's slot is dragged onto the shelf's: the result is asked for
+            // and shown.
+            const string Slot = "_slotListContentRect/_slotPrefab(Clone)";
+            PlayerStart.Type(">_logisticsButton", ">" + Slot + "#1 press", ">" + Slot + "#1 move");
+            var toLabel = Fields.Get<TMPro.TMP_Text>(UnityEngine.Object.FindObjectOfType<LogisticsEditPanel>(), "_toEntityLabel");
             PlayerStart.RunUntil(() => toLabel.text == "Shelf");
             var asked = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(_server.Requests(RequestType.BatchedLogisticsConnectionResult).Single());
-            Assert.Equal((crafter, 0, shelf, 0, (uint)LogisticsConnectionMode.Replace),
+            Assert.Equal((bench, 0, shelf, 0, (uint)LogisticsConnectionMode.Replace),
                 (asked.Connection.Value.From.EntityId, asked.Connection.Value.From.Slot, asked.Connection.Value.To.EntityId, asked.Connection.Value.To.Slot, asked.Mode));
 
             // Released there: the connection is asked to be made.
-            ((IEndDragHandler)WidgetSlot(crafter)).OnEndDrag(left);
+            PlayerStart.Type(">" + Slot + "#2 release");
             var made = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(_server.Requests(RequestType.CreateBatchedLogisticsConnection).Single());
-            Assert.Equal((crafter, shelf), (made.Connection.Value.From.EntityId, made.Connection.Value.To.EntityId));
-            // The world makes it: the shelf's slot takes the crafter's output.
+            Assert.Equal((bench, shelf), (made.Connection.Value.From.EntityId, made.Connection.Value.To.EntityId));
+            // The world makes it: the shelf's slot takes the bench's output.
             PlayerStart.RunUntil(() => LogisticsState.GetRootAsLogisticsState(session.StateSync.GetStateOfObject(shelf, StateType.LogisticsStateType)).Slots(0).Value.InputConnectionsLength == 1);
         }
 
@@ -163,47 +150,68 @@ namespace Tests
             Assert.Empty(foyer.GetComponentsInChildren<MeshRenderer>());
         }
 
-        [Fact]
-        public void AnEmployeeIsAssignedToAWorkplacePickedInTheWorldAndFired()
+        /// <summary>
+        /// A new freeplay game from the main menu, its disclaimer dismissed, until the main game is on.
+        /// </summary>
+        SessionManager Playing()
         {
-            SessionManager session = MainGame();
-            // An employee without a workplace, and a free production workplace standing in the world at (2, 1).
-            ReceiveEmployee(session);
-            session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(Workplace, StateType.ProductionWorkplaceStateType, Table(b => ProductionWorkplace.CreateProductionWorkplace(b, 0))),
-                Record(Workplace, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
-                Record(Workplace, StateType.TileTransform, Table(b =>
-                {
-                    TileTransformState.StartTileTransformState(b);
-                    TileTransformState.AddPosition(b, engineflats.Coordinate2.CreateCoordinate2(b, 2, 1));
-                    return TileTransformState.EndTileTransformState(b);
-                })),
-                Record(Workplace, StateType.ObjectLook, Table(b => ObjectLookState.CreateObjectLookState(b, b.CreateString("workplace"), true)))));
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton", ">_singleBtn", ">_startNewGame");
+            PlayerStart.RunUntil(() => _root.CurrentSession != null && _root.CurrentSession.GameState != null
+                && _root.CurrentSession.GameState.CurrentState == _root.CurrentSession.GameState.MainGame);
+            return _root.CurrentSession;
+        }
 
-            // The panel's prefab has one workplace slot.
-            var prefabSlot = Fields.Get<AIEnvironmentSlotWidget>(session.GUIElements.Panels.Get<EmployeePanel>(), "_workplaceSelection");
-            JobDefinitionSlot workplaceSlot = Prefabs.Build<JobDefinitionSlot>();
-            workplaceSlot.transform.SetParent(prefabSlot.transform);
-            Fields.Set(prefabSlot, "_slots", new[] { workplaceSlot });
+        /// <summary>
+        /// An employee of the player's company as the backend holds one it hired: standing at (x, z), without a
+        /// workplace, in the three look parts.
+        /// </summary>
+        uint HiredEmployee(SessionManager session, float x, float z)
+        {
+            World world = _game.World;
+            uint employee = world.NewEntity();
+            world.SetState(employee, StateType.Employee, Table(b => EmployeeState.CreateEmployeeState(b, Gender.Female)));
+            world.SetState(employee, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString("Grace"))));
+            world.SetState(employee, StateType.AIStateType, Table(b => AIState.CreateAIState(b)));
+            world.SetState(employee, StateType.PartOfCompanyState, Table(b => PartOfCompanyState.CreatePartOfCompanyState(b, session.Player.CompanyID)));
+            world.SetState(employee, StateType.Movable, Table(b =>
+            {
+                MovableState.StartMovableState(b);
+                MovableState.AddPosition(b, engineflats.Vector2.CreateVector2(b, x, z));
+                MovableState.AddVelocity(b, engineflats.Vector2.CreateVector2(b, 0f, 0f));
+                return MovableState.EndMovableState(b);
+            }));
+            world.SetState(employee, StateType.CharacterLook, Table(b => CharacterLookState.CreateCharacterLookState(b, 0,
+                CharacterLookState.CreateCharacterLookPartsVector(b, new ushort[] { 0, 1, 2 }), visible: true)));
+            world.Publish(employee);
+            PlayerStart.RunUntil(() => session.IDManager.DoesIDExist(employee) && session.IDManager.GetObject(employee).GetComponentInChildren<BoxCollider>() != null);
+            return employee;
+        }
 
-            session.GameState.MainGame.OpenEmployeePanel(Employee);
-            EmployeePanel panel = UnityEngine.Object.FindObjectOfType<EmployeePanel>();
+        [Fact]
+        public void AnEmployeeClickedInTheWorldIsAssignedToAWorkplacePickedThereAndFired()
+        {
+            SessionManager session = Playing();
+            uint employee = HiredEmployee(session, 2.5f, 2.5f);
+            // A logistics station: a workplace with interactable tiles.
+            uint station = _game.World.Build(session.Player.ID, 5, 1, 0, 109);
+            PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(station) != null);
 
-            // The workplace slot's add button starts picking; a click on the workplace in the world assigns it.
-            var slot = Fields.Get<AIEnvironmentSlotWidget>(panel, "_workplaceSelection");
-            Buttons.Click(Fields.Get<GUIButton>(slot, "_addButton"));
-            Assert.Same(session.GameState.MainGame.InteractionState.ChooseObject, session.GameState.MainGame.InteractionState.States.Current);
-            PlayerStart.Type("@2.5,1.5 click");
+            // A click on the employee opens its panel; the workplace slot's add button starts picking; a click on the
+            // station assigns it.
+            PlayerStart.Type("@2.5,2.5 click");
+            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<EmployeePanel>() != null);
+            PlayerStart.Type(">_workplaceSelection/_addButton", "@5.5,1.5 click");
+            PlayerStart.RunUntil(() => _server.Messages(MessageType.SetAIWorkplaceMessage).Count == 1);
+            var assigned = UIntPairMessage.GetRootAsUIntPairMessage(_server.Messages(MessageType.SetAIWorkplaceMessage)[0]);
+            Assert.Equal((employee, station), (assigned.First, assigned.Second));
 
-            Assert.Same(session.GameState.MainGame.InteractionState.General, session.GameState.MainGame.InteractionState.States.Current);
-            Assert.Equal(new[] { (Employee, Workplace) }, _server.Messages(MessageType.SetAIWorkplaceMessage)
-                .Select(content => UIntPairMessage.GetRootAsUIntPairMessage(content)).Select(pair => (pair.First, pair.Second)));
-
-            // Fire asks first; yes fires the selected employee.
-            Buttons.Click(Fields.Get<GUIButton>(panel, "_fireEmployeeButton"));
+            // Fire asks first; yes fires the employee.
+            PlayerStart.Type(">_fireEmployeeButton");
             Assert.Empty(_server.Messages(MessageType.FireEmployeeMessage));
-            Buttons.Click(Fields.Get<GUIButton>(panel, "_yesButton"));
-            Assert.Equal(new[] { Employee }, _server.Messages(MessageType.FireEmployeeMessage).Select(content => content.GetUint(0)));
+            PlayerStart.Type(">_yesButton");
+            PlayerStart.RunUntil(() => _server.Messages(MessageType.FireEmployeeMessage).Count == 1);
+            Assert.Equal(employee, _server.Messages(MessageType.FireEmployeeMessage)[0].GetUint(0));
         }
     }
 }

@@ -283,7 +283,7 @@ namespace Tests
                     seen.Add(behaviour.gameObject);
                     if (behaviour.gameObject == part.gameObject)
                     {
-                        Type(">" + path + (before > 0 ? " #" + (before + 1) : ""));
+                        Type(">" + path + "#" + (before + 1));
                         return;
                     }
                     before += PathOf(behaviour.transform) == path ? 1 : 0;
