@@ -32,7 +32,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AnApplicantHiredFromThePersonnelPanelBecomesAnEmployeeForItsPriceAndFiredLeaves()
+        public void AnApplicantHiredFromThePersonnelPanelBecomesAnEmployeeForItsPrice()
         {
             SessionManager session = Playing();
             PlayerStart.Type(">_employeesButton", ">_openPersonnelButton");
@@ -44,16 +44,12 @@ namespace Tests
             PlayerStart.RunUntil(() => session.StateSync.GetStatesOfType(StateType.Employee).States.Count == 1);
             uint employee = session.StateSync.GetStatesOfType(StateType.Employee).States.Keys.Single();
             var panel = Object.FindObjectOfType<EmployeePanel>();
-            Assert.Equal("Alex Berger", Fields.Get<TMPro.TMP_Text>(panel, "_employeeName").text);
+            PlayerStart.RunUntil(() => Fields.Get<TMPro.TMP_Text>(panel, "_employeeName").text == "Alex Berger");
             Assert.False(session.StateSync.HasObjectState(employee, StateType.ApplicantStateType));
             Assert.Equal(100000 - 500, Balance(session));
             var hired = engineflats.NotificationState.GetRootAsNotificationState(session.StateSync.GetStatesOfType(StateType.NotificationStateType).States.Values.Single());
             Assert.Equal(("NOTIF_Employee_Hired", "name:Alex Berger"), (hired.StringIdentifier, hired.ReplacementParameters(0)));
-
-            PlayerStart.Type(">_fireEmployeeButton", ">EmployeePanel(Clone)/_yesButton");
-            PlayerStart.RunUntil(() => !session.IDManager.DoesIDExist(employee));
-            Assert.Equal(0, Fields.Get<GUIList<EmployeeSelectionItem>>(panel, "_employeeList").Count);
-            Assert.Equal(2, session.StateSync.GetStatesOfType(StateType.NotificationStateType).States.Count);
+            PlayerStart.RunUntil(() => personnel.Count == 2);
         }
 
         [Fact]
@@ -70,7 +66,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheProfilesPetStandsByThePlayerAndItsPanelRenamesItAndSwitchesItsFollowing()
+        public void TheProfilesPetStandsBesideThePlayerAndItsPanelRenamesItAndSwitchesItsFollowing()
         {
             SessionManager session = Playing();
             // The world's pet of the player, made what the profile says: its name and look.
@@ -81,10 +77,10 @@ namespace Tests
             var switched = look.Behaviour == engineflats.PetBehaviourState.FollowOwner ? engineflats.PetBehaviourState.StayPut : engineflats.PetBehaviourState.FollowOwner;
             PlayerStart.RunUntil(() => engineflats.NameState.GetRootAsNameState(session.StateSync.GetStateOfObject(pet, StateType.Name)).Name == "???");
 
-            // The player walks off; a click on the pet opens its panel.
+            // The player walks off; a click on the pet, where it was beside the player, opens its panel.
             PlayerStart.Type("@5.5,5.5 click");
             PlayerStart.RunUntil(() => session.Player.Object.transform.position.x == 5.5f);
-            PlayerStart.Type("@0.5,0.5 click");
+            PlayerStart.Type("@-1,0 click");
             var panel = Object.FindObjectOfType<PetPanel>();
             Assert.NotNull(panel);
 

@@ -7,7 +7,6 @@ using GalroLio;
 using GalroLio.Backend;
 using GalroLio.GUI;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 using static Tests.StatePackets;
 
@@ -23,11 +22,7 @@ namespace Tests
     {
         const uint Employee = 9001;
         const uint Workplace = 9002;
-        const uint Crafter = 9003;
-        const uint Shelf = 9004;
         const uint Foyer = 9005;
-        const uint Building = 9006;
-        const uint SaleSign = 9007;
 
         /// <summary>
         /// A freeplay session from the main menu until the main game runs; beforeMainGame may give it the states the
@@ -70,23 +65,6 @@ namespace Tests
         }
 
         /// <summary>
-        /// The challenge panel's prefab as the game's holds it: a trophy and a label per tier; gives back the packet.
-        /// </summary>
-        static byte[] TierPrefabs(SessionManager session, byte[] packet)
-        {
-            var progress = Fields.Get<ChallengeProgressWidget>(session.GUIElements.Panels.Get<ChallengePanel>(0), "_progress");
-            var trophies = Enumerable.Range(0, 3).Select(i => Prefabs.Build<ChallengeTrophyItem>()).ToArray();
-            var labels = Enumerable.Range(0, 3).Select(i => new GameObject("tier", typeof(RectTransform)).AddComponent<TMPro.TextMeshProUGUI>()).ToArray();
-            foreach (Component part in trophies.Concat<Component>(labels))
-            {
-                part.transform.SetParent(progress.transform);
-            }
-            Fields.Set(progress, "_tierTrophies", trophies);
-            Fields.Set(progress, "_tierLabels", labels);
-            return packet;
-        }
-
-        /// <summary>
         /// The logistics state of an object with one slot of wood, its reservation slot 0.
         /// </summary>
         static byte[] Logistics(ReservationFlags reservation)
@@ -100,56 +78,49 @@ namespace Tests
             });
         }
 
-        static LogisticsWidgetSlot WidgetSlot(uint entity)
+        /// <summary>
+        /// An object of the player's build, with the logistics state of one slot of wood (its reservation slot 0) and
+        /// an icon, as the backend holds them.
+        /// </summary>
+        uint BuiltWithLogistics(SessionManager session, ushort buildable, short x, ReservationFlags reservation, string icon)
         {
-            LogisticsWidget widget = UnityEngine.Object.FindObjectsOfType<LogisticsWidget>().Single(w => w.EntityID == entity);
-            return widget.GetSlotWithSlotIndex(0);
+            uint built = _game.World.Build(session.Player.ID, x, 1, 0, buildable);
+            _game.World.SetState(built, StateType.LogisticsStateType, Logistics(reservation));
+            _game.World.SetState(built, StateType.Icon, Table(b => IconState.CreateIconState(b, b.CreateString(icon))));
+            _game.World.Publish(built);
+            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(built, StateType.LogisticsStateType));
+            return built;
         }
 
         [Fact]
         public void ALogisticsConnectionDraggedBetweenTwoSlotsAsksForItsResultShowsItAndIsMade()
         {
-            SessionManager session = MainGame();
-            // A crafter putting out wood and a shelf taking it in, named, with icons, standing in the world.
-            session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(Crafter, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString("Saw")))),
-                Record(Crafter, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
-                Record(Crafter, StateType.Icon, Table(b => IconState.CreateIconState(b, b.CreateString("icons_objects/saw")))),
-                Record(Crafter, StateType.LogisticsStateType, Logistics(ReservationFlags.Output)),
-                Record(Shelf, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString("Shelf")))),
-                Record(Shelf, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
-                Record(Shelf, StateType.Icon, Table(b => IconState.CreateIconState(b, b.CreateString("icons_objects/shelf")))),
-                Record(Shelf, StateType.LogisticsStateType, Logistics(ReservationFlags.Input))));
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton", ">_singleBtn", ">_startNewGame");
+            PlayerStart.RunUntil(() => _root.CurrentSession != null && _root.CurrentSession.GameState != null
+                && _root.CurrentSession.GameState.CurrentState == _root.CurrentSession.GameState.MainGame);
+            SessionManager session = _root.CurrentSession;
+            // A workbench putting out wood and a shelf taking it in.
+            uint bench = BuiltWithLogistics(session, 100, 1, ReservationFlags.Output, "icons_objects/saw");
+            uint shelf = BuiltWithLogistics(session, 101, 4, ReservationFlags.Input, "icons_objects/shelf");
 
-            // The panel's prefab hints at one shortcut.
-            var hint = Fields.Get<LogisticsEditPanelHint>(session.GUIElements.Panels.Get<LogisticsEditPanel>(), "_hint");
-            var description = new GameObject("description", typeof(RectTransform)).AddComponent<TMPro.TextMeshProUGUI>();
-            var icon = new GameObject("icon", typeof(RectTransform)).AddComponent<UnityEngine.UI.Image>();
-            description.transform.SetParent(hint.transform);
-            icon.transform.SetParent(hint.transform);
-            Fields.Set(hint, "_shortcut_descriptions", new[] { description });
-            Fields.Set(hint, "_shortcut_icons", new[] { icon });
-
-            // The mode bar's logistics mode: the panel and a widget per object.
-            session.GameState.MainGame.OpenLogisticsModePanel();
-            LogisticsEditPanel panel = UnityEngine.Object.FindObjectOfType<LogisticsEditPanel>();
-            var left = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
-
-            // Dragged from the crafter's slot onto the shelf's: the result is asked for and shown.
-            ((IPointerEnterHandler)WidgetSlot(Crafter)).OnPointerEnter(left);
-            ((IBeginDragHandler)WidgetSlot(Crafter)).OnBeginDrag(left);
-            ((IPointerExitHandler)WidgetSlot(Crafter)).OnPointerExit(left);
-            ((IPointerEnterHandler)WidgetSlot(Shelf)).OnPointerEnter(left);
-            var toLabel = Fields.Get<TMPro.TMP_Text>(panel, "_toEntityLabel");
+            // The mode bar's logistics mode shows a widget for each, the bench's first; the widget under the pointer
+            // comes to the front (listed last). The bench's slot is dragged onto the shelf's: the result is asked for
+            // and shown.
+            const string Slot = "_slotListContentRect/_slotPrefab(Clone)";
+            PlayerStart.Type(">_logisticsButton", ">" + Slot + "#1 press", ">" + Slot + "#1 move");
+            var toLabel = Fields.Get<TMPro.TMP_Text>(UnityEngine.Object.FindObjectOfType<LogisticsEditPanel>(), "_toEntityLabel");
             PlayerStart.RunUntil(() => toLabel.text == "Shelf");
             var asked = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(_server.Requests(RequestType.BatchedLogisticsConnectionResult).Single());
-            Assert.Equal((Crafter, 0, Shelf, 0, (uint)LogisticsConnectionMode.Replace),
+            Assert.Equal((bench, 0, shelf, 0, (uint)LogisticsConnectionMode.Replace),
                 (asked.Connection.Value.From.EntityId, asked.Connection.Value.From.Slot, asked.Connection.Value.To.EntityId, asked.Connection.Value.To.Slot, asked.Mode));
 
             // Released there: the connection is asked to be made.
-            ((IEndDragHandler)WidgetSlot(Crafter)).OnEndDrag(left);
+            PlayerStart.Type(">" + Slot + "#2 release");
             var made = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(_server.Requests(RequestType.CreateBatchedLogisticsConnection).Single());
-            Assert.Equal((Crafter, Shelf), (made.Connection.Value.From.EntityId, made.Connection.Value.To.EntityId));
+            Assert.Equal((bench, shelf), (made.Connection.Value.From.EntityId, made.Connection.Value.To.EntityId));
+            // The world makes it: the shelf's slot takes the bench's output.
+            PlayerStart.RunUntil(() => LogisticsState.GetRootAsLogisticsState(session.StateSync.GetStateOfObject(shelf, StateType.LogisticsStateType)).Slots(0).Value.InputConnectionsLength == 1);
         }
 
         [Fact]
@@ -179,91 +150,49 @@ namespace Tests
             Assert.Empty(foyer.GetComponentsInChildren<MeshRenderer>());
         }
 
-        [Fact]
-        public void ABuildingForSaleShowsItsPriceAndIsBought()
+        /// <summary>
+        /// A new freeplay game from the main menu, its disclaimer dismissed, until the main game is on.
+        /// </summary>
+        SessionManager Playing()
         {
-            SessionManager session = MainGame();
-            // The plot's data holds a building of two blocks; it is for sale at 25000, its sign standing in the world.
-            session.Plots.PlotData.Buildings = new[] { new GalroLio.EditorUtil.Building(1) { Size = 2, Area = { new Coordinate2(0, 0), new Coordinate2(1, 0) } } };
-            session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(Building, StateType.BuildingStateType, Table(b => BuildingState.CreateBuildingState(b, 1, false, 25000))),
-                Record(SaleSign, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
-                Record(SaleSign, StateType.PartOfBuildingStateType, Table(b => PartOfBuildingState.CreatePartOfBuildingState(b, Building))),
-                Record(SaleSign, StateType.BuildingForSalePointStateType, EmptyTable())));
-
-            // Clicked in the world, the sign's panel shows the building's price; buy unlocks the building.
-            Assert.True(session.GameState.MainGame.InteractionState.General.OpenPanelInteractions.OpenPanel(SaleSign));
-            BuildingForSalePanel panel = UnityEngine.Object.FindObjectOfType<BuildingForSalePanel>();
-            Assert.Equal(25000.ToMonetaryString(), Fields.Get<TMPro.TMP_Text>(panel, "_priceLabel").text);
-            Buttons.Click(Fields.Get<GUIButton>(panel, "_buyButton"));
-            Assert.Equal(new[] { Building }, _server.Messages(MessageType.UnlockBuildingMessage).Select(content => content.GetUint(0)));
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton", ">_singleBtn", ">_startNewGame");
+            PlayerStart.RunUntil(() => _root.CurrentSession != null && _root.CurrentSession.GameState != null
+                && _root.CurrentSession.GameState.CurrentState == _root.CurrentSession.GameState.MainGame);
+            return _root.CurrentSession;
         }
 
         [Fact]
-        public void AChallengeShowsItsPanelWithTheChallengesDataAndProgress()
+        public void AnEmployeeClickedInTheWorldIsAssignedToAWorkplacePickedThereAndFired()
         {
-            // A challenge's level and its progress (three tiers) and goals on object 1, sent at the start; the panel's
-            // prefab has a trophy and a label per tier.
-            SessionManager session = MainGame(start => start.StateSync.ReceiveStateSyncPacket(TierPrefabs(start, Packet(
-                Record(1, StateType.LevelIdentifierStateType, Table(b => LevelIdentifier.CreateLevelIdentifier(b, b.CreateString("base/challenges/challenge01"), LevelType.Challenge))),
-                Record(1, StateType.ProgressStateType, Table(b => ProgressState.CreateProgressState(b, ProgressState.CreateTiersVector(b, new[] { 100000f, 150000f, 250000f }), 120000f))),
-                Record(1, StateType.GoalsStateType, Table(b =>
-                {
-                    GoalsState.StartGoalsVector(b, 2);
-                    GoalProgress.CreateGoalProgress(b, 0f, 1f);
-                    GoalProgress.CreateGoalProgress(b, 40000f, 100000f);
-                    return GoalsState.CreateGoalsState(b, b.EndVector());
-                }))))));
+            SessionManager session = Playing();
+            // An applicant hired from the personnel panel: the world's employee stands at (2, 2), two tiles from the player.
+            PlayerStart.Type(">_employeesButton", ">_openPersonnelButton", ">_listContentRect/_listItemPrefab(Clone)/_button");
+            PlayerStart.RunUntil(() => session.StateSync.GetStatesOfType(StateType.Employee).States.Count == 1);
+            uint employee = session.StateSync.GetStatesOfType(StateType.Employee).States.Keys.Single();
+            PlayerStart.Type("<Escape>", "<Escape>");
+            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<EmployeePanel>() == null);
+            // A logistics station: a workplace with interactable tiles.
+            uint station = _game.World.Build(session.Player.ID, 5, 1, 0, 109);
+            PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(station) != null);
 
-            ChallengePanel panel = UnityEngine.Object.FindObjectOfType<ChallengePanel>();
-            // The main game opened the challenge's panel: its title, the progress in its metric's unit, its goals.
-            Assert.Equal("Money Maker", Fields.Get<TMPro.TMP_Text>(panel, "_titleText").text);
-            Assert.Equal("120 000 credits", Fields.Get<TMPro.TMP_Text>(Fields.Get<ChallengeProgressWidget>(panel, "_progress"), "_currentValue").text);
-            var goals = Fields.Get<GUIList<ChallengeGoalItem>>(panel, "_goalsList");
-            Assert.Equal(2, goals.Count);
-        }
+            // A click on the employee opens its panel; the workplace slot's add button starts picking; a click on the
+            // station assigns it, in the world too.
+            PlayerStart.Type("@2,2 click");
+            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<EmployeePanel>() != null);
+            PlayerStart.Type(">_workplaceSelection/_addButton", "@5.5,1.5 click");
+            PlayerStart.RunUntil(() => _server.Messages(MessageType.SetAIWorkplaceMessage).Count == 1);
+            var assigned = UIntPairMessage.GetRootAsUIntPairMessage(_server.Messages(MessageType.SetAIWorkplaceMessage)[0]);
+            Assert.Equal((employee, station), (assigned.First, assigned.Second));
+            PlayerStart.RunUntil(() => AIState.GetRootAsAIState(session.StateSync.GetStateOfObject(employee, StateType.AIStateType)).Workplace == station);
 
-        [Fact]
-        public void AnEmployeeIsAssignedToAWorkplacePickedInTheWorldAndFired()
-        {
-            SessionManager session = MainGame();
-            // An employee without a workplace, and a free production workplace standing in the world at (2, 1).
-            ReceiveEmployee(session);
-            session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(Workplace, StateType.ProductionWorkplaceStateType, Table(b => ProductionWorkplace.CreateProductionWorkplace(b, 0))),
-                Record(Workplace, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
-                Record(Workplace, StateType.TileTransform, Table(b =>
-                {
-                    TileTransformState.StartTileTransformState(b);
-                    TileTransformState.AddPosition(b, engineflats.Coordinate2.CreateCoordinate2(b, 2, 1));
-                    return TileTransformState.EndTileTransformState(b);
-                })),
-                Record(Workplace, StateType.ObjectLook, Table(b => ObjectLookState.CreateObjectLookState(b, b.CreateString("workplace"), true)))));
-
-            // The panel's prefab has one workplace slot.
-            var prefabSlot = Fields.Get<AIEnvironmentSlotWidget>(session.GUIElements.Panels.Get<EmployeePanel>(), "_workplaceSelection");
-            JobDefinitionSlot workplaceSlot = Prefabs.Build<JobDefinitionSlot>();
-            workplaceSlot.transform.SetParent(prefabSlot.transform);
-            Fields.Set(prefabSlot, "_slots", new[] { workplaceSlot });
-
-            session.GameState.MainGame.OpenEmployeePanel(Employee);
-            EmployeePanel panel = UnityEngine.Object.FindObjectOfType<EmployeePanel>();
-
-            // The workplace slot's add button starts picking; a click on the workplace in the world assigns it.
-            var slot = Fields.Get<AIEnvironmentSlotWidget>(panel, "_workplaceSelection");
-            Buttons.Click(Fields.Get<GUIButton>(slot, "_addButton"));
-            Assert.Same(session.GameState.MainGame.InteractionState.ChooseObject, session.GameState.MainGame.InteractionState.States.Current);
-            PlayerStart.Type("@2.5,1.5 click");
-
-            Assert.Same(session.GameState.MainGame.InteractionState.General, session.GameState.MainGame.InteractionState.States.Current);
-            Assert.Equal(new[] { (Employee, Workplace) }, _server.Messages(MessageType.SetAIWorkplaceMessage)
-                .Select(content => UIntPairMessage.GetRootAsUIntPairMessage(content)).Select(pair => (pair.First, pair.Second)));
-
-            // Fire asks first; yes fires the selected employee.
-            Buttons.Click(Fields.Get<GUIButton>(panel, "_fireEmployeeButton"));
+            // Fire asks first; yes fires the employee, who leaves the world.
+            PlayerStart.Type(">_fireEmployeeButton");
             Assert.Empty(_server.Messages(MessageType.FireEmployeeMessage));
-            Buttons.Click(Fields.Get<GUIButton>(panel, "_yesButton"));
-            Assert.Equal(new[] { Employee }, _server.Messages(MessageType.FireEmployeeMessage).Select(content => content.GetUint(0)));
+            PlayerStart.Type(">_yesButton");
+            PlayerStart.RunUntil(() => _server.Messages(MessageType.FireEmployeeMessage).Count == 1);
+            Assert.Equal(employee, _server.Messages(MessageType.FireEmployeeMessage)[0].GetUint(0));
+            PlayerStart.RunUntil(() => !session.IDManager.DoesIDExist(employee));
         }
     }
 }

@@ -68,6 +68,27 @@ namespace Tests
         }
 
         [Fact]
+        public void TheMenuShowsTheShippedNewsAndChangelogNewestFirstAndPages()
+        {
+            GameRoot root = Menu();
+            var changelog = Fields.Get<MainMenu_Changelog>(root.MainMenu, "_changelog");
+            var entries = Fields.Get<MainMenu_Changelog_Entry[]>(changelog, "_changelogEntries");
+            var page = Fields.Get<TextMeshProUGUI>(changelog, "_controlTextPageNumber");
+
+            Assert.Equal(" +++ Welcome to the main menu +++ Two new challenges are open on the campaign map +++ ",
+                Fields.Get<TextMeshProUGUI>(Fields.Get<MainMenu_Newsticker>(root.MainMenu, "_newsticker"), "NewsText").text);
+            Assert.Equal("2/2", page.text);
+            Assert.Equal("Savegames", Fields.Get<TextMeshProUGUI>(entries[1], "_logHeadline").text);
+            Assert.False(entries[0].gameObject.activeSelf);
+
+            PlayerStart.Type(">_controlBtnPrevPage");
+            Assert.Equal("1/2", page.text);
+            Assert.True(entries[0].gameObject.activeSelf);
+            Assert.False(entries[1].gameObject.activeSelf);
+            Assert.Equal("First playable build", Fields.Get<TextMeshProUGUI>(entries[0], "_logHeadline").text);
+        }
+
+        [Fact]
         public void TheDisclaimerHidesTheMenusButtonsUntilItIsDismissed()
         {
             _root = PlayerStart.ToMainMenu();
@@ -165,7 +186,7 @@ namespace Tests
 
             PlayerStart.Type(">_singleBtn");
             var freeplay = Fields.Get<MainMenu_Freeplay>(root.MainMenu, "_freeplayChoice");
-            Buttons.Click(Listed(freeplay)[0].Button);
+            PlayerStart.Click(Listed(freeplay)[0].Button);
             PlayerStart.Type(">_loadGame");
             PlayerStart.RunUntil(() => Running(root));
 
@@ -183,7 +204,7 @@ namespace Tests
             SessionManager first = root.CurrentSession;
 
             PlayerStart.Type("<Escape>", "<Escape>", "<Escape>", ">_loadBtn");
-            Buttons.Click(Listed(Fields.Get<ChooseSaveLoadFile>(root.MainMenu, "_chooseLoad"))[0].Button);
+            PlayerStart.Click(Listed(Fields.Get<ChooseSaveLoadFile>(root.MainMenu, "_chooseLoad"))[0].Button);
             PlayerStart.Type(">_chooseLoad/_saveLoadButton");
             PlayerStart.RunUntil(() => root.CurrentSession != null && root.CurrentSession != first && Running(root));
 
@@ -197,8 +218,7 @@ namespace Tests
             GameRoot root = Menu();
             PlayerStart.Type(">_singleBtn", ">_startNewGame");
             PlayerStart.RunUntil(() => Running(root) && !root.MainMenu.gameObject.activeSelf);
-            // The status bar's menu button.
-            root.MainMenu.Activate();
+            PlayerStart.Type(">ButtonOpenMenu");
             var saveButton = Fields.Get<GUIButtonMainmenu>(root.MainMenu, "_saveBtn");
             Assert.False(saveButton.interactable);
 
@@ -227,7 +247,7 @@ namespace Tests
             var freeplay = Fields.Get<MainMenu_Freeplay>(root.MainMenu, "_freeplayChoice");
             Assert.Equal(2, Listed(freeplay).Count);
 
-            Buttons.Click(Listed(freeplay).First(item => item.Savefilename == "FRP_first").DeleteButton);
+            PlayerStart.Click(Listed(freeplay).First(item => item.Savefilename == "FRP_first").DeleteButton);
             PlayerStart.Type(">ModalDialogPanel(Clone)/GUIButton (0)");
 
             Assert.False(File.Exists(Path.Combine(Savegames.Folder, "FRP_first")));
@@ -249,14 +269,14 @@ namespace Tests
             Assert.StartsWith("first (", Listed(freeplay).First(item => item.Savefilename == "FRP_first").Text.text);
 
             // Cancel keeps it.
-            Buttons.Click(Listed(freeplay)[0].DeleteButton);
+            PlayerStart.Click(Listed(freeplay)[0].DeleteButton);
             PlayerStart.Type(">ModalDialogPanel(Clone)/GUIButton (1)");
             Assert.Equal(3, Directory.GetFiles(Savegames.Folder).Length);
             Assert.False(root.ModalDialog.gameObject.activeSelf);
 
             // Gone behind the menu's back: the delete fails, the dialog closes, the list stays as it was.
             File.Delete(Path.Combine(Savegames.Folder, "FRP_first"));
-            Buttons.Click(Listed(freeplay).First(item => item.Savefilename == "FRP_first").DeleteButton);
+            PlayerStart.Click(Listed(freeplay).First(item => item.Savefilename == "FRP_first").DeleteButton);
             PlayerStart.Type(">ModalDialogPanel(Clone)/GUIButton (0)");
             Assert.Equal(2, Listed(freeplay).Count);
             Assert.False(root.ModalDialog.gameObject.activeSelf);
@@ -354,8 +374,9 @@ namespace Tests
             Menu();
             Assert.False(GlobalSettings.AutoPause.Value);
 
-            // The game page's first toggle is auto-pause.
-            PlayerStart.Type(">_settingsBtn", ">_contentGame/SettingTogglePrefab(Clone)/_toggle");
+            // The window shows one page at a time; left from the first goes round to the last, the game page, whose
+            // first toggle is auto-pause.
+            PlayerStart.Type(">_settingsBtn", ">_btnLeft", ">_contentGame/SettingTogglePrefab(Clone)/_toggle");
             Assert.True(GlobalSettings.AutoPause.Value);
             Assert.False(GlobalSettings.AutoPauseDesign.Value);
 

@@ -506,11 +506,11 @@ namespace BackendStandIn
             return Frames.Finished(builder, engineflats.MovableState.EndMovableState(builder).Value);
         }
 
-        static byte[] CharacterLook(byte characterType, ushort[] parts, byte skinColor, byte hairColor, byte colorPalette)
+        static byte[] CharacterLook(byte characterType, ushort[] parts, byte skinColor, byte hairColor, byte colorPalette, bool visible = true)
         {
             var builder = new FlatBufferBuilder(64);
             VectorOffset partsOffset = engineflats.CharacterLookState.CreateCharacterLookPartsVector(builder, parts);
-            var look = engineflats.CharacterLookState.CreateCharacterLookState(builder, characterType, partsOffset, skinColor, hairColor, colorPalette, true);
+            var look = engineflats.CharacterLookState.CreateCharacterLookState(builder, characterType, partsOffset, skinColor, hairColor, colorPalette, visible);
             return Frames.Finished(builder, look.Value);
         }
 

@@ -30,7 +30,7 @@ namespace BackendStandIn
         const float WalkSpeed = 3.6f;
 
         /// <summary>
-        /// The people applying at a new company; an applicant's gender follows its entity ID.
+        /// The people applying at a new company; each looks like one of the game's characters (CharacterData.json).
         /// </summary>
         static readonly string[] ApplicantNames = { "Alex Berger", "Sam Novak", "Robin Meyer" };
 
@@ -41,13 +41,16 @@ namespace BackendStandIn
 
         GameDataManifest _manifest;
         List<SuccessTokenDataManifest.SuccessTokenManifest> _successTokens = new List<SuccessTokenDataManifest.SuccessTokenManifest>();
+        CharacterDataManifest _characters;
 
         /// <summary>
-        /// The mod's game data and success tokens as the game reads them (a mod without a success token file has none).
+        /// The mod's game data and success tokens, and the game's characters, as the game reads them (a mod without a
+        /// success token file has none).
         /// </summary>
         void ReadCompanyData(string modsFolder)
         {
             _manifest = GameDataManifest.Deserialize(Data.Json);
+            _characters = CharacterDataManifest.LoadJSON(Path.Combine(modsFolder, "..", "manifest", "CharacterData.json"));
             string tokens = Path.Combine(modsFolder, Mod.Split('/')[0], "successtokens", "successtokens.json");
             if (File.Exists(tokens))
             {
@@ -102,17 +105,31 @@ namespace BackendStandIn
                     made.Add(entity);
                 }
             }
-            foreach (string name in ApplicantNames)
+            for (int i = 0; i < ApplicantNames.Length; i++)
             {
                 uint entity = NewEntity();
                 builder.Clear();
                 SetState(entity, StateType.ApplicantStateType, Frames.Finished(builder, ApplicantState.CreateApplicantState(builder,
                     (ushort)_manifest.TuningValues.EmployeeHirePrice, (ushort)_manifest.TuningValues.EmployeeWage, Time).Value));
-                SetState(entity, StateType.Name, NameState(name));
+                SetState(entity, StateType.Name, NameState(ApplicantNames[i]));
+                SetState(entity, StateType.CharacterLook, ApplicantLook(i, false));
                 SetState(entity, StateType.PartOfCompanyState, PartOfCompany(company));
                 made.Add(entity);
             }
             Publish(made.ToArray());
+        }
+
+        /// <summary>
+        /// The n-th applicant's look: the n-th of the characters, for each of its look slots the n-th part that fits,
+        /// the n-th skin tone, hair colour and palette (each counted round); not seen in the world until hired.
+        /// </summary>
+        byte[] ApplicantLook(int n, bool visible)
+        {
+            int[] types = _characters.Characters.Keys.OrderBy(type => type).ToArray();
+            int type = types[n % types.Length];
+            ushort[] parts = _characters.CharacterLookParts.Where(part => part.Value.CharacterType == type).OrderBy(part => part.Key)
+                .GroupBy(part => part.Value.LookSlot).Select(slot => (ushort)slot.ElementAt(n % slot.Count()).Key).ToArray();
+            return CharacterLook((byte)type, parts, (byte)(n % _characters.NumSkinTones), (byte)(n % _characters.NumHairColors), (byte)(n % _characters.NumColorPalettes), visible);
         }
 
         /// <summary>
@@ -306,7 +323,7 @@ namespace BackendStandIn
 
         /// <summary>
         /// The player's pet becomes what the player says (an empty asset keeps the pet's); the first time it appears
-        /// where the player stands, with an empty inventory.
+        /// beside the player, with an empty inventory.
         /// </summary>
         public void SetPet(uint player, PetState pet)
         {
@@ -327,7 +344,7 @@ namespace BackendStandIn
                 else
                 {
                     (float X, float Y) position = PositionAt(player, Time);
-                    SetState(entity, StateType.Movable, Movable(Time, position.X, position.Y, 0f, 0f));
+                    SetState(entity, StateType.Movable, Movable(Time, position.X - 1f, position.Y, 0f, 0f));
                     SetSlots(entity, Enumerable.Range(0, PetInventorySlots).Select(i => new Slot { Flags = EmptySlotRestrictions }).ToList());
                 }
                 var builder = new FlatBufferBuilder(64);
@@ -338,7 +355,7 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// The applicant becomes an employee of the player's company, next to the player and looking like it, for its
+        /// The applicant becomes an employee of the player's company, two tiles ahead of the player on both axes, for its
         /// hiring cost; 0 when the entity is no applicant.
         /// </summary>
         public uint Hire(uint player, uint applicant)
@@ -354,16 +371,17 @@ namespace BackendStandIn
                 uint company = CompanyOf(player);
                 RemoveState(applicant, StateType.ApplicantStateType);
                 var builder = new FlatBufferBuilder(32);
-                SetState(applicant, StateType.Employee, Frames.Finished(builder, EmployeeState.CreateEmployeeState(builder, (Gender)(applicant % 2), false, Time).Value));
+                var look = CharacterLookState.GetRootAsCharacterLookState(State(applicant, StateType.CharacterLook));
+                Gender gender = (Gender)_characters.Characters[look.CharacterType].Gender;
+                SetState(applicant, StateType.CharacterLook, CharacterLook(look.CharacterType, look.GetCharacterLookPartsArray(), look.SkinColor, look.HairColor, look.ColorPalette));
+                SetState(applicant, StateType.Employee, Frames.Finished(builder, EmployeeState.CreateEmployeeState(builder, gender, false, Time).Value));
                 builder.Clear();
                 SetState(applicant, StateType.AIStateType, Frames.Finished(builder, AIState.CreateAIState(builder).Value));
                 builder.Clear();
                 SetState(applicant, StateType.RecurringCosts, Frames.Finished(builder, RecurringCostsState.CreateRecurringCostsState(builder, application.Wage).Value));
                 (float X, float Y) position = PositionAt(player, Time);
-                SetState(applicant, StateType.Movable, Movable(Time, position.X, position.Y + 1f, 0f, 0f));
+                SetState(applicant, StateType.Movable, Movable(Time, position.X + 2f, position.Y + 2f, 0f, 0f));
                 SetState(applicant, StateType.PartOfCompanyState, PartOfCompany(company));
-                // The only look parts the world knows are those its players chose.
-                SetState(applicant, StateType.CharacterLook, _entities[player][(ushort)StateType.CharacterLook]);
                 Publish(applicant);
                 Notify(company, "NOTIF_Employee_Hired", NotificationType.Custom, 0, "name:" + EntityName(applicant));
                 Pay(company, application.HiringCost);
