@@ -11,7 +11,7 @@ namespace UnityEngine
     internal sealed class PrefabBuilder
     {
         // Object fields are made down to this depth; deeper ones stay null.
-        private const int MaxObjectDepth = 3;
+        private const int MaxObjectDepth = 5;
         private const int MaxDepth = 10;
 
         private readonly List<object> m_Building = new List<object>();
