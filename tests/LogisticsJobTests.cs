@@ -44,13 +44,10 @@ namespace Tests
         }
 
         /// <summary>
-        /// An employee as the backend sends it, without a workplace; the scene's asset database holds the portraits.
+        /// An employee as the backend sends it, without a workplace.
         /// </summary>
         static void ReceiveEmployee(SessionManager session)
         {
-            session.AssetDB.CharacterIcons = new System.Collections.Generic.List<CharacterIcon> { new CharacterIcon { GenderID = 0 }, new CharacterIcon { GenderID = 1 } };
-            session.AssetDB.DynamicImageSettings.Backgrounds = new[] { new GameObject("background") };
-            session.AssetDB.DynamicImageSettings.Poses = new[] { new DynamicImageSettings.AnimationFrame { AnimationState = "idle" } };
             session.StateSync.ReceiveStateSyncPacket(Packet(
                 Record(Employee, StateType.Employee, Table(b => EmployeeState.CreateEmployeeState(b, Gender.Female))),
                 Record(Employee, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString("Grace")))),
@@ -67,23 +64,6 @@ namespace Tests
             builder.StartObject(0);
             builder.Finish(builder.EndObject());
             return builder.SizedByteArray();
-        }
-
-        /// <summary>
-        /// The challenge panel's prefab as the game's holds it: a trophy and a label per tier; gives back the packet.
-        /// </summary>
-        static byte[] TierPrefabs(SessionManager session, byte[] packet)
-        {
-            var progress = Fields.Get<ChallengeProgressWidget>(session.GUIElements.Panels.Get<ChallengePanel>(0), "_progress");
-            var trophies = Enumerable.Range(0, 3).Select(i => Prefabs.Build<ChallengeTrophyItem>()).ToArray();
-            var labels = Enumerable.Range(0, 3).Select(i => new GameObject("tier", typeof(RectTransform)).AddComponent<TMPro.TextMeshProUGUI>()).ToArray();
-            foreach (Component part in trophies.Concat<Component>(labels))
-            {
-                part.transform.SetParent(progress.transform);
-            }
-            Fields.Set(progress, "_tierTrophies", trophies);
-            Fields.Set(progress, "_tierLabels", labels);
-            return packet;
         }
 
         /// <summary>
@@ -120,15 +100,6 @@ namespace Tests
                 Record(Shelf, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
                 Record(Shelf, StateType.Icon, Table(b => IconState.CreateIconState(b, b.CreateString("icons_objects/shelf")))),
                 Record(Shelf, StateType.LogisticsStateType, Logistics(ReservationFlags.Input))));
-
-            // The panel's prefab hints at one shortcut.
-            var hint = Fields.Get<LogisticsEditPanelHint>(session.GUIElements.Panels.Get<LogisticsEditPanel>(), "_hint");
-            var description = new GameObject("description", typeof(RectTransform)).AddComponent<TMPro.TextMeshProUGUI>();
-            var icon = new GameObject("icon", typeof(RectTransform)).AddComponent<UnityEngine.UI.Image>();
-            description.transform.SetParent(hint.transform);
-            icon.transform.SetParent(hint.transform);
-            Fields.Set(hint, "_shortcut_descriptions", new[] { description });
-            Fields.Set(hint, "_shortcut_icons", new[] { icon });
 
             // The mode bar's logistics mode: the panel and a widget per object.
             session.GameState.MainGame.OpenLogisticsModePanel();
@@ -202,9 +173,8 @@ namespace Tests
         [Fact]
         public void AChallengeShowsItsPanelWithTheChallengesDataAndProgress()
         {
-            // A challenge's level and its progress (three tiers) and goals on object 1, sent at the start; the panel's
-            // prefab has a trophy and a label per tier.
-            SessionManager session = MainGame(start => start.StateSync.ReceiveStateSyncPacket(TierPrefabs(start, Packet(
+            // A challenge's level and its progress (three tiers) and goals on object 1, sent at the start.
+            SessionManager session = MainGame(start => start.StateSync.ReceiveStateSyncPacket(Packet(
                 Record(1, StateType.LevelIdentifierStateType, Table(b => LevelIdentifier.CreateLevelIdentifier(b, b.CreateString("base/challenges/challenge01"), LevelType.Challenge))),
                 Record(1, StateType.ProgressStateType, Table(b => ProgressState.CreateProgressState(b, ProgressState.CreateTiersVector(b, new[] { 100000f, 150000f, 250000f }), 120000f))),
                 Record(1, StateType.GoalsStateType, Table(b =>
@@ -213,7 +183,7 @@ namespace Tests
                     GoalProgress.CreateGoalProgress(b, 0f, 1f);
                     GoalProgress.CreateGoalProgress(b, 40000f, 100000f);
                     return GoalsState.CreateGoalsState(b, b.EndVector());
-                }))))));
+                })))));
 
             ChallengePanel panel = UnityEngine.Object.FindObjectOfType<ChallengePanel>();
             // The main game opened the challenge's panel: its title, the progress in its metric's unit, its goals.
@@ -232,12 +202,6 @@ namespace Tests
             session.StateSync.ReceiveStateSyncPacket(Packet(
                 Record(Workplace, StateType.ProductionWorkplaceStateType, Table(b => ProductionWorkplace.CreateProductionWorkplace(b, 0))),
                 Record(Workplace, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b)))));
-
-            // The panel's prefab has one workplace slot.
-            var prefabSlot = Fields.Get<AIEnvironmentSlotWidget>(session.GUIElements.Panels.Get<EmployeePanel>(), "_workplaceSelection");
-            JobDefinitionSlot workplaceSlot = Prefabs.Build<JobDefinitionSlot>();
-            workplaceSlot.transform.SetParent(prefabSlot.transform);
-            Fields.Set(prefabSlot, "_slots", new[] { workplaceSlot });
 
             session.GameState.MainGame.OpenEmployeePanel(Employee);
             EmployeePanel panel = UnityEngine.Object.FindObjectOfType<EmployeePanel>();

@@ -1,7 +1,8 @@
 // Stand-in for what scene and prefab assets would hold: fills serialized fields the plainest way. A string becomes "",
-// a list or array empty, a [Serializable] class a new instance, a Component a child object carrying it, a GameObject
-// a child object, a ScriptableObject a new instance, art a blank placeholder; each field its own object, to a small
-// depth, and a field whose type is already being built above it points at that one. Then OnAfterDeserialize.
+// a list or array empty (an array the code sizes gets an object for each entry), a [Serializable] class a new
+// instance, a Component a child object carrying it, a GameObject a child object, a ScriptableObject a new instance,
+// art a blank placeholder; each field its own object, to a small depth, and a field whose type is already being built
+// above it points at that one. Then OnAfterDeserialize.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -93,6 +94,14 @@ namespace UnityEngine
             Type element = SerializedFields.ElementType(type);
             if (element != null)
             {
+                Array sized = current as Array;
+                for (int i = 0; sized != null && typeof(Object).IsAssignableFrom(element) && i < sized.Length; i++)
+                {
+                    if (sized.GetValue(i) == null)
+                    {
+                        sized.SetValue(MakeObject(element, owner, name + " (" + i + ")", depth), i);
+                    }
+                }
                 return current ?? (type.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(type));
             }
             if (type.IsPrimitive || type.IsEnum)
