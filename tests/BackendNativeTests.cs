@@ -83,13 +83,7 @@ namespace Tests
                 Fields.Get<Future<PlayerData>.Setter>(session, "_playerDataSetter").Set(new PlayerData(7, 3, null, 3f));
 
                 // The status bar opens the panel with its controller.
-                ConstructionPanel prefab = Prefabs.Build<ConstructionPanel>();
-                // In the game's prefab the mode toggles are sized by layout elements.
-                foreach (GUIToggle toggle in Fields.Get<ConstructionPanel_ModeToggle>(prefab, "_modeToggle").GetComponentsInChildren<GUIToggle>(true))
-                {
-                    toggle.gameObject.AddComponent<UnityEngine.UI.LayoutElement>();
-                }
-                ConstructionPanel panel = Object.Instantiate(prefab);
+                ConstructionPanel panel = Prefabs.Instantiate<ConstructionPanel>();
                 new ConstructionPanelController(new ConstructionModeData(), panel, session.StateSync, session);
                 // The player's empty inventory, then what the company can build.
                 byte[] possibilities = StatePackets.Packet(

@@ -52,7 +52,7 @@ namespace Tests
             {
                 Elements = new List<GUIElementsCollection.MiscElement>
                 {
-                    new GUIElementsCollection.MiscElement { TypeKey = typeof(RisingTextInfo).ToString(), Data = new Component[] { RisingTextPrefab() } }
+                    new GUIElementsCollection.MiscElement { TypeKey = typeof(RisingTextInfo).ToString(), Data = new Component[] { Prefabs.Build<RisingTextInfo>() } }
                 }
             };
             ((ISerializationCallbackReceiver)guiElements.Misc).OnAfterDeserialize();
@@ -108,14 +108,6 @@ namespace Tests
             typeof(SessionManager).GetProperty(property).SetValue(_session, value);
         }
 
-        // The rising text as its prefab holds it: the text on its contents.
-        private static RisingTextInfo RisingTextPrefab()
-        {
-            RisingTextInfo prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(GUIWorldPos), typeof(RisingTextInfo)).GetComponent<RisingTextInfo>();
-            Fields.Get<GameObject>(prefab, "_contents").AddComponent<TextMeshProUGUI>();
-            return prefab;
-        }
-
         /// <summary>
         /// The player's inventory with these amounts of material 1, and the buildables the company may build.
         /// </summary>
@@ -142,12 +134,7 @@ namespace Tests
         {
             _construction = new ConstructionInteractionState(_session);
             ((IState)_construction).Activate();
-            ConstructionPanel prefab = Prefabs.Build<ConstructionPanel>();
-            foreach (GUIToggle toggle in Fields.Get<ConstructionPanel_ModeToggle>(prefab, "_modeToggle").GetComponentsInChildren<GUIToggle>(true))
-            {
-                toggle.gameObject.AddComponent<UnityEngine.UI.LayoutElement>();
-            }
-            ConstructionPanel panel = Object.Instantiate(prefab);
+            ConstructionPanel panel = Prefabs.Instantiate<ConstructionPanel>();
             new ConstructionPanelController(_construction.ConstructionModeData, panel, _session.StateSync, _session);
             return panel;
         }

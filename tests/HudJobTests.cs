@@ -147,11 +147,7 @@ namespace Tests
                 Record(Player, StateType.CraftingCapabilitiesStateType, capabilities),
                 Record(20, StateType.Crafter, Crafter(1, engineflats.CrafterMode.Idle, 0f, 0f))));
 
-            CrafterPanel prefab = Prefabs.Build<CrafterPanel>();
-            // The list item's background is an Image in the game's prefab (Graphic is abstract).
-            var item = Fields.Get<CrafterModuleListItem>(prefab, "_crafterModuleListItemPrefab");
-            Fields.Set(item, "_backgroundGraphic", item.gameObject.AddComponent<UnityEngine.UI.Image>());
-            var panel = Object.Instantiate(prefab);
+            var panel = Prefabs.Instantiate<CrafterPanel>();
             new CrafterPanelController().Initialize(panel, 20, session.TimeManager, session.AssetDB, session.GameDB, session.MsgSender, session.StateSync,
                 session.GameState.MainGame.PlayerWatcher, session.GameState.MainGame.InventoryInteractions, session);
 
@@ -420,17 +416,10 @@ namespace Tests
                     engineflats.SamplingDataTypeAmount.CreateSamplingDataTypeAmount(b, 1, 3);
                     return engineflats.SamplingDataStorageState.CreateSamplingDataStorageState(b, b.EndVector());
                 }))));
-            ResearchPanel prefab = Prefabs.Build<ResearchPanel>();
-            // The game's panel has one data widget, a toggle, per data type a project can need.
-            var dataArea = Fields.Get<ResearchDataArea>(prefab, "_dataArea");
-            var widget = Prefabs.Instantiate<DataAmountWidget>();
-            widget.gameObject.AddComponent<GUIToggle>();
-            widget.transform.SetParent(dataArea.transform);
-            Fields.Set(dataArea, "_dataAmountWidgets", new[] { widget });
-            var panel = Object.Instantiate(prefab);
+            var panel = Prefabs.Instantiate<ResearchPanel>();
             new ResearchPanelControl().Initialize(panel, 70, session.TimeManager, session.StateSync, session.MsgSender, session.AssetDB, session.GameDB, session.GameState.MainGame.PlayerWatcher, session);
 
-            dataArea = Fields.Get<ResearchDataArea>(panel, "_dataArea");
+            var dataArea = Fields.Get<ResearchDataArea>(panel, "_dataArea");
             var research = Fields.Get<GUIButton>(dataArea, "_researchButton");
             Assert.True(research.interactable);
             Fields.Get<SettingSlider>(dataArea, "_amountSlider").SetSliderValue(3);

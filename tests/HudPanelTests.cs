@@ -17,7 +17,6 @@ namespace Tests
         {
             EngineHost.Reset();
             var modebar = Prefabs.Instantiate<Modebar>();
-            Fields.Set(modebar, "_employeeCountText", new GameObject("count", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
             modebar.Initialize();
             var modes = new List<Modebar.ModeBarState>();
             modebar.ModeChanged += modes.Add;
@@ -50,7 +49,6 @@ namespace Tests
         {
             EngineHost.Reset();
             var modebar = Prefabs.Instantiate<Modebar>();
-            Fields.Set(modebar, "_employeeCountText", new GameObject("count", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
             modebar.Initialize();
             var modes = new List<Modebar.ModeBarState>();
             modebar.ModeChanged += modes.Add;

@@ -126,9 +126,7 @@ namespace Tests
             EngineHost.Reset();
             var time = new TimeManager();
             time.HandleTimeSyncMessage(TimeSync(10f), 0);
-            var displayPrefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(ProcessDisplay)).GetComponent<ProcessDisplay>();
-            // A floating process bar has no connector line to its window.
-            Fields.Set(Fields.Get<GUIWorldPos>(displayPrefab, "_worldPos"), "_connector", null);
+            var displayPrefab = Prefabs.Build<ProcessDisplay>();
             var bubbles = new GameObject("bubbles layer").transform;
             var camera = new GameObject("camera").AddComponent<Camera>();
             var crafter = new GameObject("crafter").AddComponent<ProcessRepresentation>();

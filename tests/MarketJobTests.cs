@@ -94,28 +94,6 @@ namespace Tests
         }
 
         /// <summary>
-        /// A chart's line as the prefab holds it: its data and the renderer drawing it.
-        /// </summary>
-        static LineChartContainer.ChartGroup ChartGroup(Component chart)
-        {
-            var group = new LineChartContainer.ChartGroup();
-            Fields.Set(group, "_data", new LineChartData());
-            var line = Object.Instantiate(EngineHost.BuildPrefab(typeof(RectTransform), typeof(LineChartRenderer)), chart.transform);
-            Fields.Set(group, "_line", line.GetComponent<LineChartRenderer>());
-            return group;
-        }
-
-        /// <summary>
-        /// A chart's scales as the prefab holds them: the horizontal one first, then the vertical one.
-        /// </summary>
-        static System.Collections.Generic.List<LineChartScale> Scales(Component chart)
-        {
-            return Enumerable.Range(0, 2)
-                .Select(i => Object.Instantiate(EngineHost.BuildPrefab(typeof(RectTransform), typeof(LineChartScale)), chart.transform).GetComponent<LineChartScale>())
-                .ToList();
-        }
-
-        /// <summary>
         /// Frames until the statistics asked for are answered, for up to 5 s.
         /// </summary>
         void UntilAnswered(Func<bool> done)
@@ -143,11 +121,7 @@ namespace Tests
             _session.GameDB.ProductTypes.Add(2, new ProductType { ID = 2, Name = "Kite", MarketTier = 0 });
 
             // The market button opens the panel with its controller.
-            MarketPanel prefab = Prefabs.Build<MarketPanel>();
-            // The market entry's prefab draws its lines to the left and right neighbours.
-            var entry = Fields.Get<MarketSelectionItem>(prefab, "_marketItemPrefab");
-            Fields.Set(entry, "_connectionLines", new[] { new GameObject("left"), new GameObject("right") });
-            MarketPanel panel = Object.Instantiate(prefab);
+            MarketPanel panel = Prefabs.Instantiate<MarketPanel>();
             new MarketPanelControl(panel, Company, _session);
             _session.StateSync.ReceiveStateSyncPacket(Packet(
                 Record(20, StateType.MarketSegmentStateType, Segment(MarketSegmentType.BasicProduct, 1, 40)),
@@ -177,10 +151,7 @@ namespace Tests
         public void AMarketSegmentWhoseExpectationsComeInALaterPacketIsListedWhenThoseCome()
         {
             _session.StateSync.ReceiveStateSyncPacket(Record(1, StateType.GameTime, Table(b => GameTimeState.CreateGameTimeState(b, 10, 60f, 0f))));
-            MarketPanel prefab = Prefabs.Build<MarketPanel>();
-            var entry = Fields.Get<MarketSelectionItem>(prefab, "_marketItemPrefab");
-            Fields.Set(entry, "_connectionLines", new[] { new GameObject("left"), new GameObject("right") });
-            MarketPanel panel = Object.Instantiate(prefab);
+            MarketPanel panel = Prefabs.Instantiate<MarketPanel>();
             new MarketPanelControl(panel, Company, _session);
             var list = Fields.Get<GUIList<MarketSelectionItem>>(panel, "_marketList");
 
@@ -206,14 +177,7 @@ namespace Tests
                 Record(30, StateType.Inventory, Table(b => InventoryState.CreateInventoryState(b, InventoryState.CreateSlotsVector(b, new FlatBuffers.Offset<engineflats.InventorySlot>[0])))),
                 Record(30, StateType.PalletStateType, EmptyTable())));
 
-            // In the game's prefab a cart row's amount changes at once and may go down to no order.
-            CommercePanel prefab = Prefabs.Build<CommercePanel>();
-            var cart = Fields.Get<MarketShoppingCartDisplay>(prefab, "_shoppingCart");
-            var amount = Fields.Get<QuantityWidget>(Fields.Get<MarketShoppingRow>(cart, "_rowPrefab"), "_quantityWidget");
-            EngineHost.FillSerializedFields(amount.gameObject);
-            Fields.Set(amount, "_changeValueImmediately", true);
-            Fields.Set(amount, "_minValue", 0);
-            CommercePanel panel = Object.Instantiate(prefab);
+            CommercePanel panel = Prefabs.Instantiate<CommercePanel>();
             new CommercePanelControl(panel, 30, _session.StateSync, _session.MsgSender, _session.TimeManager, inventories, _session.GameDB, _session);
 
             // The pallet is a buy place with one stack of metal ordered; the market sells wood and metal.
@@ -228,7 +192,7 @@ namespace Tests
                     return MarketState.CreateMarketState(b, b.EndVector());
                 }))));
 
-            cart = Fields.Get<MarketShoppingCartDisplay>(panel, "_shoppingCart");
+            var cart = Fields.Get<MarketShoppingCartDisplay>(panel, "_shoppingCart");
             Assert.True(cart.gameObject.activeSelf);
             var rows = Fields.Get<GUIList<MarketShoppingRow>>(cart, "_materialList");
             Assert.Equal(new[] { "Metal", "Wood" }, Enumerable.Range(0, rows.Count).Select(i => Fields.Get<TMPro.TextMeshProUGUI>(rows[i], "_itemName").text));
@@ -256,18 +220,10 @@ namespace Tests
                 Record(Company, StateType.Company, Table(b => CompanyState.CreateCompanyState(b, b.CreateString("Acme Toys")))),
                 Record(Company, StateType.NetWorthStateType, Table(b => NetWorthState.CreateNetWorthState(b, 100000f)))));
 
-            // In the game's prefab the cash flow chart has a line for revenue and one for expenses, net worth one line.
-            BalancePanel prefab = Prefabs.Build<BalancePanel>();
-            var cashFlow = Fields.Get<LineChartContainer>(prefab, "_cashFlowChart");
-            var netWorth = Fields.Get<LineChartContainer>(prefab, "_netWorthChart");
-            Fields.Set(cashFlow, "_groups", new System.Collections.Generic.List<LineChartContainer.ChartGroup> { ChartGroup(cashFlow), ChartGroup(cashFlow) });
-            Fields.Set(netWorth, "_groups", new System.Collections.Generic.List<LineChartContainer.ChartGroup> { ChartGroup(netWorth) });
-            Fields.Set(cashFlow, "_scales", Scales(cashFlow));
-            Fields.Set(netWorth, "_scales", Scales(netWorth));
-            BalancePanel panel = Object.Instantiate(prefab);
+            BalancePanel panel = Prefabs.Instantiate<BalancePanel>();
             new BalancePanelControl(_session, panel);
-            cashFlow = Fields.Get<LineChartContainer>(panel, "_cashFlowChart");
-            netWorth = Fields.Get<LineChartContainer>(panel, "_netWorthChart");
+            var cashFlow = Fields.Get<LineChartContainer>(panel, "_cashFlowChart");
+            var netWorth = Fields.Get<LineChartContainer>(panel, "_netWorthChart");
             var revenue = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(cashFlow, "_groups")[0].Data;
             var expenses = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(cashFlow, "_groups")[1].Data;
             var worth = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(netWorth, "_groups")[0].Data;

@@ -109,15 +109,9 @@ namespace Tests
             return slots;
         }
 
-        private ProfileSelection OpenSelection(ProfileEditor editor, ProfileSlot[] slots)
+        private ProfileSelection OpenSelection(ProfileEditor editor)
         {
-            ProfileSelection prefab = Prefabs.Build<ProfileSelection>();
-            Fields.Set(prefab, "_profileSlots", slots);
-            foreach (ProfileSlot slot in slots)
-            {
-                slot.transform.SetParent(prefab.transform);
-            }
-            ProfileSelection selection = Object.Instantiate(prefab);
+            ProfileSelection selection = Prefabs.Instantiate<ProfileSelection>();
             Fields.Get<GameObject>(selection, "_profileList").SetActive(false);
             selection.Initialize(editor, _assetDB, _characterImages);
             return selection;
@@ -134,8 +128,7 @@ namespace Tests
         {
             SetUpGame();
             ProfileEditor editor = OpenEditor();
-            ProfileSlot[] slots = Slots(3);
-            ProfileSelection selection = OpenSelection(editor, slots);
+            ProfileSelection selection = OpenSelection(editor);
             int done = 0;
             selection.OnProfileSelectionDone += () => done++;
 
@@ -170,7 +163,7 @@ namespace Tests
             EngineHost.Reset();
             Backend.Register(_folder);
             SetUpGame();
-            selection = OpenSelection(OpenEditor(), Slots(3));
+            selection = OpenSelection(OpenEditor());
             done = 0;
             selection.OnProfileSelectionDone += () => done++;
             Assert.Equal("Acme Works", Fields.Get<TMP_Text>(selection.GetComponentsInChildren<ProfileSlot>()[1], "_companyName").text);

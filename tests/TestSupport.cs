@@ -44,47 +44,22 @@ namespace Tests
     internal static class Prefabs
     {
         /// <summary>
-        /// The prefab asset holding T as the game's would hold it: what the prefab builder makes, plus what it
-        /// can't: texts (TMP_Text is abstract, so those fields stay empty) and the Image of each button's outline
-        /// ripple.
+        /// The prefab holding T as the program builds it: the GUI elements collection's prefab of T as the scene table
+        /// fills the collection, or the part T of the first of its prefabs that holds one; a prefab asset of T that
+        /// no GUI element holds as the prefab builder makes it.
         /// </summary>
         public static T Build<T>() where T : Component
         {
-            GameObject prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(T));
-            foreach (Transform ripple in prefab.GetComponentsInChildren<Transform>(true).Where(t => t.name == "_outlineBorderRect"))
+            T part = null;
+            foreach (Component prefab in GUIElements())
             {
-                ripple.gameObject.AddComponent<Image>();
-            }
-            foreach (MonoBehaviour behaviour in prefab.GetComponentsInChildren<MonoBehaviour>(true))
-            {
-                for (Type type = behaviour.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+                if (prefab is T)
                 {
-                    foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
-                    {
-                        if (field.FieldType == typeof(TMP_Text) && field.GetValue(behaviour) == null)
-                        {
-                            var text = new GameObject(field.Name, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
-                            text.transform.SetParent(behaviour.transform);
-                            field.SetValue(behaviour, text);
-                        }
-                        // The text of a serializable part, as ItemTextComponent holds it.
-                        object part = field.GetValue(behaviour);
-                        if (part != null && field.FieldType.IsSerializable && field.FieldType.IsClass && !typeof(Object).IsAssignableFrom(field.FieldType))
-                        {
-                            foreach (FieldInfo partField in field.FieldType.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
-                            {
-                                if (partField.FieldType == typeof(TMP_Text) && partField.GetValue(part) == null)
-                                {
-                                    var text = new GameObject(field.Name, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
-                                    text.transform.SetParent(behaviour.transform);
-                                    partField.SetValue(part, text);
-                                }
-                            }
-                        }
-                    }
+                    return (T)prefab;
                 }
+                part = part ?? prefab.GetComponentInChildren<T>(true);
             }
-            return prefab.GetComponent<T>();
+            return part ?? EngineHost.BuildPrefab(typeof(RectTransform), typeof(T)).GetComponent<T>();
         }
 
         /// <summary>
@@ -93,6 +68,33 @@ namespace Tests
         public static T Instantiate<T>() where T : Component
         {
             return Object.Instantiate(Build<T>());
+        }
+
+        /// <summary>
+        /// The prefabs of the GUI elements collection as the scene table fills it.
+        /// </summary>
+        private static IEnumerable<Component> GUIElements()
+        {
+            var collection = ScriptableObject.CreateInstance<GUIElementsCollection>();
+            foreach (FieldInfo field in typeof(GUIElementsCollection).GetFields())
+            {
+                object list = Activator.CreateInstance(field.FieldType);
+                FieldInfo elements = field.FieldType.GetField("Elements");
+                elements.SetValue(list, Activator.CreateInstance(elements.FieldType));
+                field.SetValue(collection, list);
+            }
+            Scenes.FillGUIElements(collection);
+            foreach (FieldInfo field in typeof(GUIElementsCollection).GetFields())
+            {
+                object list = field.GetValue(collection);
+                foreach (object element in (System.Collections.IEnumerable)field.FieldType.GetField("Elements").GetValue(list))
+                {
+                    foreach (Component prefab in (Array)element.GetType().GetField("Data").GetValue(element))
+                    {
+                        yield return prefab;
+                    }
+                }
+            }
         }
     }
 
