@@ -33,22 +33,9 @@ namespace Tests
             }
         }
 
-        // The display as its prefab asset holds it: TMP_Text is abstract, so the prefab builder leaves the label
-        // empty, and the label is what the display shows and hides; the divider is a UI object, and the
-        // out-of-reach prompt and the arrow follow their points without a connector line.
         private static GUIToolTipDisplay BuildDisplay()
         {
-            var prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(Canvas), typeof(GUIToolTipDisplay));
-            var display = UnityEngine.Object.Instantiate(prefab).GetComponent<GUIToolTipDisplay>();
-            var label = new GameObject("label", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
-            label.transform.SetParent(display.transform);
-            label.fontSize = 20;
-            Fields.Set(display, "_label", label);
-            Fields.Set(display, "_contents", new[] { label.gameObject });
-            Fields.Get<GameObject>(display, "_divider").AddComponent<RectTransform>();
-            Fields.Set(Fields.Get<GUIWorldPos>(display, "_outOfReachPivot"), "_connector", null);
-            Fields.Set(Fields.Get<GUIWorldPos>(display, "_worldSpaceArrow"), "_connector", null);
-            return display;
+            return Prefabs.Instantiate<GUIToolTipDisplay>();
         }
 
         private static void Hover(MouseInput mouseInput, GameObject hovered)
@@ -63,6 +50,7 @@ namespace Tests
             var camera = new GameObject("camera").AddComponent<Camera>();
             var display = BuildDisplay();
             var label = Fields.Get<TMP_Text>(display, "_label");
+            float fontSize = label.fontSize;
             var mouseInput = new MouseInput(null, camera);
             var manager = new GUIToolTipManager(display, new MouseHoverProvider(mouseInput.Events), mouseInput, camera);
             GlobalSettings.TooltipScale.OnChanged += manager.OnScaleSettingChanged;
@@ -93,7 +81,7 @@ namespace Tests
 
             GlobalSettings.TooltipScale.Value = 1.5f;
             GlobalSettings.TooltipScale.Apply();
-            Assert.Equal(30f, label.fontSize);
+            Assert.Equal(fontSize * 1.5f, label.fontSize);
         }
     }
 

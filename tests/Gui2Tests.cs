@@ -31,17 +31,13 @@ namespace Tests
         public void ModeTogglesInAGroupKeepOneOnAndReportOnlyNewModes()
         {
             EngineHost.Reset();
-            var go = new GameObject("mode toggle", typeof(RectTransform));
-            var modeToggle = go.AddComponent<ConstructionPanel_ModeToggle>();
-            EngineHost.FillSerializedFields(go);
+            var modeToggle = Prefabs.Instantiate<ConstructionPanel_ModeToggle>();
             var group = new GameObject("group").AddComponent<GUIToggleGroup>();
             var place = Fields.Get<GUIToggle>(modeToggle, "_togglePlace");
             var demolish = Fields.Get<GUIToggle>(modeToggle, "_toggleDemolish");
             var move = Fields.Get<GUIToggle>(modeToggle, "_toggleMove");
             foreach (GUIToggle toggle in new[] { place, demolish, move })
             {
-                toggle.gameObject.AddComponent<LayoutElement>();
-                Fields.Set(toggle, "_label", AddText(toggle, "label"));
                 toggle.Group = group;
             }
             var reported = new List<ConstructionPanel_ModeToggle.ConstructionModes>();
