@@ -47,15 +47,7 @@ namespace Tests
             AssetCollection assets = AssetCollections.Empty();
             // Every buildable's model is a plain object.
             assets.Models.DefaultValue = new GameObject("model");
-            var guiElements = ScriptableObject.CreateInstance<GUIElementsCollection>();
-            guiElements.Misc = new GUIElementsCollection.MiscList
-            {
-                Elements = new List<GUIElementsCollection.MiscElement>
-                {
-                    new GUIElementsCollection.MiscElement { TypeKey = typeof(RisingTextInfo).ToString(), Data = new Component[] { Prefabs.Build<RisingTextInfo>() } }
-                }
-            };
-            ((ISerializationCallbackReceiver)guiElements.Misc).OnAfterDeserialize();
+            GUIElementsCollection guiElements = Prefabs.Collection();
 
             // The pointer stays at the screen's corner; the main camera looks down and is moved to aim it.
             _camera = new GameObject("main camera").AddComponent<Camera>();

@@ -51,20 +51,15 @@ namespace Tests
 
         /// <summary>
         /// A session as it is once the game data has come and the player has spawned: the mod's game data, the
-        /// player's data (player 7 of company 3), the inventories and the main game's parts the panels use; the given
-        /// widget prefabs in the GUI elements.
+        /// player's data (player 7 of company 3), the inventories and the main game's parts the panels use; the scene's
+        /// GUI elements.
         /// </summary>
-        private SessionManager Playing(params Component[] widgets)
+        private SessionManager Playing()
         {
             AssetCollection assets = AssetCollections.Empty();
             // The game's collection has a default text sprite sheet for the entries it lacks.
             assets.TextSpriteSheets.DefaultValue = ScriptableObject.CreateInstance<TMPro.TMP_SpriteAsset>();
-            var guiElements = ScriptableObject.CreateInstance<GUIElementsCollection>();
-            guiElements.Widgets = new GUIElementsCollection.WidgetList
-            {
-                Elements = widgets.Select(widget => new GUIElementsCollection.Widget { TypeKey = widget.GetType().ToString(), Data = new[] { widget } }).ToList()
-            };
-            ((ISerializationCallbackReceiver)guiElements.Widgets).OnAfterDeserialize();
+            GUIElementsCollection guiElements = Prefabs.Collection();
             // The pause key is F9 here, the submit key Return.
             var bindings = ScriptableObject.CreateInstance<KeyBindingAsset>();
             bindings.ActionBindings.Add(new KeyBindingAsset.ActionBinding { Key = KeyCode.F9, Type = InputActionTrigger.Down, Action = InputAction.TogglePause });
@@ -184,7 +179,7 @@ namespace Tests
         [Fact]
         public void TheInventoryPanelShowsTheObjectsSlotsAndAClickTakesTheStackIntoTheHand()
         {
-            var session = Playing(Prefabs.Build<InventorySlot>());
+            var session = Playing();
             session.StateSync.ReceiveStateSyncPacket(Packet(
                 Record(Player, StateType.Inventory, Inventory((0, 0))),
                 Record(30, StateType.Inventory, Inventory((1, 4), (0, 0), (4, 1)))));
@@ -206,7 +201,7 @@ namespace Tests
         [Fact]
         public void ASlotClickPutsTheHandsStackDownOrSwapsItAndWithAnEmptyHandARightClickMovesTheStackToTheOtherOpenInventory()
         {
-            var session = Playing(Prefabs.Build<InventorySlot>());
+            var session = Playing();
             session.StateSync.ReceiveStateSyncPacket(Packet(
                 Record(Player, StateType.PlayerHandState, Hand(1, 3)),
                 Record(30, StateType.Inventory, Inventory((1, 4), (0, 0), (4, 1))),
@@ -342,7 +337,7 @@ namespace Tests
         [Fact]
         public void TheTrashCanPanelShowsTheContentsEmptiesThemOnRequestAndClosesWhenTheTrashCanGoes()
         {
-            var session = Playing(Prefabs.Build<InventorySlot>());
+            var session = Playing();
             session.StateSync.ReceiveStateSyncPacket(Packet(
                 Record(50, StateType.Name, Name("Bin")),
                 Record(50, StateType.TrashCan, Marker()),
@@ -437,21 +432,7 @@ namespace Tests
         public void TheSubmitKeyOpensTheChatAndSubmittingTextSendsItAndClosesTheChat()
         {
             var session = Playing();
-            // The window prefabs and the chat panel of the scene's GUI elements; the window manager as the session's start sets it up.
-            session.GUIElements.Generic = new GUIElementsCollection.GenericElementList
-            {
-                Elements = new[] { (Component)Prefabs.Build<WindowGroup>(), Prefabs.Build<GUIWindow>() }
-                    .Select(prefab => new GUIElementsCollection.GenericElement { TypeKey = prefab.GetType().ToString(), Data = new[] { prefab } }).ToList()
-            };
-            ((ISerializationCallbackReceiver)session.GUIElements.Generic).OnAfterDeserialize();
-            session.GUIElements.Panels = new GUIElementsCollection.GUIPanelList
-            {
-                Elements = new System.Collections.Generic.List<GUIElementsCollection.GUIPanel>
-                {
-                    new GUIElementsCollection.GUIPanel { TypeKey = typeof(ChatPanel).ToString(), Data = new GalroLio.GUI.GUIPanel[] { Prefabs.Build<ChatPanel>() } }
-                }
-            };
-            ((ISerializationCallbackReceiver)session.GUIElements.Panels).OnAfterDeserialize();
+            // The window manager as the session's start sets it up.
             var windows = new WindowManager();
             windows.Initialize(session.GUIElements, session.AssetCollection, session.AssetDB, session.MainCamera.MainCamera);
             windows.InitializeSessionLifetime(session);

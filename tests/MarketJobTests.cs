@@ -40,7 +40,7 @@ namespace Tests
             // A session as its start leaves it: the mod's game data, the game time, the spawned player of company 2.
             AssetCollection assets = AssetCollections.Empty();
             GameDataManifest manifest = GameDataManifest.Deserialize(File.ReadAllText(Path.Combine(GameFolder.DataPath, "..", "Mods", "base", "gamedata", "gamedata.json")));
-            _session = Sessions.Initialize(new InputHandler(null), ScriptableObject.CreateInstance<GameAssetDB>(), assets, ScriptableObject.CreateInstance<GUIElementsCollection>());
+            _session = Sessions.Initialize(new InputHandler(null), ScriptableObject.CreateInstance<GameAssetDB>(), assets, Prefabs.Collection());
             typeof(SessionManager).GetProperty("GameDB").SetValue(_session, GameDBCreator.CreateGameDB(assets, manifest));
             typeof(SessionManager).GetProperty("GameTimeManager").SetValue(_session, new GameTimeManager(_session.TimeManager, _session.StateSync));
             Fields.Get<Future<PlayerData>.Setter>(_session, "_playerDataSetter").Set(new PlayerData(Player, Company, null, 3f));
@@ -68,18 +68,6 @@ namespace Tests
         {
             return Table(b => MarketSegmentExpectationsState.CreateMarketSegmentExpectationsState(b, price, default, default, phase, phaseStart, phaseDuration,
                 MarketSegmentExpectationsTendencies.RisesMuch));
-        }
-
-        /// <summary>
-        /// The widget prefabs of the session's GUI elements, as the scene's collection holds them.
-        /// </summary>
-        void Widgets(params Component[] prefabs)
-        {
-            _session.GUIElements.Widgets = new GUIElementsCollection.WidgetList
-            {
-                Elements = prefabs.Select(prefab => new GUIElementsCollection.Widget { TypeKey = prefab.GetType().ToString(), Data = new[] { prefab } }).ToList()
-            };
-            ((ISerializationCallbackReceiver)_session.GUIElements.Widgets).OnAfterDeserialize();
         }
 
         /// <summary>
@@ -166,8 +154,6 @@ namespace Tests
         public void PalletOrderRaisedAndLoweredSendsItsMessages()
         {
             // What the main game's start sets up for the panels of objects.
-            var slotPrefab = Prefabs.Build<GalroLio.GUI.InventorySlot>();
-            Widgets(slotPrefab);
             var inventoryStates = new InventoryStateManager();
             inventoryStates.Initialize(_session, -1, -1);
             typeof(SessionManager).GetProperty("InventoryStateManager").SetValue(_session, inventoryStates);

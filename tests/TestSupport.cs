@@ -71,9 +71,9 @@ namespace Tests
         }
 
         /// <summary>
-        /// The prefabs of the GUI elements collection as the scene table fills it.
+        /// The GUI elements collection as the scene table fills it.
         /// </summary>
-        private static IEnumerable<Component> GUIElements()
+        public static GUIElementsCollection Collection()
         {
             var collection = ScriptableObject.CreateInstance<GUIElementsCollection>();
             foreach (FieldInfo field in typeof(GUIElementsCollection).GetFields())
@@ -84,6 +84,15 @@ namespace Tests
                 field.SetValue(collection, list);
             }
             Scenes.FillGUIElements(collection);
+            return collection;
+        }
+
+        /// <summary>
+        /// The prefabs of the GUI elements collection as the scene table fills it.
+        /// </summary>
+        private static IEnumerable<Component> GUIElements()
+        {
+            GUIElementsCollection collection = Collection();
             foreach (FieldInfo field in typeof(GUIElementsCollection).GetFields())
             {
                 object list = field.GetValue(collection);
