@@ -59,12 +59,12 @@ namespace Tests
             SetSession("GameDB", GameDBCreator.CreateGameDB(assets, manifest));
             Fields.Get<Future<PlayerData>.Setter>(_session, "_playerDataSetter").Set(new PlayerData(PlayerID, CompanyID, null, 3f));
             SetSession("MouseInput", new MouseInput(null, _camera));
-            SetSession("BubblesLayer", Object.Instantiate(EngineHost.BuildPrefab(typeof(RectTransform), typeof(BubblesFromStates))).GetComponent<BubblesFromStates>());
+            SetSession("BubblesLayer", Prefabs.Instantiate<BubblesFromStates>());
             SetSession("RisingTexts", new RisingTextManager(_session));
-            SetSession("BuilderHologram", Object.Instantiate(EngineHost.BuildPrefab(typeof(GridTransformFollower), typeof(BuilderHologram))).GetComponent<BuilderHologram>());
-            SetSession("MoveConstructHologram", Object.Instantiate(EngineHost.BuildPrefab(typeof(GridTransformFollower), typeof(BuilderHologram))).GetComponent<BuilderHologram>());
-            SetSession("ConveyorHologram", Object.Instantiate(EngineHost.BuildPrefab(typeof(GridTransformFollower), typeof(ConveyorHologram))).GetComponent<ConveyorHologram>());
-            SetSession("AreaBrush", Object.Instantiate(EngineHost.BuildPrefab(typeof(AreaBrush)), _session.transform).GetComponent<AreaBrush>());
+            SetSession("BuilderHologram", Prefabs.Instantiate<BuilderHologram>());
+            SetSession("MoveConstructHologram", Prefabs.Instantiate<BuilderHologram>());
+            SetSession("ConveyorHologram", Prefabs.Instantiate<ConveyorHologram>());
+            SetSession("AreaBrush", Object.Instantiate(Prefabs.Build<AreaBrush>(), _session.transform));
 
             _session.Connection.OnPackagesArrived += packages =>
             {
