@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using GalroLio.GUI;
 using GalroLio.Utilities;
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -14,14 +12,6 @@ namespace Tests
     [Collection("Engine")]
     public class Gui2Tests
     {
-        // TMP_Text is abstract, so the prefab builder leaves such fields empty: a child with a text is made here.
-        private static TextMeshProUGUI AddText(Component owner, string name)
-        {
-            var text = new GameObject(name, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
-            text.transform.SetParent(owner.transform);
-            return text;
-        }
-
         private static PointerEventData LeftClick()
         {
             return new PointerEventData(null) { button = PointerEventData.InputButton.Left };
@@ -101,8 +91,7 @@ namespace Tests
         public void ListOfItemsReusesPooledItemsAndKeepsTheirData()
         {
             EngineHost.Reset();
-            var prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(PersonnelListItem)).GetComponent<PersonnelListItem>();
-            Fields.Set(Fields.Get<ItemTextComponent>(prefab, "_nameText"), "_text", AddText(prefab, "name"));
+            var prefab = Prefabs.Build<PersonnelListItem>();
             var content = new GameObject("content", typeof(RectTransform)).GetComponent<RectTransform>();
             ILifetimeManager<PersonnelListItem> lifetime = new PooledLifetime<PersonnelListItem>(new PrototypeSpawner<PersonnelListItem>(prefab));
             var list = new GUIList<PersonnelListItem>(content, lifetime);
