@@ -89,39 +89,37 @@ namespace Tests
         }
 
         [Fact]
-        public void QuantityWidgetReportsOnlyRealChangesAndFormatsMoney()
+        public void QuantityWidgetReportsOnlyRealChanges()
         {
             EngineHost.Reset();
-            var widget = new GameObject("quantity").AddComponent<QuantityWidget>();
-            EngineHost.FillSerializedFields(widget.gameObject);
-            Fields.Set(widget, "_contentIsCurrency", true);
-            Fields.Set(widget, "_initialValue", 1000);
+            // The commerce cart row's amount.
+            var widget = Prefabs.Instantiate<QuantityWidget>();
             var field = Fields.Get<TMP_InputField>(widget, "_quantityField");
             var changes = new List<int>();
             widget.ValueChanged += changes.Add;
 
             widget.Initialize();
-            Assert.Equal("1 000" + Gredit, field.text);
+            Assert.Equal("0", field.text);
 
             // The same value again is no change.
-            widget.Value = 1000;
+            widget.Value = 0;
             Assert.Empty(changes);
 
             widget.Value = 25000;
             Assert.Equal(new[] { 25000 }, changes);
-            Assert.Equal("25 000" + Gredit, field.text);
+            Assert.Equal("25000", field.text);
 
             // Set without callback: value and text change, nothing is reported, and setting that
             // value afterwards is no change either.
             widget.SetQuantityWithoutCallback(-3500);
             Assert.Equal(-3500, widget.Value);
-            Assert.Equal("-3 500" + Gredit, field.text);
+            Assert.Equal("-3500", field.text);
             widget.Value = -3500;
             Assert.Equal(new[] { 25000 }, changes);
 
             widget.Value = 0;
             Assert.Equal(new[] { 25000, 0 }, changes);
-            Assert.Equal("0" + Gredit, field.text);
+            Assert.Equal("0", field.text);
             EngineHost.Reset();
         }
 

@@ -20,11 +20,8 @@ namespace Tests
             EngineHost.FillSerializedFields(go);
             content = Fields.Get<UnityEngine.UI.ScrollRect>(list, "_scrollRect").content;
 
-            var prefab = EngineHost.BuildPrefab(typeof(RectTransform), typeof(DefaultLongListItemView)).GetComponent<DefaultLongListItemView>();
+            var prefab = Prefabs.Build<DefaultLongListItemView>();
             ((RectTransform)prefab.transform).sizeDelta = new Vector2(100f, 20f);
-            var label = new GameObject("label", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
-            label.transform.SetParent(prefab.transform);
-            Fields.Set(prefab, "_labels", new TMP_Text[] { label });
 
             list.Initialize<DefaultLongListItemView, DefaultLongListItemModel>(prefab);
             return list;

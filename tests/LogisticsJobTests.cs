@@ -127,9 +127,6 @@ namespace Tests
         public void ALogisticsWorkplaceShowsItsReachAndItsEmployeesUntilClosed()
         {
             SessionManager session = MainGame();
-            // The scene's range indicator.
-            session.AssetDB.LogisticsRangeIndicator = EngineHost.BuildPrefab(typeof(MeshRenderer));
-            session.AssetDB.LogisticsRangeIndicator.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Range"));
             ReceiveEmployee(session);
             // A logistics workplace reaching 5 tiles with the employee assigned, standing in the world.
             session.StateSync.ReceiveStateSyncPacket(Packet(
