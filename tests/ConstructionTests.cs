@@ -38,8 +38,7 @@ namespace Tests
 
         private static ConveyorHologram BuildHologram(ConveyorRequests requests)
         {
-            var prefab = EngineHost.BuildPrefab(typeof(GridTransformFollower), typeof(ConveyorHologram));
-            var hologram = UnityEngine.Object.Instantiate(prefab).GetComponent<ConveyorHologram>();
+            var hologram = Prefabs.Instantiate<ConveyorHologram>();
             var layer = new GameObject("bubbles").transform;
             var camera = new GameObject("camera").AddComponent<Camera>();
             hologram.Initialize(requests, layer, camera);
@@ -122,8 +121,7 @@ namespace Tests
         [Fact]
         public void BlueprintNameIsEditedOnlyInDraftAndReportedOnlyWhenChanged()
         {
-            var area = UnityEngine.Object.Instantiate(EngineHost.BuildPrefab(typeof(RectTransform), typeof(BlueprintNamingArea)))
-                .GetComponent<BlueprintNamingArea>();
+            var area = Prefabs.Instantiate<BlueprintNamingArea>();
             var input = (TMP_InputField)typeof(BlueprintNamingArea).GetField("_nameInput", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(area);
             area.Initialize();
             var names = new List<string>();

@@ -56,9 +56,7 @@ namespace Tests
             GlobalSettings.TooltipScale.OnChanged += manager.OnScaleSettingChanged;
             Assert.False(label.gameObject.activeSelf);
 
-            var costItem = UnityEngine.Object.Instantiate(EngineHost.BuildPrefab(typeof(RectTransform), typeof(MaterialCostItem)))
-                .GetComponent<MaterialCostItem>()
-                .WithTooltip("Copper");
+            var costItem = Prefabs.Instantiate<MaterialCostItem>().WithTooltip("Copper");
             var icon = Fields.Get<Image>(costItem, "_icon");
 
             // The pointer over the item's icon shows the tooltip of the item it belongs to.
