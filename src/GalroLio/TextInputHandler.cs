@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace GalroLio
 {
     /// <summary>
@@ -8,6 +10,7 @@ namespace GalroLio
     {
         private readonly InputHandler _inputHandler;
         private bool _active;
+        private int _endFrame = -1;
 
         public TextInputHandler(InputHandler inputHandler)
         {
@@ -21,7 +24,11 @@ namespace GalroLio
                 return;
             }
             _active = true;
-            _inputHandler.PushReceiver(this);
+            if (_endFrame < 0)
+            {
+                _inputHandler.PushReceiver(this);
+            }
+            _endFrame = -1;
         }
 
         public void EndTextInput()
@@ -31,12 +38,27 @@ namespace GalroLio
                 return;
             }
             _active = false;
-            _inputHandler.PopReceiver(this);
+            // The key that ended the typing (Return) is still down in this frame, and the UI reads it before the
+            // game's input: the receiver takes the input of this frame too, and leaves at the next input it sees.
+            _endFrame = Time.frameCount;
+        }
+
+        private bool Typing
+        {
+            get
+            {
+                if (!_active && _endFrame >= 0 && Time.frameCount != _endFrame)
+                {
+                    _endFrame = -1;
+                    _inputHandler.PopReceiver(this);
+                }
+                return _active || _endFrame >= 0;
+            }
         }
 
         bool IInputReceiver.HandleInputAction(InputAction action)
         {
-            return InputHandler.InputHandled;
+            return Typing ? InputHandler.InputHandled : InputHandler.InputNotHandled;
         }
 
         void IInputReceiver.HandleStateChange(InputStateData state)
@@ -53,7 +75,7 @@ namespace GalroLio
 
         bool IInputReceiver.BlocksState(InputState state)
         {
-            return true;
+            return Typing;
         }
     }
 }
