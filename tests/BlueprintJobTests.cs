@@ -1,13 +1,9 @@
-using System;
-using System.IO;
 using System.Linq;
 using BackendStandIn;
 using FlatBuffers;
 using GalroLio;
 using GalroLio.Backend;
 using GalroLio.GUI;
-using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 using static Tests.StatePackets;
 
@@ -20,81 +16,70 @@ namespace Tests
     [Collection("Engine")]
     public class BlueprintJobTests : PlayerRun
     {
-        private const uint Desk = 1000;
-        private const uint ToyCarMarket = 1001;
+        private const ushort DesignerDesk = 107;
         private const ushort ToyCar = 1;
-        private const ushort Motor = 2;
+        private const ushort WoodenCase = 1;
+        private const ushort Looks = 1;
 
-        /// <summary>
-        /// A freeplay session in the main game, started from the menu.
-        /// </summary>
-        private SessionManager Playing()
+        private static engineflats.BlueprintDefinitionState Definition(SessionManager session, uint blueprint)
         {
-            _root = PlayerStart.ToMainMenu();
-            return PlayerStart.ToMainGame(_root);
+            return engineflats.BlueprintDefinitionState.GetRootAsBlueprintDefinitionState(session.StateSync.GetStateOfObject(blueprint, StateType.BlueprintDefinition));
         }
 
         [Fact]
-        public void ABlueprintIsCreatedAModulePlacedOnItsGridAndItsPhaseAdvanced()
+        public void ABlueprintIsCreatedAtTheDesignerDeskAndSentToProductionOnceItsGridHoldsAModule()
         {
-            SessionManager session = Playing();
-            uint company = session.PlayerData.Value.CompanyID;
-            // The toy car's market and the company's right to make it and its modules; a designer desk next to the
-            // player.
-            session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(ToyCarMarket, StateType.MarketSegmentStateType, Table(b => engineflats.MarketSegmentState.CreateMarketSegmentState(b,
-                    engineflats.MarketSegmentType.BasicProduct, ToyCar, 10, 100))),
-                Record(ToyCarMarket, StateType.MarketSegmentExpectationsStateType, Table(b => engineflats.MarketSegmentExpectationsState.CreateMarketSegmentExpectationsState(b, 40))),
-                Record(company, StateType.ProductionPossibilitiesStateType, Table(b => engineflats.ProductionPossibilitiesState.CreateProductionPossibilitiesState(b,
-                    engineflats.ProductionPossibilitiesState.CreatePossibleMaterialTypesVector(b, new ushort[0]),
-                    engineflats.ProductionPossibilitiesState.CreatePossibleModuleTypesVector(b, new ushort[] { 1, Motor }),
-                    engineflats.ProductionPossibilitiesState.CreatePossibleProductTypesVector(b, new[] { ToyCar })))),
-                Record(Desk, StateType.TileTransform, Table(b =>
-                {
-                    engineflats.TileTransformState.StartTileTransformState(b);
-                    engineflats.TileTransformState.AddPosition(b, engineflats.Coordinate2.CreateCoordinate2(b, 1, 0));
-                    return engineflats.TileTransformState.EndTileTransformState(b);
-                })),
-                Record(Desk, StateType.InteractableTiles, Table(b =>
-                {
-                    engineflats.InteractableTilesState.StartInteractabletilesVector(b, 1);
-                    engineflats.Coordinate2.CreateCoordinate2(b, 0, 0);
-                    return engineflats.InteractableTilesState.CreateInteractableTilesState(b, b.EndVector());
-                })),
-                Record(Desk, StateType.ObjectLook, Table(b => engineflats.ObjectLookState.CreateObjectLookState(b, b.CreateString("desk"), true))),
-                Record(Desk, StateType.BlueprintDesigner, Table(b => engineflats.PartOfCompanyState.CreatePartOfCompanyState(b, company)))));
+            _root = PlayerStart.ToMainMenu();
+            SessionManager session = PlayerStart.ToMainGame(_root);
+            World world = _game.World;
+            // The toy car's market, which expects its looks; a designer desk beside the player.
+            uint market = world.NewEntity();
+            world.SetState(market, StateType.MarketSegmentStateType, Table(b => engineflats.MarketSegmentState.CreateMarketSegmentState(b,
+                engineflats.MarketSegmentType.BasicProduct, ToyCar, 10, 100)));
+            world.SetState(market, StateType.MarketSegmentExpectationsStateType, Table(b =>
+            {
+                engineflats.MarketSegmentExpectationsState.StartFeaturesVector(b, 1);
+                engineflats.FeatureValue.CreateFeatureValue(b, Looks, 2);
+                return engineflats.MarketSegmentExpectationsState.CreateMarketSegmentExpectationsState(b, 40, b.EndVector());
+            }));
+            world.Publish(market);
+            uint desk = world.Build(session.Player.ID, 1, 0, 0, DesignerDesk);
+            PlayerStart.RunUntil(() => session.IDManager.DoesIDExist(desk) && session.InteractableTilesManager.GetInteractableTiles(desk) != null);
 
-            // The player clicks the desk: the designer opens.
-            PlayerStart.Type("@1.5,0.5 click");
-            BlueprintDesigner designer = UnityEngine.Object.FindObjectOfType<BlueprintDesigner>();
-            Assert.NotNull(designer);
-
-            // A new blueprint for the toy car: it comes from the backend selected, in design, its grid in edit.
-            Buttons.Click(Fields.Get<GUIButton>(Fields.Get<BlueprintList>(designer, "_blueprintList"), "_newButton"));
-            var creation = Fields.Get<BlueprintCreationArea>(designer, "_blueprintCreationArea");
-            ((IPointerClickHandler)creation.GetComponentsInChildren<SelectableProductListItem>(true).Single(item => item.CustomID == ToyCar))
-                .OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
-            Buttons.Click(Fields.Get<GUIButton>(creation, "_createButton"));
+            // A click on the desk opens the designer; a new blueprint for the toy car comes from the server in design,
+            // its grid in edit.
+            PlayerStart.Type("@1.5,0.5 click", ">_blueprintList/_newButton", ">_productTypeList/_contentRect/Toy Car", ">_blueprintCreationArea/_createButton");
             Assert.Equal(ToyCar, engineflats.NewBlueprintMessage.GetRootAsNewBlueprintMessage(_server.Messages(MessageType.NewBlueprintMessage).Single()).ProductTypeID);
-            var control = (BlueprintDesigner.IControl)Fields.Get<object>(designer, "_control");
-            PlayerStart.RunUntil(() => control.GetCurrentBlueprint() != null);
-            BlueprintModel blueprint = control.GetCurrentBlueprint();
-            Assert.Equal(ToyCar, blueprint.Type.ID);
-            Assert.Equal(engineflats.BlueprintDefinitionPhase.DesignPhase, blueprint.Phase);
-            Assert.True(Fields.Get<BlueprintEditBar>(designer, "_editBar").gameObject.activeSelf);
+            PlayerStart.RunUntil(() => session.StateSync.GetStatesOfType(StateType.BlueprintDefinition).States.Count == 1);
+            uint blueprint = session.StateSync.GetStatesOfType(StateType.BlueprintDefinition).States.Keys.Single();
+            var designer = UnityEngine.Object.FindObjectOfType<BlueprintDesigner>();
+            var editBar = Fields.Get<BlueprintEditBar>(designer, "_editBar");
+            PlayerStart.RunUntil(() => editBar.gameObject.activeSelf);
 
-            // The motor placed on the grid's corner, as the grid designer places a module dropped there.
-            control.PlaceModuleInGrid(blueprint.ID, Motor, new Coordinate2(1, 1), 0);
-            PlayerStart.RunUntil(() => control.GetCurrentBlueprint().Modules.Length == 1);
-            Assert.Equal(Motor, control.GetCurrentBlueprint().Modules[0].Module.ID);
-            Assert.Equal(new Coordinate2(1, 1), control.GetCurrentBlueprint().Modules[0].Position);
-
-            // Sent to production: the edit ends and the blueprint is in production.
-            control.OnBlueprintAdvancePhase();
-            PlayerStart.RunUntil(() => control.GetCurrentBlueprint().Phase == engineflats.BlueprintDefinitionPhase.ProductionPhase);
+            // Named, and with the wooden case on the grid's corner as the server holds it once placed, with the looks it
+            // gives, which the toy car must have (the grid takes the pointer's place on its image, which the stand-ins
+            // do not map), the finish button sends it to production.
+            PlayerStart.Type(">_blueprintNamingArea/_nameInput", "Racer");
+            PlayerStart.RunUntil(() => Definition(session, blueprint).Name == "Racer");
+            ushort caseModule = Definition(session, blueprint).CaseModule;
+            world.SetState(blueprint, StateType.BlueprintDefinition, Table(b =>
+            {
+                StringOffset name = b.CreateString("Racer");
+                engineflats.BlueprintDefinitionState.StartGridModulesVector(b, 1);
+                engineflats.BlueprintGridModule.CreateBlueprintGridModule(b, WoodenCase, 1, 1, 0);
+                VectorOffset grid = b.EndVector();
+                engineflats.BlueprintDefinitionState.StartFeaturesVector(b, 1);
+                engineflats.FeatureValue.CreateFeatureValue(b, Looks, 1);
+                VectorOffset features = b.EndVector();
+                return engineflats.BlueprintDefinitionState.CreateBlueprintDefinitionState(b, ToyCar, name, engineflats.BlueprintDefinitionPhase.DesignPhase, grid, caseModule, features);
+            }));
+            world.Publish(blueprint, StateType.BlueprintDefinition);
+            PlayerStart.RunUntil(() => Fields.Get<GUIButton>(Fields.Get<FinishDesignChecklist>(designer, "_finishChecklist"), "_finishButton").interactable);
+            PlayerStart.Type(">_finishChecklist/_finishButton");
             ByteBuffer advance = _server.Requests(RequestType.AdvanceBlueprintPhaseRequest).Single();
-            Assert.Equal(blueprint.ID, advance.GetUint(advance.Position));
-            PlayerStart.RunUntil(() => !Fields.Get<BlueprintEditBar>(designer, "_editBar").gameObject.activeSelf);
+            Assert.Equal(blueprint, advance.GetUint(advance.Position));
+            PlayerStart.RunUntil(() => Definition(session, blueprint).Phase == engineflats.BlueprintDefinitionPhase.ProductionPhase);
+            PlayerStart.RunUntil(() => !editBar.gameObject.activeSelf);
         }
     }
 }

@@ -141,7 +141,9 @@ namespace Tests
         [Fact]
         public void SetLookInASessionSendsTheLookWithTheProfilesColours()
         {
+            // The clicks that start the game take the focus from the console's field; the player clicks it again.
             PlayerStart.ToMainGame(_root);
+            PlayerStart.Type(">Console(Clone)/Panel/Input");
 
             Assert.Empty(Enter("!set_look 2 1 3 5"));
 

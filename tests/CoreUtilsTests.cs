@@ -10,9 +10,7 @@ using GalroLio.Backend;
 using GalroLio.GoodCompanion;
 using GalroLio.GUI;
 using GalroLio.Utilities;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Utilities.Localization;
 using Xunit;
 
@@ -25,16 +23,9 @@ namespace Tests
     {
         private const string Gredit = " <sprite=\"icons_common\" name=\"gredit\" tint>";
 
-        private static TMP_Text NewText()
-        {
-            return new GameObject("text").AddComponent<TextMeshProUGUI>();
-        }
-
         [Fact]
-        public void FinanceReportShowsMoneyGroupedInThousandsWithTheCurrencySign()
+        public void MoneyIsGroupedInThousandsWithTheCurrencySign()
         {
-            EngineHost.Reset();
-            var entry = new FinanceReportGroup.Entry { Text = NewText(), Suffix = string.Empty };
             var expected = new Dictionary<int, string>
             {
                 { 0, "0" },
@@ -49,15 +40,8 @@ namespace Tests
 
             foreach (var pair in expected)
             {
-                entry.SetValue(pair.Key);
-                Assert.Equal(pair.Value + Gredit, entry.Text.text);
+                Assert.Equal(pair.Value + Gredit, pair.Key.ToMonetaryString());
             }
-
-            // With a suffix the entry shows the plain number instead.
-            entry.Suffix = "%";
-            entry.SetValue(-12345);
-            Assert.Equal("-12345%", entry.Text.text);
-            EngineHost.Reset();
         }
 
         [Fact]

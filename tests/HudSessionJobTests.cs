@@ -232,10 +232,10 @@ namespace Tests
             Assert.Equal(new byte[] { 0 }, session.GoodCompanion.GetUnlockedIndices());
             Assert.Equal(0, manual.NewPageCount);
 
-            Buttons.Click(manual.ButtonOpenManualWindow);
+            PlayerStart.Type(">ButtonOpenManualWindow");
             Assert.True(session.GoodCompanion.IsOpen);
             Assert.True(session.GoodCompanion.gameObject.activeSelf);
-            Buttons.Click(manual.ButtonOpenManualWindow);
+            PlayerStart.Type(">ButtonOpenManualWindow");
             Assert.False(session.GoodCompanion.gameObject.activeSelf);
             // Open pauses the game, closing runs it again.
             PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.SetTimescaleMessage).Count == 2);
@@ -278,18 +278,18 @@ namespace Tests
             Assert.Equal(1, list.Count);
             EngineHost.RunFrame(1f / 60f);
             var row = Fields.Get<UnityEngine.UI.ScrollRect>(list, "_scrollRect").content.GetComponentsInChildren<DefaultLongListItemView>().Single(view => view.Model == list[0]);
-            ((UnityEngine.EventSystems.IPointerClickHandler)row).OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
+            PlayerStart.Click(row);
             var select = engineflats.SelectBlueprintAssemblyMessage.GetRootAsSelectBlueprintAssemblyMessage(_server.Messages(GalroLio.Backend.MessageType.SelectBlueprintAssemblyMessage).Single());
             Assert.Equal((station, car), (select.AssemblyMachineID, select.BlueprintID));
 
             // The backend's station now assembles the car: one can be made from the inventory.
             var assemble = Fields.Get<GUIButton>(panel, "_assembleButton");
             PlayerStart.RunUntil(() => assemble.interactable);
-            Buttons.Click(assemble);
+            PlayerStart.Click(assemble);
             PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.StartAssemblyMessage).Count == 1);
             var start = engineflats.UIntAndByteMessage.GetRootAsUIntAndByteMessage(_server.Messages(GalroLio.Backend.MessageType.StartAssemblyMessage)[0]);
             Assert.Equal((station, (byte)1), (start.UintData, start.ByteData));
-            Buttons.Click(Fields.Get<GUIButton>(panel, "_cancelButton"));
+            PlayerStart.Click(Fields.Get<GUIButton>(panel, "_cancelButton"));
             PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.CancelAssemblyMessage).Count == 1);
             Assert.Equal(station, _server.Messages(GalroLio.Backend.MessageType.CancelAssemblyMessage)[0].GetUint(0));
         }

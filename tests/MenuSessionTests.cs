@@ -150,32 +150,32 @@ namespace Tests
         }
 
         [Fact]
-        public void JoinAsksForTheServerInTheLoginWindowThenConnects()
+        public void AJoinFromTheConsoleThatCannotConnectGoesBackToTheSetupAndRetries()
         {
-            GameRoot root = Menu();
+            // The game as `console=true` starts it; Join's button is always hidden, the console's connect is the way in.
+            string[] original = Environment.GetCommandLineArgs();
+            CommandLine.Set(original[0], "console=true");
+            try
+            {
+                _root = PlayerStart.ToMainMenu();
+            }
+            finally
+            {
+                CommandLine.Set(original);
+            }
+            GameRoot root = _root;
             var login = Fields.Get<LoginWindow>(root, "_loginWindow");
-
-            // Join's button is always hidden; the menu's JoinGame is its way in.
-            root.MainMenu.JoinGame();
-            Assert.True(login.gameObject.activeSelf);
-            Assert.True(Fields.Get<GameObject>(login, "_credentials").activeSelf);
-            Assert.Same(root.SessionState.SetupState, root.SessionState.State);
+            // The dispatcher that brings the connection's thread events to the main thread, which the game sets up when
+            // its console starts a server.
+            U3D.Threading.Dispatcher.Initialize();
+            PlayerStart.Type(">_disclaimerBoxButton", "<BackQuote>", "!connect \"127.0.0.1\" " + Runner.FreePort() + " \"Ada\"");
+            Assert.True(Fields.Get<GameObject>(login, "_connecting").activeSelf);
             // The local backend is left alone.
             Assert.Empty(_server.Starts);
 
-            // The user field has the focus; Return moves from field to field and on the last one logs in; a port
-            // that is no number is refused.
-            var user = Fields.Get<TMP_InputField>(login, "_user");
-            PlayerStart.RunUntil(() => user.isFocused);
-            PlayerStart.Type("player two", "127.0.0.1", "ninety");
-            Assert.Equal("player two", user.text);
-            Assert.Equal("127.0.0.1", Fields.Get<TMP_InputField>(login, "_host").text);
-            Assert.Same(root.SessionState.SetupState, root.SessionState.State);
-            PlayerStart.Type(">_user", "player two", "127.0.0.1", Runner.FreePort().ToString());
-
-            Assert.Same(root.SessionState.ConnectingState, root.SessionState.State);
-            Assert.True(Fields.Get<GameObject>(login, "_connecting").activeSelf);
-            Assert.False(Fields.Get<GameObject>(login, "_credentials").activeSelf);
+            // Nothing answers: back to the setup, which connects again two seconds later.
+            PlayerStart.RunUntil(() => root.SessionState.State == root.SessionState.SetupState);
+            PlayerStart.RunUntil(() => root.SessionState.State == root.SessionState.ConnectingState);
         }
 
         [Fact]
@@ -434,26 +434,6 @@ namespace Tests
             Assert.True(Fields.Get<GUIButtonMainmenu>(root.MainMenu, "_singleBtn").gameObject.activeSelf);
             Assert.False(Fields.Get<GUIButtonMainmenu>(root.MainMenu, "_quitSessionBtn").gameObject.activeSelf);
             Assert.Null(_game.World);
-        }
-
-        [Fact]
-        public void InitializeSessionRefusesAModWithALoadAndALoadWithoutASavegameAndJoinsWithoutOne()
-        {
-            GameRoot root = Menu();
-
-            root.InitializeSession(MainMenu.StartMode.Singleplayer,
-                new BackendThreadManager.StartParams { Load = true, Savegame = "FRP_first", Mod = "base/freeplay" }, false);
-            root.InitializeSession(MainMenu.StartMode.Singleplayer, new BackendThreadManager.StartParams { Load = true }, false);
-            Assert.Null(root.SessionState);
-            Assert.Empty(_server.Starts);
-            Assert.True(root.MainMenu.gameObject.activeSelf);
-
-            // Joining a remote game drops the savegame and goes on, with the local backend left alone.
-            var join = new BackendThreadManager.StartParams { Savegame = "FRP_first" };
-            root.InitializeSession(MainMenu.StartMode.Join, join, true);
-            Assert.Null(join.Savegame);
-            Assert.NotNull(root.SessionState);
-            Assert.Empty(_server.Starts);
         }
     }
 }

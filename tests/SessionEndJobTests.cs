@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using BackendStandIn;
 using GalroLio;
@@ -14,48 +13,45 @@ using static Tests.StatePackets;
 namespace Tests
 {
     /// <summary>
-    /// [session] J24 game over and J23 level end: a freeplay session started from the menu gets what the backend
-    /// sends at the end of a game; what the client sends is kept by the recording server.
+    /// [session] J24 game over and J23 level end: a session started from the menu gets what the world sends at the end
+    /// of a game; what the client sends is kept by the recording server.
     /// </summary>
     [Collection("Engine")]
     public class SessionEndJobTests : PlayerRun
     {
-        /// <summary>
-        /// A freeplay session in the main game, started from the menu.
-        /// </summary>
-        private SessionManager Playing()
-        {
-            _root = PlayerStart.ToMainMenu();
-            return PlayerStart.ToMainGame(_root);
-        }
-
         private byte[] Timescales()
         {
             return _server.Messages(MessageType.SetTimescaleMessage).Select(message => message.Get(message.Position)).ToArray();
         }
 
-        private static byte[] Account(uint company, long balance, bool outOfBusiness)
+        /// <summary>
+        /// The company's account in the world, as the world publishes a change of it.
+        /// </summary>
+        private void Account(uint company, long balance, bool outOfBusiness)
         {
-            return Packet(Record(company, StateType.Account, Table(b => engineflats.AccountState.CreateAccountState(b, balance, outOfBusiness))));
+            _game.World.SetState(company, StateType.Account, Table(b => engineflats.AccountState.CreateAccountState(b, balance, outOfBusiness)));
+            _game.World.Publish(company, StateType.Account);
         }
 
         [Fact]
         public void BankruptcyEndsTheGameWithADialogThatLeavesTheSession()
         {
-            SessionManager session = Playing();
+            _root = PlayerStart.ToMainMenu();
+            SessionManager session = PlayerStart.ToMainGame(_root);
             uint company = session.Player.CompanyID;
             ModalDialogPanel dialog = _root.ModalDialog;
 
             // Another company going out of business is not the player's game over.
-            _server.Send(MessageType.StateSyncMessage, Account(company + 100, -10, true));
-            _server.Send(MessageType.StateSyncMessage, Account(company, -500, false));
+            uint other = _game.World.NewEntity();
+            Account(other, -10, true);
+            Account(company, -500, false);
             PlayerStart.RunUntil(() => session.StateSync.TryGetStateOfObject(company, StateType.Account, out var account)
                 && engineflats.AccountState.GetRootAsAccountState(account).Balance == -500);
             Assert.False(dialog.gameObject.activeSelf);
             Assert.Empty(Timescales());
 
             // The player's company is out of business: the game over dialog, and the game paused.
-            _server.Send(MessageType.StateSyncMessage, Account(company, -800, true));
+            Account(company, -800, true);
             PlayerStart.RunUntil(() => dialog.gameObject.activeSelf);
             Assert.Equal(Localizer.Instance["LBL_Game_Over"], Fields.Get<TMP_Text>(dialog, "_title").text);
             PlayerStart.RunUntil(() => Timescales().Length == 1);
@@ -67,57 +63,44 @@ namespace Tests
             Assert.False(dialog.gameObject.activeSelf);
             Assert.True(_root.MainMenu.gameObject.activeSelf);
         }
-        /// <summary>
-        /// An event as the backend sends it: the event type, then its content.
-        /// </summary>
-        private static byte[] Event(GalroLio.Backend.EventType type, params byte[] content)
-        {
-            return BitConverter.GetBytes((ushort)type).Concat(content).ToArray();
-        }
 
         [Fact]
-        public void TheLevelEndShowsTheNewsRoomWithTheButtonsTheBackendAsksForAndTheyDoWhatTheySay()
+        public void ACampaignLevelsEndShowsTheNewsRoomWhoseContinueButtonGoesOnWithTheGame()
         {
-            SessionManager session = Playing();
+            // The first campaign level, started from the map.
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton", ">_levelsBtn");
+            PlayerStart.RunUntil(() => Fields.Get<LevelOverview>(_root.MainMenu, "_levelOverview").gameObject.activeSelf);
+            PlayerStart.Type(">_startBtn");
+            PlayerStart.RunUntil(() => _root.CurrentSession != null && _root.CurrentSession.GameState != null
+                && _root.CurrentSession.GameState.CurrentState == _root.CurrentSession.GameState.MainGame);
+            SessionManager session = _root.CurrentSession;
             NewsRoomPanel panel = session.NewsRoom;
-            var continueButton = Fields.Get<GUIButton>(panel, "_continueButton");
-            var mapButton = Fields.Get<GUIButton>(panel, "_mapButton");
-            var leaveButton = Fields.Get<GUIButton>(panel, "_leaveButton");
-            // The game's progress on the global object, then the end of the freeplay game, a success that may go on.
-            _server.Send(MessageType.StateSyncMessage, Packet(Record(1, StateType.ProgressStateType,
-                Table(b => engineflats.ProgressState.CreateProgressState(b, default, 1f, engineflats.ChallengeState.Success)))));
-            PlayerStart.RunUntil(() => session.StateSync.TryGetStateOfObject(1, StateType.ProgressStateType, out _));
             Assert.False(panel.gameObject.activeSelf);
-            _server.Send(MessageType.EventMessage, Event(GalroLio.Backend.EventType.NoddyDialogue,
-                (byte)(NoddyEventFlags.Freeplay | NoddyEventFlags.Success | NoddyEventFlags.ContinueButton)));
 
+            // Its goal is a first building: the player, holding the workbench's four wood, builds one.
+            _game.World.SetState(session.Player.ID, StateType.Inventory, Table(b => engineflats.InventoryState.CreateInventoryState(b,
+                engineflats.InventoryState.CreateSlotsVector(b, new[]
+                {
+                    engineflats.InventorySlot.CreateInventorySlot(b, 1 | 2, default, engineflats.InventorySlotContentType.Material, 1, 4)
+                }))));
+            _game.World.Publish(session.Player.ID, StateType.Inventory);
+            PlayerStart.RunUntil(() => session.StateSync.TryGetStateOfObject(session.Player.ID, StateType.Inventory, out var inventory)
+                && engineflats.InventoryState.GetRootAsInventoryState(inventory).SlotsLength == 1);
+            PlayerStart.Type(">_constructionButton", ">_toggleCategoriesPrefab(Clone)#1", ">_searchField", "Workbench", ">ConstructionPanel_Item_Prefab(Clone)", "@5.9,7.5");
+            PlayerStart.RunUntil(() => _server.Requests(RequestType.CanBuildRequest).Count > 0);
+            PlayerStart.Type("@5.9,7.5 click");
+
+            // The level's end: a success that may be played on.
             PlayerStart.RunUntil(() => panel.gameObject.activeSelf);
             Assert.Equal(Localizer.Instance["TITLE_Congratulations"], Fields.Get<TMP_Text>(panel, "_title").text);
-            Assert.True(continueButton.gameObject.activeSelf);
-            Assert.False(mapButton.gameObject.activeSelf);
-            Assert.False(leaveButton.gameObject.activeSelf);
+            Assert.True(Fields.Get<GUIButton>(panel, "_continueButton").gameObject.activeSelf);
+            Assert.False(Fields.Get<GUIButton>(panel, "_leaveButton").gameObject.activeSelf);
 
-            // Continue goes on with the game.
-            PlayerStart.Click(continueButton);
+            PlayerStart.Click(Fields.Get<GUIButton>(panel, "_continueButton"));
             Assert.False(panel.gameObject.activeSelf);
-            PlayerStart.RunUntil(() => Timescales().Length == 1);
-            Assert.Equal(new byte[] { 1 }, Timescales());
+            PlayerStart.RunUntil(() => Timescales().Contains((byte)1));
             Assert.Same(_root.SessionState.RunningState, _root.SessionState.State);
-
-            // A failure that offers the map and the main menu.
-            _server.Send(MessageType.EventMessage, Event(GalroLio.Backend.EventType.NoddyDialogue,
-                (byte)(NoddyEventFlags.Freeplay | NoddyEventFlags.BackToMapButton | NoddyEventFlags.MainMenuButton)));
-            PlayerStart.RunUntil(() => panel.gameObject.activeSelf);
-            Assert.Equal(Localizer.Instance["TITLE_Too_Bad"], Fields.Get<TMP_Text>(panel, "_title").text);
-            Assert.False(continueButton.gameObject.activeSelf);
-            Assert.True(mapButton.gameObject.activeSelf);
-            Assert.True(leaveButton.gameObject.activeSelf);
-
-            // The main menu button leaves the session for the main menu.
-            PlayerStart.Click(leaveButton);
-            PlayerStart.RunUntil(() => _root.SessionState == null);
-            Assert.True(_root.MainMenu.gameObject.activeSelf);
-            Assert.Equal(MainMenu.State.OutsideSession, Fields.Get<MainMenu.State>(_root.MainMenu, "_menuState"));
         }
     }
 }

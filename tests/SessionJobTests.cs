@@ -6,7 +6,6 @@ using GalroLio;
 using GalroLio.Backend;
 using GalroLio.GUI;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 using static Tests.StatePackets;
 using Object = UnityEngine.Object;
@@ -31,7 +30,7 @@ namespace Tests
         public void TheSuccessDossierFromTheStatusbarShowsTheCompanysTokensWithPointsAndProgress()
         {
             SessionManager session = Playing();
-            Buttons.Click(Object.FindObjectOfType<Statusbar>().ButtonOpenSuccessWindow);
+            PlayerStart.Type(">ButtonOpenSuccessWindow");
             var dossier = Object.FindObjectOfType<SuccessDossier>();
             Assert.NotNull(dossier);
 
@@ -73,7 +72,7 @@ namespace Tests
             world.Publish(company, StateType.ProductionPossibilitiesStateType);
             PlayerStart.RunUntil(() => session.StateSync.HasObjectState(company, StateType.ProductionPossibilitiesStateType));
 
-            Buttons.Click(Object.FindObjectOfType<Statusbar>().ButtonOpenInfoBrowser);
+            PlayerStart.Type(">ButtonOpenInfoBrowser");
             var browser = Object.FindObjectOfType<InfoBrowserPanel>();
             Assert.NotNull(browser);
 
@@ -83,7 +82,7 @@ namespace Tests
             InfoSelectionItem category = list.GetFirstItemInList();
             Assert.Equal(GalroLio.GUI.InfoItemIdentifier.ItemType.Material, category.CustomID.Type);
 
-            ((IPointerClickHandler)category).OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+            PlayerStart.Click(category);
             Assert.Equal(new[] { "Metal", "Wood" }, rows().OrderBy(n => n));
         }
 
@@ -93,7 +92,7 @@ namespace Tests
             SessionManager session = Playing();
             // W (MoveUp) down for a frame, then up: the direction goes to the backend, then the stop.
             int before = _server.Messages(GalroLio.Backend.MessageType.MovementChangeMessage).Count;
-            EngineHost.PressKey(KeyCode.W);
+            PlayerStart.Type("<W>");
             PlayerStart.RunUntil(() => _server.Messages(GalroLio.Backend.MessageType.MovementChangeMessage).Count >= before + 2);
             var moves = _server.Messages(GalroLio.Backend.MessageType.MovementChangeMessage).Skip(before)
                 .Select(message => engineflats.MovementChangeMessage.GetRootAsMovementChangeMessage(message)).ToList();

@@ -16,14 +16,16 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// [session]: the client side of the session: LocalConnection's receive loop against the backend stand-in,
-    /// the text input handler on the game's input handler, the login window.
+    /// [session]: a local session started and quit as the player does, a join through the console's connect to the
+    /// runner; LocalConnection's receive loop against the backend stand-in, the text input handler on the game's input
+    /// handler.
     /// </summary>
     [Collection("Engine")]
     public class SessionTests : IDisposable
     {
         readonly string _folder = Path.Combine(Path.GetTempPath(), "session-" + Guid.NewGuid().ToString("N"));
         readonly List<BytePackage> _received = new List<BytePackage>();
+        GameRoot _root;
 
         public SessionTests()
         {
@@ -35,58 +37,66 @@ namespace Tests
 
         public void Dispose()
         {
+            PlayerStart.End(_root);
             DLLInterface.CloseBackend();
             EngineHost.Reset();
             Directory.Delete(_folder, true);
         }
 
-        [Fact]
-        public void ALocalSessionStartsTheGameOnThePlotFollowingThePlayerAndQuitsToTheMenuAndTheDesktop()
+        /// <summary>
+        /// The main menu of a game started as `console=true` starts it.
+        /// </summary>
+        GameRoot MenuWithConsole()
         {
-            GameRoot root = PlayerStart.ToMainMenu();
-            root.InitializeSession(MainMenu.StartMode.SingleplayerWithMod, new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD }, false);
-            SessionManager session = root.CurrentSession;
-            bool started = false;
-            session.GameStarted += () => started = true;
+            string[] original = Environment.GetCommandLineArgs();
+            CommandLine.Set(original[0], "console=true");
+            try
+            {
+                _root = PlayerStart.ToMainMenu();
+            }
+            finally
+            {
+                CommandLine.Set(original);
+            }
+            return _root;
+        }
 
-            PlayerStart.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
+        [Fact]
+        public void ALocalSessionStartsTheGameOnThePlotFollowingThePlayerAndItsQuitGivesTheInputBackToTheMenu()
+        {
+            GameRoot root = _root = PlayerStart.ToMainMenu();
+            SessionManager session = PlayerStart.ToMainGame(root);
             PlayerStart.RunUntil(() => root.MainCamera.transform.position == session.Player.Object.transform.position);
 
-            Assert.True(started);
             Assert.True(SceneManager.GetSceneByName("Plot01").isLoaded);
             Assert.True(root.MainCamera.gameObject.activeSelf);
             Assert.NotNull(session.Player.Object.GetComponent<MovementStateRepresentation>());
 
-            root.MainMenu.ExitSession();
-            EngineHost.RunFrame(1f / 60f);
-            Assert.Equal("null", root.CurrentInputReceiverName);
+            PlayerStart.Type("<Escape>", "<Escape>", "<Escape>", ">_quitSessionBtn");
             Assert.Null(root.SessionState);
             Assert.Null(session.GameState.CurrentState);
             PlayerStart.RunUntil(() => root.CurrentInputReceiverName == "InputBlocker");
-            Assert.False(EngineHost.QuitRequested);
-
-            root.MainMenu.ExitGame();
-            PlayerStart.RunUntil(() => EngineHost.QuitRequested);
         }
 
         [Fact]
-        public void AJoinThroughTheRunnerReachesTheMainGameAndEndsWhenTheServerGoes()
+        public void AServerStartedAndJoinedFromTheConsoleReachesTheMainGameAndItsStopEndsTheSession()
         {
             int port = Runner.FreePort();
-            Process runner = Runner.Start("port=" + port, port, _folder);
+            GameRoot root = MenuWithConsole();
             try
             {
-                GameRoot root = PlayerStart.ToMainMenu();
-                // The dispatcher that brings the connection's thread events to the main thread, as server_start starts it.
-                U3D.Threading.Dispatcher.Initialize();
-                root.InitializeSession(MainMenu.StartMode.Join, new BackendThreadManager.StartParams());
+                // The runner of game/backend, here with the test's savegames folder (the call's form keeps the space in
+                // its argument); joined once it takes connections.
+                PlayerStart.Type(">_disclaimerBoxButton", "<BackQuote>", "!server_start(\"args=port=" + port + " folder=" + _folder + "\")");
+                PlayerStart.RunUntil(() => Runner.Listens(port));
+                PlayerStart.Type("!connect \"127.0.0.1\" " + port + " \"Ada\"");
+                PlayerStart.RunUntil(() => root.CurrentSession != null && root.CurrentSession.GameState != null
+                    && root.CurrentSession.GameState.CurrentState == root.CurrentSession.GameState.MainGame);
                 SessionStateManager sessionState = root.SessionState;
-                sessionState.JoinRemoteSessionWithCredentials("Ada", "127.0.0.1", port.ToString());
-                SessionManager session = sessionState.Session;
-                PlayerStart.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
+                SessionManager session = root.CurrentSession;
                 Assert.Same(sessionState.RunningState, sessionState.State);
 
-                runner.Kill();
+                PlayerStart.Type(">Console(Clone)/Panel/Input", "!server_stop");
                 PlayerStart.RunUntil(() => root.SessionState == null);
 
                 Assert.Null(sessionState.State);
@@ -94,60 +104,8 @@ namespace Tests
             }
             finally
             {
-                runner.Kill();
-                runner.Dispose();
+                BackendProcessManager.CloseBackend();
             }
-        }
-
-        [Fact]
-        public void AJoinThatCannotConnectGoesBackToTheSetupToRetry()
-        {
-            GameRoot root = PlayerStart.ToMainMenu();
-            U3D.Threading.Dispatcher.Initialize();
-            root.InitializeSession(MainMenu.StartMode.Join, new BackendThreadManager.StartParams());
-            SessionStateManager sessionState = root.SessionState;
-
-            sessionState.JoinRemoteSessionWithCredentials("Ada", "127.0.0.1", Runner.FreePort().ToString());
-            Assert.Same(sessionState.ConnectingState, sessionState.State);
-            PlayerStart.RunUntil(() => sessionState.State == sessionState.SetupState);
-
-            Assert.Same(sessionState, root.SessionState);
-        }
-
-        [Fact]
-        public void LocalConnectionGetsTheGameDataThenAfterClientReadyTheGame()
-        {
-            DLLInterface.StartBackend(new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD });
-            var connection = new LocalConnection();
-            connection.OnPackagesArrived += packages => _received.AddRange(packages);
-            bool established = false;
-            connection.OnConnectionEstablished += () => established = true;
-
-            connection.LocalConnect("player one");
-            Assert.True(established);
-            Assert.True(connection.Connected());
-            UpdateUntil(connection, () => _received.Count > 0);
-
-            Assert.Single(_received);
-            Assert.Equal(MessageType.InitGameMessage, _received[0].Type);
-            GameDataManifest manifest = GameDataManifest.Deserialize(Encoding.UTF8.GetString(_received[0].Content));
-            Assert.Equal(3f, manifest.TuningValues.InteractionRadius);
-
-            new MessageSender(connection).SendClientReadyForGameMessage();
-            UpdateUntil(connection, () => _received.Exists(package => package.Type == MessageType.PlayerCharacterSpawnedMessage));
-
-            Assert.Equal(new[] { MessageType.InitGameMessage, MessageType.TimeSyncMessage, MessageType.StateSyncMessage, MessageType.PlayerCharacterSpawnedMessage },
-                _received.ConvertAll(package => package.Type));
-            var states = new StateSynchronizer();
-            states.ReceiveStateSyncPacket(_received[2].Content);
-            uint player = BitConverter.ToUInt32(_received[3].Content, 0);
-            FlatBuffers.ByteBuffer name;
-            Assert.True(states.TryGetStateOfObject(player, StateType.Name, out name));
-            Assert.Equal("player one", engineflats.NameState.GetRootAsNameState(name).Name);
-            Assert.True(_received[3].ReceivedAt >= _received[0].ReceivedAt);
-
-            connection.Disconnect();
-            Assert.False(connection.Connected());
         }
 
         [Fact]

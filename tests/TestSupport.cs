@@ -215,6 +215,22 @@ namespace Tests
                 }
             }
         }
+
+        /// <summary>
+        /// Whether something on the loopback port takes connections.
+        /// </summary>
+        public static bool Listens(int port)
+        {
+            try
+            {
+                new TcpClient("127.0.0.1", port).Dispose();
+                return true;
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
     }
 
     internal static class PlayerStart
@@ -236,15 +252,25 @@ namespace Tests
         }
 
         /// <summary>
-        /// A local freeplay session from the main menu, as the single player start begins it, run until the main game
-        /// is on.
+        /// A new freeplay game started from the main menu with the player's lines: the disclaimer dismissed if it
+        /// still shows and the campaign map closed if it is open, then single player and a new game; run until the
+        /// main game is on.
         /// </summary>
         public static SessionManager ToMainGame(GameRoot root)
         {
-            root.InitializeSession(MainMenu.StartMode.SingleplayerWithMod, new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD }, false);
-            SessionManager session = root.CurrentSession;
-            RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
-            return session;
+            if (Fields.Get<GameObject>(root.MainMenu, "_disclaimerBox").activeSelf)
+            {
+                Type(">_disclaimerBoxButton");
+            }
+            if (Fields.Get<LevelOverview>(root.MainMenu, "_levelOverview").gameObject.activeSelf)
+            {
+                Type(">_levelOverview/_buttonCloseOverview");
+                RunUntil(() => Fields.Get<GUIButtonMainmenu>(root.MainMenu, "_singleBtn").isActiveAndEnabled);
+            }
+            Type(">_singleBtn", ">_startNewGame");
+            RunUntil(() => root.CurrentSession != null && root.CurrentSession.GameState != null
+                && root.CurrentSession.GameState.CurrentState == root.CurrentSession.GameState.MainGame);
+            return root.CurrentSession;
         }
 
         /// <summary>
