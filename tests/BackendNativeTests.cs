@@ -3,10 +3,7 @@ using System.IO;
 using System.Linq;
 using BackendStandIn;
 using GalroLio;
-using GalroLio.Assets;
 using GalroLio.GUI;
-using GalroLio.Utilities;
-using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
 
@@ -16,15 +13,8 @@ namespace Tests
     /// [backend-native]: the game's calls into DLLInterface, answered by libDLLInterface.so and the registered stand-in.
     /// </summary>
     [Collection("Engine")]
-    public class BackendNativeTests : IDisposable
+    public class BackendNativeTests : PlayerRun
     {
-        readonly string _folder = Path.Combine(Path.GetTempPath(), "backend-native-" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose()
-        {
-            Directory.Delete(_folder, true);
-        }
-
         [Fact]
         public void ProfileHelperStoresAProfileThatIsReadBackAfterARestart()
         {
@@ -66,53 +56,39 @@ namespace Tests
             Assert.Equal(new[] { saved.AddDays(1).ToLocalTime(), saved.ToLocalTime() }, listed.Select(savegame => savegame.SaveTime));
         }
 
+        private const ushort Shelf = 101;
+
         [Fact]
-        public void ConstructionPanelListsThePreorderFountainOnlyWhileTheDLCIsOwned()
+        public void TheConstructionPanelListsThePreorderFountainOnlyWhileTheDLCIsOwned()
         {
-            Backend.Register(_folder);
-            EngineHost.Reset();
-            // The mod's game data, with the shelf's model as the pre-order fountain's.
-            GameDataManifest manifest = GameDataManifest.Deserialize(File.ReadAllText(Path.Combine(GameFolder.DataPath, "..", "Mods", "base", "gamedata", "gamedata.json")));
-            manifest.ObjectLookProperties[101] = new ObjectLookPropertyManifest { ModelAssetID = "deco/bld_fountain_fish" };
-            AssetCollection assets = AssetCollections.Empty();
-            var session = Sessions.Initialize(new InputHandler(null), ScriptableObject.CreateInstance<GameAssetDB>(), assets, ScriptableObject.CreateInstance<GUIElementsCollection>());
+            // Game data whose shelf has the pre-order fountain's model.
+            ChangeGameData(data => data["ObjectLookProperties"][Shelf.ToString()]["ModelAssetID"] = "deco/bld_fountain_fish");
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.ToMainGame(_root);
             try
             {
-                // What the session's start and the player's spawn set.
-                typeof(SessionManager).GetProperty("GameDB").SetValue(session, GameDBCreator.CreateGameDB(assets, manifest));
-                Fields.Get<Future<PlayerData>.Setter>(session, "_playerDataSetter").Set(new PlayerData(7, 3, null, 3f));
+                PlayerStart.Type(">_constructionButton");
+                Assert.Contains((ushort)100, Listed());
+                Assert.DoesNotContain(Shelf, Listed());
 
-                // The status bar opens the panel with its controller.
-                ConstructionPanel panel = Prefabs.Instantiate<ConstructionPanel>();
-                new ConstructionPanelController(new ConstructionModeData(), panel, session.StateSync, session);
-                // The player's empty inventory, then what the company can build.
-                byte[] possibilities = StatePackets.Packet(
-                    StatePackets.Record(7, StateType.Inventory, StatePackets.Table(builder =>
-                        engineflats.InventoryState.CreateInventoryState(builder,
-                            engineflats.InventoryState.CreateSlotsVector(builder, new FlatBuffers.Offset<engineflats.InventorySlot>[0])))),
-                    StatePackets.Record(3, StateType.ConstructionPossibilitiesStateType, StatePackets.Table(builder =>
-                        engineflats.ConstructionPossibilitiesState.CreateConstructionPossibilitiesState(builder,
-                            engineflats.ConstructionPossibilitiesState.CreatePossibleBuildablesVector(builder, new ushort[] { 100, 101 })))));
-                var list = Fields.Get<GUIList<ConstructionPanel_Item>>(panel, "_list");
-
-                session.StateSync.ReceiveStateSyncPacket(possibilities);
-                Assert.Equal(new ushort[] { 100 }, Listed(list));
-
+                // Bought: the panel opened again lists it.
                 Backend.PreorderDLC = true;
-                session.StateSync.ReceiveStateSyncPacket(possibilities);
-                Assert.Equal(new ushort[] { 100, 101 }, Listed(list));
+                PlayerStart.Type(">_constructionButton", ">_constructionButton");
+                Assert.Contains(Shelf, Listed());
             }
             finally
             {
                 Backend.PreorderDLC = false;
-                session.OnTerminated();
-                EngineHost.Reset();
             }
         }
 
-        private static ushort[] Listed(GUIList<ConstructionPanel_Item> list)
+        /// <summary>
+        /// The buildables of the open construction panel's list, of every category.
+        /// </summary>
+        private static ushort[] Listed()
         {
-            return Enumerable.Range(0, list.Count).Select(i => list[i].ConstructionID).OrderBy(id => id).ToArray();
+            var list = Fields.Get<GUIList<ConstructionPanel_Item>>(Object.FindObjectOfType<ConstructionPanel>(), "_list");
+            return Enumerable.Range(0, list.Count).Select(i => list[i].ConstructionID).ToArray();
         }
     }
 }

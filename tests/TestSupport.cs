@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using System.Threading;
 using BackendStandIn;
 using DarkTonic.MasterAudio;
@@ -475,6 +476,28 @@ namespace Tests
         {
             PlayerStart.End(_root);
             Directory.Delete(_folder, true);
+        }
+
+        /// <summary>
+        /// The stand-in server holding other game data: the game's base mod (with the manifest folder beside the Mods
+        /// folder) copied into the run's folder, its game data changed, and the server's Mods folder pointed there.
+        /// </summary>
+        protected void ChangeGameData(Action<JsonNode> change)
+        {
+            string game = Path.GetFullPath(Path.Combine(_game.ModsFolder, ".."));
+            string copy = Path.Combine(_folder, "game");
+            foreach (string file in Directory.GetFiles(Path.Combine(game, "Mods", "base"), "*", SearchOption.AllDirectories)
+                .Concat(new[] { Path.Combine(game, "manifest", "CharacterData.json") }))
+            {
+                string target = Path.Combine(copy, Path.GetRelativePath(game, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            string gameData = Path.Combine(copy, "Mods", "base", "gamedata", "gamedata.json");
+            JsonNode data = JsonNode.Parse(File.ReadAllText(gameData));
+            change(data);
+            File.WriteAllText(gameData, data.ToJsonString());
+            _game.ModsFolder = Path.Combine(copy, "Mods");
         }
     }
 }
