@@ -186,18 +186,20 @@ namespace Tests
             SessionManager session = Playing();
             Statusbar statusbar = Object.FindObjectOfType<Statusbar>();
 
-            PlayerStart.Type(">PauseButton");
-            PlayerStart.RunUntil(() => statusbar.PauseIndicatorFrame.activeSelf);
-            PlayerStart.Type(">PauseButton");
-            PlayerStart.RunUntil(() => !statusbar.PauseIndicatorFrame.activeSelf);
-
+            // Each click asks the world, whose time sync then shows on the bar.
+            Action<string, Func<bool>> click = (button, shown) =>
+            {
+                int sent = Timescales().Length;
+                PlayerStart.Type(">" + button);
+                PlayerStart.RunUntil(() => Timescales().Length == sent + 1 && shown());
+            };
+            click("PauseButton", () => statusbar.PauseIndicatorFrame.activeSelf);
+            click("PauseButton", () => !statusbar.PauseIndicatorFrame.activeSelf);
             // Fast-forward runs at 3; while it does, either button goes back to 1.
-            PlayerStart.Type(">FastForwardButton");
-            PlayerStart.RunUntil(() => statusbar.FastForwardButtonIndicator.activeSelf);
-            PlayerStart.Type(">PauseButton");
-            PlayerStart.RunUntil(() => !statusbar.FastForwardButtonIndicator.activeSelf);
-            PlayerStart.Type(">FastForwardButton", ">FastForwardButton");
-            PlayerStart.RunUntil(() => Timescales().Length == 6);
+            click("FastForwardButton", () => statusbar.FastForwardButtonIndicator.activeSelf);
+            click("PauseButton", () => !statusbar.FastForwardButtonIndicator.activeSelf);
+            click("FastForwardButton", () => statusbar.FastForwardButtonIndicator.activeSelf);
+            click("FastForwardButton", () => !statusbar.FastForwardButtonIndicator.activeSelf);
 
             // The pause key pauses the running game.
             PlayerStart.Type("<Space>");

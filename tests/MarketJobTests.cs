@@ -1,10 +1,8 @@
-using System;
-using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using BackendStandIn;
 using engineflats;
 using GalroLio;
-using GalroLio.Assets;
 using GalroLio.Backend;
 using GalroLio.GUI;
 using GalroLio.Utilities;
@@ -17,47 +15,15 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// [market-logistics] jobs: the market, commerce, balance and milestone panels opened by their controllers on a
-    /// session, fed states as the backend sends them; what the client sends is kept at the backend stand-in.
+    /// [market-logistics] jobs: the market, commerce, balance and milestone panels in a session started as the player
+    /// starts it, opened and used with the player's lines, on the stand-in server's world; what the client sends is kept
+    /// by the recording server.
     /// </summary>
     [Collection("Engine")]
-    public class MarketJobTests : IDisposable
+    public class MarketJobTests : PlayerRun
     {
-        const uint Company = 2;
-        const uint Player = 3;
-
-        readonly string _folder = Path.Combine(Path.GetTempPath(), "market-jobs-" + Guid.NewGuid().ToString("N"));
-        readonly RecordingServer _server;
-        readonly SessionManager _session;
-
-        public MarketJobTests()
-        {
-            EngineHost.Reset();
-            Backend.Register(_folder);
-            _server = new RecordingServer(Backend.Server);
-            Backend.Server = _server;
-
-            // A session as its start leaves it: the mod's game data, the game time, the spawned player of company 2.
-            AssetCollection assets = AssetCollections.Empty();
-            GameDataManifest manifest = GameDataManifest.Deserialize(File.ReadAllText(Path.Combine(GameFolder.DataPath, "..", "Mods", "base", "gamedata", "gamedata.json")));
-            _session = Sessions.Initialize(new InputHandler(null), ScriptableObject.CreateInstance<GameAssetDB>(), assets, Prefabs.Collection());
-            typeof(SessionManager).GetProperty("GameDB").SetValue(_session, GameDBCreator.CreateGameDB(assets, manifest));
-            typeof(SessionManager).GetProperty("GameTimeManager").SetValue(_session, new GameTimeManager(_session.TimeManager, _session.StateSync));
-            Fields.Get<Future<PlayerData>.Setter>(_session, "_playerDataSetter").Set(new PlayerData(Player, Company, null, 3f));
-        }
-
-        public void Dispose()
-        {
-            try
-            {
-                _session.OnTerminated();
-            }
-            finally
-            {
-                EngineHost.Reset();
-                Directory.Delete(_folder, true);
-            }
-        }
+        const ushort Pallet = 106;
+        const ushort Wood = 1, Metal = 2;
 
         static byte[] Segment(MarketSegmentType type, uint productType, ushort demand)
         {
@@ -71,28 +37,63 @@ namespace Tests
         }
 
         /// <summary>
-        /// A state the client only checks for.
+        /// A market segment of the world, with its expectations when given.
         /// </summary>
-        static byte[] EmptyTable()
+        uint Market(MarketSegmentType type, uint productType, ushort demand, byte[] expectations)
         {
-            var builder = new FlatBuffers.FlatBufferBuilder(16);
-            builder.StartObject(0);
-            builder.Finish(builder.EndObject());
-            return builder.SizedByteArray();
+            uint market = _game.World.NewEntity();
+            _game.World.SetState(market, StateType.MarketSegmentStateType, Segment(type, productType, demand));
+            if (expectations != null)
+            {
+                _game.World.SetState(market, StateType.MarketSegmentExpectationsStateType, expectations);
+            }
+            _game.World.Publish(market);
+            return market;
         }
 
-        /// <summary>
-        /// Frames until the statistics asked for are answered, for up to 5 s.
-        /// </summary>
-        void UntilAnswered(Func<bool> done)
+        [Fact]
+        public void TheMarketWindowListsTheProductMarketsByTierOnceTheirExpectationsComeAndShowsTheOneClicked()
         {
-            var watch = System.Diagnostics.Stopwatch.StartNew();
-            while (!done())
+            // Game data with a kite of tier 0 beside the toy car of tier 1.
+            ChangeGameData(data =>
             {
-                Assert.True(watch.ElapsedMilliseconds < 5000, "no statistics within 5 s");
-                System.Threading.Thread.Sleep(5);
-                _session.RequestManager.DoUpdate();
-            }
+                JsonNode kite = JsonNode.Parse(data["ProductTypes"]["1"].ToJsonString());
+                kite["Name"] = "Kite";
+                kite["MarketTier"] = 0;
+                data["ProductTypes"]["2"] = kite;
+            });
+            _root = PlayerStart.ToMainMenu();
+            SessionManager session = PlayerStart.ToMainGame(_root);
+            // Day 10 of 60 s days.
+            _game.World.SetState(World.GlobalObject, StateType.GameTime, Table(b => GameTimeState.CreateGameTimeState(b, 10, 60f, 0f)));
+            _game.World.Publish(World.GlobalObject, StateType.GameTime);
+            PlayerStart.Type(">ButtonOpenMarketWindow");
+            MarketPanel panel = Object.FindObjectOfType<MarketPanel>();
+            var list = Fields.Get<GUIList<MarketSelectionItem>>(panel, "_marketList");
+
+            // The toy car's segment alone is not yet a market; a module's segment is none.
+            uint toyCar = Market(MarketSegmentType.BasicProduct, 1, 40, null);
+            Market(MarketSegmentType.Module, 1, 3, Expectations(10, 0, 0f, 0f));
+            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(toyCar, StateType.MarketSegmentStateType));
+            Assert.Equal(new string[] { null }, Enumerable.Range(0, list.Count).Select(i => list[i].ProductType?.Name));
+
+            // With the expectations, sorted by tier, the discovery entry last.
+            _game.World.SetState(toyCar, StateType.MarketSegmentExpectationsStateType, Expectations(2500, 1, 300f, 1800f));
+            _game.World.Publish(toyCar, StateType.MarketSegmentExpectationsStateType);
+            Market(MarketSegmentType.BasicProduct, 2, 7, Expectations(900, 0, 0f, 0f));
+            PlayerStart.RunUntil(() => list.Count == 3);
+            string phase = Localizer.Instance["G_Phase"];
+            Assert.Equal(new[] { "Kite", "Toy Car", null }, Enumerable.Range(0, list.Count).Select(i => list[i].ProductType?.Name));
+            Assert.Equal(new[] { phase + " 1", phase + " 2" }, new[] { list[0], list[1] }.Select(item => Fields.Get<ItemTextComponent>(item, "_levelLabel").Text));
+
+            PlayerStart.Click(list[1]);
+            var overview = Fields.Get<MarketPanel_MarketOverview>(panel, "_marketOverview");
+            Assert.Equal("Toy Car", Fields.Get<TMPro.TMP_Text>(overview, "_productFunctionName").text);
+            Assert.Equal("40", Fields.Get<TMPro.TMP_Text>(overview, "_demand").text);
+            Assert.Equal(2500.ToMonetaryString(), Fields.Get<TMPro.TMP_Text>(overview, "_expectedPrice").text);
+            Assert.Equal(phase + " 2", Fields.Get<TMPro.TMP_Text>(overview, "_phaseLabel").text);
+            // The phase started on day 5 and lasts 30 days.
+            Assert.Equal("5 / 30 " + Localizer.Instance["G_Days"], Fields.Get<TMPro.TMP_Text>(overview, "_timeLabel").text);
         }
 
         static (uint, ushort) Order(FlatBuffers.ByteBuffer content)
@@ -102,119 +103,59 @@ namespace Tests
         }
 
         [Fact]
-        public void MarketPanelListsTheBasicProductSegmentsAndShowsTheFirst()
+        public void APalletsOrderRaisedAndLoweredInItsPanelIsTheWorldsOrder()
         {
-            // Day 10 of 60 s days.
-            _session.StateSync.ReceiveStateSyncPacket(Record(1, StateType.GameTime, Table(b => GameTimeState.CreateGameTimeState(b, 10, 60f, 0f))));
-            _session.GameDB.ProductTypes.Add(2, new ProductType { ID = 2, Name = "Kite", MarketTier = 0 });
+            _root = PlayerStart.ToMainMenu();
+            SessionManager session = PlayerStart.ToMainGame(_root);
+            uint pallet = _game.World.Build(session.Player.ID, 1, 1, 0, Pallet);
+            PlayerStart.RunUntil(() => session.IDManager.DoesIDExist(pallet) && session.InteractableTilesManager.GetInteractableTiles(pallet) != null);
 
-            // The market button opens the panel with its controller.
-            MarketPanel panel = Prefabs.Instantiate<MarketPanel>();
-            new MarketPanelControl(panel, Company, _session);
-            _session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(20, StateType.MarketSegmentStateType, Segment(MarketSegmentType.BasicProduct, 1, 40)),
-                Record(20, StateType.MarketSegmentExpectationsStateType, Expectations(2500, 1, 300f, 1800f)),
-                Record(21, StateType.MarketSegmentStateType, Segment(MarketSegmentType.BasicProduct, 2, 7)),
-                Record(21, StateType.MarketSegmentExpectationsStateType, Expectations(900, 0, 0f, 0f)),
-                // A module's segment is no product market.
-                Record(22, StateType.MarketSegmentStateType, Segment(MarketSegmentType.Module, 1, 3)),
-                Record(22, StateType.MarketSegmentExpectationsStateType, Expectations(10, 0, 0f, 0f))));
-
-            // Sorted by tier, the discovery entry last.
-            var list = Fields.Get<GUIList<MarketSelectionItem>>(panel, "_marketList");
-            string phase = Localizer.Instance["G_Phase"];
-            Assert.Equal(new[] { "Kite", "Toy Car", null }, Enumerable.Range(0, list.Count).Select(i => list[i].ProductType.Name));
-            Assert.Equal(new[] { phase + " 1", phase + " 2" }, new[] { list[0], list[1] }.Select(item => Fields.Get<ItemTextComponent>(item, "_levelLabel").Text));
-
-            var overview = Fields.Get<MarketPanel_MarketOverview>(panel, "_marketOverview");
-            Fields.Get<GUISelection<MarketSelectionItem>>(panel, "_marketSelection").SetSelection(list[1]);
-            Assert.Equal("Toy Car", Fields.Get<TMPro.TMP_Text>(overview, "_productFunctionName").text);
-            Assert.Equal("40", Fields.Get<TMPro.TMP_Text>(overview, "_demand").text);
-            Assert.Equal(2500.ToMonetaryString(), Fields.Get<TMPro.TMP_Text>(overview, "_expectedPrice").text);
-            Assert.Equal(phase + " 2", Fields.Get<TMPro.TMP_Text>(overview, "_phaseLabel").text);
-            // Phase started on day 5 and lasts 30 days.
-            Assert.Equal("5 / 30 " + Localizer.Instance["G_Days"], Fields.Get<TMPro.TMP_Text>(overview, "_timeLabel").text);
-        }
-        [Fact]
-        public void AMarketSegmentWhoseExpectationsComeInALaterPacketIsListedWhenThoseCome()
-        {
-            _session.StateSync.ReceiveStateSyncPacket(Record(1, StateType.GameTime, Table(b => GameTimeState.CreateGameTimeState(b, 10, 60f, 0f))));
-            MarketPanel panel = Prefabs.Instantiate<MarketPanel>();
-            new MarketPanelControl(panel, Company, _session);
-            var list = Fields.Get<GUIList<MarketSelectionItem>>(panel, "_marketList");
-
-            // The segment alone is not yet a market.
-            _session.StateSync.ReceiveStateSyncPacket(Record(20, StateType.MarketSegmentStateType, Segment(MarketSegmentType.BasicProduct, 1, 40)));
-            Assert.Equal(new string[] { null }, Enumerable.Range(0, list.Count).Select(i => list[i].ProductType?.Name));
-
-            _session.StateSync.ReceiveStateSyncPacket(Record(20, StateType.MarketSegmentExpectationsStateType, Expectations(2500, 1, 300f, 1800f)));
-            Assert.Equal(new[] { "Toy Car", null }, Enumerable.Range(0, list.Count).Select(i => list[i].ProductType?.Name));
-        }
-        [Fact]
-        public void PalletOrderRaisedAndLoweredSendsItsMessages()
-        {
-            // What the main game's start sets up for the panels of objects.
-            var inventoryStates = new InventoryStateManager();
-            inventoryStates.Initialize(_session, -1, -1);
-            typeof(SessionManager).GetProperty("InventoryStateManager").SetValue(_session, inventoryStates);
-            var inventories = new InventoryInteractions(_session, new PlayerHandStateWatcher(_session.StateSync, _session.PlayerData).Hand);
-            _session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(1, StateType.GameTime, Table(b => GameTimeState.CreateGameTimeState(b, 10, 60f, 0f))),
-                Record(30, StateType.Inventory, Table(b => InventoryState.CreateInventoryState(b, InventoryState.CreateSlotsVector(b, new FlatBuffers.Offset<engineflats.InventorySlot>[0])))),
-                Record(30, StateType.PalletStateType, EmptyTable())));
-
-            CommercePanel panel = Prefabs.Instantiate<CommercePanel>();
-            new CommercePanelControl(panel, 30, _session.StateSync, _session.MsgSender, _session.TimeManager, inventories, _session.GameDB, _session);
-
-            // The pallet is a buy place with one stack of metal ordered; the market sells wood and metal.
-            _session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(30, StateType.BuyPlaceStateType, Table(b => BuyPlaceState.CreateBuyPlaceState(b,
-                    BuyPlaceState.CreateOrderedMaterialsVector(b, new[] { BuyOrderEntry.CreateBuyOrderEntry(b, 2) }), 0f, 2f))),
-                Record(1, StateType.Market, Table(b =>
-                {
-                    MarketState.StartMaterialPricesVector(b, 2);
-                    MaterialPrice.CreateMaterialPrice(b, 2, 80);
-                    MaterialPrice.CreateMaterialPrice(b, 1, 30);
-                    return MarketState.CreateMarketState(b, b.EndVector());
-                }))));
-
-            var cart = Fields.Get<MarketShoppingCartDisplay>(panel, "_shoppingCart");
+            // A buying pallet: its shopping cart has a row for each material of the market.
+            PlayerStart.Type("@1.5,1.5 click");
+            var cart = Fields.Get<MarketShoppingCartDisplay>(Object.FindObjectOfType<CommercePanel>(), "_shoppingCart");
             Assert.True(cart.gameObject.activeSelf);
             var rows = Fields.Get<GUIList<MarketShoppingRow>>(cart, "_materialList");
-            Assert.Equal(new[] { "Metal", "Wood" }, Enumerable.Range(0, rows.Count).Select(i => Fields.Get<TMPro.TextMeshProUGUI>(rows[i], "_itemName").text));
-            var metal = Fields.Get<QuantityWidget>(rows[0], "_quantityWidget");
-            var wood = Fields.Get<QuantityWidget>(rows[1], "_quantityWidget");
-            Assert.Equal(new[] { 1, 0 }, new[] { metal.Value, wood.Value });
+            string[] names = Enumerable.Range(0, rows.Count).Select(i => Fields.Get<TMPro.TextMeshProUGUI>(rows[i], "_itemName").text).ToArray();
+            Assert.Contains("Wood", names);
+            Assert.Contains("Metal", names);
+            QuantityWidget wood = Fields.Get<QuantityWidget>(rows[System.Array.IndexOf(names, "Wood")], "_quantityWidget");
+            QuantityWidget metal = Fields.Get<QuantityWidget>(rows[System.Array.IndexOf(names, "Metal")], "_quantityWidget");
 
-            Fields.Get<UnityEngine.UI.Button>(wood, "_increaseButton").onClick.Invoke();
-            Fields.Get<UnityEngine.UI.Button>(metal, "_decreaseButton").onClick.Invoke();
+            // Two stacks of wood and one of metal ordered, then one wood less.
+            PlayerStart.Click(Fields.Get<UnityEngine.UI.Button>(wood, "_increaseButton"));
+            PlayerStart.Click(Fields.Get<UnityEngine.UI.Button>(wood, "_increaseButton"));
+            PlayerStart.Click(Fields.Get<UnityEngine.UI.Button>(metal, "_increaseButton"));
+            PlayerStart.RunUntil(() => (wood.Value, metal.Value) == (2, 1));
+            PlayerStart.Click(Fields.Get<UnityEngine.UI.Button>(wood, "_decreaseButton"));
+            PlayerStart.RunUntil(() => wood.Value == 1);
 
-            Assert.Equal(new[] { (30u, (ushort)1) }, _server.Messages(MessageType.IncreaseMaterialOrderMessage).Select(Order));
-            Assert.Equal(new[] { (30u, (ushort)2) }, _server.Messages(MessageType.DecreaseMaterialOrderMessage).Select(Order));
+            Assert.Equal(new[] { (pallet, Wood), (pallet, Wood), (pallet, Metal) }, _server.Messages(MessageType.IncreaseMaterialOrderMessage).Select(Order));
+            Assert.Equal(new[] { (pallet, Wood) }, _server.Messages(MessageType.DecreaseMaterialOrderMessage).Select(Order));
         }
-        [Fact]
-        public void BalanceWindowFillsItsChartsFromTheStatistics()
-        {
-            var branding = ScriptableObject.CreateInstance<BrandingAssetDB>();
-            branding.BrandLogos = new Sprite[1];
-            branding.BrandShapes = new Sprite[1];
-            branding.BrandColors = new[] { Color.white };
-            _session.AssetDB.BrandingAssets = branding;
-            // Day 10; the player's company with its net worth.
-            _session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(1, StateType.GameTime, Table(b => GameTimeState.CreateGameTimeState(b, 10, 60f, 0f))),
-                Record(Company, StateType.Company, Table(b => CompanyState.CreateCompanyState(b, b.CreateString("Acme Toys")))),
-                Record(Company, StateType.NetWorthStateType, Table(b => NetWorthState.CreateNetWorthState(b, 100000f)))));
 
-            BalancePanel panel = Prefabs.Instantiate<BalancePanel>();
-            new BalancePanelControl(_session, panel);
+        [Fact]
+        public void TheBalanceWindowFillsItsChartsFromTheStatistics()
+        {
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.ToMainGame(_root);
+            // Day 10; the company's net worth, which a game server holds for every company (the stand-in's world has
+            // none).
+            uint company = _root.CurrentSession.Player.CompanyID;
+            _game.World.SetState(company, StateType.NetWorthStateType, Table(b => NetWorthState.CreateNetWorthState(b, 100000f)));
+            _game.World.Publish(company, StateType.NetWorthStateType);
+            _game.World.SetState(World.GlobalObject, StateType.GameTime, Table(b => GameTimeState.CreateGameTimeState(b, 10, 60f, 0f)));
+            _game.World.Publish(World.GlobalObject, StateType.GameTime);
+            PlayerStart.RunUntil(() => _root.CurrentSession.StateSync.TryGetStateOfObject(World.GlobalObject, StateType.GameTime, out var time)
+                && GameTimeState.GetRootAsGameTimeState(time).Day == 10);
+
+            PlayerStart.Type(">ButtonOpenBalanceWindow");
+            BalancePanel panel = Object.FindObjectOfType<BalancePanel>();
             var cashFlow = Fields.Get<LineChartContainer>(panel, "_cashFlowChart");
             var netWorth = Fields.Get<LineChartContainer>(panel, "_netWorthChart");
             var revenue = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(cashFlow, "_groups")[0].Data;
             var expenses = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(cashFlow, "_groups")[1].Data;
             var worth = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(netWorth, "_groups")[0].Data;
-
-            UntilAnswered(() => revenue.Samples.Count > 0 && worth.Samples.Count > 0);
+            PlayerStart.RunUntil(() => revenue.Samples.Count > 0 && worth.Samples.Count > 0);
 
             // Cash flow over days -170 to 10, summed per week: weeks -24 to 2, nothing earned or spent yet.
             Assert.Equal(Enumerable.Range(-24, 27).Select(week => new UnityEngine.Vector2(week, 0)), revenue.Samples);
@@ -223,36 +164,35 @@ namespace Tests
             Assert.Equal(90, worth.Samples.Count);
             Assert.All(worth.Samples, sample => Assert.Equal(0f, sample.y));
         }
+
         [Fact]
-        public void MilestoneStateWaitsForItsDefinitionsAndPastTheLastTheBarIsComplete()
+        public void ACampaignLevelsMilestoneBarKeepsToThePlayersCompanyAndPastTheLastMilestoneIsComplete()
         {
-            // The first campaign level's milestones as shipped: two, the first a building.
-            string file = Path.Combine(GameFolder.DataPath, "..", "Mods", "base", "campaign", "level01", "milestones.json");
+            // The first campaign level, started from the map: its two milestones, the first a building.
+            _root = PlayerStart.ToMainMenu();
+            PlayerStart.Type(">_disclaimerBoxButton", ">_levelsBtn");
+            PlayerStart.RunUntil(() => Fields.Get<LevelOverview>(_root.MainMenu, "_levelOverview").gameObject.activeSelf);
+            PlayerStart.Type(">_startBtn");
+            PlayerStart.RunUntil(() => Object.FindObjectOfType<MilestonesPanel>() != null);
+            SessionManager session = _root.CurrentSession;
+            MilestonesPanel panel = Object.FindObjectOfType<MilestonesPanel>();
+            var progressText = Fields.Get<TMPro.TMP_Text>(Fields.Get<MilestoneMainBar>(panel, "_mainBar"), "_mainBarProgressText");
             string firstProgress = "0/1 " + Localizer.Instance["LVL_Unit_Buildings"];
-            MilestonesPanel panel = Prefabs.Instantiate<MilestonesPanel>();
-            panel.gameObject.SetActive(false);
-            new MilestonesPanelControl(_session, panel);
-            var mainBar = Fields.Get<MilestoneMainBar>(panel, "_mainBar");
-            var progressText = Fields.Get<TMPro.TMP_Text>(mainBar, "_mainBarProgressText");
+            PlayerStart.RunUntil(() => progressText.text == firstProgress);
 
-            // The company's state before the definitions shows the bar but no progress yet.
-            _session.StateSync.ReceiveStateSyncPacket(Record(Company, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 0, default, 0f))));
-            Assert.True(panel.gameObject.activeSelf);
-            Assert.Equal(string.Empty, progressText.text);
-
-            // The definitions bring the state that came before them.
-            _session.StateSync.ReceiveStateSyncPacket(Record(1, StateType.MilestoneJsonStateType, Table(b => MilestoneJsonState.CreateMilestoneJsonState(b, b.CreateString(file)))));
+            // Another company's milestones are not the player's.
+            uint other = _game.World.NewEntity();
+            _game.World.SetState(other, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 0, default, 99f)));
+            _game.World.Publish(other);
+            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(other, StateType.MilestoneStateType));
             Assert.Equal(firstProgress, progressText.text);
             Assert.True(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
 
-            // Another company's milestones are not the player's.
-            _session.StateSync.ReceiveStateSyncPacket(Record(Company + 10, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 0, default, 99f))));
-            Assert.Equal(firstProgress, progressText.text);
-
             // Past the last milestone the complete bar replaces the progress bar.
-            _session.StateSync.ReceiveStateSyncPacket(Record(Company, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 2, default, 0f))));
+            _game.World.SetState(session.Player.CompanyID, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 2, default, 0f)));
+            _game.World.Publish(session.Player.CompanyID, StateType.MilestoneStateType);
+            PlayerStart.RunUntil(() => Fields.Get<GameObject>(panel, "_completeBar").activeSelf);
             Assert.False(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
-            Assert.True(Fields.Get<GameObject>(panel, "_completeBar").activeSelf);
         }
     }
 }

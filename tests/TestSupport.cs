@@ -9,23 +9,20 @@ using System.Reflection;
 using System.Text.Json.Nodes;
 using System.Threading;
 using BackendStandIn;
-using DarkTonic.MasterAudio;
 using GalroLio;
 using GalroLio.Assets;
 using GalroLio.Backend;
 using GalroLio.GUI;
 using PlayerStandIn;
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace Tests
 {
     /// <summary>
-    /// The private fields of the game's objects that a scene or prefab asset would fill, and that tests read or fill
-    /// in its place. Only fields declared on the object's own type are found.
+    /// The private fields of the game's objects that a scene or prefab asset fills, which tests read. Only fields
+    /// declared on the object's own type are found.
     /// </summary>
     internal static class Fields
     {
@@ -34,77 +31,6 @@ namespace Tests
         public static T Get<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, Private).GetValue(owner);
-        }
-
-        public static void Set(object owner, string name, object value)
-        {
-            owner.GetType().GetField(name, Private).SetValue(owner, value);
-        }
-    }
-
-    internal static class Prefabs
-    {
-        /// <summary>
-        /// The prefab holding T as the program builds it: the GUI elements collection's prefab of T as the scene table
-        /// fills the collection, or the part T of the first of its prefabs that holds one; a prefab asset of T that
-        /// no GUI element holds as the prefab builder makes it.
-        /// </summary>
-        public static T Build<T>() where T : Component
-        {
-            T part = null;
-            foreach (Component prefab in GUIElements())
-            {
-                if (prefab is T)
-                {
-                    return (T)prefab;
-                }
-                part = part ?? prefab.GetComponentInChildren<T>(true);
-            }
-            return part ?? EngineHost.BuildPrefab(typeof(RectTransform), typeof(T)).GetComponent<T>();
-        }
-
-        /// <summary>
-        /// An instance of the prefab holding T.
-        /// </summary>
-        public static T Instantiate<T>() where T : Component
-        {
-            return Object.Instantiate(Build<T>());
-        }
-
-        /// <summary>
-        /// The GUI elements collection as the scene table fills it.
-        /// </summary>
-        public static GUIElementsCollection Collection()
-        {
-            var collection = ScriptableObject.CreateInstance<GUIElementsCollection>();
-            foreach (FieldInfo field in typeof(GUIElementsCollection).GetFields())
-            {
-                object list = Activator.CreateInstance(field.FieldType);
-                FieldInfo elements = field.FieldType.GetField("Elements");
-                elements.SetValue(list, Activator.CreateInstance(elements.FieldType));
-                field.SetValue(collection, list);
-            }
-            Scenes.FillGUIElements(collection);
-            return collection;
-        }
-
-        /// <summary>
-        /// The prefabs of the GUI elements collection as the scene table fills it.
-        /// </summary>
-        private static IEnumerable<Component> GUIElements()
-        {
-            GUIElementsCollection collection = Collection();
-            foreach (FieldInfo field in typeof(GUIElementsCollection).GetFields())
-            {
-                object list = field.GetValue(collection);
-                foreach (object element in (System.Collections.IEnumerable)field.FieldType.GetField("Elements").GetValue(list))
-                {
-                    foreach (Component prefab in (Array)element.GetType().GetField("Data").GetValue(element))
-                    {
-                        yield return prefab;
-                    }
-                }
-            }
         }
     }
 
@@ -117,17 +43,6 @@ namespace Tests
         public static void Set(params string[] args)
         {
             typeof(Environment).GetField("s_commandLineArgs", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, args);
-        }
-    }
-
-    internal static class Buttons
-    {
-        /// <summary>
-        /// What the input module does when the left button clicks a button.
-        /// </summary>
-        public static void Click(GUIButton button)
-        {
-            button.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
         }
     }
 
@@ -155,23 +70,6 @@ namespace Tests
             assets.SetValue(list, Activator.CreateInstance(assets.FieldType));
             list.OnAfterDeserialize();
             return list;
-        }
-    }
-
-    internal static class Sessions
-    {
-        /// <summary>
-        /// A session as GameRoot initializes it before the game starts: the camera rig, the audio, the session
-        /// manager under the root canvas, a local connection. End it with OnTerminated.
-        /// </summary>
-        public static SessionManager Initialize(InputHandler input, GameAssetDB assetDB, AssetCollection assets, GUIElementsCollection guiElements)
-        {
-            var followCamera = Object.Instantiate(EngineHost.BuildPrefab(typeof(FollowCamera))).GetComponent<FollowCamera>();
-            new GameObject("MasterAudio", typeof(MasterAudio), typeof(PlaylistController));
-            var root = new GameObject("GUI", typeof(RectTransform));
-            var session = Object.Instantiate(EngineHost.BuildPrefab(typeof(SessionManager)), root.transform).GetComponent<SessionManager>();
-            session.Initialize(followCamera, input, null, assetDB, assets, guiElements, followCamera, null, new LocalConnection(), null, null, null, null, null);
-            return session;
         }
     }
 
