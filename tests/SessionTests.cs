@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Text;
+using System.Linq;
 using System.Threading;
 using BackendStandIn;
 using GalroLio;
 using GalroLio.Backend;
 using GalroLio.GUI;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -16,9 +15,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// [session]: a local session started and quit as the player does, a join through the console's connect to the
-    /// runner; LocalConnection's receive loop against the backend stand-in, the text input handler on the game's input
-    /// handler.
+    /// [session]: a local session started and quit as the player does, the chat's text input taking the keys, a server
+    /// started and joined from the console; LocalConnection's receive loop against the backend stand-in.
     /// </summary>
     [Collection("Engine")]
     public class SessionTests : IDisposable
@@ -129,26 +127,22 @@ namespace Tests
         }
 
         [Fact]
-        public void TextInputTakesTheKeysFromTheGameUntilItEnds()
+        public void TheChatsTextInputTakesTheMovementKeysFromTheGameUntilItEnds()
         {
-            var bindings = ScriptableObject.CreateInstance<KeyBindingAsset>();
-            bindings.ActionBindings.Add(new KeyBindingAsset.ActionBinding { Key = KeyCode.Tab, Type = InputActionTrigger.Down, Action = InputAction.Use });
-            bindings.StateBindings.Add(new KeyBindingAsset.StateBinding { Key = KeyCode.UpArrow, State = InputState.MoveUp });
-            var input = new InputHandler(bindings);
-            var game = new RecordingReceiver();
-            input.PushReceiver(game);
-            var textInput = new TextInputHandler(input);
+            var server = new RecordingServer(Backend.Server);
+            Backend.Server = server;
+            GameRoot root = _root = PlayerStart.ToMainMenu();
+            PlayerStart.ToMainGame(root);
+            Func<int> moves = () => server.Messages(MessageType.MovementChangeMessage).Count;
 
-            Press(input, KeyCode.Tab);
-            textInput.StartTextInput();
-            Press(input, KeyCode.Tab);
-            Press(input, KeyCode.UpArrow);
-            textInput.EndTextInput();
-            Press(input, KeyCode.UpArrow);
-
-            Assert.Equal(new[] { InputAction.Use }, game.Actions);
-            Assert.Equal(new[] { InputState.MoveUp, InputState.MoveUp }, game.States);
-            Assert.Equal("RecordingReceiver", input.GetCurrentReceiverName());
+            // While the chat is typed into, W sends no movement; once the text is sent, it moves the player again.
+            PlayerStart.Type("<Return>");
+            int before = moves();
+            PlayerStart.Type("<W>");
+            Assert.Equal(before, moves());
+            PlayerStart.Type("Hello", "<W>");
+            PlayerStart.RunUntil(() => moves() > before);
+            Assert.Equal("Hello", chatflats.SendChatMessage.GetRootAsSendChatMessage(server.Messages(MessageType.ChatMessage).Single()).Message);
         }
 
         /// <summary>
@@ -192,39 +186,6 @@ namespace Tests
                     return piece;
                 }
             }
-        }
-
-        class RecordingReceiver : IInputReceiver
-        {
-            public readonly List<InputAction> Actions = new List<InputAction>();
-            public readonly List<InputState> States = new List<InputState>();
-
-            public bool HandleInputAction(InputAction action)
-            {
-                Actions.Add(action);
-                return true;
-            }
-
-            public void HandleStateChange(InputStateData state)
-            {
-                States.Add(state.InputState);
-            }
-
-            public void OnFocusLost(InputStates states, FocusLostReason reason) { }
-            public void OnFocus(InputStates states, FocusReason reason) { }
-            public bool BlocksState(InputState state) { return false; }
-        }
-
-        /// <summary>
-        /// The key goes down in one frame and up in the next.
-        /// </summary>
-        static void Press(InputHandler input, KeyCode key)
-        {
-            EngineHost.PressKey(key);
-            EngineHost.RunFrame(0.02f);
-            input.DoUpdate();
-            EngineHost.RunFrame(0.02f);
-            input.DoUpdate();
         }
 
         static List<byte> Frames(List<BytePackage> packages)
