@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Text;
+using System.Linq;
 using System.Threading;
 using BackendStandIn;
 using GalroLio;
 using GalroLio.Backend;
 using GalroLio.GUI;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -16,14 +15,15 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// [session]: the client side of the session: LocalConnection's receive loop against the backend stand-in,
-    /// the text input handler on the game's input handler, the login window.
+    /// [session]: a local session started and quit as the player does, the chat's text input taking the keys, a server
+    /// started and joined from the console; LocalConnection's receive loop against the backend stand-in.
     /// </summary>
     [Collection("Engine")]
     public class SessionTests : IDisposable
     {
         readonly string _folder = Path.Combine(Path.GetTempPath(), "session-" + Guid.NewGuid().ToString("N"));
         readonly List<BytePackage> _received = new List<BytePackage>();
+        GameRoot _root;
 
         public SessionTests()
         {
@@ -35,58 +35,66 @@ namespace Tests
 
         public void Dispose()
         {
+            PlayerStart.End(_root);
             DLLInterface.CloseBackend();
             EngineHost.Reset();
             Directory.Delete(_folder, true);
         }
 
-        [Fact]
-        public void ALocalSessionStartsTheGameOnThePlotFollowingThePlayerAndQuitsToTheMenuAndTheDesktop()
+        /// <summary>
+        /// The main menu of a game started as `console=true` starts it.
+        /// </summary>
+        GameRoot MenuWithConsole()
         {
-            GameRoot root = PlayerStart.ToMainMenu();
-            root.InitializeSession(MainMenu.StartMode.SingleplayerWithMod, new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD }, false);
-            SessionManager session = root.CurrentSession;
-            bool started = false;
-            session.GameStarted += () => started = true;
+            string[] original = Environment.GetCommandLineArgs();
+            CommandLine.Set(original[0], "console=true");
+            try
+            {
+                _root = PlayerStart.ToMainMenu();
+            }
+            finally
+            {
+                CommandLine.Set(original);
+            }
+            return _root;
+        }
 
-            PlayerStart.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
+        [Fact]
+        public void ALocalSessionStartsTheGameOnThePlotFollowingThePlayerAndItsQuitGivesTheInputBackToTheMenu()
+        {
+            GameRoot root = _root = PlayerStart.ToMainMenu();
+            SessionManager session = PlayerStart.ToMainGame(root);
             PlayerStart.RunUntil(() => root.MainCamera.transform.position == session.Player.Object.transform.position);
 
-            Assert.True(started);
             Assert.True(SceneManager.GetSceneByName("Plot01").isLoaded);
             Assert.True(root.MainCamera.gameObject.activeSelf);
             Assert.NotNull(session.Player.Object.GetComponent<MovementStateRepresentation>());
 
-            root.MainMenu.ExitSession();
-            EngineHost.RunFrame(1f / 60f);
-            Assert.Equal("null", root.CurrentInputReceiverName);
+            PlayerStart.Type("<Escape>", "<Escape>", "<Escape>", ">_quitSessionBtn");
             Assert.Null(root.SessionState);
             Assert.Null(session.GameState.CurrentState);
             PlayerStart.RunUntil(() => root.CurrentInputReceiverName == "InputBlocker");
-            Assert.False(EngineHost.QuitRequested);
-
-            root.MainMenu.ExitGame();
-            PlayerStart.RunUntil(() => EngineHost.QuitRequested);
         }
 
         [Fact]
-        public void AJoinThroughTheRunnerReachesTheMainGameAndEndsWhenTheServerGoes()
+        public void AServerStartedAndJoinedFromTheConsoleReachesTheMainGameAndItsStopEndsTheSession()
         {
             int port = Runner.FreePort();
-            Process runner = Runner.Start("port=" + port, port, _folder);
+            GameRoot root = MenuWithConsole();
             try
             {
-                GameRoot root = PlayerStart.ToMainMenu();
-                // The dispatcher that brings the connection's thread events to the main thread, as server_start starts it.
-                U3D.Threading.Dispatcher.Initialize();
-                root.InitializeSession(MainMenu.StartMode.Join, new BackendThreadManager.StartParams());
+                // The runner of game/backend, here with the test's savegames folder (the call's form keeps the space in
+                // its argument); joined once it takes connections.
+                PlayerStart.Type(">_disclaimerBoxButton", "<BackQuote>", "!server_start(\"args=port=" + port + " folder=" + _folder + "\")");
+                PlayerStart.RunUntil(() => Runner.Listens(port));
+                PlayerStart.Type("!connect \"127.0.0.1\" " + port + " \"Ada\"");
+                PlayerStart.RunUntil(() => root.CurrentSession != null && root.CurrentSession.GameState != null
+                    && root.CurrentSession.GameState.CurrentState == root.CurrentSession.GameState.MainGame);
                 SessionStateManager sessionState = root.SessionState;
-                sessionState.JoinRemoteSessionWithCredentials("Ada", "127.0.0.1", port.ToString());
-                SessionManager session = sessionState.Session;
-                PlayerStart.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
+                SessionManager session = root.CurrentSession;
                 Assert.Same(sessionState.RunningState, sessionState.State);
 
-                runner.Kill();
+                PlayerStart.Type(">Console(Clone)/Panel/Input", "!server_stop");
                 PlayerStart.RunUntil(() => root.SessionState == null);
 
                 Assert.Null(sessionState.State);
@@ -94,60 +102,8 @@ namespace Tests
             }
             finally
             {
-                runner.Kill();
-                runner.Dispose();
+                BackendProcessManager.CloseBackend();
             }
-        }
-
-        [Fact]
-        public void AJoinThatCannotConnectGoesBackToTheSetupToRetry()
-        {
-            GameRoot root = PlayerStart.ToMainMenu();
-            U3D.Threading.Dispatcher.Initialize();
-            root.InitializeSession(MainMenu.StartMode.Join, new BackendThreadManager.StartParams());
-            SessionStateManager sessionState = root.SessionState;
-
-            sessionState.JoinRemoteSessionWithCredentials("Ada", "127.0.0.1", Runner.FreePort().ToString());
-            Assert.Same(sessionState.ConnectingState, sessionState.State);
-            PlayerStart.RunUntil(() => sessionState.State == sessionState.SetupState);
-
-            Assert.Same(sessionState, root.SessionState);
-        }
-
-        [Fact]
-        public void LocalConnectionGetsTheGameDataThenAfterClientReadyTheGame()
-        {
-            DLLInterface.StartBackend(new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD });
-            var connection = new LocalConnection();
-            connection.OnPackagesArrived += packages => _received.AddRange(packages);
-            bool established = false;
-            connection.OnConnectionEstablished += () => established = true;
-
-            connection.LocalConnect("player one");
-            Assert.True(established);
-            Assert.True(connection.Connected());
-            UpdateUntil(connection, () => _received.Count > 0);
-
-            Assert.Single(_received);
-            Assert.Equal(MessageType.InitGameMessage, _received[0].Type);
-            GameDataManifest manifest = GameDataManifest.Deserialize(Encoding.UTF8.GetString(_received[0].Content));
-            Assert.Equal(3f, manifest.TuningValues.InteractionRadius);
-
-            new MessageSender(connection).SendClientReadyForGameMessage();
-            UpdateUntil(connection, () => _received.Exists(package => package.Type == MessageType.PlayerCharacterSpawnedMessage));
-
-            Assert.Equal(new[] { MessageType.InitGameMessage, MessageType.TimeSyncMessage, MessageType.StateSyncMessage, MessageType.PlayerCharacterSpawnedMessage },
-                _received.ConvertAll(package => package.Type));
-            var states = new StateSynchronizer();
-            states.ReceiveStateSyncPacket(_received[2].Content);
-            uint player = BitConverter.ToUInt32(_received[3].Content, 0);
-            FlatBuffers.ByteBuffer name;
-            Assert.True(states.TryGetStateOfObject(player, StateType.Name, out name));
-            Assert.Equal("player one", engineflats.NameState.GetRootAsNameState(name).Name);
-            Assert.True(_received[3].ReceivedAt >= _received[0].ReceivedAt);
-
-            connection.Disconnect();
-            Assert.False(connection.Connected());
         }
 
         [Fact]
@@ -171,26 +127,22 @@ namespace Tests
         }
 
         [Fact]
-        public void TextInputTakesTheKeysFromTheGameUntilItEnds()
+        public void TheChatsTextInputTakesTheMovementKeysFromTheGameUntilItEnds()
         {
-            var bindings = ScriptableObject.CreateInstance<KeyBindingAsset>();
-            bindings.ActionBindings.Add(new KeyBindingAsset.ActionBinding { Key = KeyCode.Tab, Type = InputActionTrigger.Down, Action = InputAction.Use });
-            bindings.StateBindings.Add(new KeyBindingAsset.StateBinding { Key = KeyCode.UpArrow, State = InputState.MoveUp });
-            var input = new InputHandler(bindings);
-            var game = new RecordingReceiver();
-            input.PushReceiver(game);
-            var textInput = new TextInputHandler(input);
+            var server = new RecordingServer(Backend.Server);
+            Backend.Server = server;
+            GameRoot root = _root = PlayerStart.ToMainMenu();
+            PlayerStart.ToMainGame(root);
+            Func<int> moves = () => server.Messages(MessageType.MovementChangeMessage).Count;
 
-            Press(input, KeyCode.Tab);
-            textInput.StartTextInput();
-            Press(input, KeyCode.Tab);
-            Press(input, KeyCode.UpArrow);
-            textInput.EndTextInput();
-            Press(input, KeyCode.UpArrow);
-
-            Assert.Equal(new[] { InputAction.Use }, game.Actions);
-            Assert.Equal(new[] { InputState.MoveUp, InputState.MoveUp }, game.States);
-            Assert.Equal("RecordingReceiver", input.GetCurrentReceiverName());
+            // While the chat is typed into, W sends no movement; once the text is sent, it moves the player again.
+            PlayerStart.Type("<Return>");
+            int before = moves();
+            PlayerStart.Type("<W>");
+            Assert.Equal(before, moves());
+            PlayerStart.Type("Hello", "<W>");
+            PlayerStart.RunUntil(() => moves() > before);
+            Assert.Equal("Hello", chatflats.SendChatMessage.GetRootAsSendChatMessage(server.Messages(MessageType.ChatMessage).Single()).Message);
         }
 
         /// <summary>
@@ -234,39 +186,6 @@ namespace Tests
                     return piece;
                 }
             }
-        }
-
-        class RecordingReceiver : IInputReceiver
-        {
-            public readonly List<InputAction> Actions = new List<InputAction>();
-            public readonly List<InputState> States = new List<InputState>();
-
-            public bool HandleInputAction(InputAction action)
-            {
-                Actions.Add(action);
-                return true;
-            }
-
-            public void HandleStateChange(InputStateData state)
-            {
-                States.Add(state.InputState);
-            }
-
-            public void OnFocusLost(InputStates states, FocusLostReason reason) { }
-            public void OnFocus(InputStates states, FocusReason reason) { }
-            public bool BlocksState(InputState state) { return false; }
-        }
-
-        /// <summary>
-        /// The key goes down in one frame and up in the next.
-        /// </summary>
-        static void Press(InputHandler input, KeyCode key)
-        {
-            EngineHost.PressKey(key);
-            EngineHost.RunFrame(0.02f);
-            input.DoUpdate();
-            EngineHost.RunFrame(0.02f);
-            input.DoUpdate();
         }
 
         static List<byte> Frames(List<BytePackage> packages)

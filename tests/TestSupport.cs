@@ -6,25 +6,23 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using System.Threading;
 using BackendStandIn;
-using DarkTonic.MasterAudio;
 using GalroLio;
 using GalroLio.Assets;
 using GalroLio.Backend;
 using GalroLio.GUI;
 using PlayerStandIn;
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace Tests
 {
     /// <summary>
-    /// The private fields of the game's objects that a scene or prefab asset would fill, and that tests read or fill
-    /// in its place. Only fields declared on the object's own type are found.
+    /// The private fields of the game's objects that a scene or prefab asset fills, which tests read. Only fields
+    /// declared on the object's own type are found.
     /// </summary>
     internal static class Fields
     {
@@ -33,77 +31,6 @@ namespace Tests
         public static T Get<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, Private).GetValue(owner);
-        }
-
-        public static void Set(object owner, string name, object value)
-        {
-            owner.GetType().GetField(name, Private).SetValue(owner, value);
-        }
-    }
-
-    internal static class Prefabs
-    {
-        /// <summary>
-        /// The prefab holding T as the program builds it: the GUI elements collection's prefab of T as the scene table
-        /// fills the collection, or the part T of the first of its prefabs that holds one; a prefab asset of T that
-        /// no GUI element holds as the prefab builder makes it.
-        /// </summary>
-        public static T Build<T>() where T : Component
-        {
-            T part = null;
-            foreach (Component prefab in GUIElements())
-            {
-                if (prefab is T)
-                {
-                    return (T)prefab;
-                }
-                part = part ?? prefab.GetComponentInChildren<T>(true);
-            }
-            return part ?? EngineHost.BuildPrefab(typeof(RectTransform), typeof(T)).GetComponent<T>();
-        }
-
-        /// <summary>
-        /// An instance of the prefab holding T.
-        /// </summary>
-        public static T Instantiate<T>() where T : Component
-        {
-            return Object.Instantiate(Build<T>());
-        }
-
-        /// <summary>
-        /// The GUI elements collection as the scene table fills it.
-        /// </summary>
-        public static GUIElementsCollection Collection()
-        {
-            var collection = ScriptableObject.CreateInstance<GUIElementsCollection>();
-            foreach (FieldInfo field in typeof(GUIElementsCollection).GetFields())
-            {
-                object list = Activator.CreateInstance(field.FieldType);
-                FieldInfo elements = field.FieldType.GetField("Elements");
-                elements.SetValue(list, Activator.CreateInstance(elements.FieldType));
-                field.SetValue(collection, list);
-            }
-            Scenes.FillGUIElements(collection);
-            return collection;
-        }
-
-        /// <summary>
-        /// The prefabs of the GUI elements collection as the scene table fills it.
-        /// </summary>
-        private static IEnumerable<Component> GUIElements()
-        {
-            GUIElementsCollection collection = Collection();
-            foreach (FieldInfo field in typeof(GUIElementsCollection).GetFields())
-            {
-                object list = field.GetValue(collection);
-                foreach (object element in (System.Collections.IEnumerable)field.FieldType.GetField("Elements").GetValue(list))
-                {
-                    foreach (Component prefab in (Array)element.GetType().GetField("Data").GetValue(element))
-                    {
-                        yield return prefab;
-                    }
-                }
-            }
         }
     }
 
@@ -116,17 +43,6 @@ namespace Tests
         public static void Set(params string[] args)
         {
             typeof(Environment).GetField("s_commandLineArgs", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, args);
-        }
-    }
-
-    internal static class Buttons
-    {
-        /// <summary>
-        /// What the input module does when the left button clicks a button.
-        /// </summary>
-        public static void Click(GUIButton button)
-        {
-            button.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
         }
     }
 
@@ -154,23 +70,6 @@ namespace Tests
             assets.SetValue(list, Activator.CreateInstance(assets.FieldType));
             list.OnAfterDeserialize();
             return list;
-        }
-    }
-
-    internal static class Sessions
-    {
-        /// <summary>
-        /// A session as GameRoot initializes it before the game starts: the camera rig, the audio, the session
-        /// manager under the root canvas, a local connection. End it with OnTerminated.
-        /// </summary>
-        public static SessionManager Initialize(InputHandler input, GameAssetDB assetDB, AssetCollection assets, GUIElementsCollection guiElements)
-        {
-            var followCamera = Object.Instantiate(EngineHost.BuildPrefab(typeof(FollowCamera))).GetComponent<FollowCamera>();
-            new GameObject("MasterAudio", typeof(MasterAudio), typeof(PlaylistController));
-            var root = new GameObject("GUI", typeof(RectTransform));
-            var session = Object.Instantiate(EngineHost.BuildPrefab(typeof(SessionManager)), root.transform).GetComponent<SessionManager>();
-            session.Initialize(followCamera, input, null, assetDB, assets, guiElements, followCamera, null, new LocalConnection(), null, null, null, null, null);
-            return session;
         }
     }
 
@@ -215,6 +114,22 @@ namespace Tests
                 }
             }
         }
+
+        /// <summary>
+        /// Whether something on the loopback port takes connections.
+        /// </summary>
+        public static bool Listens(int port)
+        {
+            try
+            {
+                new TcpClient("127.0.0.1", port).Dispose();
+                return true;
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
     }
 
     internal static class PlayerStart
@@ -236,15 +151,25 @@ namespace Tests
         }
 
         /// <summary>
-        /// A local freeplay session from the main menu, as the single player start begins it, run until the main game
-        /// is on.
+        /// A new freeplay game started from the main menu with the player's lines: the disclaimer dismissed if it
+        /// still shows and the campaign map closed if it is open, then single player and a new game; run until the
+        /// main game is on.
         /// </summary>
         public static SessionManager ToMainGame(GameRoot root)
         {
-            root.InitializeSession(MainMenu.StartMode.SingleplayerWithMod, new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD }, false);
-            SessionManager session = root.CurrentSession;
-            RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
-            return session;
+            if (Fields.Get<GameObject>(root.MainMenu, "_disclaimerBox").activeSelf)
+            {
+                Type(">_disclaimerBoxButton");
+            }
+            if (Fields.Get<LevelOverview>(root.MainMenu, "_levelOverview").gameObject.activeSelf)
+            {
+                Type(">_levelOverview/_buttonCloseOverview");
+                RunUntil(() => Fields.Get<GUIButtonMainmenu>(root.MainMenu, "_singleBtn").isActiveAndEnabled);
+            }
+            Type(">_singleBtn", ">_startNewGame");
+            RunUntil(() => root.CurrentSession != null && root.CurrentSession.GameState != null
+                && root.CurrentSession.GameState.CurrentState == root.CurrentSession.GameState.MainGame);
+            return root.CurrentSession;
         }
 
         /// <summary>
@@ -449,6 +374,28 @@ namespace Tests
         {
             PlayerStart.End(_root);
             Directory.Delete(_folder, true);
+        }
+
+        /// <summary>
+        /// The stand-in server holding other game data: the game's base mod (with the manifest folder beside the Mods
+        /// folder) copied into the run's folder, its game data changed, and the server's Mods folder pointed there.
+        /// </summary>
+        protected void ChangeGameData(Action<JsonNode> change)
+        {
+            string game = Path.GetFullPath(Path.Combine(_game.ModsFolder, ".."));
+            string copy = Path.Combine(_folder, "game");
+            foreach (string file in Directory.GetFiles(Path.Combine(game, "Mods", "base"), "*", SearchOption.AllDirectories)
+                .Concat(new[] { Path.Combine(game, "manifest", "CharacterData.json") }))
+            {
+                string target = Path.Combine(copy, Path.GetRelativePath(game, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            string gameData = Path.Combine(copy, "Mods", "base", "gamedata", "gamedata.json");
+            JsonNode data = JsonNode.Parse(File.ReadAllText(gameData));
+            change(data);
+            File.WriteAllText(gameData, data.ToJsonString());
+            _game.ModsFolder = Path.Combine(copy, "Mods");
         }
     }
 }
