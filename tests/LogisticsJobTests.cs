@@ -20,50 +20,6 @@ namespace Tests
     [Collection("Engine")]
     public class LogisticsJobTests : PlayerRun
     {
-        const uint Employee = 9001;
-        const uint Workplace = 9002;
-        const uint Foyer = 9005;
-
-        /// <summary>
-        /// A freeplay session from the main menu until the main game runs; beforeMainGame may give it the states the
-        /// backend would send at its start.
-        /// </summary>
-        SessionManager MainGame(Action<SessionManager> beforeMainGame = null)
-        {
-            _root = PlayerStart.ToMainMenu();
-            _root.InitializeSession(MainMenu.StartMode.SingleplayerWithMod, new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD }, false);
-            SessionManager session = _root.CurrentSession;
-            beforeMainGame?.Invoke(session);
-            PlayerStart.RunUntil(() => session.GameState != null && session.GameState.CurrentState == session.GameState.MainGame);
-            return session;
-        }
-
-        /// <summary>
-        /// An employee as the backend sends it, without a workplace; the scene's asset database holds the portraits.
-        /// </summary>
-        static void ReceiveEmployee(SessionManager session)
-        {
-            session.AssetDB.CharacterIcons = new System.Collections.Generic.List<CharacterIcon> { new CharacterIcon { GenderID = 0 }, new CharacterIcon { GenderID = 1 } };
-            session.AssetDB.DynamicImageSettings.Backgrounds = new[] { new GameObject("background") };
-            session.AssetDB.DynamicImageSettings.Poses = new[] { new DynamicImageSettings.AnimationFrame { AnimationState = "idle" } };
-            session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(Employee, StateType.Employee, Table(b => EmployeeState.CreateEmployeeState(b, Gender.Female))),
-                Record(Employee, StateType.Name, Table(b => NameState.CreateNameState(b, b.CreateString("Grace")))),
-                Record(Employee, StateType.AIStateType, Table(b => AIState.CreateAIState(b))),
-                Record(Employee, StateType.CharacterLook, Table(b => CharacterLookState.CreateCharacterLookState(b)))));
-        }
-
-        /// <summary>
-        /// A state the client only checks for.
-        /// </summary>
-        static byte[] EmptyTable()
-        {
-            var builder = new FlatBuffers.FlatBufferBuilder(16);
-            builder.StartObject(0);
-            builder.Finish(builder.EndObject());
-            return builder.SizedByteArray();
-        }
-
         /// <summary>
         /// The logistics state of an object with one slot of wood, its reservation slot 0.
         /// </summary>
@@ -126,28 +82,30 @@ namespace Tests
         [Fact]
         public void ALogisticsWorkplaceShowsItsReachAndItsEmployeesUntilClosed()
         {
-            SessionManager session = MainGame();
-            // The scene's range indicator.
-            session.AssetDB.LogisticsRangeIndicator = EngineHost.BuildPrefab(typeof(MeshRenderer));
-            session.AssetDB.LogisticsRangeIndicator.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Range"));
-            ReceiveEmployee(session);
-            // A logistics workplace reaching 5 tiles with the employee assigned, standing in the world.
-            session.StateSync.ReceiveStateSyncPacket(Packet(
-                Record(Foyer, StateType.InteractableTiles, Table(b => InteractableTilesState.CreateInteractableTilesState(b))),
-                Record(Foyer, StateType.EntitiesInReachStateType, Table(b => EntitiesInReach.CreateEntitiesInReach(b, 5))),
-                Record(Foyer, StateType.LogisticsWorkplace, Table(b => LogisticsWorkplace.CreateLogisticsWorkplace(b, LogisticsWorkplace.CreateEmployeesVector(b, new[] { Employee }))))));
+            SessionManager session = Playing();
+            // An applicant hired from the personnel panel, and a logistics station built, the employee assigned to it as
+            // the world holds it.
+            PlayerStart.Type(">_employeesButton", ">_openPersonnelButton", ">_listContentRect/_listItemPrefab(Clone)/_button");
+            PlayerStart.RunUntil(() => session.StateSync.GetStatesOfType(StateType.Employee).States.Count == 1);
+            uint employee = session.StateSync.GetStatesOfType(StateType.Employee).States.Keys.Single();
+            PlayerStart.Type("<Escape>", "<Escape>");
+            uint station = _game.World.Build(session.Player.ID, -2, 1, 0, 109);
+            _game.World.SetState(station, StateType.LogisticsWorkplace, Table(b => LogisticsWorkplace.CreateLogisticsWorkplace(b, LogisticsWorkplace.CreateEmployeesVector(b, new[] { employee }))));
+            _game.World.Publish(station);
+            PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(station) != null && session.StateSync.HasObjectState(station, StateType.LogisticsWorkplace));
+            Transform stationObject = session.IDManager.GetObject(station).transform;
+            int renderers = stationObject.GetComponentsInChildren<MeshRenderer>().Length;
 
-            // Clicked in the world, its panel opens with the reach shown around it.
-            Assert.True(session.GameState.MainGame.InteractionState.General.OpenPanelInteractions.OpenPanel(Foyer));
+            // Clicked in the world, its panel opens with the reach shown around it and the employee listed.
+            PlayerStart.Type("@-1.5,1.5 click");
+            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<LogisticsWorkplacePanel>() != null);
             LogisticsWorkplacePanel panel = UnityEngine.Object.FindObjectOfType<LogisticsWorkplacePanel>();
-            Transform foyer = session.IDManager.GetObject(Foyer).transform;
-            Assert.Single(foyer.GetComponentsInChildren<MeshRenderer>());
-
+            Assert.Equal(renderers + 1, stationObject.GetComponentsInChildren<MeshRenderer>().Length);
             var list = Fields.Get<GUIList<AssignedEmployeeItem>>(Fields.Get<AssignedEmployeeWidget>(panel, "_employees"), "_list");
-            Assert.Equal(new[] { Employee }, Enumerable.Range(0, list.Count).Select(i => list[i].CustomID));
+            Assert.Equal(new[] { employee }, Enumerable.Range(0, list.Count).Select(i => list[i].CustomID));
 
-            panel.Close();
-            Assert.Empty(foyer.GetComponentsInChildren<MeshRenderer>());
+            PlayerStart.Type("<Escape>");
+            Assert.Equal(renderers, stationObject.GetComponentsInChildren<MeshRenderer>().Length);
         }
 
         /// <summary>
