@@ -32,6 +32,17 @@ namespace Tests
         }
 
         [Fact]
+        public void TheBalanceWindowShowsTheCompanyWithTheNetWorthTheWorldKeeps()
+        {
+            SessionManager session = Playing();
+            var netWorth = engineflats.NetWorthState.GetRootAsNetWorthState(session.StateSync.GetStateOfObject(session.PlayerData.Value.CompanyID, StateType.NetWorthStateType));
+            Assert.Equal((100000f, 0f, 0f), (netWorth.AccountBalanceWorth, netWorth.MaterialAssetsWorth, netWorth.MachineAssetsWorth));
+
+            PlayerStart.Type(">ButtonOpenBalanceWindow");
+            Assert.Equal("Acme Toys", Fields.Get<TMPro.TMP_Text>(Fields.Get<BalanceInfoHeader>(Object.FindObjectOfType<BalancePanel>(), "_infoHeader"), "_companyName").text);
+        }
+
+        [Fact]
         public void AnApplicantHiredFromThePersonnelPanelBecomesAnEmployeeForItsPrice()
         {
             SessionManager session = Playing();

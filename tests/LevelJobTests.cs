@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using engineflats;
 using GalroLio;
@@ -11,11 +10,9 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// [levels] J11, J23, J24, J47, J48: campaign levels and challenges started from the campaign map as the player
-    /// starts them, their states and their end coming from the backend stand-in's world as the level's files in
-    /// game/Mods give them. The game runs with console=true: until the player has a pointer to place a building, a
-    /// build is a Lua line typed into the console that sends it, and a level other than the last played one is picked
-    /// with the line that does what a click on the map does.
+    /// [levels] J11, J23, J24, J47, J48: campaign levels and challenges picked on the campaign map and started as the
+    /// player starts them, their states and their end coming from the backend stand-in's world as the level's files in
+    /// game/Mods give them; the player builds pallets (which need no materials) with the construction panel.
     /// </summary>
     [Collection("Engine")]
     public class LevelJobTests : PlayerRun
@@ -25,33 +22,17 @@ namespace Tests
 
         public LevelJobTests()
         {
-            string[] original = Environment.GetCommandLineArgs();
-            CommandLine.Set(original[0], "console=true");
-            try
-            {
-                _root = PlayerStart.ToMainMenu();
-            }
-            finally
-            {
-                CommandLine.Set(original);
-            }
+            _root = PlayerStart.ToMainMenu();
             PlayerStart.Type(">_disclaimerBoxButton", ">_levelsBtn");
             PlayerStart.RunUntil(() => Fields.Get<LevelOverview>(_root.MainMenu, "_levelOverview").gameObject.activeSelf);
         }
 
-        static string Build(int x)
-        {
-            return "root.CurrentSession.MsgSender:SendBuildMessage(Coordinate2(" + x + ", 3), 0, 100)";
-        }
-
         /// <summary>
-        /// Lines typed into the console, opened for them and closed after.
+        /// Pallets placed from the construction panel, one on each tile (x, 2).
         /// </summary>
-        static void Console(params string[] lines)
+        void BuildPallets(SessionManager session, params int[] xs)
         {
-            PlayerStart.Type("<BackQuote>");
-            PlayerStart.Type(lines);
-            PlayerStart.Type("<BackQuote>");
+            WorldObjectJobTests.Place(_server, session, 2, "Pallet", xs.Select(x => x + ",2").ToArray());
         }
 
         CampaignMap_Level[] MapLevels()
@@ -60,16 +41,16 @@ namespace Tests
         }
 
         /// <summary>
-        /// The level picked on the map (the map opens on the last played, level 1 at first) started with its start
-        /// button, until the main game runs.
+        /// The level clicked on the map (the map opens on the last played, level 1 at first; the map's levels stand in
+        /// a row, three apart) started with its start button, until the main game runs.
         /// </summary>
         SessionManager Start(int levelID = 1)
         {
             if (levelID != 1)
             {
-                Console("luanet.import_type('UnityEngine.Object').FindObjectOfType(luanet.ctype(MenuMapManager)):SelectLevel(" + levelID + ", true)");
+                PlayerStart.Type("@" + (levelID * 3 - 7.5f).ToString(System.Globalization.CultureInfo.InvariantCulture) + ",0 click");
             }
-            PlayerStart.Type(">_startBtn");
+            PlayerStart.Type(">_challengeDetails/_startBtn");
             PlayerStart.RunUntil(() => _root.CurrentSession != null && _root.CurrentSession.GameState != null &&
                 _root.CurrentSession.GameState.CurrentState == _root.CurrentSession.GameState.MainGame);
             return _root.CurrentSession;
@@ -96,10 +77,10 @@ namespace Tests
         public void ACampaignLevelsGoalReachedShowsItsResultInTheNewsRoomAndBackOnTheMapTheNextLevelIsUnlocked()
         {
             Assert.False(MapLevels().Single(level => level.LevelID == 2).IsUnlocked);
-            Start();
+            SessionManager session = Start();
 
             // The level's first goal is a building: the first one ends the level.
-            Console(Build(2));
+            BuildPallets(session, 2);
             var news = Object.FindObjectOfType<NewsRoomPanel>();
             PlayerStart.RunUntil(() => news.gameObject.activeSelf);
             Assert.Equal("Congratulations!", Fields.Get<TMP_Text>(news, "_title").text);
@@ -137,15 +118,15 @@ namespace Tests
         {
             SessionManager session = Start(3);
 
-            // 1 000 credits at the start, 500 a workbench: two leave the account empty, still in business.
-            Console(Build(2), Build(4));
-            PlayerStart.RunUntil(() => Account(session).Balance == 0);
+            // 1 000 credits at the start, 150 a pallet: six leave 100, still in business.
+            BuildPallets(session, 2, 4, 6, 8, 10, 12);
+            Assert.Equal(100, Account(session).Balance);
             Assert.False(Account(session).OutOfBusiness);
             Assert.False(_root.ModalDialog.gameObject.activeSelf);
 
-            Console(Build(6));
+            BuildPallets(session, 14);
             PlayerStart.RunUntil(() => _root.ModalDialog.gameObject.activeSelf);
-            Assert.Equal(-500, Account(session).Balance);
+            Assert.Equal(-50, Account(session).Balance);
             Assert.True(Account(session).OutOfBusiness);
             Assert.Equal("Game over", Fields.Get<TMP_Text>(_root.ModalDialog, "_title").text);
         }
@@ -155,8 +136,8 @@ namespace Tests
         {
             SessionManager session = PlayerStart.ToMainGame(_root);
 
-            Console(Build(2));
-            PlayerStart.RunUntil(() => Account(session).Balance == 99500);
+            BuildPallets(session, 2);
+            PlayerStart.RunUntil(() => Account(session).Balance == 99850);
             Assert.False(session.StateSync.HasObjectState(1, StateType.LevelIdentifierStateType));
             Assert.Null(Object.FindObjectOfType<MilestonesPanel>());
             Assert.Null(Object.FindObjectOfType<ChallengePanel>());

@@ -33,6 +33,64 @@ namespace Tests
             return clicked;
         }
 
+        /// <summary>
+        /// The buildable of the category, found by its name in the construction panel, placed with a click on each
+        /// point once the server has answered whether it can be built there.
+        /// </summary>
+        internal static void Place(RecordingServer server, SessionManager session, int category, string name, params string[] points)
+        {
+            PlayerStart.Type(">_constructionButton", ">_toggleCategoriesPrefab(Clone)#" + category, ">_searchField", name, ">ConstructionPanel_Item_Prefab(Clone)");
+            foreach (string point in points)
+            {
+                int constructs = session.StateSync.GetStatesOfType(StateType.ConstructState).States.Count;
+                int asked = server.Requests(GalroLio.Backend.RequestType.CanBuildRequest).Count;
+                PlayerStart.Type("@" + point);
+                PlayerStart.RunUntil(() => server.Requests(GalroLio.Backend.RequestType.CanBuildRequest).Count > asked);
+                PlayerStart.Type("@" + point + " click");
+                PlayerStart.RunUntil(() => session.StateSync.GetStatesOfType(StateType.ConstructState).States.Count == constructs + 1);
+            }
+            PlayerStart.Type(">_constructionButton");
+        }
+
+        private static engineflats.InventorySlot Slot(SessionManager session, uint entity, int index)
+        {
+            return engineflats.InventoryState.GetRootAsInventoryState(session.StateSync.GetStateOfObject(entity, StateType.Inventory)).Slots(index).Value;
+        }
+
+        [Fact]
+        public void WoodOrderedAtAPalletBuiltFromThePanelIsPaidTakenAndBuildsAWorkbench()
+        {
+            SessionManager session = Playing();
+            // The pallet needs no materials, only its price.
+            Place(_server, session, 2, "Pallet", "2,2");
+            uint pallet = session.StateSync.GetStatesOfType(StateType.PalletStateType).States.Keys.Single();
+            Clicked(session, pallet);
+
+            // A stack of wood (the third of the panel's materials by name) comes at once, for its market price.
+            PlayerStart.Type(">_rowPrefab(Clone)/_quantityWidget/_increaseButton#3");
+            PlayerStart.RunUntil(() => Slot(session, pallet, 0).ContentMaterialAmount == 20);
+            Assert.Equal(100000 - 150 - 40, engineflats.AccountState.GetRootAsAccountState(session.StateSync.GetStateOfObject(session.Player.CompanyID, StateType.Account)).Balance);
+            PlayerStart.Type(">CommercePanel(Clone)/_inventory/InventorySlot(Clone)#1");
+            PlayerStart.RunUntil(() => Slot(session, pallet, 0).ContentMaterialAmount == 0);
+            PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#1");
+            PlayerStart.RunUntil(() => Slot(session, session.Player.ID, 0).ContentMaterialAmount == 20);
+
+            // The workbench takes four of it.
+            Place(_server, session, 1, "Workbench", "5.9,7.5");
+            Assert.Equal(16, Slot(session, session.Player.ID, 0).ContentMaterialAmount);
+            PlayerStart.RunUntil(() => engineflats.AccountState.GetRootAsAccountState(session.StateSync.GetStateOfObject(session.Player.CompanyID, StateType.Account)).Balance == 100000 - 150 - 40 - 500);
+        }
+
+        [Fact]
+        public void TheMarketWindowShowsTheToyCarsMarketFromTheWorld()
+        {
+            Playing();
+            PlayerStart.Type(">ButtonOpenMarketWindow");
+            var overview = Object.FindObjectOfType<MarketPanel_MarketOverview>();
+            Assert.Equal("Toy Car", Fields.Get<TMP_Text>(overview, "_productFunctionName").text);
+            Assert.Equal((120.ToMonetaryString(), "40"), (Fields.Get<TMP_Text>(overview, "_expectedPrice").text, Fields.Get<TMP_Text>(overview, "_demand").text));
+        }
+
         [Fact]
         public void TheTrashCansPanelEmptiesItsContents()
         {

@@ -12,7 +12,8 @@ namespace BackendStandIn
     /// <summary>
     /// Reads the client's frames and queues the answers: after the handshake the game data (InitGameMessage
     /// with the manifest JSON), after ClientReadyForGame the time sync, the world's states and the player's
-    /// spawn; requests get a response, a few messages change the world, the rest are ignored.
+    /// spawn; requests get a response, a few messages change the world, the rest are ignored. A build needs its
+    /// buildable's materials in the player's inventory and takes them.
     /// </summary>
     public class ClientSession
     {
@@ -112,8 +113,11 @@ namespace BackendStandIn
                     {
                         var build = engineflats.BuildMessage.GetRootAsBuildMessage(buffer);
                         engineflats.Coordinate2 position = build.Position.Value;
-                        _world.Build(_player, position.X, position.Y, build.Rotation, build.BuildableID);
-                        _world.Charge(_player, build.BuildableID);
+                        if (_world.TakeBuildMaterials(_player, build.BuildableID))
+                        {
+                            _world.Build(_player, position.X, position.Y, build.Rotation, build.BuildableID);
+                            _world.Charge(_player, build.BuildableID);
+                        }
                     }
                     break;
 
@@ -176,6 +180,12 @@ namespace BackendStandIn
             switch (type)
             {
                 case RequestType.CanBuildRequest:
+                    {
+                        // 3: the materials are missing (the client's BuildableRequestResult).
+                        ushort buildable = engineflats.CanBuildRequest.GetRootAsCanBuildRequest(request).BuildableID;
+                        return new byte[] { (byte)(_world.HasBuildMaterials(_player, buildable) ? 0 : 3) };
+                    }
+
                 case RequestType.CanEntityBeMovedRequest:
                 case RequestType.CanStartConveyorBeltRequest:
                     return new byte[] { 0 };

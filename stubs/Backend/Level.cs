@@ -160,6 +160,8 @@ namespace BackendStandIn
             long balance = account.Balance - amount;
             SetState(company, StateType.Account, Account(balance, account.OutOfBusiness || balance < 0));
             Publish(company, StateType.Account);
+            SetNetWorth(company);
+            Publish(company, StateType.NetWorthStateType);
             UpdateLevel(company);
         }
 

@@ -185,6 +185,7 @@ namespace BackendStandIn
                     SetCompanyStates(company, playerName);
                     SetPlayerStates(player, company, playerName);
                     StartLevel(company);
+                    SetNetWorth(company);
                     Publish(company, player);
                 }
                 session.Queue(TimeSync());

@@ -147,6 +147,27 @@ namespace BackendStandIn
         }
 
         /// <summary>
+        /// The company's net worth as the world keeps it: its balance, its materials (in the inventories of its objects
+        /// and players) at the market's stack price, and its built objects at their price; it holds no products or
+        /// research of worth.
+        /// </summary>
+        void SetNetWorth(uint company)
+        {
+            float materials = 0f, machines = 0f;
+            foreach (uint entity in _entities.Keys.Where(entity => CompanyOf(entity) == company).ToList())
+            {
+                machines += Data.Price(BuildableOf(entity));
+                foreach (Slot slot in (Slots(entity) ?? new List<Slot>()).Where(slot => slot.Type == InventorySlotContentType.Material))
+                {
+                    materials += slot.Amount * (float)_manifest.Materials[slot.Material].StackBuyPrice / _manifest.Materials[slot.Material].StackSize;
+                }
+            }
+            var account = AccountState.GetRootAsAccountState(State(company, StateType.Account));
+            var builder = new FlatBufferBuilder(32);
+            SetState(company, StateType.NetWorthStateType, Frames.Finished(builder, NetWorthState.CreateNetWorthState(builder, account.Balance, materials, 0f, machines).Value));
+        }
+
+        /// <summary>
         /// The player's messages about itself, its pet and its company's employees; false for the others.
         /// </summary>
         public bool ApplyCompany(ClientSession session, uint player, MessageType type, ByteBuffer message)

@@ -16,8 +16,8 @@ namespace BackendStandIn
     /// (StaticDimension-, Inventory-, Crafter-, Conveyor-, LogisticsWorkplaceProperties) and the server's own
     /// (Assembly-, ResearchStation-, SamplingStation-, TrashCan-, Pallet-, BlueprintDesignerProperties). Each message
     /// is applied at once and the changed states go to every session: a process (crafting, assembly, research,
-    /// sampling) takes its inputs and gives its outputs when it starts and runs until it is stopped; nothing is
-    /// simulated, so no order is delivered and no product is assembled.
+    /// sampling) takes its inputs and gives its outputs when it starts and runs until it is stopped, and a material
+    /// order is delivered when it is placed; nothing is simulated, so no product is assembled.
     /// </summary>
     public partial class World
     {
@@ -76,6 +76,10 @@ namespace BackendStandIn
                 MaterialPrice.CreateMaterialPrice(builder, prices[i].Item1, prices[i].Item2);
             }
             SetState(GlobalObject, StateType.Market, Frames.Finished(builder, MarketState.CreateMarketState(builder, builder.EndVector()).Value));
+            foreach (JsonProperty product in Data.Root.GetProperty("ProductTypes").EnumerateObject())
+            {
+                SetProductMarket(ushort.Parse(product.Name), product.Value);
+            }
 
             string plot = Path.Combine(modsFolder, Mod.Split('/')[0], PlotsFolder, PlotScene + ".json");
             if (!File.Exists(plot))
@@ -100,6 +104,79 @@ namespace BackendStandIn
                     SetState(sign, StateType.PartOfBuildingStateType, Frames.Finished(builder, PartOfBuildingState.CreatePartOfBuildingState(builder, entity).Value));
                 }
             }
+        }
+
+        /// <summary>
+        /// The product type's market, an entity of its own: its size and demand and what it expects (the price from the
+        /// server's ProductMarketProperties, the features and drawbacks of the product type), as they stay.
+        /// </summary>
+        void SetProductMarket(ushort productType, JsonElement manifest)
+        {
+            JsonElement properties;
+            bool given = Data.TryGet("ProductMarketProperties", productType, out properties);
+            Func<string, uint> value = name => given ? properties.GetProperty(name).GetUInt32() : 0u;
+            uint market = NewEntity();
+            var builder = new FlatBufferBuilder(64);
+            SetState(market, StateType.MarketSegmentStateType, Frames.Finished(builder, MarketSegmentState.CreateMarketSegmentState(builder, MarketSegmentType.BasicProduct,
+                productType, (ushort)value("Demand"), value("MarketSize")).Value));
+            builder.Clear();
+            Func<string, VectorOffset> features = name =>
+            {
+                JsonElement[] entries = manifest.GetProperty(name).EnumerateArray().ToArray();
+                builder.StartVector(4, entries.Length, 2);
+                for (int i = entries.Length - 1; i >= 0; i--)
+                {
+                    engineflats.FeatureValue.CreateFeatureValue(builder, entries[i].GetProperty("FeatureID").GetUInt16(), entries[i].GetProperty("Value").GetSByte());
+                }
+                return builder.EndVector();
+            };
+            VectorOffset expected = features("PositiveFeatures");
+            VectorOffset drawbacks = features("NegativeFeatures");
+            SetState(market, StateType.MarketSegmentExpectationsStateType, Frames.Finished(builder,
+                MarketSegmentExpectationsState.CreateMarketSegmentExpectationsState(builder, (ushort)value("ExpectedPrice"), expected, drawbacks).Value));
+        }
+
+        /// <summary>
+        /// Whether the builder's inventory holds the materials the buildable needs.
+        /// </summary>
+        public bool HasBuildMaterials(uint builder, ushort buildableID)
+        {
+            lock (this)
+            {
+                List<Slot> inventory = Slots(builder) ?? new List<Slot>();
+                return BuildMaterials(buildableID).All(material => Count(inventory, material.Material) >= material.Amount);
+            }
+        }
+
+        /// <summary>
+        /// Takes the materials the buildable needs from the builder's inventory: false, and nothing taken, when it
+        /// does not hold them.
+        /// </summary>
+        public bool TakeBuildMaterials(uint builder, ushort buildableID)
+        {
+            lock (this)
+            {
+                if (!HasBuildMaterials(builder, buildableID))
+                {
+                    return false;
+                }
+                List<Slot> inventory = Slots(builder);
+                List<(ushort Material, int Amount)> needed = BuildMaterials(buildableID);
+                if (needed.Count > 0)
+                {
+                    needed.ForEach(material => Take(inventory, material.Material, material.Amount));
+                    SetSlots(builder, inventory);
+                    Publish(builder, StateType.Inventory);
+                }
+                return true;
+            }
+        }
+
+        List<(ushort Material, int Amount)> BuildMaterials(ushort buildableID)
+        {
+            JsonElement properties;
+            return !Data.TryGet("BuildableProperties", buildableID, out properties) ? new List<(ushort, int)>() : properties.GetProperty("NeededMaterials").EnumerateArray()
+                .Select(material => (material.GetProperty("MaterialID").GetUInt16(), material.GetProperty("Amount").GetInt32())).ToList();
         }
 
         /// <summary>
@@ -196,7 +273,11 @@ namespace BackendStandIn
                             uint construct = StartDeconstructionMessage.GetRootAsStartDeconstructionMessage(message).ConstructID;
                             if (State(construct, StateType.ConstructState) != null)
                             {
+                                uint company = CompanyOf(construct);
                                 Delete(construct);
+                                SetNetWorth(company);
+                                Publish(company, StateType.NetWorthStateType);
+                                UpdateLevel(company);
                             }
                         }
                         return true;
@@ -836,33 +917,33 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// One stack of the material more or less on the pallet's order.
+        /// A stack of the material ordered at the pallet comes at once into its inventory, when a stack fits there,
+        /// for the market's stack price from the account of the pallet's company. As no order waits for its delivery,
+        /// there is none to take back.
         /// </summary>
         public void ChangeMaterialOrder(uint pallet, ushort material, bool increase)
         {
             lock (this)
             {
-                ByteBuffer state = State(pallet, StateType.BuyPlaceStateType);
-                if (state == null)
+                List<Slot> slots = Slots(pallet);
+                var market = MarketState.GetRootAsMarketState(State(GlobalObject, StateType.Market));
+                int price = Enumerable.Range(0, market.MaterialPricesLength).Select(i => market.MaterialPrices(i).Value)
+                    .Where(entry => entry.MaterialID == material).Select(entry => (int)entry.StackBuyPrice).FirstOrDefault();
+                if (!increase || State(pallet, StateType.BuyPlaceStateType) == null || slots == null || price == 0)
                 {
                     return;
                 }
-                var buyPlace = BuyPlaceState.GetRootAsBuyPlaceState(state);
-                var orders = new List<ushort>();
-                for (int i = 0; i < buyPlace.OrderedMaterialsLength; i++)
+                int stack = _manifest.Materials[material].StackSize;
+                int room = slots.Sum(slot => slot.Type == InventorySlotContentType.Empty ? stack
+                    : slot.Type == InventorySlotContentType.Material && slot.Material == material ? stack - slot.Amount : 0);
+                if (room < stack)
                 {
-                    orders.Add(buyPlace.OrderedMaterials(i).Value.Material);
+                    return;
                 }
-                if (increase)
-                {
-                    orders.Add(material);
-                }
-                else
-                {
-                    orders.Remove(material);
-                }
-                SetState(pallet, StateType.BuyPlaceStateType, BuyPlace(orders.ToArray(), buyPlace.OrderStartTime, buyPlace.OrderArriveInterval));
-                Publish(pallet, StateType.BuyPlaceStateType);
+                Put(slots, material, stack);
+                SetSlots(pallet, slots);
+                Publish(pallet, StateType.Inventory);
+                Pay(CompanyOf(pallet), price);
             }
         }
 
@@ -917,14 +998,7 @@ namespace BackendStandIn
                 SetState(building, StateType.PartOfCompanyState, PartOfCompany(CompanyOf(player)));
                 Publish(building);
                 uint company = CompanyOf(player);
-                ByteBuffer account = State(company, StateType.Account);
-                if (account != null)
-                {
-                    var builder = new FlatBufferBuilder(16);
-                    var balance = AccountState.GetRootAsAccountState(account);
-                    SetState(company, StateType.Account, Frames.Finished(builder, AccountState.CreateAccountState(builder, balance.Balance - current.Price, balance.OutOfBusiness).Value));
-                    Publish(company, StateType.Account);
-                }
+                Pay(company, current.Price);
                 Notify(company, "NOTIF_Building_Bought", NotificationType.Custom, building, "price:" + current.Price);
                 foreach (uint sign in _entities.Where(entity => entity.Value.ContainsKey((ushort)StateType.BuildingForSalePointStateType)).Select(entity => entity.Key).ToList())
                 {
