@@ -82,6 +82,20 @@ namespace Tests
         }
 
         [Fact]
+        public void AWorkbenchClickedOpensItsCraftingWindowWithItsModules()
+        {
+            SessionManager session = Playing();
+            uint bench = _game.World.Build(session.Player.ID, 4, 5, 0, 100);
+
+            GameObject clicked = Clicked(session, bench);
+            PlayerStart.RunUntil(() => session.WindowManager.GetInteractionWindow(clicked.transform) != null);
+            InteractionWindow window = session.WindowManager.GetInteractionWindow(clicked.transform);
+            var title = (TMP_Text)typeof(GUIWindow).GetField("_title", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
+            Assert.Equal("Crafting", title.text);
+            Assert.Equal(2, Fields.Get<GUIList<CrafterModuleListItem>>(window.GetComponentInChildren<CrafterPanel>(), "_crafterModuleList").Count);
+        }
+
+        [Fact]
         public void TheMarketWindowShowsTheToyCarsMarketFromTheWorld()
         {
             Playing();
