@@ -187,19 +187,19 @@ namespace Tests
             Statusbar statusbar = Object.FindObjectOfType<Statusbar>();
 
             // Each click asks the world, whose time sync then shows on the bar.
-            Action<string, Func<bool>> click = (button, shown) =>
+            Action<string, float, Func<bool>> click = (button, timescale, shown) =>
             {
                 int sent = Timescales().Length;
                 PlayerStart.Type(">" + button);
-                PlayerStart.RunUntil(() => Timescales().Length == sent + 1 && shown());
+                PlayerStart.RunUntil(() => Timescales().Length == sent + 1 && session.TimeManager.Timescale == timescale && shown());
             };
-            click("PauseButton", () => statusbar.PauseIndicatorFrame.activeSelf);
-            click("PauseButton", () => !statusbar.PauseIndicatorFrame.activeSelf);
+            click("PauseButton", 0f, () => statusbar.PauseIndicatorFrame.activeSelf);
+            click("PauseButton", 1f, () => !statusbar.PauseIndicatorFrame.activeSelf);
             // Fast-forward runs at 3; while it does, either button goes back to 1.
-            click("FastForwardButton", () => statusbar.FastForwardButtonIndicator.activeSelf);
-            click("PauseButton", () => !statusbar.FastForwardButtonIndicator.activeSelf);
-            click("FastForwardButton", () => statusbar.FastForwardButtonIndicator.activeSelf);
-            click("FastForwardButton", () => !statusbar.FastForwardButtonIndicator.activeSelf);
+            click("FastForwardButton", 3f, () => statusbar.FastForwardButtonIndicator.activeSelf);
+            click("PauseButton", 1f, () => !statusbar.FastForwardButtonIndicator.activeSelf);
+            click("FastForwardButton", 3f, () => statusbar.FastForwardButtonIndicator.activeSelf);
+            click("FastForwardButton", 1f, () => !statusbar.FastForwardButtonIndicator.activeSelf);
 
             // The pause key pauses the running game.
             PlayerStart.Type("<Space>");

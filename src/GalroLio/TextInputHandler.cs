@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace GalroLio
 {
     /// <summary>
@@ -10,7 +8,6 @@ namespace GalroLio
     {
         private readonly InputHandler _inputHandler;
         private bool _active;
-        private int _endFrame = -1;
 
         public TextInputHandler(InputHandler inputHandler)
         {
@@ -24,11 +21,7 @@ namespace GalroLio
                 return;
             }
             _active = true;
-            if (_endFrame < 0)
-            {
-                _inputHandler.PushReceiver(this);
-            }
-            _endFrame = -1;
+            _inputHandler.PushReceiver(this);
         }
 
         public void EndTextInput()
@@ -38,27 +31,12 @@ namespace GalroLio
                 return;
             }
             _active = false;
-            // The key that ended the typing (Return) is still down in this frame, and the UI reads it before the
-            // game's input: the receiver takes the input of this frame too, and leaves at the next input it sees.
-            _endFrame = Time.frameCount;
-        }
-
-        private bool Typing
-        {
-            get
-            {
-                if (!_active && _endFrame >= 0 && Time.frameCount != _endFrame)
-                {
-                    _endFrame = -1;
-                    _inputHandler.PopReceiver(this);
-                }
-                return _active || _endFrame >= 0;
-            }
+            _inputHandler.PopReceiver(this);
         }
 
         bool IInputReceiver.HandleInputAction(InputAction action)
         {
-            return Typing ? InputHandler.InputHandled : InputHandler.InputNotHandled;
+            return InputHandler.InputHandled;
         }
 
         void IInputReceiver.HandleStateChange(InputStateData state)
@@ -75,7 +53,7 @@ namespace GalroLio
 
         bool IInputReceiver.BlocksState(InputState state)
         {
-            return Typing;
+            return true;
         }
     }
 }

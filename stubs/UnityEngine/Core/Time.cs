@@ -10,11 +10,6 @@ namespace UnityEngine
         private static float s_UnscaledDeltaTime;
         private static float s_TimeScale = 1f;
 
-        public static int frameCount
-        {
-            get { return s_FrameCount; }
-        }
-
         public static float time
         {
             get { return s_Time; }
