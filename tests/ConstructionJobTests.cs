@@ -170,8 +170,10 @@ namespace Tests
             Assert.NotEqual(0u, added.ConveyorID);
             Assert.Equal(0, added.Direction);
             Assert.Equal(5, added.Distance);
-            // The world's belt shows its six pieces.
+            // The world's belt shows its six pieces; it took the metal and cost the conveyor's price once.
             PlayerStart.RunUntil(() => Object.FindObjectsOfType<ConveyorSegment>().Length == 6);
+            Assert.Equal(100000 - 20, engineflats.AccountState.GetRootAsAccountState(session.StateSync.GetStateOfObject(session.Player.CompanyID, StateType.Account)).Balance);
+            Assert.Equal(0, engineflats.InventoryState.GetRootAsInventoryState(session.StateSync.GetStateOfObject(session.Player.ID, StateType.Inventory)).Slots(0).Value.ContentMaterialAmount);
         }
     }
 }

@@ -187,8 +187,11 @@ namespace BackendStandIn
                     }
 
                 case RequestType.CanEntityBeMovedRequest:
-                case RequestType.CanStartConveyorBeltRequest:
                     return new byte[] { 0 };
+
+                case RequestType.CanStartConveyorBeltRequest:
+                    // 1: the tile counts as blocked, here for want of the conveyor's materials.
+                    return new byte[] { (byte)(_world.CanStartConveyor(_player) ? 0 : 1) };
 
                 case RequestType.AdvanceBlueprintPhaseRequest:
                     return new byte[] { _world.AdvanceBlueprint(request.GetUint(request.Position)) };

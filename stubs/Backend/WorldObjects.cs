@@ -1011,13 +1011,26 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// A conveyor of the player's company starting on the tile: the belt, its path of one point, no content, and
-        /// its end on the same tile (made first, as the client hangs the belt's output on it).
+        /// Whether the player holds the conveyor's materials.
+        /// </summary>
+        public bool CanStartConveyor(uint player)
+        {
+            return HasBuildMaterials(player, ConveyorBuildable);
+        }
+
+        /// <summary>
+        /// A conveyor of the player's company starting on the tile, built as its buildable is (its materials and its
+        /// price, however long it gets): the belt, its path of one point, no content, and its end on the same tile
+        /// (made first, as the client hangs the belt's output on it). 0 when the player lacks the materials.
         /// </summary>
         public uint StartConveyor(uint player, short x, short y)
         {
             lock (this)
             {
+                if (!TakeBuildMaterials(player, ConveyorBuildable))
+                {
+                    return 0;
+                }
                 uint end = NewEntity();
                 uint conveyor = NewEntity();
                 ushort buildableID = ConveyorBuildable;
@@ -1035,6 +1048,7 @@ namespace BackendStandIn
                 SetState(end, StateType.ConveyorEndStateType, Frames.Finished(builder, ConveyorEndState.CreateConveyorEndState(builder, conveyor).Value));
                 SetState(end, StateType.PartOfCompanyState, PartOfCompany(CompanyOf(player)));
                 Publish(end, conveyor);
+                Charge(player, buildableID);
                 return conveyor;
             }
         }
