@@ -25,16 +25,7 @@ namespace Tests
 
         public ConsoleTests()
         {
-            string[] original = Environment.GetCommandLineArgs();
-            CommandLine.Set(original[0], "console=true");
-            try
-            {
-                _root = PlayerStart.ToMainMenu();
-            }
-            finally
-            {
-                CommandLine.Set(original);
-            }
+            _root = PlayerStart.ToMainMenuWith("console=true");
             PlayerStart.Type("<BackQuote>");
             _output = Fields.Get<GUILongScrollList>(Object.FindObjectOfType<ConsoleGUI>(), "_outputList");
         }

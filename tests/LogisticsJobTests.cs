@@ -79,16 +79,24 @@ namespace Tests
             PlayerStart.RunUntil(() => LogisticsState.GetRootAsLogisticsState(session.StateSync.GetStateOfObject(shelf, StateType.LogisticsStateType)).Slots(0).Value.InputConnectionsLength == 1);
         }
 
+        /// <summary>
+        /// The first applicant hired from the personnel panel, its panels closed again; gives the employee's ID.
+        /// </summary>
+        static uint Hired(SessionManager session)
+        {
+            PlayerStart.Type(">_employeesButton", ">_openPersonnelButton", ">_listContentRect/_listItemPrefab(Clone)/_button");
+            PlayerStart.RunUntil(() => session.StateSync.GetStatesOfType(StateType.Employee).States.Count == 1);
+            PlayerStart.Type("<Escape>", "<Escape>");
+            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<EmployeePanel>() == null);
+            return session.StateSync.GetStatesOfType(StateType.Employee).States.Keys.Single();
+        }
+
         [Fact]
         public void ALogisticsWorkplaceShowsItsReachAndItsEmployeesUntilClosed()
         {
             SessionManager session = Playing();
-            // An applicant hired from the personnel panel, and a logistics station built, the employee assigned to it as
-            // the world holds it.
-            PlayerStart.Type(">_employeesButton", ">_openPersonnelButton", ">_listContentRect/_listItemPrefab(Clone)/_button");
-            PlayerStart.RunUntil(() => session.StateSync.GetStatesOfType(StateType.Employee).States.Count == 1);
-            uint employee = session.StateSync.GetStatesOfType(StateType.Employee).States.Keys.Single();
-            PlayerStart.Type("<Escape>", "<Escape>");
+            // A hired applicant, and a logistics station built, the employee assigned to it as the world holds it.
+            uint employee = Hired(session);
             uint station = _game.World.Build(session.Player.ID, -2, 1, 0, 109);
             _game.World.SetState(station, StateType.LogisticsWorkplace, Table(b => LogisticsWorkplace.CreateLogisticsWorkplace(b, LogisticsWorkplace.CreateEmployeesVector(b, new[] { employee }))));
             _game.World.Publish(station);
@@ -124,12 +132,8 @@ namespace Tests
         public void AnEmployeeClickedInTheWorldIsAssignedToAWorkplacePickedThereAndFired()
         {
             SessionManager session = Playing();
-            // An applicant hired from the personnel panel: the world's employee stands at (2, 2), two tiles from the player.
-            PlayerStart.Type(">_employeesButton", ">_openPersonnelButton", ">_listContentRect/_listItemPrefab(Clone)/_button");
-            PlayerStart.RunUntil(() => session.StateSync.GetStatesOfType(StateType.Employee).States.Count == 1);
-            uint employee = session.StateSync.GetStatesOfType(StateType.Employee).States.Keys.Single();
-            PlayerStart.Type("<Escape>", "<Escape>");
-            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<EmployeePanel>() == null);
+            // A hired applicant: the world's employee stands at (2, 2), two tiles from the player.
+            uint employee = Hired(session);
             // A logistics station: a workplace with interactable tiles.
             uint station = _game.World.Build(session.Player.ID, 5, 1, 0, 109);
             PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(station) != null);

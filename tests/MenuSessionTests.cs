@@ -153,16 +153,7 @@ namespace Tests
         public void AJoinFromTheConsoleThatCannotConnectGoesBackToTheSetupAndRetries()
         {
             // The game as `console=true` starts it; Join's button is always hidden, the console's connect is the way in.
-            string[] original = Environment.GetCommandLineArgs();
-            CommandLine.Set(original[0], "console=true");
-            try
-            {
-                _root = PlayerStart.ToMainMenu();
-            }
-            finally
-            {
-                CommandLine.Set(original);
-            }
+            _root = PlayerStart.ToMainMenuWith("console=true");
             GameRoot root = _root;
             var login = Fields.Get<LoginWindow>(root, "_loginWindow");
             // The dispatcher that brings the connection's thread events to the main thread, which the game sets up when

@@ -46,16 +46,7 @@ namespace Tests
         /// </summary>
         GameRoot MenuWithConsole()
         {
-            string[] original = Environment.GetCommandLineArgs();
-            CommandLine.Set(original[0], "console=true");
-            try
-            {
-                _root = PlayerStart.ToMainMenu();
-            }
-            finally
-            {
-                CommandLine.Set(original);
-            }
+            _root = PlayerStart.ToMainMenuWith("console=true");
             return _root;
         }
 

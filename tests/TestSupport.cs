@@ -135,6 +135,23 @@ namespace Tests
     internal static class PlayerStart
     {
         /// <summary>
+        /// The start to the main menu with these arguments on the command line (e.g. "console=true").
+        /// </summary>
+        public static GameRoot ToMainMenuWith(params string[] arguments)
+        {
+            string[] original = Environment.GetCommandLineArgs();
+            CommandLine.Set(new[] { original[0] }.Concat(arguments).ToArray());
+            try
+            {
+                return ToMainMenu();
+            }
+            finally
+            {
+                CommandLine.Set(original);
+            }
+        }
+
+        /// <summary>
         /// The start as the player runs it, from scene 0 through the scene table, until the main menu appears: on the
         /// way a profile is made in slot 0 with the lines a terminal would type.
         /// </summary>
