@@ -69,6 +69,8 @@ namespace Tests
             SessionManager session = Playing();
             PlayerStart.Type("<Return>", "Hello world");
             Assert.Equal("Hello world", chatflats.SendChatMessage.GetRootAsSendChatMessage(_server.Messages(MessageType.ChatMessage).Single()).Message);
+            // The Return that sent it closed the chat and opens no new one.
+            Assert.Null(Object.FindObjectOfType<ChatPanel>());
 
             // The world's chat event: a bubble following the player, typing the text out.
             Func<BubbleText> said = () => Object.FindObjectsOfType<BubbleText>().FirstOrDefault(text => text.GetComponent<TMPro.TextMeshProUGUI>().text == "Hello world");

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace GalroLio
 {
     /// <summary>
@@ -32,6 +34,9 @@ namespace GalroLio
             }
             _active = false;
             _inputHandler.PopReceiver(this);
+            // The key that ended the typing (Return) is still down in this frame, and the game's input reads it after
+            // the UI has: it is used up here, so it does not act again (e.g. open the chat it just sent).
+            Input.ResetInputAxes();
         }
 
         bool IInputReceiver.HandleInputAction(InputAction action)

@@ -127,6 +127,13 @@ namespace UnityEngine
             System.Array.Clear(s_MouseUp, 0, s_MouseUp.Length);
         }
 
+        // As Unity's: the keys and buttons that went down in this frame read as not pressed for the rest of it.
+        public static void ResetInputAxes()
+        {
+            s_Down.Clear();
+            System.Array.Clear(s_MouseDown, 0, s_MouseDown.Length);
+        }
+
         public static bool GetKey(KeyCode key)
         {
             return s_Down.Contains(key);
