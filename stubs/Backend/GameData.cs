@@ -27,7 +27,6 @@ namespace BackendStandIn
         readonly Dictionary<int, string> _models = new Dictionary<int, string>();
         readonly Dictionary<int, string> _names = new Dictionary<int, string>();
         readonly Dictionary<int, ushort> _firstCases = new Dictionary<int, ushort>();
-        readonly Dictionary<int, int> _prices = new Dictionary<int, int>();
 
         public static string ManifestPath(string modsFolder, string mod)
         {
@@ -66,7 +65,6 @@ namespace BackendStandIn
                 foreach (JsonProperty buildable in root.GetProperty("BuildableProperties").EnumerateObject())
                 {
                     buildables.Add(ushort.Parse(buildable.Name));
-                    data._prices[int.Parse(buildable.Name)] = buildable.Value.GetProperty("BuildCost").GetInt32();
                 }
                 data.Buildables = buildables.ToArray();
             }
@@ -106,8 +104,8 @@ namespace BackendStandIn
         /// </summary>
         public int Price(int buildableID)
         {
-            int price;
-            return _prices.TryGetValue(buildableID, out price) ? price : 0;
+            JsonElement buildable;
+            return TryGet("BuildableProperties", buildableID, out buildable) ? buildable.GetProperty("BuildCost").GetInt32() : 0;
         }
 
         public string Name(int objectType)
