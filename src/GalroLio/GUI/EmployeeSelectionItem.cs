@@ -2,6 +2,7 @@ namespace GalroLio.GUI {
 
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 /// <summary>

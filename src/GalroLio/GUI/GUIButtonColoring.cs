@@ -4,6 +4,7 @@ namespace GalroLio.GUI
     using UnityEngine.UI;
     using UnityEngine.Events;
     using UnityEngine.EventSystems;
+    using TMPro;
     using DG.Tweening;
 
     /// <summary>

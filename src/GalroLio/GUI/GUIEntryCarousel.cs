@@ -1,6 +1,8 @@
 namespace GalroLio.GUI {
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
+
 /// <summary>
 /// Shows one entry at a time and wraps around at either end, for example Right on the last of 4
 /// entries goes back to index 0.

@@ -87,9 +87,6 @@ namespace GalroLio.GUI {
             }
             ProductMarketModel productMarketModel = ProductMarketModelBuilder.CreateProductMarketModel(
                 entityID, state, _session);
-            if (productMarketModel == null) {
-                return;
-            }
             _markets.UpdateOrAddModel(productMarketModel);
         }
 
