@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public partial struct Quaternion
+    public struct Quaternion
     {
         private const float Deg2Rad = (float)(Math.PI / 180.0);
         private const float Rad2Deg = (float)(180.0 / Math.PI);

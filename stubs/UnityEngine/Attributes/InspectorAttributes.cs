@@ -82,17 +82,11 @@ namespace UnityEngine
     {
         public AddComponentMenu(string menuName)
         {
-            componentMenu = menuName;
         }
 
         public AddComponentMenu(string menuName, int order)
         {
-            componentMenu = menuName;
-            componentOrder = order;
         }
-
-        public string componentMenu { get; }
-        public int componentOrder { get; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public partial class Shader : Object
+    public class Shader : Object
     {
         private static readonly Dictionary<string, int> PropertyIds = new Dictionary<string, int>();
         private static readonly Dictionary<int, object> GlobalValues = new Dictionary<int, object>();
@@ -36,7 +36,7 @@ namespace UnityEngine
         }
     }
 
-    public partial class Material : Object
+    public class Material : Object
     {
         private readonly Shader m_Shader;
 

@@ -1,7 +1,7 @@
 // Stand-in for Unity's Sprite: a region of a texture; missing art is a blank one.
 namespace UnityEngine
 {
-    public partial class Sprite : Object
+    public class Sprite : Object
     {
         private readonly Texture2D m_Texture;
         private readonly Rect m_Rect;

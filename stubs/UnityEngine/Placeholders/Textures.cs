@@ -33,7 +33,7 @@ namespace UnityEngine
         Default = 0,
     }
 
-    public partial class Texture : Object
+    public class Texture : Object
     {
         protected int m_Width;
         protected int m_Height;
@@ -47,7 +47,7 @@ namespace UnityEngine
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
     }
 
-    public partial class Texture2D : Texture
+    public class Texture2D : Texture
     {
         private readonly TextureFormat m_Format;
         private Color32[] m_Pixels;

@@ -18,8 +18,6 @@ namespace UnityEngine
     {
         public float time;
         public float value;
-        public float inTangent;
-        public float outTangent;
     }
 
     [Serializable]
@@ -43,10 +41,10 @@ namespace UnityEngine
             }
         }
 
-        public WrapMode preWrapMode { get; set; }
         public WrapMode postWrapMode { get; set; }
 
-        // No key gives 0; one key its value. Outside the keys the wrap modes apply (Loop and PingPong repeat, the rest clamp).
+        // No key gives 0; one key its value. Before the first key it clamps; after the last postWrapMode applies (Loop and
+        // PingPong repeat, the rest clamp).
         public float Evaluate(float time)
         {
             Keyframe[] keys = m_Keys;
@@ -63,7 +61,7 @@ namespace UnityEngine
             float end = keys[keys.Length - 1].time;
             if (time < start)
             {
-                time = Wrap(time, start, end, preWrapMode);
+                time = start;
             }
             else if (time > end)
             {
@@ -91,21 +89,17 @@ namespace UnityEngine
             }
             if (mode == WrapMode.Loop)
             {
-                float offset = (time - start) % length;
-                return start + (offset < 0f ? offset + length : offset);
+                return start + (time - start) % length;
             }
             if (mode == WrapMode.PingPong)
             {
                 float offset = (time - start) % (2f * length);
-                if (offset < 0f)
-                {
-                    offset += 2f * length;
-                }
                 return start + (offset > length ? 2f * length - offset : offset);
             }
-            return time < start ? start : end;
+            return end;
         }
 
+        // Hermite interpolation with flat tangents.
         private static float Hermite(Keyframe from, Keyframe to, float time)
         {
             float span = to.time - from.time;
@@ -113,18 +107,8 @@ namespace UnityEngine
             {
                 return to.value;
             }
-            if (float.IsInfinity(from.outTangent) || float.IsInfinity(to.inTangent))
-            {
-                return from.value;
-            }
             float t = (time - from.time) / span;
-            float t2 = t * t;
-            float t3 = t2 * t;
-            float h00 = 2f * t3 - 3f * t2 + 1f;
-            float h10 = t3 - 2f * t2 + t;
-            float h01 = -2f * t3 + 3f * t2;
-            float h11 = t3 - t2;
-            return h00 * from.value + h10 * span * from.outTangent + h01 * to.value + h11 * span * to.inTangent;
+            return from.value + (to.value - from.value) * t * t * (3f - 2f * t);
         }
     }
 }

@@ -2,7 +2,7 @@
 
 namespace UnityEngine
 {
-    public partial struct Color
+    public struct Color
     {
         public float r;
         public float g;

@@ -1,7 +1,7 @@
 // Stand-in for Unity's engine core (UnityEngine.CoreModule): Color32 and its conversions to and from Color.
 namespace UnityEngine
 {
-    public partial struct Color32
+    public struct Color32
     {
         public byte r;
         public byte g;

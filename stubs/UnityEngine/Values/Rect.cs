@@ -1,7 +1,7 @@
 // Stand-in for Unity's engine core (UnityEngine.CoreModule): Rect.
 namespace UnityEngine
 {
-    public partial struct Rect
+    public struct Rect
     {
         private float m_XMin;
         private float m_YMin;

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-    public partial struct Vector2
+    public struct Vector2
     {
         public float x;
         public float y;

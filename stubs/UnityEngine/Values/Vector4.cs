@@ -1,7 +1,7 @@
 // Stand-in for Unity's engine core (UnityEngine.CoreModule): Vector4.
 namespace UnityEngine
 {
-    public partial struct Vector4
+    public struct Vector4
     {
         public float x;
         public float y;
