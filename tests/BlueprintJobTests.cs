@@ -10,7 +10,7 @@ using static Tests.StatePackets;
 namespace Tests
 {
     /// <summary>
-    /// [construction] J38: the blueprint designer in a local session started from the menu; what the client sends is
+    /// The blueprint designer in a local session started from the menu; what the client sends is
     /// kept by the recording server in front of the backend stand-in.
     /// </summary>
     [Collection("Engine")]

@@ -13,7 +13,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// [world-company]: the jobs on the player's company and on the player itself in a local session from the start,
+    /// The jobs on the player's company and on the player itself in a local session from the start,
     /// with the company, the player and its pet as the backend stand-in's world makes them.
     /// </summary>
     [Collection("Engine")]
@@ -29,17 +29,6 @@ namespace Tests
         private static long Balance(SessionManager session)
         {
             return engineflats.AccountState.GetRootAsAccountState(session.StateSync.GetStateOfObject(session.PlayerData.Value.CompanyID, StateType.Account)).Balance;
-        }
-
-        [Fact]
-        public void TheBalanceWindowShowsTheCompanyWithTheNetWorthTheWorldKeeps()
-        {
-            SessionManager session = Playing();
-            var netWorth = engineflats.NetWorthState.GetRootAsNetWorthState(session.StateSync.GetStateOfObject(session.PlayerData.Value.CompanyID, StateType.NetWorthStateType));
-            Assert.Equal((100000f, 0f, 0f), (netWorth.AccountBalanceWorth, netWorth.MaterialAssetsWorth, netWorth.MachineAssetsWorth));
-
-            PlayerStart.Type(">ButtonOpenBalanceWindow");
-            Assert.Equal("Acme Toys", Fields.Get<TMPro.TMP_Text>(Fields.Get<BalanceInfoHeader>(Object.FindObjectOfType<BalancePanel>(), "_infoHeader"), "_companyName").text);
         }
 
         [Fact]

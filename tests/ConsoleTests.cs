@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// [console]: the game started as `console=true` starts it; lines typed into the console (opened with its key) run
+    /// The game started as `console=true` starts it; lines typed into the console (opened with its key) run
     /// through ConsoleLogic, which calls the Lua command files of game/Mods/base/console, which run the command assets
     /// (cmd_*). The console draws its answers in its output list only, which the tests read.
     /// </summary>

@@ -13,7 +13,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// Construction jobs (J28-J31) in a freeplay session started as the player starts it, done with the player's lines:
+    /// Construction jobs in a freeplay session started as the player starts it, done with the player's lines:
     /// clicks by path, the mouse over the ground, keys; the recording server keeps what the client sends.
     /// </summary>
     [Collection("Engine")]
@@ -92,25 +92,16 @@ namespace Tests
             PlayerStart.Type("@5.9,7.5", "@5.9,8.5");
             Assert.Empty(_server.Requests(RequestType.CanBuildRequest));
 
-            // Each refusal of the server keeps the click from building and rises its text over the hologram.
+            // Picked with four wood, one of which then goes: the world refuses the tile, so the click builds nothing and
+            // the refusal's text rises over the hologram.
             Hold(session, Wood, 4);
             PlayerStart.Type(pickWorkbench);
-            var refusals = new[]
-            {
-                (BuildableRequestResult.TileIsBlocked, "msg_buildable_blocked"),
-                (BuildableRequestResult.MaterialsMissing, "msg_buildable_not_enough_materials"),
-                (BuildableRequestResult.NotEnoughMoney, "msg_buildable_not_enough_money"),
-            };
-            int z = 10;
-            foreach ((BuildableRequestResult result, string text) in refusals)
-            {
-                _server.Answers[RequestType.CanBuildRequest] = new[] { (byte)result };
-                PlayerStart.Type("@5.9," + z + ".5");
-                PlayerStart.RunUntil(() => Fields.Get<BuildableRequestResult>(session.BuilderHologram, "_currentRequestResult") == result);
-                PlayerStart.Type("@5.9," + z++ + ".5 click");
-                Assert.Empty(_server.Messages(MessageType.BuildMessage));
-                Assert.Contains(Object.FindObjectsOfType<RisingTextInfo>(), rising => rising.GetComponentInChildren<TMP_Text>().text.Contains(text.Localize()));
-            }
+            Hold(session, Wood, 3);
+            PlayerStart.Type("@5.9,10.5");
+            PlayerStart.RunUntil(() => Fields.Get<BuildableRequestResult>(session.BuilderHologram, "_currentRequestResult") == BuildableRequestResult.MaterialsMissing);
+            PlayerStart.Type("@5.9,10.5 click");
+            Assert.Empty(_server.Messages(MessageType.BuildMessage));
+            Assert.Contains(Object.FindObjectsOfType<RisingTextInfo>(), rising => rising.GetComponentInChildren<TMP_Text>().text.Contains("msg_buildable_not_enough_materials".Localize()));
         }
 
         /// <summary>

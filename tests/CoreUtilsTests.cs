@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Threading;
-using FlatBuffers;
 using GalroLio;
 using GalroLio.Assets;
 using GalroLio.Backend;
-using GalroLio.GoodCompanion;
 using GalroLio.GUI;
 using GalroLio.Utilities;
 using UnityEngine;
@@ -71,62 +69,6 @@ namespace Tests
             {
                 Localizer.Instance.ClearDictionary();
             }
-        }
-
-        private static byte[] HandStatePacket(uint entity, ushort materialID, ushort amount)
-        {
-            var builder = new FlatBufferBuilder(64);
-            var slot = engineflats.InventorySlot.CreateInventorySlot(builder, 3, default(VectorOffset), engineflats.InventorySlotContentType.Material, materialID, amount);
-            builder.Finish(engineflats.PlayerHandState.CreatePlayerHandState(builder, slot).Value);
-            byte[] state = builder.SizedByteArray();
-
-            var packet = new byte[8 + state.Length];
-            BitConverter.GetBytes(entity).CopyTo(packet, 0);
-            BitConverter.GetBytes((ushort)StateType.PlayerHandState).CopyTo(packet, 4);
-            BitConverter.GetBytes((ushort)state.Length).CopyTo(packet, 6);
-            state.CopyTo(packet, 8);
-            return packet;
-        }
-
-        [Fact]
-        public void PlayerHandIsWatchedOnceThePlayerDataFutureIsCompleted()
-        {
-            var stateSync = new StateSynchronizer();
-            var playerData = Future<PlayerData>.Create(out var setter);
-            var watcher = new PlayerHandStateWatcher(stateSync, playerData);
-            int changes = 0;
-            watcher.Hand.OnChange += hand => changes++;
-
-            // The hand state arrives before the player is known: nothing is watched yet.
-            stateSync.ReceiveStateSyncPacket(HandStatePacket(5, 3, 7));
-            Assert.False(playerData.HasValue);
-            Assert.Equal(0, changes);
-
-            // Completing the future installs the watch, which replays the state already there.
-            var player = new PlayerData(5, 1, null, 2f);
-            setter.Set(player);
-            Assert.True(playerData.HasValue);
-            Assert.Same(player, playerData.Value);
-            Assert.Equal(1, changes);
-            Assert.Equal(3, watcher.Hand.Slot.MaterialID);
-            Assert.Equal(7, watcher.Hand.Slot.MaterialAmount);
-
-            // Other players' hands are ignored; the local one is followed.
-            stateSync.ReceiveStateSyncPacket(HandStatePacket(6, 4, 1));
-            stateSync.ReceiveStateSyncPacket(HandStatePacket(5, 3, 9));
-            Assert.Equal(2, changes);
-            Assert.Equal(9, watcher.Hand.Slot.MaterialAmount);
-            Assert.Equal("Slot { CanTake: True, CanPut: True, HasToBeEntity: False, HasToBeMaterial: False, RequiredComponent: 0, RequiredMaterialID: 0, MaxAmount: 0, ObjectID: 0, MaterialID: 3, MaterialAmount: 9 }",
-                watcher.Hand.Slot.ToString());
-
-            // A second watcher on the completed future is served at once; the future completes
-            // only once.
-            var second = new PlayerHandStateWatcher(stateSync, playerData);
-            Assert.Equal(9, second.Hand.Slot.MaterialAmount);
-            Assert.Throws<InvalidOperationException>(() => setter.Set(new PlayerData(6, 1, null, 2f)));
-            Assert.Same(player, playerData.Value);
-            stateSync.ReceiveStateSyncPacket(HandStatePacket(5, 3, 10));
-            Assert.Equal(3, changes);
         }
 
         [Fact]

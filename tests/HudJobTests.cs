@@ -16,7 +16,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// [hud]: the in-session jobs on the panels of the world's objects and the status bar, in a local session started
+    /// The in-session jobs on the panels of the world's objects and the status bar, in a local session started
     /// as the player starts it and done with the player's lines, on the stand-in server's world; what the client sends
     /// is kept by the recording server.
     /// </summary>

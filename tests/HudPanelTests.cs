@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// [hud]: the status bar's mode bar with the panels it opens, in a local session started as the player starts it.
+    /// The status bar's mode bar with the panels it opens, in a local session started as the player starts it.
     /// </summary>
     [Collection("Engine")]
     public class HudPanelTests : PlayerRun

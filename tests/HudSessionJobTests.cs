@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// [hud]: jobs of the main game as the player does them in a local session from the start; the backend stand-in's
+    /// Jobs of the main game as the player does them in a local session from the start; the backend stand-in's
     /// world holds the objects and the recording server keeps what the client sends.
     /// </summary>
     [Collection("Engine")]

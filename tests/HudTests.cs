@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// [hud]: what the HUD shows of the server's world, in a local session started as the player starts it.
+    /// What the HUD shows of the server's world, in a local session started as the player starts it.
     /// </summary>
     [Collection("Engine")]
     public class HudTests : PlayerRun

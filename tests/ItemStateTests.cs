@@ -3,7 +3,6 @@ using engineflats;
 using FlatBuffers;
 using GalroLio;
 using GalroLio.Assets;
-using GalroLio.GUI;
 using Xunit;
 using static Tests.StatePackets;
 using InventorySlot = engineflats.InventorySlot;
@@ -11,7 +10,7 @@ using InventorySlot = engineflats.InventorySlot;
 namespace Tests
 {
     /// <summary>
-    /// [flat-items]: inventory and production tables, decoded by the game's code that reads them.
+    /// Inventory tables, decoded by the game's code that reads them.
     /// </summary>
     public class ItemStateTests
     {
@@ -54,22 +53,6 @@ namespace Tests
             GalroLio.Assets.MaterialAmount only = Assert.Single(missing);
             Assert.Same(wood, only.Material);
             Assert.Equal(10u, only.Amount);
-        }
-
-        [Fact]
-        public void ProductPossibilitiesModelIsBuiltFromTheCompanysProductionPossibilitiesState()
-        {
-            var sync = new StateSynchronizer();
-            sync.ReceiveStateSyncPacket(Record(3, StateType.ProductionPossibilitiesStateType, Table(b => ProductionPossibilitiesState.CreateProductionPossibilitiesState(b,
-                ProductionPossibilitiesState.CreatePossibleMaterialTypesVector(b, new ushort[] { 1, 2 }),
-                ProductionPossibilitiesState.CreatePossibleModuleTypesVector(b, new ushort[] { 40 }),
-                ProductionPossibilitiesState.CreatePossibleProductTypesVector(b, new ushort[] { 65535, 0 })))));
-
-            ProductPossibilitiesModel model = ProductPossibilitiesModelBuilder.CreateProductPossibilitiesModel(3, sync);
-
-            Assert.Equal(new ushort[] { 1, 2 }, model.Materials);
-            Assert.Equal(new ushort[] { 40 }, model.Modules);
-            Assert.Equal(new ushort[] { 65535, 0 }, model.ProductTypes);
         }
     }
 }

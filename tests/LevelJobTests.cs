@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// [levels] J11, J23, J24, J47, J48: campaign levels and challenges picked on the campaign map and started as the
+    /// Campaign levels and challenges picked on the campaign map and started as the
     /// player starts them, their states and their end coming from the backend stand-in's world as the level's files in
     /// game/Mods give them; the player builds pallets (which need no materials) with the construction panel.
     /// </summary>
@@ -61,16 +61,49 @@ namespace Tests
             return AccountState.GetRootAsAccountState(session.StateSync.GetStateOfObject(session.PlayerData.Value.CompanyID, StateType.Account));
         }
 
-        [Fact]
-        public void ACampaignLevelStartedFromTheMapShowsItsFirstMilestone()
+        byte[] Timescales()
         {
-            Start();
+            return _server.Messages(GalroLio.Backend.MessageType.SetTimescaleMessage).Select(message => message.Get(message.Position)).ToArray();
+        }
+
+        /// <summary>
+        /// The state of another company's entity, new in the world, until the session has it.
+        /// </summary>
+        void OtherCompanys(SessionManager session, StateType type, byte[] state)
+        {
+            uint other = _game.World.NewEntity();
+            _game.World.SetState(other, type, state);
+            _game.World.Publish(other);
+            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(other, type));
+        }
+
+        [Fact]
+        public void ACampaignLevelStartedFromTheMapShowsItsMilestonesOfThePlayersCompanyUntilTheLastIsComplete()
+        {
+            SessionManager session = Start();
 
             Assert.Equal(LevelOne, _server.Starts.Single().Mod);
-            // The milestones of the level's own file, the first one upcoming.
+            // The milestones of the level's own file, the first one upcoming; another company's are not the player's.
+            MilestonesPanel panel = Object.FindObjectOfType<MilestonesPanel>();
             var bar = Object.FindObjectOfType<MilestoneMainBar>();
+            OtherCompanys(session, StateType.MilestoneStateType, StatePackets.Table(b => MilestoneState.CreateMilestoneState(b, 1, default, 99f)));
             Assert.Equal("First workshop", Fields.Get<TMP_Text>(bar, "_mainBarUpcomingText").text);
             Assert.Equal("0/1 buildings", Fields.Get<TMP_Text>(bar, "_mainBarProgressText").text);
+            Assert.True(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
+
+            // The first building ends the level; its news room's continue goes on with the game.
+            BuildPallets(session, 2);
+            var news = Object.FindObjectOfType<NewsRoomPanel>();
+            PlayerStart.RunUntil(() => news.gameObject.activeSelf);
+            PlayerStart.Click(Fields.Get<GUIButton>(news, "_continueButton"));
+            Assert.False(news.gameObject.activeSelf);
+            PlayerStart.RunUntil(() => Timescales().Contains((byte)1));
+            Assert.Same(_root.SessionState.RunningState, _root.SessionState.State);
+
+            // Three buildings reach the last milestone: the complete bar replaces the progress bar.
+            BuildPallets(session, 4, 6);
+            PlayerStart.RunUntil(() => Fields.Get<GameObject>(panel, "_completeBar").activeSelf);
+            Assert.False(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
         }
 
         [Fact]
@@ -89,6 +122,9 @@ namespace Tests
             Assert.Equal("A Humble Start", Fields.Get<TMP_Text>(screen, "_levelName").text);
             Assert.True(Fields.Get<GameObject>(screen, "_goal1Trophy").activeSelf);
             Assert.False(Fields.Get<GameObject>(screen, "_goal2Trophy").activeSelf);
+            // A success that may be played on.
+            Assert.True(Fields.Get<GUIButton>(news, "_continueButton").gameObject.activeSelf);
+            Assert.False(Fields.Get<GUIButton>(news, "_leaveButton").gameObject.activeSelf);
             // On the way the next milestone came up.
             Assert.Equal("1/3 buildings", Fields.Get<TMP_Text>(Object.FindObjectOfType<MilestoneMainBar>(), "_mainBarProgressText").text);
             Assert.Equal(1, ProfileHelper.GetIntValue(LevelOne + "_progress"));
@@ -118,17 +154,29 @@ namespace Tests
         {
             SessionManager session = Start(3);
 
-            // 1 000 credits at the start, 150 a pallet: six leave 100, still in business.
+            // 1 000 credits at the start, 150 a pallet: six leave 100, still in business; another company going out of
+            // business is not the player's game over.
             BuildPallets(session, 2, 4, 6, 8, 10, 12);
+            OtherCompanys(session, StateType.Account, StatePackets.Table(b => AccountState.CreateAccountState(b, -10, true)));
             Assert.Equal(100, Account(session).Balance);
             Assert.False(Account(session).OutOfBusiness);
             Assert.False(_root.ModalDialog.gameObject.activeSelf);
+            Assert.Empty(Timescales());
 
+            // Out of business: the game over dialog, and the game paused.
             BuildPallets(session, 14);
             PlayerStart.RunUntil(() => _root.ModalDialog.gameObject.activeSelf);
             Assert.Equal(-50, Account(session).Balance);
             Assert.True(Account(session).OutOfBusiness);
             Assert.Equal("Game over", Fields.Get<TMP_Text>(_root.ModalDialog, "_title").text);
+            PlayerStart.RunUntil(() => Timescales().Length == 1);
+            Assert.Equal(new byte[] { 0 }, Timescales());
+
+            // Its one button leaves the session, back to the main menu.
+            PlayerStart.Type(">ModalDialogPanel(Clone)/GUIButton (0)");
+            PlayerStart.RunUntil(() => _root.SessionState == null);
+            Assert.False(_root.ModalDialog.gameObject.activeSelf);
+            Assert.True(_root.MainMenu.gameObject.activeSelf);
         }
 
         [Fact]

@@ -13,7 +13,7 @@ using static Tests.StatePackets;
 namespace Tests
 {
     /// <summary>
-    /// [market-logistics] jobs that need the main game: a local session started from the main menu until
+    /// Jobs that need the main game: a local session started from the main menu until
     /// MainGameState runs, its panels opened as the main game opens them, fed states as the backend sends them;
     /// what the client sends is kept by a RecordingServer.
     /// </summary>

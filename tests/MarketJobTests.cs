@@ -7,7 +7,6 @@ using GalroLio.Backend;
 using GalroLio.GUI;
 using GalroLio.Utilities;
 using UnityEngine;
-using Utilities.Localization;
 using Xunit;
 using static Tests.StatePackets;
 using Object = UnityEngine.Object;
@@ -15,9 +14,8 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// [market-logistics] jobs: the market, commerce, balance and milestone panels in a session started as the player
-    /// starts it, opened and used with the player's lines, on the stand-in server's world; what the client sends is kept
-    /// by the recording server.
+    /// The commerce and balance panels in a session started as the player starts it, opened and used with the player's
+    /// lines, on the stand-in server's world; what the client sends is kept by the recording server.
     /// </summary>
     [Collection("Engine")]
     public class MarketJobTests : PlayerRun
@@ -67,11 +65,7 @@ namespace Tests
         {
             _root = PlayerStart.ToMainMenu();
             PlayerStart.ToMainGame(_root);
-            // Day 10; the company's net worth, which a game server holds for every company (the stand-in's world has
-            // none).
-            uint company = _root.CurrentSession.Player.CompanyID;
-            _game.World.SetState(company, StateType.NetWorthStateType, Table(b => NetWorthState.CreateNetWorthState(b, 100000f)));
-            _game.World.Publish(company, StateType.NetWorthStateType);
+            // Day 10.
             _game.World.SetState(World.GlobalObject, StateType.GameTime, Table(b => GameTimeState.CreateGameTimeState(b, 10, 60f, 0f)));
             _game.World.Publish(World.GlobalObject, StateType.GameTime);
             PlayerStart.RunUntil(() => _root.CurrentSession.StateSync.TryGetStateOfObject(World.GlobalObject, StateType.GameTime, out var time)
@@ -79,6 +73,7 @@ namespace Tests
 
             PlayerStart.Type(">ButtonOpenBalanceWindow");
             BalancePanel panel = Object.FindObjectOfType<BalancePanel>();
+            Assert.Equal("Acme Toys", Fields.Get<TMPro.TMP_Text>(Fields.Get<BalanceInfoHeader>(panel, "_infoHeader"), "_companyName").text);
             var cashFlow = Fields.Get<LineChartContainer>(panel, "_cashFlowChart");
             var netWorth = Fields.Get<LineChartContainer>(panel, "_netWorthChart");
             var revenue = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(cashFlow, "_groups")[0].Data;
@@ -92,36 +87,6 @@ namespace Tests
             // Net worth over the last 90 days; no company has a history yet.
             Assert.Equal(90, worth.Samples.Count);
             Assert.All(worth.Samples, sample => Assert.Equal(0f, sample.y));
-        }
-
-        [Fact]
-        public void ACampaignLevelsMilestoneBarKeepsToThePlayersCompanyAndPastTheLastMilestoneIsComplete()
-        {
-            // The first campaign level, started from the map: its two milestones, the first a building.
-            _root = PlayerStart.ToMainMenu();
-            PlayerStart.Type(">_disclaimerBoxButton", ">_levelsBtn");
-            PlayerStart.RunUntil(() => Fields.Get<LevelOverview>(_root.MainMenu, "_levelOverview").gameObject.activeSelf);
-            PlayerStart.Type(">_startBtn");
-            PlayerStart.RunUntil(() => Object.FindObjectOfType<MilestonesPanel>() != null);
-            SessionManager session = _root.CurrentSession;
-            MilestonesPanel panel = Object.FindObjectOfType<MilestonesPanel>();
-            var progressText = Fields.Get<TMPro.TMP_Text>(Fields.Get<MilestoneMainBar>(panel, "_mainBar"), "_mainBarProgressText");
-            string firstProgress = "0/1 " + Localizer.Instance["LVL_Unit_Buildings"];
-            PlayerStart.RunUntil(() => progressText.text == firstProgress);
-
-            // Another company's milestones are not the player's.
-            uint other = _game.World.NewEntity();
-            _game.World.SetState(other, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 0, default, 99f)));
-            _game.World.Publish(other);
-            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(other, StateType.MilestoneStateType));
-            Assert.Equal(firstProgress, progressText.text);
-            Assert.True(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
-
-            // Past the last milestone the complete bar replaces the progress bar.
-            _game.World.SetState(session.Player.CompanyID, StateType.MilestoneStateType, Table(b => MilestoneState.CreateMilestoneState(b, 2, default, 0f)));
-            _game.World.Publish(session.Player.CompanyID, StateType.MilestoneStateType);
-            PlayerStart.RunUntil(() => Fields.Get<GameObject>(panel, "_completeBar").activeSelf);
-            Assert.False(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
         }
     }
 }

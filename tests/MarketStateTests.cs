@@ -13,7 +13,7 @@ using static Tests.StatePackets;
 namespace Tests
 {
     /// <summary>
-    /// [flat-market]: company and research tables, decoded by the game's code that reads them; the company's account in
+    /// Company and research tables, decoded by the game's code that reads them; the company's account in
     /// a session as the player starts it.
     /// </summary>
     [Collection("Engine")]

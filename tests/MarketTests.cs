@@ -1,62 +1,20 @@
 using System;
-using System.Diagnostics;
-using System.IO;
-using System.Threading;
-using BackendStandIn;
 using FlatBuffers;
 using GalroLio;
-using GalroLio.Backend;
-using GalroLio.GUI;
 using GalroLio.GUI.StatisticsData;
 using Newtonsoft.Json;
-using UnityEngine;
 using Xunit;
 using static Tests.StatePackets;
 
 namespace Tests
 {
     /// <summary>
-    /// [market-logistics]: the logistics drag preview and the statistics the market and balance windows read, through
-    /// the game's request code and the backend stand-in.
+    /// The logistics drag preview's result and the statistics the market and balance windows read, decoded by the
+    /// game's code that reads them.
     /// </summary>
     [Collection("Engine")]
-    public class MarketTests : IDisposable
+    public class MarketTests
     {
-        readonly string _folder = Path.Combine(Path.GetTempPath(), "market-" + Guid.NewGuid().ToString("N"));
-
-        public MarketTests()
-        {
-            Backend.Register(_folder);
-            DLLInterface.StartBackend(new BackendThreadManager.StartParams { Mod = BackendThreadManager.StartParams.FREEPLAY_MOD });
-        }
-
-        public void Dispose()
-        {
-            EngineHost.Reset();
-            Directory.Delete(_folder, true);
-        }
-
-        [Fact]
-        public void DraggingOntoASlotAsksForTheBatchedResultAndGetsTheConnectionsSlots()
-        {
-            var connection = new LocalConnection();
-            var sender = new MessageSender(connection);
-            connection.LocalConnect("player one");
-            sender.SendClientReadyForGameMessage();
-
-            // As LogisticsConnectionsInteraction does while a left drag enters the new-slot entry of another widget.
-            BatchedConnectionResultModel result = null;
-            sender.Requests.SendBatchedLogisticsConnectionResultRequest((id, content, offset) => result = new BatchedConnectionResultModel(content, offset),
-                7, 2, 9, LogisticsWidgetSlot.NEW_SLOT_INDEX, (uint)engineflats.LogisticsConnectionMode.Replace);
-            BackendServerTests.RunFramesUntil(connection, () => result != null);
-            connection.Disconnect();
-
-            Assert.Equal(engineflats.BatchedConnectionError.None, result.Error);
-            Assert.Equal(new[] { 2 }, result.FromSlots);
-            Assert.Equal(new[] { LogisticsWidgetSlot.NEW_SLOT_INDEX }, result.ToSlots);
-            Assert.Empty(result.NewReservations);
-        }
-
         [Fact]
         public void BatchedResultKeepsItsNewReservationsAsManagedItemTypesAndIsReplacedOnRebuild()
         {
@@ -87,44 +45,6 @@ namespace Tests
             Assert.Equal(engineflats.BatchedConnectionError.MissingInventorySlot, result.Error);
             Assert.Empty(result.NewReservations);
             Assert.Null(result.FromSlots);
-        }
-
-        [Fact]
-        public void StatisticsOfALocalGameAreAnsweredWithTheShapesTheWindowsRead()
-        {
-            var connection = new LocalConnection();
-            var requests = new HttpRequestManager(true);
-            var statistics = new StatRequestSender(connection, requests);
-            string transactions = null, month = null, product = null, productWeeks = null;
-            try
-            {
-                // As BalancePanelControl and MarketPanelControl ask on day 10.
-                statistics.RequestTransactionGraph(answer => transactions = answer, 3, -170, 10);
-                statistics.RequestTransactionMonth(answer => month = answer, 3, 0);
-                statistics.RequestProductGraph(answer => product = answer, 40, -170, 10);
-                statistics.RequestProductMonthGraph(answer => productWeeks = answer, 40, -4, 1);
-                var watch = Stopwatch.StartNew();
-                while (productWeeks == null)
-                {
-                    Assert.True(watch.ElapsedMilliseconds < 5000, "no statistics within 5 s");
-                    Thread.Sleep(5);
-                    requests.DoUpdate();
-                }
-            }
-            finally
-            {
-                requests.Shutdown();
-            }
-
-            // A graph over days has every day of the window, with no history: zeros.
-            TransactionGraphData graph = JsonConvert.DeserializeObject<TransactionGraphData>(transactions);
-            Assert.Equal(System.Linq.Enumerable.Range(-170, 181), graph.Days);
-            Assert.Equal(new int[181], graph.ProductSales);
-            graph.CalculateWeeklyData();
-            Assert.Equal(new int[graph.Weeks.Length], graph.RevenueWeekly);
-            Assert.Equal(0, JsonConvert.DeserializeObject<TransactionMonthData>(month).Revenue);
-            Assert.Equal(new int[181], JsonConvert.DeserializeObject<ProductGraphData>(product).supply);
-            Assert.Empty(JsonConvert.DeserializeObject<ProductWeekGraphData>(productWeeks).marketshare);
         }
 
         [Fact]

@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// [menu] J8-J19: the main menu's jobs on GameRoot as the player builds it, clicked as the terminal clicks; the
+    /// The main menu's jobs on GameRoot as the player builds it, clicked as the terminal clicks; the
     /// backend stand-in records how the game starts it and what the client sends.
     /// </summary>
     [Collection("Engine")]
@@ -55,16 +55,29 @@ namespace Tests
         }
 
         [Fact]
-        public void SinglePlayerStartsANewFreeplayGame()
+        public void SinglePlayerStartsANewFreeplayGameOnThePlotAndQuitSessionGoesBackToTheMainMenu()
         {
             GameRoot root = Menu();
 
-            PlayerStart.Type(">_singleBtn", ">_startNewGame");
+            SessionManager session = PlayerStart.ToMainGame(root);
             PlayerStart.RunUntil(() => Running(root) && !root.MainMenu.gameObject.activeSelf);
-
             Assert.Equal(new[] { ((string)null, false, "base/freeplay", false, false) }, _server.Starts);
             Assert.Equal("Ada", communicationflats.StartCommunication.GetRootAsStartCommunication(new FlatBuffers.ByteBuffer(
                 _server.Received.First(frame => frame.Type == MessageType.StartCommunicationPackage).Content)).Clientname);
+            // The camera follows the player on the plot.
+            PlayerStart.RunUntil(() => root.MainCamera.transform.position == session.Player.Object.transform.position);
+            Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Plot01").isLoaded);
+            Assert.True(root.MainCamera.gameObject.activeSelf);
+            Assert.NotNull(session.Player.Object.GetComponent<MovementStateRepresentation>());
+
+            PlayerStart.Type("<Escape>", "<Escape>", "<Escape>", ">_quitSessionBtn");
+            Assert.Null(root.SessionState);
+            Assert.Null(session.GameState.CurrentState);
+            Assert.True(root.MainMenu.gameObject.activeSelf);
+            Assert.True(Fields.Get<GUIButtonMainmenu>(root.MainMenu, "_singleBtn").gameObject.activeSelf);
+            Assert.False(Fields.Get<GUIButtonMainmenu>(root.MainMenu, "_quitSessionBtn").gameObject.activeSelf);
+            Assert.Null(_game.World);
+            PlayerStart.RunUntil(() => root.CurrentInputReceiverName == "InputBlocker");
         }
 
         [Fact]
@@ -409,22 +422,6 @@ namespace Tests
             PlayerStart.RunUntil(() => !root.MainMenu.gameObject.activeSelf);
             Assert.Equal(new byte[] { 0, 1 }, timescales());
             Assert.True(Running(root));
-        }
-
-        [Fact]
-        public void QuitSessionGoesBackToTheMainMenu()
-        {
-            GameRoot root = Menu();
-            PlayerStart.Type(">_singleBtn", ">_startNewGame");
-            PlayerStart.RunUntil(() => Running(root) && !root.MainMenu.gameObject.activeSelf);
-
-            PlayerStart.Type("<Escape>", "<Escape>", "<Escape>", ">_quitSessionBtn");
-            PlayerStart.RunUntil(() => root.SessionState == null);
-
-            Assert.True(root.MainMenu.gameObject.activeSelf);
-            Assert.True(Fields.Get<GUIButtonMainmenu>(root.MainMenu, "_singleBtn").gameObject.activeSelf);
-            Assert.False(Fields.Get<GUIButtonMainmenu>(root.MainMenu, "_quitSessionBtn").gameObject.activeSelf);
-            Assert.Null(_game.World);
         }
     }
 }

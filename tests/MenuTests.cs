@@ -12,7 +12,7 @@ using static Tests.StatePackets;
 namespace Tests
 {
     /// <summary>
-    /// [menu]: what the main menu shows beside its buttons, and the challenge bar of a challenge started from the
+    /// What the main menu shows beside its buttons, and the challenge bar of a challenge started from the
     /// campaign map, as the player starts the game.
     /// </summary>
     [Collection("Engine")]

@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// [profiles]: making a profile on the start screen with the profile editor's branding and character panels, kept
+    /// Making a profile on the start screen with the profile editor's branding and character panels, kept
     /// by the backend stand-in and resumed on the next start; all through the player's lines.
     /// </summary>
     [Collection("Engine")]
@@ -46,6 +46,7 @@ namespace Tests
                 ">_skinColorButton", ">_petNameInput", "Lumo", ">CharacterCustomizerPanel(Clone)/_confirmButton");
             PlayerStart.RunUntil(() => Object.FindObjectOfType<MainMenu>() != null);
 
+            Assert.Null(Object.FindObjectOfType<ProfileSelection>());
             Assert.Equal(1, PlayerPrefs.GetInt("lastprofile"));
             Assert.True(DLLInterface.HasProfile(1));
             Assert.False(DLLInterface.HasProfile(0));

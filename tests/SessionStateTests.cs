@@ -9,7 +9,7 @@ using static Tests.StatePackets;
 namespace Tests
 {
     /// <summary>
-    /// [flat-session]: the session's state tables, decoded by the game's listeners of StateSynchronizer.
+    /// The session's state tables, decoded by the game's listeners of StateSynchronizer.
     /// </summary>
     public class SessionStateTests
     {

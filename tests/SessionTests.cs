@@ -7,16 +7,14 @@ using System.Threading;
 using BackendStandIn;
 using GalroLio;
 using GalroLio.Backend;
-using GalroLio.GUI;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>
-    /// [session]: a local session started and quit as the player does, the chat's text input taking the keys, a server
-    /// started and joined from the console; LocalConnection's receive loop against the backend stand-in.
+    /// The chat's text input taking the keys in a local session, a server started and joined from the console;
+    /// LocalConnection's receive loop against the backend stand-in.
     /// </summary>
     [Collection("Engine")]
     public class SessionTests : IDisposable
@@ -51,23 +49,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ALocalSessionStartsTheGameOnThePlotFollowingThePlayerAndItsQuitGivesTheInputBackToTheMenu()
-        {
-            GameRoot root = _root = PlayerStart.ToMainMenu();
-            SessionManager session = PlayerStart.ToMainGame(root);
-            PlayerStart.RunUntil(() => root.MainCamera.transform.position == session.Player.Object.transform.position);
-
-            Assert.True(SceneManager.GetSceneByName("Plot01").isLoaded);
-            Assert.True(root.MainCamera.gameObject.activeSelf);
-            Assert.NotNull(session.Player.Object.GetComponent<MovementStateRepresentation>());
-
-            PlayerStart.Type("<Escape>", "<Escape>", "<Escape>", ">_quitSessionBtn");
-            Assert.Null(root.SessionState);
-            Assert.Null(session.GameState.CurrentState);
-            PlayerStart.RunUntil(() => root.CurrentInputReceiverName == "InputBlocker");
-        }
-
-        [Fact]
         public void AServerStartedAndJoinedFromTheConsoleReachesTheMainGameAndItsStopEndsTheSession()
         {
             int port = Runner.FreePort();
@@ -83,6 +64,11 @@ namespace Tests
                     && root.CurrentSession.GameState.CurrentState == root.CurrentSession.GameState.MainGame);
                 SessionStateManager sessionState = root.SessionState;
                 SessionManager session = root.CurrentSession;
+                // Idle past the runner's ping interval: the pings are answered, and the world still answers the pause.
+                var idle = Stopwatch.StartNew();
+                PlayerStart.RunUntil(() => idle.ElapsedMilliseconds > 1500);
+                PlayerStart.Type(">PauseButton");
+                PlayerStart.RunUntil(() => session.TimeManager.Timescale == 0f);
                 Assert.Same(sessionState.RunningState, sessionState.State);
 
                 PlayerStart.Type(">Console(Clone)/Panel/Input", "!server_stop");

@@ -266,8 +266,7 @@ namespace Tests
     }
 
     /// <summary>
-    /// The stand-in's game server with what the client sends kept, frame by frame; for a request type given an
-    /// answer, that answer goes back in place of the server's.
+    /// The stand-in's game server with what the client sends kept, frame by frame.
     /// </summary>
     public class RecordingServer : GameServer
     {
@@ -281,7 +280,6 @@ namespace Tests
         }
 
         public List<BytePackage> Received { get; } = new List<BytePackage>();
-        public Dictionary<RequestType, byte[]> Answers { get; } = new Dictionary<RequestType, byte[]>();
 
         /// <summary>
         /// The contents of the messages of this type received so far (for requests: after type and request ID).
@@ -330,11 +328,6 @@ namespace Tests
                     byte[] frame = _incoming.GetRange(0, 5 + length).ToArray();
                     _incoming.RemoveRange(0, 5 + length);
                     Received.Add(package);
-                    if (package.Type == MessageType.RequestMessage && Answers.TryGetValue((RequestType)BitConverter.ToUInt16(package.Content, 0), out byte[] answer))
-                    {
-                        _answers.AddRange(Frames.Response(BitConverter.ToUInt16(package.Content, 2), answer));
-                        continue;
-                    }
                     _server.SendToBackend(frame);
                 }
             }

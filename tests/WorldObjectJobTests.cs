@@ -11,7 +11,7 @@ using static Tests.StatePackets;
 namespace Tests
 {
     /// <summary>
-    /// [world-objects]: jobs on the objects of the stand-in server's world, from the start of a local freeplay session;
+    /// Jobs on the objects of the stand-in server's world, from the start of a local freeplay session;
     /// the objects are what the player's builds and the world's plot make.
     /// </summary>
     [Collection("Engine")]
