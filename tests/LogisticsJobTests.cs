@@ -1,14 +1,10 @@
-using System;
-using System.IO;
 using System.Linq;
-using BackendStandIn;
 using engineflats;
 using GalroLio;
 using GalroLio.Backend;
 using GalroLio.GUI;
 using UnityEngine;
 using Xunit;
-using static Tests.StatePackets;
 
 namespace Tests
 {
@@ -20,63 +16,49 @@ namespace Tests
     [Collection("Engine")]
     public class LogisticsJobTests : PlayerRun
     {
-        /// <summary>
-        /// The logistics state of an object with one slot of wood, its reservation slot 0.
-        /// </summary>
-        static byte[] Logistics(ReservationFlags reservation)
+        static LogisticsState Logistics(SessionManager session, uint entity)
         {
-            return Table(b =>
-            {
-                engineflats.LogisticsSlot.StartLogisticsSlot(b);
-                engineflats.LogisticsSlot.AddReservation(b, engineflats.LogisticsReservation.CreateLogisticsReservation(b, reservation, reservation, ItemTypes.BaseMaterial, 1, 0));
-                var slot = engineflats.LogisticsSlot.EndLogisticsSlot(b);
-                return LogisticsState.CreateLogisticsState(b, LogisticsState.CreateInventoryRestrictionsVector(b, new[] { 0 }), LogisticsState.CreateSlotsVector(b, new[] { slot }));
-            });
-        }
-
-        /// <summary>
-        /// An object of the player's build, with the logistics state of one slot of wood (its reservation slot 0) and
-        /// an icon, as the backend holds them.
-        /// </summary>
-        uint BuiltWithLogistics(SessionManager session, ushort buildable, short x, ReservationFlags reservation, string icon)
-        {
-            uint built = _game.World.Build(session.Player.ID, x, 1, 0, buildable);
-            _game.World.SetState(built, StateType.LogisticsStateType, Logistics(reservation));
-            _game.World.SetState(built, StateType.Icon, Table(b => IconState.CreateIconState(b, b.CreateString(icon))));
-            _game.World.Publish(built);
-            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(built, StateType.LogisticsStateType));
-            return built;
+            return LogisticsState.GetRootAsLogisticsState(session.StateSync.GetStateOfObject(entity, StateType.LogisticsStateType));
         }
 
         [Fact]
-        public void ALogisticsConnectionDraggedBetweenTwoSlotsAsksForItsResultShowsItAndIsMade()
+        public void LogisticsConnectionsDraggedBetweenAPalletsAndAWorkbenchsSlotsAreTheWorldsOnes()
         {
-            _root = PlayerStart.ToMainMenu();
-            PlayerStart.Type(">_disclaimerBoxButton", ">_singleBtn", ">_startNewGame");
-            PlayerStart.RunUntil(() => _root.CurrentSession != null && _root.CurrentSession.GameState != null
-                && _root.CurrentSession.GameState.CurrentState == _root.CurrentSession.GameState.MainGame);
-            SessionManager session = _root.CurrentSession;
-            // A workbench putting out wood and a shelf taking it in.
-            uint bench = BuiltWithLogistics(session, 100, 1, ReservationFlags.Output, "icons_objects/saw");
-            uint shelf = BuiltWithLogistics(session, 101, 4, ReservationFlags.Input, "icons_objects/shelf");
+            SessionManager session = Playing();
+            // The pallet keeps a slot for each material it took in: wood (0) and metal (1).
+            (uint pallet, uint bench) = WorldObjectJobTests.PalletAndWorkbench(_server, session);
+            Assert.Equal(new[] { (1u, 0u), (2u, 1u) }, Enumerable.Range(0, 2).Select(i => Logistics(session, pallet).Slots(i).Value.Reservation.Value)
+                .Select(slot => (slot.ItemType.Id, slot.Slot)));
 
-            // The mode bar's logistics mode shows a widget for each, the bench's first; the widget under the pointer
-            // comes to the front (listed last). The bench's slot is dragged onto the shelf's: the result is asked for
-            // and shown.
-            const string Slot = "_slotListContentRect/_slotPrefab(Clone)";
-            PlayerStart.Type(">_logisticsButton", ">" + Slot + "#1 press", ">" + Slot + "#1 move");
-            var toLabel = Fields.Get<TMPro.TMP_Text>(UnityEngine.Object.FindObjectOfType<LogisticsEditPanel>(), "_toEntityLabel");
-            PlayerStart.RunUntil(() => toLabel.text == "Shelf");
-            var asked = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(_server.Requests(RequestType.BatchedLogisticsConnectionResult).Single());
-            Assert.Equal((bench, 0, shelf, 0, (uint)LogisticsConnectionMode.Replace),
-                (asked.Connection.Value.From.EntityId, asked.Connection.Value.From.Slot, asked.Connection.Value.To.EntityId, asked.Connection.Value.To.Slot, asked.Mode));
+            // In the mode bar's logistics mode each has a widget (the one under the pointer comes to the front, listed
+            // last). The pallet's wood slot dragged onto the workbench's new slot: the world's answer is shown, and
+            // the release makes the workbench a wood slot taking the pallet's.
+            const string Slot = ">_slotListContentRect/_slotPrefab(Clone)#";
+            PlayerStart.Type(">_logisticsButton", Slot + "1 press", ">_newSlot#1 move");
+            var editPanel = UnityEngine.Object.FindObjectOfType<LogisticsEditPanel>();
+            PlayerStart.RunUntil(() => Fields.Get<TMPro.TMP_Text>(editPanel, "_toEntityLabel").text == "Workbench");
+            PlayerStart.Type(">_newSlot#2 release");
+            PlayerStart.RunUntil(() => Logistics(session, bench).SlotsLength == 1);
+            Assert.Equal((pallet, 0), (Logistics(session, bench).Slots(0).Value.InputConnections(0).Value.EntityId, Logistics(session, bench).Slots(0).Value.InputConnections(0).Value.Slot));
+            PlayerStart.RunUntil(() => session.LogisticsWidgets.FindWidget(bench).GetSlotWithSlotIndex(0) != null
+                && session.LogisticsWidgets.FindWidget(pallet).Model.Slots[0].OutputConnections.Count == 1);
 
-            // Released there: the connection is asked to be made.
-            PlayerStart.Type(">" + Slot + "#2 release");
-            var made = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(_server.Requests(RequestType.CreateBatchedLogisticsConnection).Single());
-            Assert.Equal((bench, shelf), (made.Connection.Value.From.EntityId, made.Connection.Value.To.EntityId));
-            // The world makes it: the shelf's slot takes the bench's output.
-            PlayerStart.RunUntil(() => LogisticsState.GetRootAsLogisticsState(session.StateSync.GetStateOfObject(shelf, StateType.LogisticsStateType)).Slots(0).Value.InputConnectionsLength == 1);
+            // The metal slot the same way: a second link.
+            PlayerStart.Type(Slot + "2 press", ">_newSlot#1 move", ">_newSlot#2 release");
+            PlayerStart.RunUntil(() => Logistics(session, bench).SlotsLength == 2);
+            Assert.Equal(2u, Logistics(session, bench).Slots(1).Value.Reservation.Value.ItemType.Id);
+
+            // The pallet's new slot has no material to give: the world refuses, and the panel says so.
+            PlayerStart.Type(">_newSlot#1 press", Slot + "1 move");
+            PlayerStart.RunUntil(() => Fields.Get<TMPro.TextMeshProUGUI>(Fields.Get<LogisticsEditPanelHint>(editPanel, "_hint"), "_hintText").text == "A reservation slot is missing.");
+            PlayerStart.Type(Slot + "3 release");
+            PlayerStart.RunUntil(() => _server.Requests(RequestType.CreateBatchedLogisticsConnection).Count == 3);
+            Assert.Equal(2, Logistics(session, bench).SlotsLength);
+
+            // Once the new links' lines have flashed, a link's delete button breaks it in the world.
+            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectsOfType<LogisticsConnectionLine>().All(line => !line.IsFlashing));
+            PlayerStart.Type(">_connectionOptions/_deleteButton#1");
+            PlayerStart.RunUntil(() => Enumerable.Range(0, 2).Sum(i => Logistics(session, bench).Slots(i).Value.InputConnectionsLength) == 1);
         }
 
         /// <summary>
@@ -89,31 +71,6 @@ namespace Tests
             PlayerStart.Type("<Escape>", "<Escape>");
             PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<EmployeePanel>() == null);
             return session.StateSync.GetStatesOfType(StateType.Employee).States.Keys.Single();
-        }
-
-        [Fact]
-        public void ALogisticsWorkplaceShowsItsReachAndItsEmployeesUntilClosed()
-        {
-            SessionManager session = Playing();
-            // A hired applicant, and a logistics station built, the employee assigned to it as the world holds it.
-            uint employee = Hired(session);
-            uint station = _game.World.Build(session.Player.ID, -2, 1, 0, 109);
-            _game.World.SetState(station, StateType.LogisticsWorkplace, Table(b => LogisticsWorkplace.CreateLogisticsWorkplace(b, LogisticsWorkplace.CreateEmployeesVector(b, new[] { employee }))));
-            _game.World.Publish(station);
-            PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(station) != null && session.StateSync.HasObjectState(station, StateType.LogisticsWorkplace));
-            Transform stationObject = session.IDManager.GetObject(station).transform;
-            int renderers = stationObject.GetComponentsInChildren<MeshRenderer>().Length;
-
-            // Clicked in the world, its panel opens with the reach shown around it and the employee listed.
-            PlayerStart.Type("@-1.5,1.5 click");
-            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<LogisticsWorkplacePanel>() != null);
-            LogisticsWorkplacePanel panel = UnityEngine.Object.FindObjectOfType<LogisticsWorkplacePanel>();
-            Assert.Equal(renderers + 1, stationObject.GetComponentsInChildren<MeshRenderer>().Length);
-            var list = Fields.Get<GUIList<AssignedEmployeeItem>>(Fields.Get<AssignedEmployeeWidget>(panel, "_employees"), "_list");
-            Assert.Equal(new[] { employee }, Enumerable.Range(0, list.Count).Select(i => list[i].CustomID));
-
-            PlayerStart.Type("<Escape>");
-            Assert.Equal(renderers, stationObject.GetComponentsInChildren<MeshRenderer>().Length);
         }
 
         /// <summary>
@@ -129,7 +86,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AnEmployeeClickedInTheWorldIsAssignedToAWorkplacePickedThereAndFired()
+        public void AnEmployeeClickedInTheWorldIsAssignedToAStationPickedThereWhichListsItUntilItIsFired()
         {
             SessionManager session = Playing();
             // A hired applicant: the world's employee stands at (2, 2), two tiles from the player.
@@ -137,6 +94,8 @@ namespace Tests
             // A logistics station: a workplace with interactable tiles.
             uint station = _game.World.Build(session.Player.ID, 5, 1, 0, 109);
             PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(station) != null);
+            Transform stationObject = session.IDManager.GetObject(station).transform;
+            int renderers = stationObject.GetComponentsInChildren<MeshRenderer>().Length;
 
             // A click on the employee opens its panel; the workplace slot's add button starts picking; a click on the
             // station assigns it, in the world too.
@@ -148,13 +107,25 @@ namespace Tests
             Assert.Equal((employee, station), (assigned.First, assigned.Second));
             PlayerStart.RunUntil(() => AIState.GetRootAsAIState(session.StateSync.GetStateOfObject(employee, StateType.AIStateType)).Workplace == station);
 
-            // Fire asks first; yes fires the employee, who leaves the world.
+            // The station clicked in the world: its panel shows the reach around it and lists the employee, until closed.
+            PlayerStart.Type("<Escape>", "@5.5,1.5 click");
+            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<LogisticsWorkplacePanel>() != null);
+            Assert.Equal(renderers + 1, stationObject.GetComponentsInChildren<MeshRenderer>().Length);
+            var list = Fields.Get<GUIList<AssignedEmployeeItem>>(Fields.Get<AssignedEmployeeWidget>(UnityEngine.Object.FindObjectOfType<LogisticsWorkplacePanel>(), "_employees"), "_list");
+            PlayerStart.RunUntil(() => list.Count == 1 && list[0].CustomID == employee);
+            PlayerStart.Type("<Escape>");
+            Assert.Equal(renderers, stationObject.GetComponentsInChildren<MeshRenderer>().Length);
+
+            // Fire asks first; yes fires the employee, who leaves the world and the station.
+            PlayerStart.Type("@2,2 click");
+            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<EmployeePanel>() != null);
             PlayerStart.Type(">_fireEmployeeButton");
             Assert.Empty(_server.Messages(MessageType.FireEmployeeMessage));
             PlayerStart.Type(">_yesButton");
             PlayerStart.RunUntil(() => _server.Messages(MessageType.FireEmployeeMessage).Count == 1);
             Assert.Equal(employee, _server.Messages(MessageType.FireEmployeeMessage)[0].GetUint(0));
             PlayerStart.RunUntil(() => !session.IDManager.DoesIDExist(employee));
+            Assert.Equal(0, LogisticsWorkplace.GetRootAsLogisticsWorkplace(session.StateSync.GetStateOfObject(station, StateType.LogisticsWorkplace)).EmployeesLength);
         }
     }
 }

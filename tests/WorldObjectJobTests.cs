@@ -24,7 +24,7 @@ namespace Tests
             return PlayerStart.ToMainGame(_root);
         }
 
-        private static GameObject Clicked(SessionManager session, uint entity)
+        internal static GameObject Clicked(SessionManager session, uint entity)
         {
             PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(entity) != null);
             GameObject clicked = session.IDManager.GetObject(entity);
@@ -52,33 +52,40 @@ namespace Tests
             PlayerStart.Type(">_constructionButton");
         }
 
-        private static engineflats.InventorySlot Slot(SessionManager session, uint entity, int index)
+        internal static engineflats.InventorySlot Slot(SessionManager session, uint entity, int index)
         {
             return engineflats.InventoryState.GetRootAsInventoryState(session.StateSync.GetStateOfObject(entity, StateType.Inventory)).Slots(index).Value;
+        }
+
+        /// <summary>
+        /// A pallet placed from the construction panel on (2, 2), a stack of wood and one of metal ordered there (the
+        /// third and first of the panel's materials by name), the wood carried to the inventory bar and a workbench
+        /// built with it: the world's pallet and workbench.
+        /// </summary>
+        internal static (uint Pallet, uint Workbench) PalletAndWorkbench(RecordingServer server, SessionManager session)
+        {
+            Place(server, session, 2, "Pallet", "2.5,2.5");
+            uint pallet = session.StateSync.GetStatesOfType(StateType.PalletStateType).States.Keys.Single();
+            Clicked(session, pallet);
+            PlayerStart.Type(">_rowPrefab(Clone)/_quantityWidget/_increaseButton#3", ">_rowPrefab(Clone)/_quantityWidget/_increaseButton#1");
+            PlayerStart.RunUntil(() => Slot(session, pallet, 1).ContentMaterialAmount == 20);
+            PlayerStart.Type(">CommercePanel(Clone)/_inventory/InventorySlot(Clone)#1");
+            PlayerStart.RunUntil(() => Slot(session, pallet, 0).ContentMaterialAmount == 0);
+            PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#1");
+            PlayerStart.RunUntil(() => Slot(session, session.Player.ID, 0).ContentMaterialAmount == 20);
+            Place(server, session, 1, "Workbench", "5.9,7.5");
+            return (pallet, session.StateSync.GetStatesOfType(StateType.Crafter).States.Keys.Single());
         }
 
         [Fact]
         public void WoodOrderedAtAPalletBuiltFromThePanelIsPaidTakenAndBuildsAWorkbench()
         {
             SessionManager session = Playing();
-            // The pallet needs no materials, only its price.
-            Place(_server, session, 2, "Pallet", "2,2");
-            uint pallet = session.StateSync.GetStatesOfType(StateType.PalletStateType).States.Keys.Single();
-            Clicked(session, pallet);
-
-            // A stack of wood (the third of the panel's materials by name) comes at once, for its market price.
-            PlayerStart.Type(">_rowPrefab(Clone)/_quantityWidget/_increaseButton#3");
-            PlayerStart.RunUntil(() => Slot(session, pallet, 0).ContentMaterialAmount == 20);
-            Assert.Equal(100000 - 150 - 40, engineflats.AccountState.GetRootAsAccountState(session.StateSync.GetStateOfObject(session.Player.CompanyID, StateType.Account)).Balance);
-            PlayerStart.Type(">CommercePanel(Clone)/_inventory/InventorySlot(Clone)#1");
-            PlayerStart.RunUntil(() => Slot(session, pallet, 0).ContentMaterialAmount == 0);
-            PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#1");
-            PlayerStart.RunUntil(() => Slot(session, session.Player.ID, 0).ContentMaterialAmount == 20);
-
-            // The workbench takes four of it.
-            Place(_server, session, 1, "Workbench", "5.9,7.5");
+            // The pallet needs no materials, only its price; a stack of wood and one of metal come at once, for their
+            // market prices; the workbench takes four of the wood.
+            PalletAndWorkbench(_server, session);
             Assert.Equal(16, Slot(session, session.Player.ID, 0).ContentMaterialAmount);
-            PlayerStart.RunUntil(() => engineflats.AccountState.GetRootAsAccountState(session.StateSync.GetStateOfObject(session.Player.CompanyID, StateType.Account)).Balance == 100000 - 150 - 40 - 500);
+            PlayerStart.RunUntil(() => engineflats.AccountState.GetRootAsAccountState(session.StateSync.GetStateOfObject(session.Player.CompanyID, StateType.Account)).Balance == 100000 - 150 - 40 - 60 - 500);
         }
 
         [Fact]

@@ -215,17 +215,6 @@ namespace BackendStandIn
                 case RequestType.MaxAddConveyorSegmentsRequest:
                     return new byte[] { (byte)Math.Min(engineflats.ConveyorSegments.GetRootAsConveyorSegments(request).Distance, (ushort)byte.MaxValue) };
 
-                case RequestType.BatchedLogisticsConnectionResult:
-                    {
-                        // The connection is possible as asked: its two slots, no new reservations.
-                        var connection = engineflats.CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(request).Connection.Value;
-                        var builder = new FlatBufferBuilder(32);
-                        VectorOffset fromSlots = engineflats.BatchedConnectionResults.CreateFromSlotsVector(builder, new[] { connection.From.Slot });
-                        VectorOffset toSlots = engineflats.BatchedConnectionResults.CreateToSlotsVector(builder, new[] { connection.To.Slot });
-                        return Frames.Finished(builder, engineflats.BatchedConnectionResults.CreateBatchedConnectionResults(builder,
-                            engineflats.BatchedConnectionError.None, default(VectorOffset), fromSlots, toSlots).Value);
-                    }
-
                 default:
                     return _world.Answer(_player, type, request) ?? _world.AnswerCompany(_player, type, request) ?? new byte[] { 1 };
             }

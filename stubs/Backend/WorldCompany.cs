@@ -431,7 +431,8 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// The employee works at the workplace (0: at none); a production or research workplace has it as its employee.
+        /// The employee works at the workplace (0: at none); a production, research or logistics workplace has it as its
+        /// employee.
         /// </summary>
         public void SetWorkplace(uint employee, uint workplace)
         {
@@ -452,13 +453,26 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// A production or research workplace that has the one employee gets the other.
+        /// A production or research workplace that has the one employee gets the other; a logistics workplace loses the
+        /// one from its employees and gets the other.
         /// </summary>
         void AssignWorkplace(uint workplace, uint from, uint to)
         {
             var builder = new FlatBufferBuilder(16);
             ByteBuffer production = State(workplace, StateType.ProductionWorkplaceStateType);
             ByteBuffer research = State(workplace, StateType.ResearchWorkplaceStateType);
+            ByteBuffer logistics = State(workplace, StateType.LogisticsWorkplace);
+            if (logistics != null)
+            {
+                List<uint> employees = (LogisticsWorkplace.GetRootAsLogisticsWorkplace(logistics).GetEmployeesArray() ?? new uint[0]).Where(employee => employee != from).ToList();
+                if (to != 0)
+                {
+                    employees.Add(to);
+                }
+                SetState(workplace, StateType.LogisticsWorkplace, Frames.Finished(builder, LogisticsWorkplace.CreateLogisticsWorkplace(builder,
+                    LogisticsWorkplace.CreateEmployeesVector(builder, employees.ToArray())).Value));
+                Publish(workplace, StateType.LogisticsWorkplace);
+            }
             if (production != null && ProductionWorkplace.GetRootAsProductionWorkplace(production).AssignedEmployee == from)
             {
                 SetState(workplace, StateType.ProductionWorkplaceStateType, Frames.Finished(builder, ProductionWorkplace.CreateProductionWorkplace(builder, to).Value));

@@ -13,7 +13,7 @@ namespace BackendStandIn
 {
     /// <summary>
     /// A built object gets the states its buildable's entries in the game data imply: the client's sections
-    /// (StaticDimension-, Inventory-, Crafter-, Conveyor-, LogisticsWorkplaceProperties) and the server's own
+    /// (StaticDimension-, Icon-, Inventory-, Crafter-, Conveyor-, LogisticsWorkplaceProperties) and the server's own
     /// (Assembly-, ResearchStation-, SamplingStation-, TrashCan-, Pallet-, BlueprintDesignerProperties). Each message
     /// is applied at once and the changed states go to every session: a process (crafting, assembly, research,
     /// sampling) takes its inputs and gives its outputs when it starts and runs until it is stopped, and a material
@@ -193,6 +193,11 @@ namespace BackendStandIn
                 blocked = entry.GetProperty("BlockedTiles").EnumerateArray().Select(tile => (tile.GetProperty("X").GetInt32(), tile.GetProperty("Y").GetInt32())).ToList();
             }
             SetState(entity, StateType.InteractableTiles, InteractableTiles(blocked));
+            if (Data.TryGet("IconProperties", buildableID, out entry))
+            {
+                builder.Clear();
+                SetState(entity, StateType.Icon, Frames.Finished(builder, IconState.CreateIconState(builder, builder.CreateString(entry.GetProperty("IconAssetID").GetString())).Value));
+            }
             if (Data.TryGet("InventoryProperties", buildableID, out entry))
             {
                 var slots = new List<Slot>();
@@ -435,6 +440,16 @@ namespace BackendStandIn
                         var create = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(request);
                         LogisticsConnection connection = create.Connection.Value;
                         return new byte[] { Connect(connection.From.EntityId, connection.From.Slot, connection.To.EntityId, connection.To.Slot, (LogisticsConnectionMode)create.Mode) };
+                    }
+                case RequestType.CreateNewLogisticsLinkRequest:
+                case RequestType.SetLogisticsRule:
+                    // The world keeps neither a workplace's logistics links nor logistics rules: none is made.
+                    return new byte[4];
+                case RequestType.BatchedLogisticsConnectionResult:
+                    {
+                        var asked = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(request);
+                        LogisticsConnection connection = asked.Connection.Value;
+                        return ConnectionResult(connection.From.EntityId, connection.From.Slot, connection.To.EntityId, connection.To.Slot, (LogisticsConnectionMode)asked.Mode);
                     }
                 case RequestType.BreakLogisticsConnectionRequest:
                     {
@@ -1247,17 +1262,16 @@ namespace BackendStandIn
 
         /// <summary>
         /// Connects the output of the one slot to the input of the other (replacing the slot's other outputs, adding,
-        /// or removing): 1 when done, 0 when either slot is missing. A new slot (or a collapsed object) of an object
-        /// that takes reservations gets one for the source's item.
+        /// or removing): 1 when done, 0 when Resolve refuses it. A new slot (or a collapsed object) of an object that
+        /// takes reservations gets one for the source's item.
         /// </summary>
         public byte Connect(uint fromEntity, int fromSlot, uint toEntity, int toSlot, LogisticsConnectionMode mode)
         {
             lock (this)
             {
-                Logistics from = LogisticsOf(fromEntity);
-                Logistics to = toEntity == fromEntity ? from : LogisticsOf(toEntity);
-                LogisticsSlotData source = from?.Slots.Find(slot => slot.Slot == fromSlot);
-                if (source == null || to == null)
+                LogisticsSlotData source;
+                bool newSlot;
+                if (Resolve(fromEntity, fromSlot, toEntity, ref toSlot, mode, out source, out newSlot) != BatchedConnectionError.None)
                 {
                     return 0;
                 }
@@ -1267,20 +1281,15 @@ namespace BackendStandIn
                     {
                         Connect(fromEntity, fromSlot, entity, slot, LogisticsConnectionMode.Remove);
                     }
-                    from = LogisticsOf(fromEntity);
-                    to = toEntity == fromEntity ? from : LogisticsOf(toEntity);
-                    source = from.Slots.Find(slot => slot.Slot == fromSlot);
                 }
-                if ((toSlot == NewLogisticsSlot || toSlot == WholeLogisticsObject) && mode != LogisticsConnectionMode.Remove && to.ReservationAvailable)
+                Logistics from = LogisticsOf(fromEntity);
+                Logistics to = toEntity == fromEntity ? from : LogisticsOf(toEntity);
+                source = from.Slots.Find(slot => slot.Slot == fromSlot);
+                if (newSlot)
                 {
-                    toSlot = to.Slots.Count == 0 ? 0 : to.Slots.Max(slot => slot.Slot) + 1;
                     to.Slots.Add(new LogisticsSlotData { Type = ReservationFlags.Input, Mask = ReservationFlags.Input, Item = source.Item, Id = source.Id, Slot = toSlot, InputAvailable = true });
                 }
                 LogisticsSlotData target = to.Slots.Find(slot => slot.Slot == toSlot);
-                if (target == null)
-                {
-                    return 0;
-                }
                 source.Outputs.RemoveAll(output => output.Entity == toEntity && output.Slot == toSlot);
                 target.Inputs.RemoveAll(input => input.Entity == fromEntity && input.Slot == fromSlot);
                 if (mode != LogisticsConnectionMode.Remove)
@@ -1296,6 +1305,52 @@ namespace BackendStandIn
                 Publish(fromEntity, StateType.LogisticsStateType);
                 Publish(toEntity, StateType.LogisticsStateType);
                 return 1;
+            }
+        }
+
+        /// <summary>
+        /// Whether the world makes the connection: MissingReservationSlot when the source has no reservation slot there,
+        /// or the target neither has the slot nor takes a new one (then toSlot becomes the new slot's index).
+        /// </summary>
+        BatchedConnectionError Resolve(uint fromEntity, int fromSlot, uint toEntity, ref int toSlot, LogisticsConnectionMode mode, out LogisticsSlotData source, out bool newSlot)
+        {
+            Logistics to = LogisticsOf(toEntity);
+            source = LogisticsOf(fromEntity)?.Slots.Find(slot => slot.Slot == fromSlot);
+            newSlot = source != null && to != null && (toSlot == NewLogisticsSlot || toSlot == WholeLogisticsObject) && mode != LogisticsConnectionMode.Remove && to.ReservationAvailable;
+            if (newSlot)
+            {
+                toSlot = NextLogisticsSlot(to);
+            }
+            int target = toSlot;
+            return source != null && to != null && (newSlot || to.Slots.Exists(slot => slot.Slot == target)) ? BatchedConnectionError.None : BatchedConnectionError.MissingReservationSlot;
+        }
+
+        static int NextLogisticsSlot(Logistics logistics)
+        {
+            return logistics.Slots.Count == 0 ? 0 : logistics.Slots.Max(slot => slot.Slot) + 1;
+        }
+
+        /// <summary>
+        /// What Connect would do, unchanged: its error, or the two slots it joins and the reservation a new slot gets.
+        /// </summary>
+        byte[] ConnectionResult(uint fromEntity, int fromSlot, uint toEntity, int toSlot, LogisticsConnectionMode mode)
+        {
+            lock (this)
+            {
+                LogisticsSlotData source;
+                bool newSlot;
+                BatchedConnectionError error = Resolve(fromEntity, fromSlot, toEntity, ref toSlot, mode, out source, out newSlot);
+                bool made = error == BatchedConnectionError.None;
+                var builder = new FlatBufferBuilder(64);
+                BatchedConnectionResults.StartNewReservationsVector(builder, newSlot ? 1 : 0);
+                if (newSlot)
+                {
+                    engineflats.ItemType.CreateItemType(builder, source.Item, source.Id);
+                }
+                VectorOffset reservations = builder.EndVector();
+                VectorOffset fromSlots = BatchedConnectionResults.CreateFromSlotsVector(builder, made ? new[] { fromSlot } : new int[0]);
+                VectorOffset toSlots = BatchedConnectionResults.CreateToSlotsVector(builder, made ? new[] { toSlot } : new int[0]);
+                return Frames.Finished(builder, BatchedConnectionResults.CreateBatchedConnectionResults(builder, error, reservations, fromSlots, toSlots).Value);
             }
         }
 
@@ -1680,6 +1735,38 @@ namespace BackendStandIn
             }
             VectorOffset list = InventoryState.CreateSlotsVector(builder, offsets);
             SetState(entity, StateType.Inventory, Frames.Finished(builder, InventoryState.CreateInventoryState(builder, list).Value));
+            KeepLogisticsSlots(entity, slots);
+        }
+
+        /// <summary>
+        /// A logistic object's inventory slot that takes in a material is kept for that material's reservation slot from
+        /// then on; the object gets one (putting out what it stores) when it has none for the material yet.
+        /// </summary>
+        void KeepLogisticsSlots(uint entity, List<Slot> slots)
+        {
+            Logistics logistics = LogisticsOf(entity);
+            bool changed = false;
+            for (int i = 0; logistics != null && i < Math.Min(slots.Count, logistics.Restrictions.Length); i++)
+            {
+                if (slots[i].Type != InventorySlotContentType.Material || logistics.Restrictions[i] >= 0)
+                {
+                    continue;
+                }
+                LogisticsSlotData reservation = logistics.Slots.Find(slot => slot.Item == ItemTypes.BaseMaterial && slot.Id == slots[i].Material);
+                if (reservation == null)
+                {
+                    const ReservationFlags stored = ReservationFlags.Output | ReservationFlags.Inventory;
+                    reservation = new LogisticsSlotData { Type = stored, Mask = stored, Item = ItemTypes.BaseMaterial, Id = slots[i].Material, Slot = NextLogisticsSlot(logistics), OutputAvailable = true };
+                    logistics.Slots.Add(reservation);
+                }
+                logistics.Restrictions[i] = reservation.Slot;
+                changed = true;
+            }
+            if (changed)
+            {
+                SetLogistics(entity, logistics);
+                Publish(entity, StateType.LogisticsStateType);
+            }
         }
 
         static Offset<InventorySlot> WriteSlot(FlatBufferBuilder builder, Slot slot)
