@@ -25,19 +25,18 @@ namespace Tests
         }
 
         [Fact]
-        public void TheStatusBarShowsTheServersGameDayAndItsWeekday()
+        public void TheStatusBarShowsTheServersGameDayAndItsWeekdayAsTheDaysPass()
         {
+            // Days of a second.
+            ChangeGameData(data => data["TuningValues"]["SecondsPerDay"] = 1);
             Playing();
             TimeDisplay time = Object.FindObjectOfType<Statusbar>().Time;
             var date = Fields.Get<TextMeshProUGUI>(time, "_textDate");
             var weekday = Fields.Get<TextMeshProUGUI>(time, "_textWeekday");
-            Assert.Equal("Day 1", date.text);
-            Assert.Equal("Monday", weekday.text);
+            Assert.Equal(("Day 1", "Monday"), (date.text, weekday.text));
 
-            foreach (var (day, dateText, weekdayText) in new[] { (6u, "Day 7", "Sunday"), (7u, "Day 8", "Monday"), (uint.MaxValue, "Day 4294967296", "Thursday") })
+            foreach (var (dateText, weekdayText) in new[] { ("Day 2", "Tuesday"), ("Day 7", "Sunday"), ("Day 8", "Monday") })
             {
-                _game.World.SetState(World.GlobalObject, StateType.GameTime, Table(b => engineflats.GameTimeState.CreateGameTimeState(b, day, 120f, 0f)));
-                _game.World.Publish(World.GlobalObject, StateType.GameTime);
                 PlayerStart.RunUntil(() => date.text == dateText);
                 Assert.Equal(weekdayText, weekday.text);
             }

@@ -61,32 +61,38 @@ namespace Tests
         }
 
         [Fact]
-        public void TheBalanceWindowFillsItsChartsFromTheStatistics()
+        public void TheBalanceWindowShowsThePaymentsAndTheNetWorthTheWorldKeepsPerDayAndFollowsTheDays()
         {
+            // Days of two seconds.
+            ChangeGameData(data => data["TuningValues"]["SecondsPerDay"] = 2);
             _root = PlayerStart.ToMainMenu();
-            PlayerStart.ToMainGame(_root);
-            // Day 10.
-            _game.World.SetState(World.GlobalObject, StateType.GameTime, Table(b => GameTimeState.CreateGameTimeState(b, 10, 60f, 0f)));
-            _game.World.Publish(World.GlobalObject, StateType.GameTime);
-            PlayerStart.RunUntil(() => _root.CurrentSession.StateSync.TryGetStateOfObject(World.GlobalObject, StateType.GameTime, out var time)
-                && GameTimeState.GetRootAsGameTimeState(time).Day == 10);
+            SessionManager session = PlayerStart.ToMainGame(_root);
+            // A pallet built for 150, and a stack of wood ordered there for 40.
+            WorldObjectJobTests.Place(_server, session, 2, "Pallet", "2.5,2.5");
+            uint pallet = session.StateSync.GetStatesOfType(StateType.PalletStateType).States.Keys.Single();
+            WorldObjectJobTests.Clicked(session, pallet);
+            PlayerStart.Type(">_rowPrefab(Clone)/_quantityWidget/_increaseButton#3", "<Escape>");
+            PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, pallet, 0).ContentMaterialAmount == 20);
 
+            // The window's date moves on with the world's days.
             PlayerStart.Type(">ButtonOpenBalanceWindow");
             BalancePanel panel = Object.FindObjectOfType<BalancePanel>();
-            Assert.Equal("Acme Toys", Fields.Get<TMPro.TMP_Text>(Fields.Get<BalanceInfoHeader>(panel, "_infoHeader"), "_companyName").text);
-            var cashFlow = Fields.Get<LineChartContainer>(panel, "_cashFlowChart");
-            var netWorth = Fields.Get<LineChartContainer>(panel, "_netWorthChart");
-            var revenue = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(cashFlow, "_groups")[0].Data;
-            var expenses = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(cashFlow, "_groups")[1].Data;
-            var worth = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(netWorth, "_groups")[0].Data;
-            PlayerStart.RunUntil(() => revenue.Samples.Count > 0 && worth.Samples.Count > 0);
+            var date = Fields.Get<TMPro.TMP_Text>(Fields.Get<BalanceInfoHeader>(panel, "_infoHeader"), "_date");
+            string today = date.text;
+            PlayerStart.RunUntil(() => date.text != today);
 
-            // Cash flow over days -170 to 10, summed per week: weeks -24 to 2, nothing earned or spent yet.
-            Assert.Equal(Enumerable.Range(-24, 27).Select(week => new UnityEngine.Vector2(week, 0)), revenue.Samples);
-            Assert.Equal(revenue.Samples, expenses.Samples);
-            // Net worth over the last 90 days; no company has a history yet.
-            Assert.Equal(90, worth.Samples.Count);
-            Assert.All(worth.Samples, sample => Assert.Equal(0f, sample.y));
+            // This month's tables: the net worth's parts, and what the materials cost.
+            var netWorth = Fields.Get<BalanceQuarterNetworthWidget>(panel, "_netWorthCurrent");
+            Assert.Equal((99810.ToMonetaryString(), 40.ToMonetaryString(), 150.ToMonetaryString(), 100000.ToMonetaryString()),
+                (Fields.Get<TMPro.TMP_Text>(netWorth, "_accountBalance").text, Fields.Get<TMPro.TMP_Text>(netWorth, "_materialStorage").text,
+                Fields.Get<TMPro.TMP_Text>(netWorth, "_equipment").text, Fields.Get<TMPro.TMP_Text>(netWorth, "_netWorth").text));
+            Assert.Equal((-40).ToMonetaryString(), Fields.Get<TMPro.TMP_Text>(Fields.Get<BalanceQuarterCashflowWidget>(panel, "_cashFlowCurrent"), "_materialPurchases").text);
+            // The charts: the weeks' expenses are both payments; the net worth since the company's first day is 100 000,
+            // before it nothing.
+            var expenses = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(Fields.Get<LineChartContainer>(panel, "_cashFlowChart"), "_groups")[1].Data;
+            var worth = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(Fields.Get<LineChartContainer>(panel, "_netWorthChart"), "_groups")[0].Data;
+            PlayerStart.RunUntil(() => expenses.Samples.Sum(sample => sample.y) == -190 && worth.Samples.Count == 90);
+            Assert.Equal((0f, 100000f), (worth.Samples[0].y, worth.Samples[89].y));
         }
     }
 }

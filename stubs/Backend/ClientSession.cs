@@ -71,10 +71,12 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// Like TakeOutgoing, waiting up to the given time for a frame to be queued.
+        /// Like TakeOutgoing, waiting up to the given time for a frame to be queued; the date comes first when a day has
+        /// passed.
         /// </summary>
         public byte[] WaitOutgoing(int milliseconds)
         {
+            _world.PassDays();
             lock (_outgoing)
             {
                 if (_outgoing.Length == 0 && milliseconds > 0)

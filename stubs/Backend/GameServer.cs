@@ -29,15 +29,20 @@ namespace BackendStandIn
             get { return _world; }
         }
 
+        /// <summary>
+        /// The world of the server started last in this process, which the local statistics requests are about.
+        /// </summary>
+        public static World Local { get; private set; }
+
         public virtual void StartBackend(string savegame, bool singleSave, string mod, bool remote, bool load)
         {
-            _world = load ? World.Load(ModsFolder, savegame) : World.Create(ModsFolder, mod, savegame);
+            Local = _world = load ? World.Load(ModsFolder, savegame) : World.Create(ModsFolder, mod, savegame);
         }
 
         public virtual void CloseBackend()
         {
             _session = null;
-            _world = null;
+            Local = _world = null;
         }
 
         public virtual void LocalPlayerConnect()

@@ -142,14 +142,15 @@ namespace BackendStandIn
         {
             lock (this)
             {
-                Pay(CompanyOf(builder), Data.Price(buildableID));
+                Pay(CompanyOf(builder), Data.Price(buildableID), FacilityPurchases);
             }
         }
 
         /// <summary>
-        /// The amount goes from the company's account; a balance below zero puts it out of business.
+        /// The amount goes from the company's account, a payment of the kind that day; a balance below zero puts it out of
+        /// business.
         /// </summary>
-        void Pay(uint company, long amount)
+        void Pay(uint company, long amount, string kind)
         {
             byte[] state;
             if (!_entities.TryGetValue(company, out var states) || !states.TryGetValue((ushort)StateType.Account, out state))
@@ -160,6 +161,8 @@ namespace BackendStandIn
             long balance = account.Balance - amount;
             SetState(company, StateType.Account, Account(balance, account.OutOfBusiness || balance < 0));
             Publish(company, StateType.Account);
+            DayFigures today = Today(company);
+            today.Payments[kind] = today.Paid(kind) - amount;
             SetNetWorth(company);
             Publish(company, StateType.NetWorthStateType);
             UpdateLevel(company);

@@ -142,7 +142,7 @@ namespace BackendStandIn
         [UnmanagedCallersOnly]
         static IntPtr HandleLocalHttpRequest(byte* url)
         {
-            string answer = Statistics.Answer(ToString(url));
+            string answer = Statistics.Answer(GameServer.Local, ToString(url));
             if (answer == null)
             {
                 return IntPtr.Zero;

@@ -1,21 +1,20 @@
 // Stand-in for the game's native backend (DLLInterface): HandleLocalHttpRequest, the statistics of a local session.
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json;
 
 namespace BackendStandIn
 {
     /// <summary>
-    /// Answers each statistics path with JSON of the shape its caller deserializes; no history is kept: a graph over
-    /// days has every day of the asked window, with zero values, other answers are empty.
+    /// Answers each statistics path with JSON of the shape its caller deserializes: the net worth and transaction paths
+    /// from the figures the world keeps per day; the world keeps no products, functions or market demand, so those
+    /// answers are empty (a graph over days has every day of the asked window, with zero values).
     /// </summary>
     static class Statistics
     {
-        static readonly Dictionary<string, string> _answers = new Dictionary<string, string>
+        static readonly Dictionary<string, string> _empty = new Dictionary<string, string>
         {
-            { "/database/networthgraph", "{{\"days\":{0},\"companies\":[]}}" },
-            { "/database/networthquarter", "{\"account\":0,\"materials\":0,\"products\":0,\"machines\":0,\"research\":0,\"growth\":0}" },
-            { "/database/transactiongraph", "{{\"Days\":{0},\"Revenue\":{1},\"Expenses\":{1},\"Wages\":{1},\"Upkeep\":{1},\"FacilityPurchases\":{1},\"MaterialPurchases\":{1},\"ModuleSales\":{1},\"ProductSales\":{1}}}" },
-            { "/database/transactionquarter", "{\"Revenue\":0,\"Expenses\":0,\"Wages\":0,\"Upkeep\":0,\"FacilityPurchases\":0,\"MaterialPurchases\":0,\"ModuleSales\":0,\"ProductSales\":0}" },
             { "/database/productgraph", "{{\"days\":{0},\"unitssold\":{1},\"marketshare\":{1},\"revenue\":{1},\"supply\":{1}}}" },
             { "/database/productmonthgraph", "{\"months\":[],\"unitssold\":[],\"marketshare\":[]}" },
             { "/database/productquarter", "{}" },
@@ -25,36 +24,185 @@ namespace BackendStandIn
         };
 
         /// <summary>
-        /// The URL is "host:port/path?param&amp;param"; an unknown path gets null.
+        /// The URL is "host:port/path?param&amp;param", the parameters numbers in the order of the path's query; an unknown
+        /// path, or no world, gets null.
         /// </summary>
-        public static string Answer(string url)
+        public static string Answer(World world, string url)
         {
             int pathStart = url.IndexOf('/');
-            if (pathStart < 0)
+            if (pathStart < 0 || world == null)
             {
                 return null;
             }
             int pathEnd = url.IndexOf('?');
             string path = url.Substring(pathStart, (pathEnd < 0 ? url.Length : pathEnd) - pathStart);
+            int[] parameters = pathEnd < 0 ? new int[0] : url.Substring(pathEnd + 1).Split('&').Select(int.Parse).ToArray();
+            switch (path)
+            {
+                case "/database/networthgraph":
+                    return world.NetWorthGraph(parameters[0], parameters[1]);
+                case "/database/networthquarter":
+                    return world.NetWorthMonth((uint)parameters[0], parameters[1]);
+                case "/database/transactiongraph":
+                    return world.TransactionGraph((uint)parameters[0], parameters[1], parameters[2]);
+                case "/database/transactionquarter":
+                    return world.TransactionMonth((uint)parameters[0], parameters[1]);
+                case "/database/productgraph":
+                    int[] days = Window(parameters[1], parameters[2]);
+                    return string.Format(_empty[path], JsonSerializer.Serialize(days), JsonSerializer.Serialize(new int[days.Length]));
+            }
             string answer;
-            if (!_answers.TryGetValue(path, out answer))
-            {
-                return null;
-            }
-            if (!_dayWindows.Contains(path))
-            {
-                return answer;
-            }
-            // The window is the last two parameters: the first and the last day.
-            string[] parameters = url.Substring(pathEnd + 1).Split('&');
-            int first = int.Parse(parameters[parameters.Length - 2]);
-            int last = int.Parse(parameters[parameters.Length - 1]);
-            int count = System.Math.Max(0, last - first + 1);
-            string days = "[" + string.Join(",", Enumerable.Range(first, count)) + "]";
-            string zeros = "[" + string.Join(",", Enumerable.Repeat(0, count)) + "]";
-            return string.Format(answer, days, zeros);
+            return _empty.TryGetValue(path, out answer) ? answer : null;
         }
 
-        static readonly HashSet<string> _dayWindows = new HashSet<string> { "/database/networthgraph", "/database/transactiongraph", "/database/productgraph" };
+        /// <summary>
+        /// The days from the first to the last, both included.
+        /// </summary>
+        public static int[] Window(int first, int last)
+        {
+            return Enumerable.Range(first, Math.Max(0, last - first + 1)).ToArray();
+        }
+    }
+
+    /// <summary>
+    /// The world's figures per company and day: the parts of the net worth as they last were that day (carried on from
+    /// the day before), and what was paid that day by the kinds the transaction statistics name (negative amounts).
+    /// A month is 30 days, as the client counts them.
+    /// </summary>
+    public partial class World
+    {
+        public const string FacilityPurchases = "FacilityPurchases", MaterialPurchases = "MaterialPurchases", Wages = "Wages";
+        const int DaysPerMonth = 30;
+
+        public class DayFigures
+        {
+            public long Account { get; set; }
+            public long Materials { get; set; }
+            public long Machines { get; set; }
+            public Dictionary<string, long> Payments { get; set; } = new Dictionary<string, long>();
+
+            public long NetWorth => Account + Materials + Machines;
+
+            public long Paid(string kind)
+            {
+                long amount;
+                return Payments.TryGetValue(kind, out amount) ? amount : 0;
+            }
+        }
+
+        Dictionary<uint, SortedDictionary<int, DayFigures>> _days = new Dictionary<uint, SortedDictionary<int, DayFigures>>();
+
+        /// <summary>
+        /// The company's figures of the current day.
+        /// </summary>
+        DayFigures Today(uint company)
+        {
+            int day = (int)(Time / Data.SecondsPerDay);
+            SortedDictionary<int, DayFigures> days;
+            if (!_days.TryGetValue(company, out days))
+            {
+                _days[company] = days = new SortedDictionary<int, DayFigures>();
+            }
+            DayFigures today;
+            if (!days.TryGetValue(day, out today))
+            {
+                DayFigures last = At(company, day);
+                days[day] = today = new DayFigures { Account = last?.Account ?? 0, Materials = last?.Materials ?? 0, Machines = last?.Machines ?? 0 };
+            }
+            return today;
+        }
+
+        /// <summary>
+        /// The company's figures as they stood at the end of the day, or null before its first.
+        /// </summary>
+        DayFigures At(uint company, int day)
+        {
+            SortedDictionary<int, DayFigures> days;
+            return _days.TryGetValue(company, out days) ? days.LastOrDefault(entry => entry.Key <= day).Value : null;
+        }
+
+        IEnumerable<DayFigures> Between(uint company, int first, int last)
+        {
+            SortedDictionary<int, DayFigures> days;
+            return _days.TryGetValue(company, out days) ? days.Where(entry => entry.Key >= first && entry.Key <= last).Select(entry => entry.Value) : new DayFigures[0];
+        }
+
+        public string NetWorthGraph(int first, int last)
+        {
+            lock (this)
+            {
+                int[] days = Statistics.Window(first, last);
+                return JsonSerializer.Serialize(new
+                {
+                    days,
+                    companies = _days.Keys.Select(company => new { companyID = company, networths = days.Select(day => At(company, day)?.NetWorth ?? 0).ToArray() })
+                });
+            }
+        }
+
+        /// <summary>
+        /// The net worth's parts at the end of the month before the given one (the client shows month m's answer as the
+        /// month m - 1), and its growth over that month in percent.
+        /// </summary>
+        public string NetWorthMonth(uint company, int month)
+        {
+            lock (this)
+            {
+                DayFigures end = At(company, month * DaysPerMonth - 1) ?? new DayFigures();
+                long start = At(company, (month - 1) * DaysPerMonth)?.NetWorth ?? 0;
+                return JsonSerializer.Serialize(new
+                {
+                    account = end.Account, materials = end.Materials, products = 0, machines = end.Machines, research = 0,
+                    growth = start > 0 ? (int)Math.Round((end.NetWorth - start) * 100.0 / start) : 0
+                });
+            }
+        }
+
+        public string TransactionGraph(uint company, int first, int last)
+        {
+            lock (this)
+            {
+                int[] days = Statistics.Window(first, last);
+                Func<Func<DayFigures, long>, long[]> daily = figure => days.Select(day => Between(company, day, day).Sum(figure)).ToArray();
+                return Transactions(days, daily);
+            }
+        }
+
+        /// <summary>
+        /// What was paid in the month before the given one, as NetWorthMonth counts months.
+        /// </summary>
+        public string TransactionMonth(uint company, int month)
+        {
+            lock (this)
+            {
+                return Transactions(null, figure => new[] { Between(company, (month - 1) * DaysPerMonth, month * DaysPerMonth - 1).Sum(figure) });
+            }
+        }
+
+        /// <summary>
+        /// The transaction statistics' fields, each a number (no days) or a number per day: the expenses are all the
+        /// payments; the world keeps no revenue, upkeep or sales.
+        /// </summary>
+        static string Transactions(int[] days, Func<Func<DayFigures, long>, long[]> sums)
+        {
+            Func<Func<DayFigures, long>, object> field = figure => days == null ? (object)sums(figure)[0] : sums(figure);
+            Func<DayFigures, long> none = figures => 0;
+            var answer = new Dictionary<string, object>
+            {
+                ["Revenue"] = field(none),
+                ["Expenses"] = field(figures => figures.Payments.Values.Sum()),
+                ["Wages"] = field(figures => figures.Paid(Wages)),
+                ["Upkeep"] = field(none),
+                ["FacilityPurchases"] = field(figures => figures.Paid(FacilityPurchases)),
+                ["MaterialPurchases"] = field(figures => figures.Paid(MaterialPurchases)),
+                ["ModuleSales"] = field(none),
+                ["ProductSales"] = field(none)
+            };
+            if (days != null)
+            {
+                answer["Days"] = days;
+            }
+            return JsonSerializer.Serialize(answer);
+        }
     }
 }

@@ -77,7 +77,8 @@ namespace BackendStandIn
                 Savegame = savegame,
                 _nextID = saved.NextID,
                 _timeBase = saved.Time,
-                _players = saved.Players
+                _players = saved.Players,
+                _days = saved.Days ?? new Dictionary<uint, SortedDictionary<int, DayFigures>>()
             };
             world.Data = GameData.Read(modsFolder, world.Mod);
             world._level = Level.Read(modsFolder, world.Mod);
@@ -104,6 +105,7 @@ namespace BackendStandIn
                     Time = Time,
                     NextID = _nextID,
                     Players = _players,
+                    Days = _days,
                     Entities = _entities.ToDictionary(
                         entity => entity.Key,
                         entity => entity.Value.ToDictionary(state => state.Key, state => Convert.ToBase64String(state.Value)))
@@ -149,6 +151,22 @@ namespace BackendStandIn
                 SetGameTime();
                 Publish(TimeSync());
                 Publish(GlobalObject, StateType.GameTime);
+            }
+        }
+
+        /// <summary>
+        /// When a day has passed since the date was last set, the new date goes to every session in the game.
+        /// </summary>
+        public void PassDays()
+        {
+            lock (this)
+            {
+                var date = engineflats.GameTimeState.GetRootAsGameTimeState(new ByteBuffer(_entities[GlobalObject][(ushort)StateType.GameTime]));
+                if ((uint)(Time / Data.SecondsPerDay) != date.Day)
+                {
+                    SetGameTime();
+                    Publish(GlobalObject, StateType.GameTime);
+                }
             }
         }
 
@@ -524,6 +542,7 @@ namespace BackendStandIn
             public float Time { get; set; }
             public uint NextID { get; set; }
             public Dictionary<string, uint> Players { get; set; }
+            public Dictionary<uint, SortedDictionary<int, DayFigures>> Days { get; set; }
             public Dictionary<uint, Dictionary<ushort, string>> Entities { get; set; }
         }
     }

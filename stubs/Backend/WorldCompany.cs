@@ -149,7 +149,7 @@ namespace BackendStandIn
         /// <summary>
         /// The company's net worth as the world keeps it: its balance, its materials (in the inventories of its objects
         /// and players) at the market's stack price, and its built objects at their price; it holds no products or
-        /// research of worth.
+        /// research of worth. The day's figures keep its parts.
         /// </summary>
         void SetNetWorth(uint company)
         {
@@ -163,6 +163,8 @@ namespace BackendStandIn
                 }
             }
             var account = AccountState.GetRootAsAccountState(State(company, StateType.Account));
+            DayFigures today = Today(company);
+            (today.Account, today.Materials, today.Machines) = (account.Balance, (long)materials, (long)machines);
             var builder = new FlatBufferBuilder(32);
             SetState(company, StateType.NetWorthStateType, Frames.Finished(builder, NetWorthState.CreateNetWorthState(builder, account.Balance, materials, 0f, machines).Value));
         }
@@ -405,7 +407,7 @@ namespace BackendStandIn
                 SetState(applicant, StateType.PartOfCompanyState, PartOfCompany(company));
                 Publish(applicant);
                 Notify(company, "NOTIF_Employee_Hired", NotificationType.Custom, 0, "name:" + EntityName(applicant));
-                Pay(company, application.HiringCost);
+                Pay(company, application.HiringCost, Wages);
                 return applicant;
             }
         }

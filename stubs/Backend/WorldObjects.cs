@@ -958,7 +958,7 @@ namespace BackendStandIn
                 Put(slots, material, stack);
                 SetSlots(pallet, slots);
                 Publish(pallet, StateType.Inventory);
-                Pay(CompanyOf(pallet), price);
+                Pay(CompanyOf(pallet), price, MaterialPurchases);
             }
         }
 
@@ -1013,7 +1013,7 @@ namespace BackendStandIn
                 SetState(building, StateType.PartOfCompanyState, PartOfCompany(CompanyOf(player)));
                 Publish(building);
                 uint company = CompanyOf(player);
-                Pay(company, current.Price);
+                Pay(company, current.Price, FacilityPurchases);
                 Notify(company, "NOTIF_Building_Bought", NotificationType.Custom, building, "price:" + current.Price);
                 foreach (uint sign in _entities.Where(entity => entity.Value.ContainsKey((ushort)StateType.BuildingForSalePointStateType)).Select(entity => entity.Key).ToList())
                 {
