@@ -90,9 +90,17 @@ namespace Tests
             Assert.Equal("First workshop", Fields.Get<TMP_Text>(bar, "_mainBarUpcomingText").text);
             Assert.Equal("0/1 buildings", Fields.Get<TMP_Text>(bar, "_mainBarProgressText").text);
             Assert.True(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
+            // Its message comes up in the milestone dialog, which a click on the bubble closes.
+            var dialog = Fields.Get<MilestoneDialog>(panel, "_dialog");
+            var speech = Fields.Get<TMP_Text>(dialog, "_speechText");
+            PlayerStart.RunUntil(() => speech.text == "Welcome to your plot! Open the construction menu and build your first workshop.");
+            PlayerStart.Type(">_buttonBubble");
+            Assert.False(dialog.gameObject.activeSelf);
 
-            // The first building ends the level; its news room's continue goes on with the game.
+            // The first building ends the level, and the next milestone's message comes up; the news room's continue
+            // goes on with the game.
             BuildPallets(session, 2);
+            PlayerStart.RunUntil(() => speech.text.StartsWith("A workshop alone makes no toys."));
             var news = Object.FindObjectOfType<NewsRoomPanel>();
             PlayerStart.RunUntil(() => news.gameObject.activeSelf);
             PlayerStart.Click(Fields.Get<GUIButton>(news, "_continueButton"));
@@ -100,10 +108,11 @@ namespace Tests
             PlayerStart.RunUntil(() => Timescales().Contains((byte)1));
             Assert.Same(_root.SessionState.RunningState, _root.SessionState.State);
 
-            // Three buildings reach the last milestone: the complete bar replaces the progress bar.
+            // Three buildings reach the last milestone: the complete bar replaces the progress bar, which keeps the count.
             BuildPallets(session, 4, 6);
             PlayerStart.RunUntil(() => Fields.Get<GameObject>(panel, "_completeBar").activeSelf);
             Assert.False(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
+            Assert.Equal("3/3 buildings", Fields.Get<TMP_Text>(bar, "_mainBarProgressText").text);
         }
 
         [Fact]

@@ -30,6 +30,11 @@ namespace BackendStandIn
         public long? StartingCapital { get; set; }
         public Goal[] Milestones { get; set; } = new Goal[0];
 
+        /// <summary>
+        /// How many messages each milestone has.
+        /// </summary>
+        public int[] MilestoneMessages { get; set; } = new int[0];
+
         public class Goal
         {
             public float Target { get; set; }
@@ -45,6 +50,7 @@ namespace BackendStandIn
         class Milestone
         {
             public Goal Goal { get; set; }
+            public string[] MessageTexts { get; set; } = new string[0];
         }
 
         class MilestonesData
@@ -73,7 +79,9 @@ namespace BackendStandIn
             else if (File.Exists(level.MilestonesPath))
             {
                 level.Type = LevelType.Campaign;
-                level.Milestones = JsonSerializer.Deserialize<MilestonesData>(File.ReadAllText(level.MilestonesPath)).Data.Select(milestone => milestone.Goal).ToArray();
+                Milestone[] milestones = JsonSerializer.Deserialize<MilestonesData>(File.ReadAllText(level.MilestonesPath)).Data;
+                level.Milestones = milestones.Select(milestone => milestone.Goal).ToArray();
+                level.MilestoneMessages = milestones.Select(milestone => milestone.MessageTexts.Length).ToArray();
             }
             return level.Type == LevelType.None || level.Goals.Length == 0 ? null : level;
         }
@@ -180,10 +188,15 @@ namespace BackendStandIn
             }
             if (_level.Type == LevelType.Campaign)
             {
+                // The milestone that becomes active brings all its messages; past the last, the last one's progress stays.
                 int next = Reached(company, _level.Milestones);
-                float progress = next < _level.Milestones.Length ? Count(company, _level.Milestones[next].Unit) : 0f;
+                ByteBuffer before = State(company, StateType.MilestoneStateType);
+                bool activated = next < _level.Milestones.Length && (before == null || MilestoneState.GetRootAsMilestoneState(before).CurrentMilestoneIndex != next);
+                byte[] messages = Enumerable.Range(0, activated ? _level.MilestoneMessages[next] : 0).Select(index => (byte)index).ToArray();
+                float progress = _level.Milestones.Length == 0 ? 0f : Count(company, _level.Milestones[Math.Min(next, _level.Milestones.Length - 1)].Unit);
                 var builder = new FlatBufferBuilder(32);
-                SetState(company, StateType.MilestoneStateType, Frames.Finished(builder, MilestoneState.CreateMilestoneState(builder, (byte)next, default(VectorOffset), progress).Value));
+                VectorOffset indices = MilestoneState.CreateActiveMessageIndicesVector(builder, messages);
+                SetState(company, StateType.MilestoneStateType, Frames.Finished(builder, MilestoneState.CreateMilestoneState(builder, (byte)next, indices, progress).Value));
                 Publish(company, StateType.MilestoneStateType);
             }
             else
