@@ -156,6 +156,21 @@ namespace Tests
             Assert.Equal(new[] { ("Earn 100 000 credits", "1 000 / 100 000 credits"), ("Do not go bankrupt", "0 / 1 ") },
                 Enumerable.Range(0, goals.Count).Select(i => (Fields.Get<ItemTextComponent>(goals[i], "_label").Text, Fields.Get<ItemTextComponent>(goals[i], "_progressLabel").Text)));
             Assert.Equal("1 000 credits", Fields.Get<TMP_Text>(Fields.Get<ChallengeProgressWidget>(panel, "_progress"), "_currentValue").text);
+
+            // The profile keeps it as the level last played: at the next start the map opens on it.
+            PlayerStart.End(_root);
+            EngineHost.DataPath = GameFolder.DataPath;
+            EngineHost.PersistentDataPath = _folder;
+            BackendStandIn.Backend.Register(System.IO.Path.Combine(_folder, "backend"));
+            PlayerStandIn.Scenes.Install();
+            EngineHost.LoadScene(0);
+            PlayerStart.RunUntil(() => Object.FindObjectOfType<ProfileSelection>() != null);
+            PlayerStart.Type("");
+            PlayerStart.RunUntil(() => Object.FindObjectOfType<MainMenu>() != null);
+            _root = Object.FindObjectOfType<GameRoot>();
+            PlayerStart.Type(">_disclaimerBoxButton", ">_levelsBtn");
+            var details = Fields.Get<LevelDetails>(Fields.Get<LevelOverview>(_root.MainMenu, "_levelOverview"), "_challengeDetails");
+            PlayerStart.RunUntil(() => Fields.Get<TextMeshProUGUI>(details, "_title").text == "Money Maker");
         }
 
         [Fact]

@@ -7,7 +7,8 @@ namespace BackendStandIn
 {
     /// <summary>
     /// Values are read and written on the active profile and stay with its slot while other slots are
-    /// activated; SaveActiveProfile writes the active one to the file, and a slot exists once it is saved.
+    /// activated; SaveActiveProfile writes the active one to the file, and a slot exists once it is saved; from then
+    /// on each value set goes into the file too.
     /// </summary>
     public static class Profiles
     {
@@ -60,9 +61,17 @@ namespace BackendStandIn
             return _stored.ContainsKey(index);
         }
 
+        /// <summary>
+        /// A value set on a saved profile is kept in the file at once, as the others are.
+        /// </summary>
         public static bool SetValue(string key, string value)
         {
             _profiles[Active][key] = value;
+            if (_stored.ContainsKey(Active))
+            {
+                _stored[Active][key] = value;
+                Write();
+            }
             return true;
         }
 
