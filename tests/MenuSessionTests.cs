@@ -106,16 +106,20 @@ namespace Tests
         {
             GameRoot root = Menu();
             var current = Fields.Get<ProfileSlot>(root.MainMenu, "_currentProfile");
+            void Make(int slot, string company, string character) => PlayerStart.Type(">_currentProfile", ">_profileList/ProfileSlot (" + slot + ")",
+                ">_nameInput", company, ">CompanyBrandingPanel(Clone)/_confirmButton", ">CharacterCustomizerPanel(Clone)/_nameInput", character,
+                ">CharacterCustomizerPanel(Clone)/_confirmButton");
 
             // An empty slot of the list opens the editor; the new profile is the current one.
-            PlayerStart.Type(">_currentProfile", ">_profileList/ProfileSlot (1)", ">_nameInput", "Bolt Works", ">CompanyBrandingPanel(Clone)/_confirmButton",
-                ">CharacterCustomizerPanel(Clone)/_nameInput", "Bob", ">CharacterCustomizerPanel(Clone)/_confirmButton");
+            Make(1, "Bolt Works", "Bob");
             Assert.True(root.MainMenu.gameObject.activeSelf);
             Assert.Equal(1, PlayerPrefs.GetInt("lastprofile"));
             Assert.Equal("Bolt Works", Fields.Get<TMP_Text>(current, "_companyName").text);
+            Make(2, "Cleo Labs", "Cleo");
 
-            // The current profile can't be deleted from the list; another one can, after the question.
-            PlayerStart.Type(">_currentProfile", ">_profileList/ProfileSlot (1)/_deleteButton");
+            // The current profile can't be deleted from the list; another one can, after the question, and the current
+            // one stays active though the list read the ones after it.
+            PlayerStart.Type(">_currentProfile", ">_profileList/ProfileSlot (2)/_deleteButton");
             Assert.False(root.ModalDialog.gameObject.activeSelf);
             PlayerStart.Type(">_profileList/ProfileSlot (0)");
             Assert.Equal("Acme Toys", Fields.Get<TMP_Text>(current, "_companyName").text);

@@ -1006,6 +1006,7 @@ namespace GalroLio.GUI
                     DLLInterface.RemoveProfile(slotIndex);
                     this._modalDialog.Close();
                     this._profileList.UpdateList();
+                    this._currentProfile.UpdateSlotData();
                     this._profileList.gameObject.SetActive(false);
                 },
                 new UnityAction(this._modalDialog.Close)
