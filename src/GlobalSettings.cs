@@ -25,7 +25,7 @@ public static class GlobalSettings
         AutoPause = BoolSetting("settings_autopause", false);
         AutoPauseDesign = BoolSetting("settings_autopause_design", false);
         UIScale = FloatSetting("settings_ui_scale", 1f, true);
-        TooltipScale = FloatSetting("settings_tooltip_scale", 1f, true);
+        TooltipScale = FloatSetting("settings_tooltip_scale", 1f, false);
         AudioMaster = FloatSetting("settings_audio_master", 1f, false);
         AudioMusic = FloatSetting("settings_audio_music", 1f, false);
         AudioSound = FloatSetting("settings_audio_sound", 1f, false);

@@ -5,9 +5,8 @@ using UnityEngine;
 /// <summary>
 /// One user setting of <see cref="GlobalSettings"/>, kept in PlayerPrefs between runs.
 /// Value is what the user has chosen; Apply makes it the active value. A plain setting is stored
-/// by Apply at once. A revertable setting (the UI and tooltip scales) keeps the value that was
-/// active before a change until the change is accepted by a second Apply, which stores it, or
-/// undone by Revert.
+/// by Apply at once. A revertable setting (the UI scale) keeps the value that was active before
+/// a change until the change is accepted by a second Apply, which stores it, or undone by Revert.
 /// </summary>
 public class Setting<T>
 {

@@ -164,19 +164,6 @@ namespace Tests
         }
 
         [Fact]
-        public void TheTooltipScaleWaitsToBeAcceptedOrRevertedAsTheUIScaleDoes()
-        {
-            GlobalSettings.LoadSettings();
-
-            GlobalSettings.TooltipScale.Value = 1.5f;
-            GlobalSettings.TooltipScale.Apply();
-            Assert.True(GlobalSettings.TooltipScale.CanRevert);
-
-            GlobalSettings.TooltipScale.Revert();
-            Assert.Equal(1f, GlobalSettings.TooltipScale.Value);
-        }
-
-        [Fact]
         public void UIScaleNotAcceptedIsNotKept()
         {
             GlobalSettings.LoadSettings();

@@ -337,15 +337,19 @@ namespace Tests
         }
 
         [Fact]
-        public void TheMasterVolumeSliderSelectedInTheSettingsStepsWithTheArrowKeysAndTheValueIsKept()
+        public void TheMasterVolumeAndTooltipScaleSlidersSelectedInTheSettingsStepWithTheArrowKeysAndTheValuesAreKept()
         {
             Menu();
             PlayerStart.Type(">_settingsBtn", ">_contentAudio/SettingSliderPrefab(Clone)/_slider", "<LeftArrow>", "<LeftArrow>", "<RightArrow>", "<LeftArrow>");
+            // The UI page's second slider, the tooltip scale.
+            PlayerStart.Type(">_btnRight", ">_contentUI/SettingSliderPrefab(Clone)/_slider#2", "<RightArrow>");
 
             Assert.Equal(0.98f, GlobalSettings.AudioMaster.Value, 3);
+            Assert.Equal(1.1f, GlobalSettings.TooltipScale.Value, 3);
             // Kept for the next start, which reads the settings again.
             GlobalSettings.LoadSettings();
             Assert.Equal(0.98f, GlobalSettings.AudioMaster.Value, 3);
+            Assert.Equal(1.1f, GlobalSettings.TooltipScale.Value, 3);
         }
 
         [Fact]
