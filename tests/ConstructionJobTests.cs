@@ -40,18 +40,16 @@ namespace Tests
         }
 
         /// <summary>
-        /// The world's player holding this much of the material, in the one slot of its inventory.
+        /// The world's player holding these amounts of materials, a slot of its inventory each.
         /// </summary>
-        private void Hold(SessionManager session, ushort material, ushort amount)
+        private void Hold(SessionManager session, params (ushort Material, ushort Amount)[] slots)
         {
             _game.World.SetState(session.Player.ID, StateType.Inventory, Table(b => engineflats.InventoryState.CreateInventoryState(b,
-                engineflats.InventoryState.CreateSlotsVector(b, new[]
-                {
-                    engineflats.InventorySlot.CreateInventorySlot(b, 1 | 2, default, engineflats.InventorySlotContentType.Material, material, amount)
-                }))));
+                engineflats.InventoryState.CreateSlotsVector(b, slots.Select(slot =>
+                    engineflats.InventorySlot.CreateInventorySlot(b, 1 | 2, default, engineflats.InventorySlotContentType.Material, slot.Material, slot.Amount)).ToArray()))));
             _game.World.Publish(session.Player.ID, StateType.Inventory);
             PlayerStart.RunUntil(() => session.StateSync.TryGetStateOfObject(session.Player.ID, StateType.Inventory, out ByteBuffer inventory)
-                && engineflats.InventoryState.GetRootAsInventoryState(inventory).SlotsLength == 1);
+                && engineflats.InventoryState.GetRootAsInventoryState(inventory).SlotsLength == slots.Length);
         }
 
         private engineflats.BuildMessage LastBuild()
@@ -63,7 +61,7 @@ namespace Tests
         public void AWorkbenchPickedInTheConstructionPanelIsBuiltWhereThePointerIs()
         {
             SessionManager session = Playing();
-            Hold(session, Wood, 4);
+            Hold(session, (Wood, 4));
 
             // In the first category, production, the search for its name leaves the workbench alone in the list.
             PlayerStart.Type(">_constructionButton", ">_toggleCategoriesPrefab(Clone)#1", ">_searchField", "Workbench", ">ConstructionPanel_Item_Prefab(Clone)", "@5.9,7.5");
@@ -83,7 +81,7 @@ namespace Tests
         public void TheWorkbenchNeedsItsMaterialsAndARefusedTileIsNotBuiltOn()
         {
             SessionManager session = Playing();
-            Hold(session, Wood, 3);
+            Hold(session, (Wood, 3));
             string[] pickWorkbench = { ">_toggleCategoriesPrefab(Clone)#1", ">_searchField", "Workbench", ">ConstructionPanel_Item_Prefab(Clone)" };
 
             // Without its four wood the workbench can't be picked: the pointer asks nothing.
@@ -93,7 +91,7 @@ namespace Tests
             Assert.Empty(_server.Requests(RequestType.CanBuildRequest));
 
             // Each refusal of the server keeps the click from building and rises its text over the hologram.
-            Hold(session, Wood, 4);
+            Hold(session, (Wood, 4));
             PlayerStart.Type(pickWorkbench);
             var refusals = new[]
             {
@@ -150,11 +148,15 @@ namespace Tests
         public void AConveyorIsStartedWhereThePointerClicksAndExtendedToTheNextClick()
         {
             SessionManager session = Playing();
-            Hold(session, Metal, 1);
+            Hold(session, (Metal, 3), (Wood, 2));
 
-            // The conveyor is the second item of the fourth category, logistics. Over a tile the server lets a belt
-            // start on, a click starts one there.
-            PlayerStart.Type(">_constructionButton", ">_toggleCategoriesPrefab(Clone)#4", ">ConstructionPanel_Item_Prefab(Clone)#2", "@3.5,4.5");
+            // The fourth category, logistics: its first item, the logistics station, shows its reach around the
+            // hologram.
+            PlayerStart.Type(">_constructionButton", ">_toggleCategoriesPrefab(Clone)#4", ">ConstructionPanel_Item_Prefab(Clone)#1");
+            Assert.True(Fields.Get<UnityEngine.MeshRenderer>(session.BuilderHologram, "_logisticsRangeIndicator").sharedMaterial.HasProperty("_range"));
+
+            // The conveyor is its second item. Over a tile the server lets a belt start on, a click starts one there.
+            PlayerStart.Type(">ConstructionPanel_Item_Prefab(Clone)#2", "@3.5,4.5");
             PlayerStart.RunUntil(() => _server.Requests(RequestType.CanStartConveyorBeltRequest).Count > 0);
             PlayerStart.Type("@3.5,4.5 click");
             PlayerStart.RunUntil(() => _server.Requests(RequestType.StartConveyorBeltRequest).Count == 1);
@@ -170,10 +172,10 @@ namespace Tests
             Assert.NotEqual(0u, added.ConveyorID);
             Assert.Equal(0, added.Direction);
             Assert.Equal(5, added.Distance);
-            // The world's belt shows its six pieces; it took the metal and cost the conveyor's price once.
+            // The world's belt shows its six pieces; it took one metal and cost the conveyor's price once.
             PlayerStart.RunUntil(() => Object.FindObjectsOfType<ConveyorSegment>().Length == 6);
             Assert.Equal(100000 - 20, engineflats.AccountState.GetRootAsAccountState(session.StateSync.GetStateOfObject(session.Player.CompanyID, StateType.Account)).Balance);
-            Assert.Equal(0, engineflats.InventoryState.GetRootAsInventoryState(session.StateSync.GetStateOfObject(session.Player.ID, StateType.Inventory)).Slots(0).Value.ContentMaterialAmount);
+            Assert.Equal(2, engineflats.InventoryState.GetRootAsInventoryState(session.StateSync.GetStateOfObject(session.Player.ID, StateType.Inventory)).Slots(0).Value.ContentMaterialAmount);
         }
     }
 }

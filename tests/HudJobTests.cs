@@ -83,6 +83,7 @@ namespace Tests
             // While it crafts, the panel shows the progress instead of the start button; cancelling stops it.
             PlayerStart.RunUntil(() => Fields.Get<GameObject>(panel, "_craftingProgress").activeSelf);
             Assert.False(craft.gameObject.activeSelf);
+            PlayerStart.RunUntil(() => Fields.Get<TMPro.TMP_Text>(Fields.Get<ProgressBar>(panel, "_progressBar"), "_progressText").text.Contains(" / "));
             PlayerStart.Type(">_cancelCraftingButton");
             Assert.Equal(bench, _server.Messages(MessageType.StopCraftingMessage).Single().GetUint(0));
             PlayerStart.RunUntil(() => craft.gameObject.activeSelf);

@@ -5,6 +5,7 @@ using BackendStandIn;
 using FlatBuffers;
 using GalroLio;
 using GalroLio.Backend;
+using GalroLio.GoodCompanion;
 using GalroLio.GUI;
 using UnityEngine;
 using Xunit;
@@ -228,13 +229,20 @@ namespace Tests
         {
             SessionManager session = Playing();
             var manual = Object.FindObjectOfType<ManualButton>();
-            // The world unlocks the handbook's one page from the start, which marks no page as new.
-            Assert.Equal(new byte[] { 0 }, session.GoodCompanion.GetUnlockedIndices());
+            // The world unlocks the handbook's two pages from the start, which marks no page as new.
+            Assert.Equal(new byte[] { 0, 1 }, session.GoodCompanion.GetUnlockedIndices());
             Assert.Equal(0, manual.NewPageCount);
+            var content = Fields.Get<GoodCompanionLayout>(Fields.Get<GoodCompanionDisplayer>(session.GoodCompanion, "_displayer"), "ContentParent");
+            string[] Texts() => content.GetComponentsInChildren<TMPro.TMP_Text>().Select(text => text.text).ToArray();
 
+            // It opens on the first page's text; the second page shows its header and text.
             PlayerStart.Type(">ButtonOpenManualWindow");
             Assert.True(session.GoodCompanion.IsOpen);
             Assert.True(session.GoodCompanion.gameObject.activeSelf);
+            PlayerStart.RunUntil(() => Texts().SequenceEqual(new[] { "Build workbenches, craft modules and sell products." }));
+            PlayerStart.Type(">PageItemPrefab(Clone)#2");
+            PlayerStart.RunUntil(() => Texts().Length == 2);
+            Assert.Equal(new[] { "Building", "Open the construction panel, pick a building and click where it should stand." }, Texts());
             PlayerStart.Type(">ButtonOpenManualWindow");
             Assert.False(session.GoodCompanion.gameObject.activeSelf);
             // Open pauses the game, closing runs it again.

@@ -60,6 +60,13 @@ namespace Tests
 
             Assert.Equal(new[] { (pallet, Wood), (pallet, Wood), (pallet, Metal) }, _server.Messages(MessageType.IncreaseMaterialOrderMessage).Select(Order));
             Assert.Equal(new[] { (pallet, Wood) }, _server.Messages(MessageType.DecreaseMaterialOrderMessage).Select(Order));
+
+            // Its tab switches it to selling, the selling pallet's tab back to buying.
+            PlayerStart.Type(">_buyTabs/SellTab");
+            PlayerStart.RunUntil(() => !cart.gameObject.activeSelf);
+            PlayerStart.Type(">_sellTabs/BuyTab");
+            PlayerStart.RunUntil(() => cart.gameObject.activeSelf);
+            Assert.Equal(2, _server.Requests(RequestType.SwitchPalletModeRequest).Count);
         }
 
         [Fact]

@@ -321,13 +321,18 @@ namespace Tests
         }
 
         [Fact]
-        public void TheMouseOverALevelOfTheMapHighlightsItAndItsClickSelectsIt()
+        public void TheMapsLevelsShowTheirLockAndTrophiesAndTheMouseOverOneHighlightsItAndItsClickSelectsIt()
         {
             GameRoot root = Menu();
             var map = Fields.Get<MenuMapManager>(root.MainMenu, "_menuMapManager");
             PlayerStart.Type(">_levelsBtn");
             PlayerStart.RunUntil(() => Fields.Get<MenuMapState>(map, "_currentMapType") == MenuMapState.CampaignMap);
             CampaignMap_Level second = UnityEngine.Object.FindObjectsOfType<CampaignMap_Level>().Single(level => level.LevelID == 2);
+            // The second level is locked until the first is won: its lock shows, and its three trophies are still to win.
+            Assert.True(Fields.Get<Transform[]>(second, "_lockedItems").Single().gameObject.activeSelf);
+            Assert.False(Fields.Get<Transform[]>(second, "_unlockedItems").Single().gameObject.activeSelf);
+            var info = Fields.Get<CampaignMap_LevelInfoPanel>(second, "_levelInfoPanel");
+            Assert.Equal(3, Fields.Get<UnityEngine.UI.Image[]>(info, "_trophies").Count(trophy => trophy.sprite == Fields.Get<Sprite>(info, "_trophyTodo")));
 
             PlayerStart.Type("@-1.5,0");
             Assert.Equal(CampaignMap_Level.Mode.Over, Fields.Get<CampaignMap_Level.Mode>(second, "_currentMode"));

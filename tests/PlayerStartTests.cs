@@ -38,6 +38,10 @@ namespace Tests
 
             Scenes.Install();
             EngineHost.LoadScene(0);
+            // The platform started: its error does not show.
+            var start = UnityEngine.Object.FindObjectOfType<PreInitializer>();
+            Assert.True(start.PlatformInitialized);
+            Assert.False(Fields.Get<GameObject>(start, "PlatformErrorMessage").activeSelf);
             int frames = 0;
             while (!SceneManager.GetSceneByName("GameRoot").IsValid() && frames < 600)
             {

@@ -29,14 +29,16 @@ namespace Tests
 
         private static ProfileSlot Slot(int index)
         {
-            return System.Array.Find(Object.FindObjectsOfType<ProfileSlot>(), slot => slot.name == "ProfileSlot (" + index + ")" && slot.GetComponentInParent<ProfileSelection>() != null);
+            return Fields.Get<ProfileSlot[]>(Object.FindObjectOfType<ProfileSelection>(), "_profileSlots")[index];
         }
 
         [Fact]
         public void ANewProfileMadeWithTheEditorsControlsIsStoredAndResumedOnTheNextStart()
         {
             ToProfileSelection();
-            // An empty slot opens the editor with a random brand.
+            // The slots show after a key; an empty slot opens the editor with a random brand.
+            PlayerStart.Type(">ProfileSlot (1)");
+            Assert.Null(Object.FindObjectOfType<CompanyBrandingPanel>());
             PlayerStart.Type("", ">ProfileSlot (1)", ">_nameInput", "Acme Works", ">_shapeButton");
             var brand = Object.FindObjectOfType<CompanyBrandingPanel>();
             int shape = brand.CompanyLogoBGShape;

@@ -103,6 +103,8 @@ namespace Tests
             var overview = Object.FindObjectOfType<MarketPanel_MarketOverview>();
             Assert.Equal("Toy Car", Fields.Get<TMP_Text>(overview, "_productFunctionName").text);
             Assert.Equal((120.ToMonetaryString(), "40"), (Fields.Get<TMP_Text>(overview, "_expectedPrice").text, Fields.Get<TMP_Text>(overview, "_demand").text));
+            // The company has no product of it: no product overview, with its graphs.
+            Assert.Null(Object.FindObjectOfType<MarketPanel_ProductOverview>());
         }
 
         [Fact]

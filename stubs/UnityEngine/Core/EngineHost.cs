@@ -23,9 +23,13 @@
 //                                                   components, its serialized fields filled by the prefab builder.
 //   static void FillSerializedFields(GameObject gameObject)
 //                                                   the prefab builder on an existing object's components (null fields).
+//   static void AddPersistentCall(UnityEvent unityEvent, Object target, string methodName)
+//                                                   a call the event's asset holds (as the inspector sets one): the
+//                                                   target's method, called on Invoke before the runtime listeners.
 //   static void Reset()                             destroys all objects and forgets all engine state (tests).
 using System;
 using System.IO;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -100,6 +104,11 @@ namespace UnityEngine
         public static void FillSerializedFields(GameObject gameObject)
         {
             PrefabBuilder.Fill(gameObject);
+        }
+
+        public static void AddPersistentCall(UnityEvent unityEvent, Object target, string methodName)
+        {
+            unityEvent.AddPersistentCall(target, methodName);
         }
 
         public static void Reset()

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Events: events whose runtime listeners are called in the order they were added.
+// Stand-in for UnityEngine.Events: events whose runtime listeners are called in the order they were added, after the
+// calls the asset holds (UnityEvent).
 using System;
 using System.Collections.Generic;
 
@@ -36,9 +37,25 @@ namespace UnityEngine.Events
         }
     }
 
+    // A call that an asset holds for an event: a method without parameters of an object; Instantiate points the target
+    // at the clone's own object.
+    [Serializable]
+    internal sealed class PersistentCall
+    {
+        public Object m_Target;
+        public string m_MethodName;
+    }
+
     [Serializable]
     public partial class UnityEvent : UnityEventBase
     {
+        private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        internal void AddPersistentCall(Object target, string methodName)
+        {
+            m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName });
+        }
+
         public void AddListener(UnityAction call)
         {
             AddDelegate(call);
@@ -51,6 +68,10 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            foreach (PersistentCall call in m_PersistentCalls)
+            {
+                ((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), call.m_Target, call.m_MethodName))();
+            }
             foreach (Delegate listener in Snapshot())
             {
                 ((UnityAction)listener)();
