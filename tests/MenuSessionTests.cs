@@ -119,16 +119,20 @@ namespace Tests
         {
             GameRoot root = Menu();
             var current = Fields.Get<ProfileSlot>(root.MainMenu, "_currentProfile");
+            void Make(int slot, string company, string character) => PlayerStart.Type(">_currentProfile", ">_profileList/ProfileSlot (" + slot + ")",
+                ">_nameInput", company, ">CompanyBrandingPanel(Clone)/_confirmButton", ">CharacterCustomizerPanel(Clone)/_nameInput", character,
+                ">CharacterCustomizerPanel(Clone)/_confirmButton");
 
             // An empty slot of the list opens the editor; the new profile is the current one.
-            PlayerStart.Type(">_currentProfile", ">_profileList/ProfileSlot (1)", ">_nameInput", "Bolt Works", ">CompanyBrandingPanel(Clone)/_confirmButton",
-                ">CharacterCustomizerPanel(Clone)/_nameInput", "Bob", ">CharacterCustomizerPanel(Clone)/_confirmButton");
+            Make(1, "Bolt Works", "Bob");
             Assert.True(root.MainMenu.gameObject.activeSelf);
             Assert.Equal(1, PlayerPrefs.GetInt("lastprofile"));
             Assert.Equal("Bolt Works", Fields.Get<TMP_Text>(current, "_companyName").text);
+            Make(2, "Cleo Labs", "Cleo");
 
-            // The current profile can't be deleted from the list; another one can, after the question.
-            PlayerStart.Type(">_currentProfile", ">_profileList/ProfileSlot (1)/_deleteButton");
+            // The current profile can't be deleted from the list; another one can, after the question, and the current
+            // one stays active though the list read the ones after it.
+            PlayerStart.Type(">_currentProfile", ">_profileList/ProfileSlot (2)/_deleteButton");
             Assert.False(root.ModalDialog.gameObject.activeSelf);
             PlayerStart.Type(">_profileList/ProfileSlot (0)");
             Assert.Equal("Acme Toys", Fields.Get<TMP_Text>(current, "_companyName").text);
@@ -330,13 +334,18 @@ namespace Tests
         }
 
         [Fact]
-        public void TheMouseOverALevelOfTheMapHighlightsItAndItsClickSelectsIt()
+        public void TheMapsLevelsShowTheirLockAndTrophiesAndTheMouseOverOneHighlightsItAndItsClickSelectsIt()
         {
             GameRoot root = Menu();
             var map = Fields.Get<MenuMapManager>(root.MainMenu, "_menuMapManager");
             PlayerStart.Type(">_levelsBtn");
             PlayerStart.RunUntil(() => Fields.Get<MenuMapState>(map, "_currentMapType") == MenuMapState.CampaignMap);
             CampaignMap_Level second = UnityEngine.Object.FindObjectsOfType<CampaignMap_Level>().Single(level => level.LevelID == 2);
+            // The second level is locked until the first is won: its lock shows, and its three trophies are still to win.
+            Assert.True(Fields.Get<Transform[]>(second, "_lockedItems").Single().gameObject.activeSelf);
+            Assert.False(Fields.Get<Transform[]>(second, "_unlockedItems").Single().gameObject.activeSelf);
+            var info = Fields.Get<CampaignMap_LevelInfoPanel>(second, "_levelInfoPanel");
+            Assert.Equal(3, Fields.Get<UnityEngine.UI.Image[]>(info, "_trophies").Count(trophy => trophy.sprite == Fields.Get<Sprite>(info, "_trophyTodo")));
 
             PlayerStart.Type("@-1.5,0");
             Assert.Equal(CampaignMap_Level.Mode.Over, Fields.Get<CampaignMap_Level.Mode>(second, "_currentMode"));
@@ -346,15 +355,19 @@ namespace Tests
         }
 
         [Fact]
-        public void TheMasterVolumeSliderSelectedInTheSettingsStepsWithTheArrowKeysAndTheValueIsKept()
+        public void TheMasterVolumeAndTooltipScaleSlidersSelectedInTheSettingsStepWithTheArrowKeysAndTheValuesAreKept()
         {
             Menu();
             PlayerStart.Type(">_settingsBtn", ">_contentAudio/SettingSliderPrefab(Clone)/_slider", "<LeftArrow>", "<LeftArrow>", "<RightArrow>", "<LeftArrow>");
+            // The UI page's second slider, the tooltip scale.
+            PlayerStart.Type(">_btnRight", ">_contentUI/SettingSliderPrefab(Clone)/_slider#2", "<RightArrow>");
 
             Assert.Equal(0.98f, GlobalSettings.AudioMaster.Value, 3);
+            Assert.Equal(1.1f, GlobalSettings.TooltipScale.Value, 3);
             // Kept for the next start, which reads the settings again.
             GlobalSettings.LoadSettings();
             Assert.Equal(0.98f, GlobalSettings.AudioMaster.Value, 3);
+            Assert.Equal(1.1f, GlobalSettings.TooltipScale.Value, 3);
         }
 
         [Fact]
