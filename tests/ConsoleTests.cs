@@ -136,13 +136,18 @@ namespace Tests
             PlayerStart.ToMainGame(_root);
             PlayerStart.Type(">Console(Clone)/Panel/Input");
 
-            Assert.Empty(Enter("!set_look 2 1 3 5"));
+            // The second body with its hair, blouse and skirt.
+            Assert.Empty(Enter("!set_look 1 3 4 5"));
 
             var look = SetPlayerCharacterLookMessage.GetRootAsSetPlayerCharacterLookMessage(_server.Messages(MessageType.SetPlayerCharacterLookMessage).Last());
             ushort[] colours = ProfileHelper.GetUshortArray("charcolors");
-            Assert.Equal(2, look.CharacterType);
-            Assert.Equal(new ushort[] { 1, 3, 5 }, look.GetCharacterLookPartsArray());
+            Assert.Equal(1, look.CharacterType);
+            Assert.Equal(new ushort[] { 3, 4, 5 }, look.GetCharacterLookPartsArray());
             Assert.Equal((colours[1], colours[0], colours[2]), (look.HairColor, look.SkinColor, look.ColorPalette));
+            // The world's player wears it.
+            CharacterMesh mesh = Fields.Get<CharacterMesh>(_root.CurrentSession.Player.Object.GetComponentInChildren<CharacterBase>(), "_character");
+            PlayerStart.RunUntil(() => mesh.CharacterType == 1);
+            Assert.Equal(new ushort[] { 3, 4, 5 }, mesh.LookParts.Select(part => part.Id));
         }
 
         [Fact]

@@ -43,9 +43,10 @@ namespace Tests
             var brand = Object.FindObjectOfType<CompanyBrandingPanel>();
             int shape = brand.CompanyLogoBGShape;
             int logoColor = brand.CompanyLogoColor;
-            // Then the character: a random look and pet, the names typed in.
-            PlayerStart.Type(">CompanyBrandingPanel(Clone)/_confirmButton", ">CharacterCustomizerPanel(Clone)/_nameInput", "Ada",
-                ">_skinColorButton", ">_petNameInput", "Lumo", ">CharacterCustomizerPanel(Clone)/_confirmButton");
+            // Then the character: a random look and pet, the names typed in, the other of the two bodies.
+            PlayerStart.Type(">CompanyBrandingPanel(Clone)/_confirmButton", ">CharacterCustomizerPanel(Clone)/_nameInput", "Ada");
+            int body = ProfileHelper.GetIntValue("charbody", -1);
+            PlayerStart.Type(">_bodyButton", ">_skinColorButton", ">_petNameInput", "Lumo", ">CharacterCustomizerPanel(Clone)/_confirmButton");
             PlayerStart.RunUntil(() => Object.FindObjectOfType<MainMenu>() != null);
 
             Assert.Null(Object.FindObjectOfType<ProfileSelection>());
@@ -73,7 +74,8 @@ namespace Tests
             Assert.Equal("Ada", ProfileHelper.GetStringValue("charname", "???"));
             Assert.Equal("Lumo", ProfileHelper.GetStringValue("petname", "???"));
             Assert.Equal(3, ProfileHelper.GetUshortArray("charcolors").Length);
-            Assert.True(ProfileHelper.GetIntValue("charbody", -1) is 0 or 1);
+            Assert.Equal(1 - body, ProfileHelper.GetIntValue("charbody", -1));
+            Assert.Equal(body == 0 ? new ushort[] { 3, 4, 5 } : new ushort[] { 0, 1, 2 }, ProfileHelper.GetUshortArray("charlook"));
         }
 
         [Fact]
