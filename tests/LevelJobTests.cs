@@ -174,6 +174,36 @@ namespace Tests
         }
 
         [Fact]
+        public void AChallengesHighscoresShowTheRanksOfTheFilePageByPageAndItsEndAddsThePlayersScore()
+        {
+            // The stand-in's highscore file: 25 ranks of the first challenge, the player's (Ada's) the 23rd.
+            string file = System.IO.Path.Combine(_folder, "backend", "highscores.txt");
+            System.IO.File.WriteAllLines(file, Enumerable.Range(1, 25).Select(rank => ChallengeOne + "\t" + (2600 - rank * 100) + "\t" + (rank == 23 ? "Ada" : "Player " + rank)));
+
+            // The challenge picked on the map: the player's rank, then its table's pages, the player's row marked.
+            PlayerStart.Type("@1.5,0 click");
+            var overview = Fields.Get<LevelOverview>(_root.MainMenu, "_levelOverview");
+            PlayerStart.RunUntil(() => Fields.Get<TMP_Text>(Fields.Get<LevelDetails>(overview, "_challengeDetails"), "_rankNumber").text == "23");
+            var rows = Fields.Get<ChallengeHighscoreEntry[]>(Fields.Get<ChallengeHighscores>(overview, "_highscores"), "_highscoreEntries");
+            System.Func<string[]> shown = () => rows.Where(row => row.gameObject.activeSelf)
+                .Select(row => string.Join(" ", new[] { "_labelRank", "_labelName", "_labelScore" }.Select(label => Fields.Get<TMP_Text>(row, label).text))).ToArray();
+            PlayerStart.Type(">_buttonShowHighscores");
+            PlayerStart.RunUntil(() => shown().Length == 20 && shown()[0] == "1 Player 1 2500");
+            PlayerStart.Type(">BtnPageNext");
+            PlayerStart.RunUntil(() => shown().SequenceEqual(new[] { "21 Player 21 500", "22 Player 22 400", "23 Ada 300", "24 Player 24 200", "25 Player 25 100" }));
+            Assert.Equal(new[] { false, false, true, false, false }, rows.Take(5).Select(row => Fields.Get<GameObject>(row, "_isPlayerMarker").activeSelf));
+
+            // With its goal lowered to the capital it starts with, the challenge ends at once: the player's score, its
+            // balance, goes in at its rank, after the 16th's equal score.
+            ChangeGameData(data => { });
+            string level = System.IO.Path.Combine(_game.ModsFolder, ChallengeOne, "level.json");
+            System.IO.File.WriteAllText(level, System.IO.File.ReadAllText(level).Replace("\"Target\": 100000", "\"Target\": 1000"));
+            PlayerStart.Type(">BtnBack", ">_challengeDetails/_startBtn");
+            PlayerStart.RunUntil(() => System.IO.File.ReadAllLines(file).Length == 26);
+            Assert.Equal(ChallengeOne + "\t1000\tAda", System.IO.File.ReadAllLines(file)[16]);
+        }
+
+        [Fact]
         public void AChallengeStartedWithLittleMoneyEndsInTheGameOverDialogWhenABuildTakesTheBalanceBelowZero()
         {
             SessionManager session = Start(3);

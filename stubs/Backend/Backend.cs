@@ -10,7 +10,7 @@ namespace BackendStandIn
     public static class Backend
     {
         /// <summary>
-        /// The stand-in's own folder: profiles.json and the savegames folder.
+        /// The stand-in's own folder: profiles.json, highscores.txt and the savegames folder.
         /// </summary>
         public static string Folder { get; private set; }
 
@@ -32,6 +32,7 @@ namespace BackendStandIn
             Server = new GameServer();
             Profiles.Load(Path.Combine(Folder, "profiles.json"));
             Savegames.Open(Path.Combine(Folder, "savegames"));
+            Highscores.Open(Path.Combine(Folder, "highscores.txt"));
             NativeHandlers.Register();
         }
     }

@@ -45,6 +45,11 @@ namespace BackendStandIn
         {
             public float[] Tiers { get; set; }
             public string Unit { get; set; }
+
+            /// <summary>
+            /// 1: a lower value is better.
+            /// </summary>
+            public int Direction { get; set; }
         }
 
         class Milestone
@@ -218,15 +223,16 @@ namespace BackendStandIn
             Publish(GlobalObject, StateType.ProgressStateType);
             if (success)
             {
-                EndLevel(reached);
+                EndLevel(company, reached);
             }
         }
 
         /// <summary>
-        /// The news room's event: a campaign level may be played on, a challenge is over. The progress goes into the
-        /// active profile, where the map reads it.
+        /// The news room's event: a campaign level may be played on, a challenge is over and the company's player gets
+        /// its metric as a score in the challenge's highscore table. The progress goes into the active profile, where the
+        /// map reads it.
         /// </summary>
-        void EndLevel(float progress)
+        void EndLevel(uint company, float progress)
         {
             NoddyEventFlags flags = NoddyEventFlags.Success | NoddyEventFlags.BackToMapButton |
                 (_level.Type == LevelType.Campaign ? NoddyEventFlags.ContinueButton : NoddyEventFlags.MainMenuButton);
@@ -234,6 +240,10 @@ namespace BackendStandIn
             BitConverter.TryWriteBytes(new Span<byte>(content, 0, 2), (ushort)EventType.NoddyDialogue);
             content[2] = (byte)flags;
             Publish(Frames.Frame(MessageType.EventMessage, content));
+            if (_level.Type == LevelType.Challenge)
+            {
+                Highscores.Add(_level.ScriptName, _players.First(player => CompanyOf(player.Value) == company).Key, (int)progress, _level.Metrics.Direction == 1);
+            }
             Profiles.SetValue(_level.ScriptName + "_progress", progress.ToString(CultureInfo.InvariantCulture));
             Profiles.SaveActive();
         }

@@ -18,6 +18,7 @@ namespace BackendStandIn
 
         static IntPtr _received;
         static IntPtr _profileValue;
+        static IntPtr _highscoreName;
         static IntPtr[] _savegameNames = new IntPtr[0];
         static readonly Dictionary<string, IntPtr> _httpAnswers = new Dictionary<string, IntPtr>();
 
@@ -246,7 +247,7 @@ namespace BackendStandIn
             return ToInt(Savegames.Exists(ToString(name)));
         }
 
-        // highscores: there are none
+        // highscores: the tables of highscores.txt
 
         [UnmanagedCallersOnly]
         static int IsHighscoreBusy()
@@ -257,50 +258,55 @@ namespace BackendStandIn
         [UnmanagedCallersOnly]
         static void UseHighscoreTable(byte* highscoreTableName, int requestType)
         {
+            Highscores.Use(ToString(highscoreTableName), requestType);
         }
 
         [UnmanagedCallersOnly]
         static int GetTotalNumberOfEntries()
         {
-            return 0;
+            return Highscores.Total;
         }
 
         [UnmanagedCallersOnly]
         static int DownloadEntries(int fromPlace, int toPlace)
         {
-            return 0;
+            Highscores.Download(fromPlace, toPlace);
+            return 1;
         }
 
         [UnmanagedCallersOnly]
         static int NumberOfDownloadedEntries()
         {
-            return 0;
+            return Highscores.Downloaded.Count;
         }
 
         [UnmanagedCallersOnly]
         static int GetHighscoreEntryRank(int index)
         {
-            return 0;
+            return Highscores.Downloaded[index].Rank;
         }
 
         [UnmanagedCallersOnly]
         static int GetHighscoreEntryScore(int index)
         {
-            return 0;
+            return Highscores.Downloaded[index].Score;
         }
 
         [UnmanagedCallersOnly]
         static int IsHighscoreEntryCurrentPlayer(int index)
         {
-            return 0;
+            return ToInt(Highscores.Downloaded[index].Player);
         }
 
         [UnmanagedCallersOnly]
         static IntPtr GetHighscoreEntryName(int index)
         {
-            return IntPtr.Zero;
+            return Keep(ref _highscoreName, Highscores.Downloaded[index].Name);
         }
 
+        /// <summary>
+        /// The platform has no profile pictures.
+        /// </summary>
         [UnmanagedCallersOnly]
         static IntPtr GetHighscoreEntryImage(int index)
         {

@@ -81,7 +81,7 @@ namespace GalroLio.GUI
 
         private void OnInputHighscorePage(string arg0)
         {
-            // The typed number is used directly as the page index, so 0 loads entries 0 to 19.
+            // The typed number is the page as the dialer counts it, from 1.
             _currentHighscorePage = int.Parse(arg0);
             SetHighscorePage(_currentHighscorePage);
         }
@@ -103,9 +103,9 @@ namespace GalroLio.GUI
         private void SetHighscorePage(int pPage)
         {
             _currentHighscorePage = pPage;
-            // Page index times 20 gives the first entry; for example, page 2 covers entries 40 to
-            // 59.
-            int firstEntry = _currentHighscorePage * 20;
+            // Pages count from 1, as the dialer shows them; for example, page 2 covers entries 20 to
+            // 39.
+            int firstEntry = (_currentHighscorePage - 1) * 20;
 
             if(FetchingHighscoresCoroutine != null) _parent.StopCoroutine(FetchingHighscoresCoroutine);
             FetchingHighscoresCoroutine = _parent.StartCoroutine(FetchHighscores(firstEntry, firstEntry + 20 - 1));

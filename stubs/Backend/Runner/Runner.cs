@@ -67,6 +67,7 @@ namespace BackendStandIn
 
             Savegames.Open(Path.Combine(Path.GetFullPath(folder), "savegames"));
             Profiles.Load(Path.Combine(Path.GetFullPath(folder), "profiles.json"));
+            Highscores.Open(Path.Combine(Path.GetFullPath(folder), "highscores.txt"));
             var server = new GameServer();
             server.StartBackend(savegame, singleSave, mod, false, load);
             World world = server.World;
