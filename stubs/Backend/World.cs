@@ -400,7 +400,10 @@ namespace BackendStandIn
             return true;
         }
 
-        static byte[] BlueprintDefinition(ushort productType, string name, engineflats.BlueprintDefinitionPhase phase, ushort caseModule,
+        /// <summary>
+        /// A blueprint's definition; its features are the sums of those its case and its grid's modules give.
+        /// </summary>
+        byte[] BlueprintDefinition(ushort productType, string name, engineflats.BlueprintDefinitionPhase phase, ushort caseModule,
             IList<(ushort Module, sbyte X, sbyte Y, byte Rotation)> modules)
         {
             var builder = new FlatBufferBuilder(64);
@@ -411,7 +414,26 @@ namespace BackendStandIn
                 engineflats.BlueprintGridModule.CreateBlueprintGridModule(builder, modules[i].Module, modules[i].X, modules[i].Y, modules[i].Rotation);
             }
             VectorOffset grid = builder.EndVector();
-            return Frames.Finished(builder, engineflats.BlueprintDefinitionState.CreateBlueprintDefinitionState(builder, productType, text, phase, grid, caseModule).Value);
+            var features = new SortedDictionary<ushort, int>();
+            foreach (ushort module in modules.Select(placed => placed.Module).Prepend(caseModule))
+            {
+                JsonElement manifest;
+                if (Data.TryGet("Modules", module, out manifest))
+                {
+                    foreach (JsonElement feature in manifest.GetProperty("Features").EnumerateArray())
+                    {
+                        ushort id = feature.GetProperty("FeatureID").GetUInt16();
+                        features[id] = (features.TryGetValue(id, out int sum) ? sum : 0) + feature.GetProperty("Value").GetInt32();
+                    }
+                }
+            }
+            engineflats.BlueprintDefinitionState.StartFeaturesVector(builder, features.Count);
+            foreach (KeyValuePair<ushort, int> feature in features.Reverse())
+            {
+                engineflats.FeatureValue.CreateFeatureValue(builder, feature.Key, (sbyte)Math.Clamp(feature.Value, sbyte.MinValue, sbyte.MaxValue));
+            }
+            VectorOffset values = builder.EndVector();
+            return Frames.Finished(builder, engineflats.BlueprintDefinitionState.CreateBlueprintDefinitionState(builder, productType, text, phase, grid, caseModule, values).Value);
         }
 
         /// <summary>
