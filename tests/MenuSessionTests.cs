@@ -150,23 +150,31 @@ namespace Tests
         }
 
         [Fact]
-        public void AJoinFromTheConsoleThatCannotConnectGoesBackToTheSetupAndRetries()
+        public void AJoinFromTheConsoleThatCannotConnectRetriesUntilItJoinsTheRunner()
         {
             // The game as `console=true` starts it; Join's button is always hidden, the console's connect is the way in.
             _root = PlayerStart.ToMainMenuWith("console=true");
             GameRoot root = _root;
             var login = Fields.Get<LoginWindow>(root, "_loginWindow");
-            // The dispatcher that brings the connection's thread events to the main thread, which the game sets up when
-            // its console starts a server.
-            U3D.Threading.Dispatcher.Initialize();
-            PlayerStart.Type(">_disclaimerBoxButton", "<BackQuote>", "!connect \"127.0.0.1\" " + Runner.FreePort() + " \"Ada\"");
+            int port = Runner.FreePort();
+            PlayerStart.Type(">_disclaimerBoxButton", "<BackQuote>", "!connect \"127.0.0.1\" " + port + " \"Ada\"");
             Assert.True(Fields.Get<GameObject>(login, "_connecting").activeSelf);
             // The local backend is left alone.
             Assert.Empty(_server.Starts);
 
-            // Nothing answers: back to the setup, which connects again two seconds later.
+            // Nothing answers: back to the setup, which connects again two seconds later, to the runner once it is there.
             PlayerStart.RunUntil(() => root.SessionState.State == root.SessionState.SetupState);
-            PlayerStart.RunUntil(() => root.SessionState.State == root.SessionState.ConnectingState);
+            System.Diagnostics.Process runner = Runner.Start("port=" + port, port, _folder);
+            try
+            {
+                PlayerStart.RunUntil(() => root.CurrentSession != null && root.CurrentSession.GameState != null
+                    && root.CurrentSession.GameState.CurrentState == root.CurrentSession.GameState.MainGame);
+            }
+            finally
+            {
+                runner.Kill();
+                runner.Dispose();
+            }
         }
 
         [Fact]

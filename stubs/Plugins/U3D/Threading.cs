@@ -35,6 +35,9 @@ namespace U3D.Threading.Tasks
     {
         private static readonly Queue<Action> s_MainThreadQueue = new Queue<Action>();
 
+        // Set on the tasks' own threads; any other thread that runs a task is taken for the main thread.
+        [ThreadStatic] private static bool t_OnTaskThread;
+
         private Thread m_Thread;
         private volatile bool m_Completed;
         private volatile bool m_Aborted;
@@ -44,8 +47,14 @@ namespace U3D.Threading.Tasks
             get { return m_Completed; }
         }
 
+        // Run from the main thread, it makes the dispatcher first if there is none, so that what the task queues with
+        // RunInMainThread is run.
         public static Task Run(Action action, object state)
         {
+            if (!t_OnTaskThread)
+            {
+                Dispatcher.Initialize();
+            }
             Task task = new Task();
             task.m_Thread = new Thread(() => task.Execute(action));
             task.m_Thread.IsBackground = true;
@@ -53,7 +62,7 @@ namespace U3D.Threading.Tasks
             return task;
         }
 
-        // Queued; the dispatcher runs it on the main thread in its next Update (Dispatcher.Initialize must have been called).
+        // Queued; the dispatcher runs it on the main thread in its next Update.
         public static void RunInMainThread(Action action)
         {
             lock (s_MainThreadQueue)
@@ -76,6 +85,7 @@ namespace U3D.Threading.Tasks
 
         private void Execute(Action action)
         {
+            t_OnTaskThread = true;
             try
             {
                 action();
