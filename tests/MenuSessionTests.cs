@@ -74,14 +74,17 @@ namespace Tests
             var changelog = Fields.Get<MainMenu_Changelog>(root.MainMenu, "_changelog");
             var entries = Fields.Get<MainMenu_Changelog_Entry[]>(changelog, "_changelogEntries");
             var page = Fields.Get<TextMeshProUGUI>(changelog, "_controlTextPageNumber");
+            var ticker = Fields.Get<TextMeshProUGUI>(Fields.Get<MainMenu_Newsticker>(root.MainMenu, "_newsticker"), "NewsText");
+            float tickerX = ticker.transform.localPosition.x;
 
-            Assert.Equal(" +++ Welcome to the main menu +++ Two new challenges are open on the campaign map +++ ",
-                Fields.Get<TextMeshProUGUI>(Fields.Get<MainMenu_Newsticker>(root.MainMenu, "_newsticker"), "NewsText").text);
+            Assert.Equal(" +++ Welcome to the main menu +++ Two new challenges are open on the campaign map +++ ", ticker.text);
             Assert.Equal("2/2", page.text);
             Assert.Equal("Savegames", Fields.Get<TextMeshProUGUI>(entries[1], "_logHeadline").text);
             Assert.False(entries[0].gameObject.activeSelf);
 
             PlayerStart.Type(">_controlBtnPrevPage");
+            // The ticker scrolls left by 80 a second: 2.67 in the line's two frames.
+            Assert.InRange(tickerX - ticker.transform.localPosition.x, 2.6f, 2.7f);
             Assert.Equal("1/2", page.text);
             Assert.True(entries[0].gameObject.activeSelf);
             Assert.False(entries[1].gameObject.activeSelf);

@@ -1,5 +1,6 @@
 // Stand-in for TextMeshPro's text components (namespace TMPro): values are kept; no text is laid out or
-// drawn, so preferred sizes are zero and the text info holds no characters or links.
+// drawn, so the preferred width is the text's length at a fixed width per character of the font size, the other
+// preferred sizes are zero and the text info holds no characters or links.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -98,7 +99,8 @@ namespace TMPro
             }
         }
 
-        public float preferredWidth => 0f;
+        // Each character half as wide as the font size.
+        public float preferredWidth => (m_text ?? "").Length * m_fontSize * 0.5f;
 
         public Vector2 GetPreferredValues(string text)
         {
