@@ -156,12 +156,12 @@ namespace Tests
         }
 
         [Fact]
-        public void TheWorldsNotificationsAreListedNewestFirstAndAClickOpensTheWindowTheyAreAbout()
+        public void TheWorldsNotificationsAreListedNewestFirstAClickOpensTheWindowTheyAreAboutAndARightClickDismisses()
         {
             SessionManager session = Playing();
             var rows = Fields.Get<GUIList<GUIButton>>(Object.FindObjectOfType<NotificationPanel>(), "_notifications");
             Notify(session, "Research [name] done", "name:Motors", engineflats.NotificationType.ResearchProject, 5f);
-            uint funds = Notify(session, "Low funds: [money]", "money:12", engineflats.NotificationType.LowFundsWarning, 9f);
+            Notify(session, "Low funds: [money]", "money:12", engineflats.NotificationType.LowFundsWarning, 9f);
             PlayerStart.RunUntil(() => rows.Count == 2);
             Assert.Equal(new[] { "Low funds: 12", "Research Motors done" }, Rows(rows));
 
@@ -169,8 +169,8 @@ namespace Tests
             PlayerStart.Click(rows[0]);
             Assert.NotNull(Object.FindObjectOfType<BalancePanel>());
 
-            // The world removes it.
-            _game.World.Delete(funds);
+            // A right click dismisses it: the world removes it.
+            PlayerStart.Click(rows[0], "right");
             PlayerStart.RunUntil(() => rows.Count == 1);
             Assert.Equal(new[] { "Research Motors done" }, Rows(rows));
         }

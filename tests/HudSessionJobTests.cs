@@ -221,6 +221,11 @@ namespace Tests
 
             PlayerStart.Type(">ToggleShuffle");
             Assert.True(playlist.isShuffle);
+
+            // A click a quarter along the bar seeks a quarter into the song; on the UI, it walks the player nowhere.
+            PlayerStart.Type(">MusicProgressBar 0.25,0.5");
+            Assert.Equal(playlist.CurrentPlaylistClip.length / 4, playlist.CurrentPlaylistSource.time, 0);
+            Assert.Empty(_server.Messages(MessageType.WalkToPositionMessage));
         }
 
         [Fact]

@@ -222,9 +222,9 @@ namespace Tests
 
         /// <summary>
         /// The player's click line for the object (its path, and its number among the objects the player lists with
-        /// that path), typed.
+        /// that path), typed; with the button word if given.
         /// </summary>
-        public static void Click(Component part)
+        public static void Click(Component part, string button = "")
         {
             string path = PathOf(part.transform);
             int before = 0;
@@ -236,7 +236,7 @@ namespace Tests
                     seen.Add(behaviour.gameObject);
                     if (behaviour.gameObject == part.gameObject)
                     {
-                        Type(">" + path + "#" + (before + 1));
+                        Type(">" + path + "#" + (before + 1) + " " + button);
                         return;
                     }
                     before += PathOf(behaviour.transform) == path ? 1 : 0;

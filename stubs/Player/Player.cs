@@ -143,18 +143,32 @@ namespace PlayerStandIn
             EngineHost.PressKey(KeyCode.Return);
         }
 
-        // "path" or "path#n": the first or the n-th object whose path ends with path; then "press", "move" or
-        // "release" for a drag there.
+        // "path[#n] [x,y] [right|middle|press|move|release]": the first or the n-th object whose path ends with path (an
+        // object that takes no click, such as the product designer's grid, where no clickable one has that path). The
+        // mouse moves over it, to the point x,y of its rect (fractions of its width and height from the lower left
+        // corner; its centre if not given), and there clicks (the left button unless named) or drags.
         private static void Click(string path)
         {
-            string action = null;
-            foreach (string word in new[] { "press", "move", "release" })
+            string[] words = { "left", "right", "middle", "press", "move", "release" };
+            int space = path.LastIndexOf(' ');
+            int word = space < 0 ? -1 : Array.IndexOf(words, path.Substring(space + 1));
+            if (word >= 0)
             {
-                if (path.EndsWith(" " + word))
-                {
-                    action = word;
-                    path = path.Substring(0, path.Length - word.Length - 1);
-                }
+                path = path.Substring(0, space);
+                space = path.LastIndexOf(' ');
+            }
+            string[] point = space < 0 ? new string[0] : path.Substring(space + 1).Split(',');
+            float x;
+            float y;
+            if (point.Length == 2 && float.TryParse(point[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                && float.TryParse(point[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+            {
+                path = path.Substring(0, space);
+            }
+            else
+            {
+                x = 0.5f;
+                y = 0.5f;
             }
             int hash = path.LastIndexOf('#');
             int nth;
@@ -166,51 +180,58 @@ namespace PlayerStandIn
             {
                 nth = 1;
             }
-            foreach (MonoBehaviour clickable in Clickables())
+            GameObject target = Find(Clickables().ConvertAll(clickable => clickable.gameObject), path, nth)
+                ?? Find(new List<RectTransform>(UnityEngine.Object.FindObjectsOfType<RectTransform>()).ConvertAll(rect => rect.gameObject), path, nth);
+            if (target == null)
             {
-                string clickablePath = PathOf(clickable.transform);
-                if ((clickablePath == path || clickablePath.EndsWith("/" + path)) && --nth == 0)
+                Console.WriteLine("Player: nothing to click at " + path + " (\"?\" lists what can be clicked)");
+                return;
+            }
+            // On an overlay canvas a world point is a screen point; the GraphicRaycaster above the object finds it there.
+            RectTransform rectTransform = target.transform as RectTransform;
+            Rect rect = rectTransform == null ? default(Rect) : rectTransform.rect;
+            Vector3 screen = rectTransform == null ? Input.mousePosition : rectTransform.TransformPoint(new Vector3(rect.xMin + rect.width * x, rect.yMin + rect.height * y, 0f));
+            screen.z = 0f;
+            EngineHost.MovePointer(screen, target);
+            PointerEventData pointer = new PointerEventData(EventSystem.current);
+            pointer.position = screen;
+            if (word >= 3)
+            {
+                Console.WriteLine("Player: " + words[word] + " " + PathOf(target.transform));
+                Drag(target, words[word], pointer);
+                return;
+            }
+            // As the input module: the press selects what can be selected there (an input field gets focus), the
+            // release clicks.
+            pointer.button = (PointerEventData.InputButton)Math.Max(word, 0);
+            Console.WriteLine("Player: click " + (word > 0 ? words[word] + " " : "") + PathOf(target.transform));
+            EngineHost.PressMouseButton((int)pointer.button);
+            EngineHost.ReleaseMouseButton((int)pointer.button);
+            if (EventSystem.current != null)
+            {
+                EventSystem.current.SetSelectedGameObject(target.GetComponent<ISelectHandler>() != null ? target : null);
+            }
+            Send<IPointerClickHandler>(target, handler => handler.OnPointerClick(pointer));
+        }
+
+        private static GameObject Find(List<GameObject> objects, string path, int nth)
+        {
+            foreach (GameObject candidate in objects)
+            {
+                string candidatePath = PathOf(candidate.transform);
+                if ((candidatePath == path || candidatePath.EndsWith("/" + path)) && --nth == 0)
                 {
-                    if (action != null)
-                    {
-                        Console.WriteLine("Player: " + action + " " + clickablePath);
-                        Drag(clickable.gameObject, action);
-                        return;
-                    }
-                    // As the input module: the press selects what can be selected there (an input field gets focus),
-                    // the release clicks.
-                    Console.WriteLine("Player: click " + clickablePath);
-                    EventSystem eventSystem = EventSystem.current;
-                    GameObject target = clickable.gameObject;
-                    if (eventSystem != null)
-                    {
-                        eventSystem.SetSelectedGameObject(target.GetComponent<ISelectHandler>() != null ? target : null);
-                    }
-                    PointerEventData pointer = new PointerEventData(eventSystem);
-                    pointer.button = PointerEventData.InputButton.Left;
-                    foreach (IPointerClickHandler handler in target.GetComponents<IPointerClickHandler>())
-                    {
-                        try
-                        {
-                            handler.OnPointerClick(pointer);
-                        }
-                        catch (Exception e)
-                        {
-                            UnityEngine.Debug.LogException(e);
-                        }
-                    }
-                    return;
+                    return candidate;
                 }
             }
-            Console.WriteLine("Player: nothing to click at " + path + " (\"?\" lists what can be clicked)");
+            return null;
         }
 
         // The left button dragging over the UI, as the input module sends it: the pointer leaves what it was over and
         // enters the target (and their parents up to the one they share); a press goes down on the target and begins
         // to drag it; while pressed a move drags; a release goes up and ends the drag where it went down.
-        private static void Drag(GameObject target, string action)
+        private static void Drag(GameObject target, string action, PointerEventData pointer)
         {
-            PointerEventData pointer = new PointerEventData(EventSystem.current);
             pointer.button = PointerEventData.InputButton.Left;
             if (target != s_Over)
             {
@@ -226,6 +247,7 @@ namespace PlayerStandIn
             }
             if (action == "press")
             {
+                EngineHost.PressMouseButton(0);
                 s_Pressed = target;
                 Send<IPointerDownHandler>(target, handler => handler.OnPointerDown(pointer));
                 Send<IBeginDragHandler>(target, handler => handler.OnBeginDrag(pointer));
@@ -233,6 +255,10 @@ namespace PlayerStandIn
             else if (s_Pressed != null)
             {
                 Send<IDragHandler>(s_Pressed, handler => handler.OnDrag(pointer));
+            }
+            if (action == "release")
+            {
+                EngineHost.ReleaseMouseButton(0);
             }
             if (action == "release" && s_Pressed != null)
             {
@@ -246,6 +272,11 @@ namespace PlayerStandIn
         {
             foreach (T handler in target.GetComponents<T>())
             {
+                // As in Unity, a disabled behaviour gets no event.
+                if (handler is Behaviour && !((Behaviour)(object)handler).isActiveAndEnabled)
+                {
+                    continue;
+                }
                 try
                 {
                     send(handler);

@@ -13,6 +13,9 @@
 //                                                   (GetKeyUp) in the one after.
 //   static void MovePointer(Vector3 screenPosition) the mouse moves there (Input.mousePosition, pixels from the lower
 //                                                   left corner) ...
+//   static void MovePointer(Vector3 screenPosition, GameObject over)
+//                                                   ... over this UI object, which a GraphicRaycaster above it finds
+//                                                   while the pointer stays there (the UI is not laid out) ...
 //   static void PressMouseButton(int button)        ... and the button (0 left, 1 right, 2 middle) goes down and is
 //   static void ReleaseMouseButton(int button)      held, or goes up: queued in the order asked, each frame takes the
 //                                                   next move and at most one button change.
@@ -79,6 +82,13 @@ namespace UnityEngine
 
         public static void MovePointer(Vector3 screenPosition)
         {
+            Input.MovePointer(screenPosition);
+        }
+
+        public static void MovePointer(Vector3 screenPosition, GameObject over)
+        {
+            UI.GraphicRaycaster.s_Over = over;
+            UI.GraphicRaycaster.s_OverPosition = screenPosition;
             Input.MovePointer(screenPosition);
         }
 

@@ -1,8 +1,8 @@
 // Stand-in for Unity's UnityEngine.EventSystems.EventSystem with its input module and raycaster bases.
-// RaycastAll asks every active raycaster (a PhysicsRaycaster finds the colliders under the pointer; UI is not laid
-// out, so a GraphicRaycaster finds nothing). The selected object gets OnUpdateSelected each frame, as the input
-// module would send it, so a focused input field can read the keyboard, and a move event when an arrow key
-// (left or right) goes down.
+// RaycastAll asks every active raycaster (a GraphicRaycaster finds the UI object the host put the pointer over, in
+// front, as an overlay canvas is; a PhysicsRaycaster the colliders under the pointer). The selected object gets
+// OnUpdateSelected each frame, as the input module would send it, so a focused input field can read the keyboard,
+// and a move event when an arrow key (left or right) goes down.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -66,11 +66,14 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
-            foreach (BaseRaycaster raycaster in FindObjectsOfType<BaseRaycaster>())
+            foreach (bool ui in new[] { true, false })
             {
-                if (raycaster.isActiveAndEnabled)
+                foreach (BaseRaycaster raycaster in FindObjectsOfType<BaseRaycaster>())
                 {
-                    raycaster.Raycast(eventData, raycastResults);
+                    if (raycaster.isActiveAndEnabled && raycaster is UI.GraphicRaycaster == ui)
+                    {
+                        raycaster.Raycast(eventData, raycastResults);
+                    }
                 }
             }
         }

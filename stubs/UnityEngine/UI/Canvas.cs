@@ -1,5 +1,5 @@
 // Stand-in for Unity's UI module types in namespace UnityEngine: Canvas, CanvasGroup, RectTransformUtility.
-// Nothing is drawn and there is no mouse.
+// Nothing is drawn; a canvas is a screen space overlay, whose world units are the screen's pixels.
 namespace UnityEngine
 {
     public sealed class Canvas : Behaviour
@@ -61,19 +61,22 @@ namespace UnityEngine
 
     public static class RectTransformUtility
     {
-        // No mouse, so no screen point is mapped: the point is zero and false is returned.
+        // The screen point in the rect's plane (as on an overlay canvas, whatever the camera), in its local space or
+        // in the world.
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam,
             out Vector2 localPoint)
         {
-            localPoint = Vector2.zero;
-            return false;
+            Vector3 worldPoint;
+            ScreenPointToWorldPointInRectangle(rect, screenPoint, cam, out worldPoint);
+            localPoint = rect.InverseTransformPoint(worldPoint);
+            return true;
         }
 
         public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam,
             out Vector3 worldPoint)
         {
-            worldPoint = Vector3.zero;
-            return false;
+            worldPoint = new Vector3(screenPoint.x, screenPoint.y, rect.position.z);
+            return true;
         }
     }
 }
