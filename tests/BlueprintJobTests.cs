@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using BackendStandIn;
 using FlatBuffers;
@@ -56,11 +57,31 @@ namespace Tests
             var editBar = Fields.Get<BlueprintEditBar>(designer, "_editBar");
             PlayerStart.RunUntil(() => editBar.gameObject.activeSelf);
 
-            // Named, and with the wooden case on the grid's corner as the server holds it once placed, with the looks it
-            // gives, which the toy car must have (the grid takes the pointer's place on its image, which the stand-ins
-            // do not map), the finish button sends it to production.
+            // Named, renamed with a second click into the name field.
+            PlayerStart.Type(">_blueprintNamingArea/_nameInput", "Car");
+            PlayerStart.RunUntil(() => Definition(session, blueprint).Name == "Car");
             PlayerStart.Type(">_blueprintNamingArea/_nameInput", "Racer");
             PlayerStart.RunUntil(() => Definition(session, blueprint).Name == "Racer");
+
+            // The grid takes the pointer's place on its image, a sixteenth of it a cell: the wooden case picked from the
+            // module list is put on cell (1, 0) once the server allows it there, picked up there and put on (0, 1), picked
+            // up again and thrown away.
+            var gridDesigner = Fields.Get<GridDesigner>(Fields.Get<ProductDesigner>(designer, "_productDesignArea"), "_gridDesigner");
+            Func<string> cells = () => string.Join(" ", Enumerable.Range(0, Definition(session, blueprint).GridModulesLength)
+                .Select(i => Definition(session, blueprint).GridModules(i).Value).Select(module => module.PosX + "," + module.PosY));
+            PlayerStart.Type(">_listItemViewPrefab(Clone)", ">_gridTargetImage 0.09,0.03 move");
+            PlayerStart.RunUntil(() => Fields.Get<bool>(gridDesigner, "_placementAllowed"));
+            PlayerStart.Type(">_gridTargetImage 0.09,0.03");
+            PlayerStart.RunUntil(() => cells() == "1,0");
+            PlayerStart.Type(">_gridTargetImage 0.09,0.03", ">_gridTargetImage 0.03,0.09 move");
+            PlayerStart.RunUntil(() => Fields.Get<bool>(gridDesigner, "_placementAllowed"));
+            PlayerStart.Type(">_gridTargetImage 0.03,0.09");
+            PlayerStart.RunUntil(() => cells() == "0,1");
+            PlayerStart.Type(">_gridTargetImage 0.03,0.09", ">_trashButton");
+            PlayerStart.RunUntil(() => cells() == "");
+
+            // With the wooden case on the grid as the server holds it once placed, with the looks it gives, which the toy
+            // car must have, the finish button sends it to production.
             ushort caseModule = Definition(session, blueprint).CaseModule;
             world.SetState(blueprint, StateType.BlueprintDefinition, Table(b =>
             {

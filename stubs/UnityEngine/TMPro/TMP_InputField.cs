@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_InputField : Selectable, IUpdateSelectedHandler
+    public class TMP_InputField : Selectable, IUpdateSelectedHandler, IPointerClickHandler
     {
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
 
@@ -202,6 +202,15 @@ namespace TMPro
             DeactivateInputField();
             base.OnDeselect(eventData);
             m_OnDeselect.Invoke(m_Text);
+        }
+
+        // As in TextMeshPro, a left click focuses the field, whether it is still selected or not.
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button == PointerEventData.InputButton.Left)
+            {
+                ActivateInputField();
+            }
         }
 
         // The event system sends this to the selected object every frame.
