@@ -87,14 +87,17 @@ namespace Tests
             var changelog = Fields.Get<MainMenu_Changelog>(root.MainMenu, "_changelog");
             var entries = Fields.Get<MainMenu_Changelog_Entry[]>(changelog, "_changelogEntries");
             var page = Fields.Get<TextMeshProUGUI>(changelog, "_controlTextPageNumber");
+            var ticker = Fields.Get<TextMeshProUGUI>(Fields.Get<MainMenu_Newsticker>(root.MainMenu, "_newsticker"), "NewsText");
+            float tickerX = ticker.transform.localPosition.x;
 
-            Assert.Equal(" +++ Welcome to the main menu +++ Two new challenges are open on the campaign map +++ ",
-                Fields.Get<TextMeshProUGUI>(Fields.Get<MainMenu_Newsticker>(root.MainMenu, "_newsticker"), "NewsText").text);
+            Assert.Equal(" +++ Welcome to the main menu +++ Two new challenges are open on the campaign map +++ ", ticker.text);
             Assert.Equal("2/2", page.text);
             Assert.Equal("Savegames", Fields.Get<TextMeshProUGUI>(entries[1], "_logHeadline").text);
             Assert.False(entries[0].gameObject.activeSelf);
 
             PlayerStart.Type(">_controlBtnPrevPage");
+            // The ticker scrolls left by 80 a second: 2.67 in the line's two frames.
+            Assert.InRange(tickerX - ticker.transform.localPosition.x, 2.6f, 2.7f);
             Assert.Equal("1/2", page.text);
             Assert.True(entries[0].gameObject.activeSelf);
             Assert.False(entries[1].gameObject.activeSelf);
@@ -167,23 +170,31 @@ namespace Tests
         }
 
         [Fact]
-        public void AJoinFromTheConsoleThatCannotConnectGoesBackToTheSetupAndRetries()
+        public void AJoinFromTheConsoleThatCannotConnectRetriesUntilItJoinsTheRunner()
         {
             // The game as `console=true` starts it; Join's button is always hidden, the console's connect is the way in.
             _root = PlayerStart.ToMainMenuWith("console=true");
             GameRoot root = _root;
             var login = Fields.Get<LoginWindow>(root, "_loginWindow");
-            // The dispatcher that brings the connection's thread events to the main thread, which the game sets up when
-            // its console starts a server.
-            U3D.Threading.Dispatcher.Initialize();
-            PlayerStart.Type(">_disclaimerBoxButton", "<BackQuote>", "!connect \"127.0.0.1\" " + Runner.FreePort() + " \"Ada\"");
+            int port = Runner.FreePort();
+            PlayerStart.Type(">_disclaimerBoxButton", "<BackQuote>", "!connect \"127.0.0.1\" " + port + " \"Ada\"");
             Assert.True(Fields.Get<GameObject>(login, "_connecting").activeSelf);
             // The local backend is left alone.
             Assert.Empty(_server.Starts);
 
-            // Nothing answers: back to the setup, which connects again two seconds later.
+            // Nothing answers: back to the setup, which connects again two seconds later, to the runner once it is there.
             PlayerStart.RunUntil(() => root.SessionState.State == root.SessionState.SetupState);
-            PlayerStart.RunUntil(() => root.SessionState.State == root.SessionState.ConnectingState);
+            System.Diagnostics.Process runner = Runner.Start("port=" + port, port, _folder);
+            try
+            {
+                PlayerStart.RunUntil(() => root.CurrentSession != null && root.CurrentSession.GameState != null
+                    && root.CurrentSession.GameState.CurrentState == root.CurrentSession.GameState.MainGame);
+            }
+            finally
+            {
+                runner.Kill();
+                runner.Dispose();
+            }
         }
 
         [Fact]
