@@ -17,10 +17,7 @@ namespace Tests
     [Collection("Engine")]
     public class BlueprintJobTests : PlayerRun
     {
-        private const ushort DesignerDesk = 107;
         private const ushort ToyCar = 1;
-        private const ushort WoodenCase = 1;
-        private const ushort Looks = 1;
 
         private static engineflats.BlueprintDefinitionState Definition(SessionManager session, uint blueprint)
         {
@@ -28,28 +25,24 @@ namespace Tests
         }
 
         [Fact]
-        public void ABlueprintIsCreatedAtTheDesignerDeskAndSentToProductionOnceItsGridHoldsAModule()
+        public void ABlueprintDesignedAtTheDeskGoesToProductionIsAssembledAtTheTableAndListedInTheMarket()
         {
             _root = PlayerStart.ToMainMenu();
             SessionManager session = PlayerStart.ToMainGame(_root);
-            World world = _game.World;
-            // The toy car's market, which expects its looks; a designer desk beside the player.
-            uint market = world.NewEntity();
-            world.SetState(market, StateType.MarketSegmentStateType, Table(b => engineflats.MarketSegmentState.CreateMarketSegmentState(b,
-                engineflats.MarketSegmentType.BasicProduct, ToyCar, 10, 100)));
-            world.SetState(market, StateType.MarketSegmentExpectationsStateType, Table(b =>
-            {
-                engineflats.MarketSegmentExpectationsState.StartFeaturesVector(b, 1);
-                engineflats.FeatureValue.CreateFeatureValue(b, Looks, 2);
-                return engineflats.MarketSegmentExpectationsState.CreateMarketSegmentExpectationsState(b, 40, b.EndVector());
-            }));
-            world.Publish(market);
-            uint desk = world.Build(session.Player.ID, 1, 0, 0, DesignerDesk);
-            PlayerStart.RunUntil(() => session.IDManager.DoesIDExist(desk) && session.InteractableTilesManager.GetInteractableTiles(desk) != null);
+            // Two wooden cases crafted at the workbench; a designer desk and an assembly table built.
+            (uint pallet, uint bench) = WorldObjectJobTests.PalletAndWorkbench(_server, session);
+            WorldObjectJobTests.Clicked(session, bench);
+            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<CrafterPanel>() != null);
+            PlayerStart.Type(">_crafterModuleListParent/_crafterModuleListItemPrefab(Clone)#1");
+            PlayerStart.RunUntil(() => Fields.Get<GUIButton>(UnityEngine.Object.FindObjectOfType<CrafterPanel>(), "_craftButton").interactable);
+            PlayerStart.Type(">_amountSlider/_slider", "<RightArrow>", ">_craftButton", "<Escape>");
+            PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, session.Player.ID, 2).ContentMaterialAmount == 2);
+            WorldObjectJobTests.Place(_server, session, 1, "Designer", "5.9,10.5");
+            WorldObjectJobTests.Place(_server, session, 1, "Assembly", "9.9,10.5");
 
             // A click on the desk opens the designer; a new blueprint for the toy car comes from the server in design,
             // its grid in edit.
-            PlayerStart.Type("@1.5,0.5 click", ">_blueprintList/_newButton", ">_productTypeList/_contentRect/Toy Car", ">_blueprintCreationArea/_createButton");
+            PlayerStart.Type("@6,10.5 click", ">_blueprintList/_newButton", ">_productTypeList/_contentRect/Toy Car", ">_blueprintCreationArea/_createButton");
             Assert.Equal(ToyCar, engineflats.NewBlueprintMessage.GetRootAsNewBlueprintMessage(_server.Messages(MessageType.NewBlueprintMessage).Single()).ProductTypeID);
             PlayerStart.RunUntil(() => session.StateSync.GetStatesOfType(StateType.BlueprintDefinition).States.Count == 1);
             uint blueprint = session.StateSync.GetStatesOfType(StateType.BlueprintDefinition).States.Keys.Single();
@@ -65,42 +58,52 @@ namespace Tests
 
             // The grid takes the pointer's place on its image, a sixteenth of it a cell: the wooden case picked from the
             // module list is put on cell (1, 0) once the server allows it there, picked up there and put on (0, 1), picked
-            // up again and thrown away.
+            // up again and thrown away, and put on (1, 0) again. The blueprint's looks are its case's and its grid's.
             var gridDesigner = Fields.Get<GridDesigner>(Fields.Get<ProductDesigner>(designer, "_productDesignArea"), "_gridDesigner");
             Func<string> cells = () => string.Join(" ", Enumerable.Range(0, Definition(session, blueprint).GridModulesLength)
                 .Select(i => Definition(session, blueprint).GridModules(i).Value).Select(module => module.PosX + "," + module.PosY));
-            PlayerStart.Type(">_listItemViewPrefab(Clone)", ">_gridTargetImage 0.09,0.03 move");
-            PlayerStart.RunUntil(() => Fields.Get<bool>(gridDesigner, "_placementAllowed"));
-            PlayerStart.Type(">_gridTargetImage 0.09,0.03");
-            PlayerStart.RunUntil(() => cells() == "1,0");
-            PlayerStart.Type(">_gridTargetImage 0.09,0.03", ">_gridTargetImage 0.03,0.09 move");
-            PlayerStart.RunUntil(() => Fields.Get<bool>(gridDesigner, "_placementAllowed"));
-            PlayerStart.Type(">_gridTargetImage 0.03,0.09");
-            PlayerStart.RunUntil(() => cells() == "0,1");
-            PlayerStart.Type(">_gridTargetImage 0.03,0.09", ">_trashButton");
-            PlayerStart.RunUntil(() => cells() == "");
-
-            // With the wooden case on the grid as the server holds it once placed, with the looks it gives, which the toy
-            // car must have, the finish button sends it to production.
-            ushort caseModule = Definition(session, blueprint).CaseModule;
-            world.SetState(blueprint, StateType.BlueprintDefinition, Table(b =>
+            Func<sbyte> looks = () => Definition(session, blueprint).Features(0).Value.Value;
+            Assert.Equal(1, looks());
+            foreach (string[] lines in new[]
             {
-                StringOffset name = b.CreateString("Racer");
-                engineflats.BlueprintDefinitionState.StartGridModulesVector(b, 1);
-                engineflats.BlueprintGridModule.CreateBlueprintGridModule(b, WoodenCase, 1, 1, 0);
-                VectorOffset grid = b.EndVector();
-                engineflats.BlueprintDefinitionState.StartFeaturesVector(b, 1);
-                engineflats.FeatureValue.CreateFeatureValue(b, Looks, 1);
-                VectorOffset features = b.EndVector();
-                return engineflats.BlueprintDefinitionState.CreateBlueprintDefinitionState(b, ToyCar, name, engineflats.BlueprintDefinitionPhase.DesignPhase, grid, caseModule, features);
-            }));
-            world.Publish(blueprint, StateType.BlueprintDefinition);
+                new[] { ">_listItemViewPrefab(Clone)", "1,0" }, new[] { ">_gridTargetImage 0.09,0.03", "0,1" }, new[] { ">_gridTargetImage 0.03,0.09", "" }, new[] { ">_listItemViewPrefab(Clone)", "1,0" }
+            })
+            {
+                string point = lines[1] == "" ? ">_trashButton" : ">_gridTargetImage " + (lines[1] == "1,0" ? "0.09,0.03" : "0.03,0.09");
+                PlayerStart.Type(lines[0]);
+                if (lines[1] != "")
+                {
+                    PlayerStart.Type(point + " move");
+                    PlayerStart.RunUntil(() => Fields.Get<bool>(gridDesigner, "_placementAllowed"));
+                }
+                PlayerStart.Type(point);
+                PlayerStart.RunUntil(() => cells() == lines[1] && looks() == (lines[1] == "" ? 1 : 2));
+            }
+
+            // With the looks the toy car must have, the finish button sends it to production.
             PlayerStart.RunUntil(() => Fields.Get<GUIButton>(Fields.Get<FinishDesignChecklist>(designer, "_finishChecklist"), "_finishButton").interactable);
             PlayerStart.Type(">_finishChecklist/_finishButton");
             ByteBuffer advance = _server.Requests(RequestType.AdvanceBlueprintPhaseRequest).Single();
             Assert.Equal(blueprint, advance.GetUint(advance.Position));
             PlayerStart.RunUntil(() => Definition(session, blueprint).Phase == engineflats.BlueprintDefinitionPhase.ProductionPhase);
             PlayerStart.RunUntil(() => !editBar.gameObject.activeSelf);
+
+            // The assembly table lists it: selected, one is assembled from the two wooden cases, and cancelled.
+            uint table = session.StateSync.GetStatesOfType(StateType.Assembly).States.Keys.Single();
+            Func<engineflats.AssemblyState> assembly = () => engineflats.AssemblyState.GetRootAsAssemblyState(session.StateSync.GetStateOfObject(table, StateType.Assembly));
+            PlayerStart.Type("<Escape>", "@10,10.5 click");
+            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<AssemblyPanel>() != null);
+            PlayerStart.Type(">m_Content/_blueprintItemViewPrefab(Clone)");
+            PlayerStart.RunUntil(() => assembly().CurrentBlueprint == blueprint);
+            PlayerStart.Type(">_assembleButton");
+            PlayerStart.RunUntil(() => assembly().CurrentMode == engineflats.AssemblyMode.Assembling && WorldObjectJobTests.Slot(session, session.Player.ID, 2).ContentMaterialAmount == 0);
+            PlayerStart.Type(">AssemblyPanel(Clone)/_cancelButton");
+            PlayerStart.RunUntil(() => assembly().CurrentMode == engineflats.AssemblyMode.Idle);
+
+            // The market window lists it among the company's products.
+            PlayerStart.Type("<Escape>", ">ButtonOpenMarketWindow");
+            var products = Fields.Get<GUIList<ProductSelectionItem>>(UnityEngine.Object.FindObjectOfType<MarketPanel>(), "_productList");
+            PlayerStart.RunUntil(() => products.Count == 1 && products[0].CustomID == blueprint);
         }
     }
 }

@@ -59,8 +59,8 @@ namespace Tests
 
         /// <summary>
         /// A pallet placed from the construction panel on (2, 2), a stack of wood and one of metal ordered there (the
-        /// third and first of the panel's materials by name), the wood carried to the inventory bar and a workbench
-        /// built with it: the world's pallet and workbench.
+        /// third and first of the panel's materials by name), both carried to the inventory bar and a workbench built
+        /// with the wood: the world's pallet and workbench.
         /// </summary>
         internal static (uint Pallet, uint Workbench) PalletAndWorkbench(RecordingServer server, SessionManager session)
         {
@@ -71,8 +71,10 @@ namespace Tests
             PlayerStart.RunUntil(() => Slot(session, pallet, 1).ContentMaterialAmount == 20);
             PlayerStart.Type(">CommercePanel(Clone)/_inventory/InventorySlot(Clone)#1");
             PlayerStart.RunUntil(() => Slot(session, pallet, 0).ContentMaterialAmount == 0);
-            PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#1");
-            PlayerStart.RunUntil(() => Slot(session, session.Player.ID, 0).ContentMaterialAmount == 20);
+            PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#1", ">CommercePanel(Clone)/_inventory/InventorySlot(Clone)#2");
+            PlayerStart.RunUntil(() => Slot(session, session.Player.ID, 0).ContentMaterialAmount == 20 && Slot(session, pallet, 1).ContentMaterialAmount == 0);
+            PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#2");
+            PlayerStart.RunUntil(() => Slot(session, session.Player.ID, 1).ContentMaterialAmount == 20);
             Place(server, session, 1, "Workbench", "5.9,7.5");
             return (pallet, session.StateSync.GetStatesOfType(StateType.Crafter).States.Keys.Single());
         }

@@ -148,9 +148,8 @@ namespace GalroLio.GUI
             if (_currentBlueprint.Value != null)
             {
 
-                // Counts how many modules of each material one product needs. With three steel
-                // modules plus a steel case, the Add on the case ID throws, because that key is
-                // already present.
+                // Counts how many modules of each material one product needs, the case's among them:
+                // three steel modules plus a steel case need four steel.
                 Dictionary<ushort, int> materialIDTypeCountMap = new Dictionary<ushort, int>();
                 for (int i = 0; i < _currentBlueprint.Value.Modules.Length; i++)
                 {
@@ -166,7 +165,9 @@ namespace GalroLio.GUI
                         materialIDTypeCountMap.Add(currentModuleMaterialID, 1);
                     }
                 }
-                materialIDTypeCountMap.Add(_currentBlueprint.Value.CaseModule.CaseModule.Material.ID, 1);
+                ushort caseMaterialID = _currentBlueprint.Value.CaseModule.CaseModule.Material.ID;
+                materialIDTypeCountMap.TryGetValue(caseMaterialID, out int caseMaterialCount);
+                materialIDTypeCountMap.AddOrUpdate(caseMaterialID, caseMaterialCount + 1);
                 foreach (var moduleMaterialID in materialIDTypeCountMap)
                 {
                     int moduleAmount = _control.GetMaterialAmountInPlayerInventory(moduleMaterialID.Key);
