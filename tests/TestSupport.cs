@@ -272,7 +272,6 @@ namespace Tests
     {
         private readonly GameServer _server;
         private readonly List<byte> _incoming = new List<byte>();
-        private readonly List<byte> _answers = new List<byte>();
 
         public RecordingServer(GameServer server)
         {
@@ -333,30 +332,9 @@ namespace Tests
             }
         }
 
-        /// <summary>
-        /// A frame to the client as the backend sends it, ahead of the server's next ones.
-        /// </summary>
-        public void Send(MessageType type, byte[] content)
-        {
-            lock (Received)
-            {
-                _answers.AddRange(Frames.Frame(type, content));
-            }
-        }
-
         public override byte[] ReceiveFromBackend()
         {
-            lock (Received)
-            {
-                byte[] frames = _server.ReceiveFromBackend();
-                if (_answers.Count == 0)
-                {
-                    return frames;
-                }
-                byte[] all = _answers.Concat(frames ?? new byte[0]).ToArray();
-                _answers.Clear();
-                return all;
-            }
+            return _server.ReceiveFromBackend();
         }
     }
 
