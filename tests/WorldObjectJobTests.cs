@@ -71,8 +71,10 @@ namespace Tests
             PlayerStart.RunUntil(() => Slot(session, pallet, 1).ContentMaterialAmount == 20);
             PlayerStart.Type(">CommercePanel(Clone)/_inventory/InventorySlot(Clone)#1");
             PlayerStart.RunUntil(() => Slot(session, pallet, 0).ContentMaterialAmount == 0);
-            PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#1", ">CommercePanel(Clone)/_inventory/InventorySlot(Clone)#2");
-            PlayerStart.RunUntil(() => Slot(session, session.Player.ID, 0).ContentMaterialAmount == 20 && Slot(session, pallet, 1).ContentMaterialAmount == 0);
+            PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#1");
+            PlayerStart.RunUntil(() => Slot(session, session.Player.ID, 0).ContentMaterialAmount == 20);
+            PlayerStart.Type(">CommercePanel(Clone)/_inventory/InventorySlot(Clone)#2");
+            PlayerStart.RunUntil(() => Slot(session, pallet, 1).ContentMaterialAmount == 0);
             PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#2");
             PlayerStart.RunUntil(() => Slot(session, session.Player.ID, 1).ContentMaterialAmount == 20);
             Place(server, session, 1, "Workbench", "5.9,7.5");
