@@ -5,6 +5,7 @@ using FlatBuffers;
 using GalroLio;
 using GalroLio.Backend;
 using GalroLio.GUI;
+using GalroLio.Utilities;
 using Xunit;
 using static Tests.StatePackets;
 
@@ -25,18 +26,32 @@ namespace Tests
         }
 
         [Fact]
-        public void ABlueprintDesignedAtTheDeskGoesToProductionIsAssembledAtTheTableAndListedInTheMarket()
+        public void ABlueprintDesignedAtTheDeskGoesToProductionIsAssembledAtTheTableListedInTheMarketAndSoldAtAPallet()
         {
+            // Days of two seconds; a wooden case crafted, and a module assembled, in half a second.
+            ChangeGameData(data =>
+            {
+                data["TuningValues"]["SecondsPerDay"] = 2;
+                data["CrafterProperties"]["100"]["PossibleModules"][0]["Duration"] = 0.5;
+                data["Modules"]["1"]["AssemblyTime"] = 0.5;
+            });
             _root = PlayerStart.ToMainMenu();
             SessionManager session = PlayerStart.ToMainGame(_root);
-            // Two wooden cases crafted at the workbench; a designer desk and an assembly table built.
+            uint player = session.Player.ID;
+            // Four wooden cases crafted at the workbench: once the time is up it is idle and they are in its output slot,
+            // from which they are carried to the inventory bar; a designer desk and an assembly table built.
             (uint pallet, uint bench) = WorldObjectJobTests.PalletAndWorkbench(_server, session);
             WorldObjectJobTests.Clicked(session, bench);
             PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<CrafterPanel>() != null);
             PlayerStart.Type(">_crafterModuleListParent/_crafterModuleListItemPrefab(Clone)#1");
             PlayerStart.RunUntil(() => Fields.Get<GUIButton>(UnityEngine.Object.FindObjectOfType<CrafterPanel>(), "_craftButton").interactable);
-            PlayerStart.Type(">_amountSlider/_slider", "<RightArrow>", ">_craftButton", "<Escape>");
-            PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, session.Player.ID, 2).ContentMaterialAmount == 2);
+            PlayerStart.Type(">_amountSlider/_slider", "<RightArrow>", "<RightArrow>", "<RightArrow>", ">_craftButton");
+            PlayerStart.RunUntil(() => engineflats.CrafterState.GetRootAsCrafterState(session.StateSync.GetStateOfObject(bench, StateType.Crafter)).CurrentMode == engineflats.CrafterMode.Idle
+                && WorldObjectJobTests.Slot(session, bench, 1).ContentMaterialAmount == 4);
+            PlayerStart.Type(">_outputInventory/_inventorySlotPrefab(Clone)");
+            PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, bench, 1).ContentMaterialAmount == 0);
+            PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#3");
+            PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, player, 2).ContentMaterialAmount == 4);
             WorldObjectJobTests.Place(_server, session, 1, "Designer", "5.9,10.5");
             WorldObjectJobTests.Place(_server, session, 1, "Assembly", "9.9,10.5");
 
@@ -88,22 +103,57 @@ namespace Tests
             PlayerStart.RunUntil(() => Definition(session, blueprint).Phase == engineflats.BlueprintDefinitionPhase.ProductionPhase);
             PlayerStart.RunUntil(() => !editBar.gameObject.activeSelf);
 
-            // The assembly table lists it: selected, one is assembled from the two wooden cases, and cancelled.
+            // The assembly table lists it: selected, two are assembled from the four wooden cases, and once the time is up
+            // the table is idle and the player holds two products of it.
             uint table = session.StateSync.GetStatesOfType(StateType.Assembly).States.Keys.Single();
             Func<engineflats.AssemblyState> assembly = () => engineflats.AssemblyState.GetRootAsAssemblyState(session.StateSync.GetStateOfObject(table, StateType.Assembly));
-            PlayerStart.Type("<Escape>", "@10,10.5 click");
+            PlayerStart.Type("@10,10.5 click");
             PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<AssemblyPanel>() != null);
             PlayerStart.Type(">m_Content/_blueprintItemViewPrefab(Clone)");
             PlayerStart.RunUntil(() => assembly().CurrentBlueprint == blueprint);
-            PlayerStart.Type(">_assembleButton");
-            PlayerStart.RunUntil(() => assembly().CurrentMode == engineflats.AssemblyMode.Assembling && WorldObjectJobTests.Slot(session, session.Player.ID, 2).ContentMaterialAmount == 0);
-            PlayerStart.Type(">AssemblyPanel(Clone)/_cancelButton");
-            PlayerStart.RunUntil(() => assembly().CurrentMode == engineflats.AssemblyMode.Idle);
+            PlayerStart.RunUntil(() => Fields.Get<GUIButton>(UnityEngine.Object.FindObjectOfType<AssemblyPanel>(), "_assembleButton").interactable);
+            PlayerStart.Type(">AssemblyPanel(Clone)/_amountSlider/_slider", "<RightArrow>", ">_assembleButton");
+            Func<int[]> held = () => Enumerable.Range(0, 8).Where(i => session.StateSync.TryGetStateOfObject(WorldObjectJobTests.Slot(session, player, i).ContentEntity, StateType.Product, out var product)
+                && engineflats.ProductState.GetRootAsProductState(product).BlueprintID == blueprint).ToArray();
+            PlayerStart.RunUntil(() => assembly().CurrentMode == engineflats.AssemblyMode.Idle && held().Length == 2);
 
-            // The market window lists it among the company's products.
+            // The market window lists it among the company's products, at the market's 120; five percent off on its price
+            // slider (a 76th of a percent a key) is its price when the window is opened again.
             PlayerStart.Type("<Escape>", ">ButtonOpenMarketWindow");
             var products = Fields.Get<GUIList<ProductSelectionItem>>(UnityEngine.Object.FindObjectOfType<MarketPanel>(), "_productList");
             PlayerStart.RunUntil(() => products.Count == 1 && products[0].CustomID == blueprint);
+            Func<string> price = () => Fields.Get<TMPro.TextMeshProUGUI>(UnityEngine.Object.FindObjectOfType<MarketPanel_ProductOverview>(), "_marketPrice").text;
+            PlayerStart.RunUntil(() => price() == 120.ToMonetaryString());
+            PlayerStart.Type(new[] { ">_priceAdjustment/_slider" }.Concat(Enumerable.Repeat("<LeftArrow>", 380)).ToArray());
+            PlayerStart.RunUntil(() => engineflats.ProductMarketPriceState.GetRootAsProductMarketPriceState(session.StateSync.GetStateOfObject(blueprint, StateType.ProductMarketPriceStateType)).PriceFactor == 0.95f);
+            PlayerStart.Type("<Escape>", ">ButtonOpenMarketWindow");
+            PlayerStart.RunUntil(() => price() == 114.ToMonetaryString());
+
+            // The two put on the pallet, switched to selling at its tab, are sold on its next sell day for that price: the
+            // account gets 228, the balance window's revenue chart shows them, and the success dossier the first sale's
+            // points.
+            Func<long> balance = () => engineflats.AccountState.GetRootAsAccountState(session.StateSync.GetStateOfObject(session.Player.CompanyID, StateType.Account)).Balance;
+            long before = balance();
+            PlayerStart.Type("<Escape>", "@6,6 click");
+            PlayerStart.RunUntil(() => (session.IDManager.GetObject(player).transform.position - new UnityEngine.Vector3(6.5f, 0f, 6.5f)).magnitude < 0.1f);
+            WorldObjectJobTests.Clicked(session, pallet);
+            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<CommercePanel>() != null);
+            PlayerStart.Type(">_buyTabs/SellTab");
+            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(pallet, StateType.SellTimeStateType));
+            foreach (int slot in held())
+            {
+                PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#" + (slot + 1));
+                PlayerStart.RunUntil(() => !held().Contains(slot));
+                PlayerStart.Type(">CommercePanel(Clone)/_inventory/InventorySlot(Clone)#" + (slot + 1));
+                PlayerStart.RunUntil(() => engineflats.PlayerHandState.GetRootAsPlayerHandState(session.StateSync.GetStateOfObject(player, StateType.PlayerHandState)).Slot.Value.ContentType
+                    == engineflats.InventorySlotContentType.Empty);
+            }
+            PlayerStart.RunUntil(() => balance() == before + 228);
+            PlayerStart.Type("<Escape>", ">ButtonOpenBalanceWindow");
+            var revenue = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(Fields.Get<LineChartContainer>(UnityEngine.Object.FindObjectOfType<BalancePanel>(), "_cashFlowChart"), "_groups")[0].Data;
+            PlayerStart.RunUntil(() => revenue.Samples.Sum(sample => sample.y) == 228);
+            PlayerStart.Type("<Escape>", ">ButtonOpenSuccessWindow");
+            PlayerStart.RunUntil(() => Fields.Get<TMPro.TMP_Text>(UnityEngine.Object.FindObjectOfType<SuccessDossier>(), "_totalSuccessPoints").text == "10");
         }
     }
 }

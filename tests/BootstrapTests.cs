@@ -229,9 +229,9 @@ namespace Tests
 
             LevelData challenge = levels["base/challenges/challenge01"];
             Assert.Equal(3, challenge.Metrics.Tiers.Length);
-            Assert.Equal(250000f, challenge.Metrics.Tiers[0]);
+            Assert.Equal(900f, challenge.Metrics.Tiers[0]);
             Assert.Equal("credits", challenge.Metrics.Unit);
-            Assert.Equal(100000f, challenge.Goals[challenge.PrimaryGoalIndex].Target);
+            Assert.Equal(3f, challenge.Goals[challenge.PrimaryGoalIndex].Target);
             Assert.Equal("You earned 5 credits!", string.Format(challenge.SuccessText, 5));
 
             Assert.Empty(levels["base/freeplay"].Goals);

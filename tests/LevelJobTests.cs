@@ -151,11 +151,12 @@ namespace Tests
             Assert.Equal(ChallengeOne, _server.Starts.Single().Mod);
             ChallengePanel panel = Object.FindObjectOfType<ChallengePanel>();
             Assert.Equal("Money Maker", Fields.Get<TMP_Text>(panel, "_titleText").text);
-            // Its goals as far as the world keeps them: the balance it starts with, bankruptcy not counted.
+            // Its goals as far as the world keeps them: no product sold yet, bankruptcy not counted; its metric the balance
+            // it starts with.
             var goals = Fields.Get<GUIList<ChallengeGoalItem>>(panel, "_goalsList");
-            Assert.Equal(new[] { ("Earn 100 000 credits", "1 000 / 100 000 credits"), ("Do not go bankrupt", "0 / 1 ") },
+            Assert.Equal(new[] { ("Sell 3 products", "0 / 3 products"), ("Do not go bankrupt", "0 / 1 ") },
                 Enumerable.Range(0, goals.Count).Select(i => (Fields.Get<ItemTextComponent>(goals[i], "_label").Text, Fields.Get<ItemTextComponent>(goals[i], "_progressLabel").Text)));
-            Assert.Equal("1 000 credits", Fields.Get<TMP_Text>(Fields.Get<ChallengeProgressWidget>(panel, "_progress"), "_currentValue").text);
+            Assert.Equal("3 000 credits", Fields.Get<TMP_Text>(Fields.Get<ChallengeProgressWidget>(panel, "_progress"), "_currentValue").text);
 
             // The profile keeps it as the level last played: at the next start the map opens on it.
             PlayerStart.End(_root);
@@ -174,7 +175,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AChallengesHighscoresShowTheRanksOfTheFilePageByPageAndItsEndAddsThePlayersScore()
+        public void AChallengesHighscoresShowTheRanksOfTheFilePageByPageAndItsEndByPlayReplacesThePlayersScore()
         {
             // The stand-in's highscore file: 25 ranks of the first challenge, the player's (Ada's) the 23rd.
             string file = System.IO.Path.Combine(_folder, "backend", "highscores.txt");
@@ -193,34 +194,55 @@ namespace Tests
             PlayerStart.RunUntil(() => shown().SequenceEqual(new[] { "21 Player 21 500", "22 Player 22 400", "23 Ada 300", "24 Player 24 200", "25 Player 25 100" }));
             Assert.Equal(new[] { false, false, true, false, false }, rows.Take(5).Select(row => Fields.Get<GameObject>(row, "_isPlayerMarker").activeSelf));
 
-            // With its goal lowered to the capital it starts with, the challenge ends at once: the player's score, its
-            // balance, goes in at its rank, after the 16th's equal score.
-            ChangeGameData(data => { });
-            string level = System.IO.Path.Combine(_game.ModsFolder, ChallengeOne, "level.json");
-            System.IO.File.WriteAllText(level, System.IO.File.ReadAllText(level).Replace("\"Target\": 100000", "\"Target\": 1000"));
-            PlayerStart.Type(">BtnBack", ">_challengeDetails/_startBtn");
-            PlayerStart.RunUntil(() => System.IO.File.ReadAllLines(file).Length == 26);
-            Assert.Equal(ChallengeOne + "\t1000\tAda", System.IO.File.ReadAllLines(file)[16]);
+            // Played to its end, with days of two seconds: a pallet built (3 000 less 150) holds three products of a
+            // blueprint and is switched to selling at its tab; on its next sell day they go for 120 each, which is the goal.
+            // The player's score, its balance, replaces its earlier row: back on the map it is the first of 25.
+            ChangeGameData(data => data["TuningValues"]["SecondsPerDay"] = 2);
+            PlayerStart.Type(">BtnBack");
+            SessionManager session = Start(3);
+            BuildPallets(session, 2);
+            uint pallet = session.StateSync.GetStatesOfType(StateType.PalletStateType).States.Keys.Single();
+            uint blueprint = _game.World.NewBlueprint(session.Player.ID, 1);
+            uint[] products = Enumerable.Range(0, 3).Select(i => _game.World.NewEntity()).ToArray();
+            foreach (uint product in products)
+            {
+                _game.World.SetState(product, StateType.Product, StatePackets.Table(b => ProductState.CreateProductState(b, blueprint)));
+            }
+            _game.World.SetState(pallet, StateType.Inventory, StatePackets.Table(b => InventoryState.CreateInventoryState(b, InventoryState.CreateSlotsVector(b,
+                products.Select(product => engineflats.InventorySlot.CreateInventorySlot(b, 1 | 2, default, InventorySlotContentType.Entity, 0, 0, product)).ToArray()))));
+            _game.World.Publish(products.Append(pallet).ToArray());
+            WorldObjectJobTests.Clicked(session, pallet);
+            PlayerStart.RunUntil(() => Object.FindObjectOfType<CommercePanel>() != null);
+            PlayerStart.Type(">_buyTabs/SellTab");
+            PlayerStart.RunUntil(() => Object.FindObjectOfType<NewsRoomPanel>() != null && Object.FindObjectOfType<NewsRoomPanel>().gameObject.activeSelf);
+            PlayerStart.Type(">_mapButton");
+            PlayerStart.RunUntil(() => Fields.Get<GUIButton>(overview, "_buttonShowHighscores").isActiveAndEnabled && Fields.Get<TMP_Text>(Fields.Get<LevelDetails>(overview, "_challengeDetails"), "_rankNumber").text == "1");
+            PlayerStart.Type(">_buttonShowHighscores");
+            PlayerStart.RunUntil(() => shown().Length == 20 && shown()[0] == "1 Ada 3210");
+            PlayerStart.Type(">BtnPageNext");
+            PlayerStart.RunUntil(() => shown().SequenceEqual(new[] { "21 Player 20 600", "22 Player 21 500", "23 Player 22 400", "24 Player 24 200", "25 Player 25 100" }));
         }
 
         [Fact]
-        public void AChallengeStartedWithLittleMoneyEndsInTheGameOverDialogWhenABuildTakesTheBalanceBelowZero()
+        public void AChallengeStartedWithLittleMoneyEndsInTheGameOverDialogWhenAPurchaseTakesTheBalanceBelowZero()
         {
             SessionManager session = Start(3);
 
-            // 1 000 credits at the start, 150 a pallet: six leave 100, still in business; another company going out of
+            // 3 000 credits at the start, 150 a pallet: six leave 2 100, still in business; another company going out of
             // business is not the player's game over.
             BuildPallets(session, 2, 4, 6, 8, 10, 12);
             OtherCompanys(session, StateType.Account, StatePackets.Table(b => AccountState.CreateAccountState(b, -10, true)));
-            Assert.Equal(100, Account(session).Balance);
+            Assert.Equal(2100, Account(session).Balance);
             Assert.False(Account(session).OutOfBusiness);
             Assert.False(_root.ModalDialog.gameObject.activeSelf);
             Assert.Empty(Timescales());
 
-            // Out of business: the game over dialog, and the game paused.
-            BuildPallets(session, 14);
+            // Out of business when the plot's building is bought for 20 000: the game over dialog, and the game paused.
+            WorldObjectJobTests.Clicked(session, session.StateSync.GetStatesOfType(StateType.BuildingForSalePointStateType).States.Keys.Single());
+            PlayerStart.RunUntil(() => Object.FindObjectOfType<BuildingForSalePanel>() != null);
+            PlayerStart.Type(">_buyButton");
             PlayerStart.RunUntil(() => _root.ModalDialog.gameObject.activeSelf);
-            Assert.Equal(-50, Account(session).Balance);
+            Assert.Equal(-17900, Account(session).Balance);
             Assert.True(Account(session).OutOfBusiness);
             Assert.Equal("Game over", Fields.Get<TMP_Text>(_root.ModalDialog, "_title").text);
             PlayerStart.RunUntil(() => Timescales().Length == 1);

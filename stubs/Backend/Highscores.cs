@@ -77,11 +77,17 @@ namespace BackendStandIn
 
         /// <summary>
         /// The player's score goes into the table at its rank: before the first it beats (a higher score, or a lower one
-        /// where lower is better).
+        /// where lower is better), in place of the player's row when it beats that; a table keeps one row a player.
         /// </summary>
         public static void Add(string table, string name, int score, bool lowerIsBetter)
         {
             List<(string Table, int Score, string Name)> entries = Read();
+            int earlier = entries.FindIndex(entry => entry.Table == table && entry.Name == name);
+            if (earlier >= 0 && !(lowerIsBetter ? score < entries[earlier].Score : score > entries[earlier].Score))
+            {
+                return;
+            }
+            entries.RemoveAll(entry => entry.Table == table && entry.Name == name);
             int rank = entries.FindIndex(entry => entry.Table == table && (lowerIsBetter ? score < entry.Score : score > entry.Score));
             int end = entries.FindLastIndex(entry => entry.Table == table) + 1;
             entries.Insert(rank >= 0 ? rank : end > 0 ? end : entries.Count, (table, score, name));

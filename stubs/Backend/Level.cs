@@ -15,7 +15,8 @@ namespace BackendStandIn
     /// <summary>
     /// A level's file, Mods/&lt;mod&gt;/level.json, as far as the server needs it. A level with Metrics is a challenge, one
     /// with a milestones file beside it (milestones.json, in MilestoneDataLoader's format) a campaign level; freeplay is
-    /// neither. StartingCapital, if given, is the company's first balance in place of the game data's.
+    /// neither. StartingCapital, if given, is the company's first balance in place of the game data's; UISections, if
+    /// given, are the sections of the interface open (UIGatingManager.State's names) in place of all.
     /// </summary>
     public class Level
     {
@@ -28,6 +29,7 @@ namespace BackendStandIn
         public int PrimaryGoalIndex { get; set; }
         public LevelMetrics Metrics { get; set; }
         public long? StartingCapital { get; set; }
+        public string[] UISections { get; set; }
         public Goal[] Milestones { get; set; } = new Goal[0];
 
         /// <summary>
@@ -95,19 +97,22 @@ namespace BackendStandIn
     /// <summary>
     /// The level's part of the world: object 1 has the level's identifier and progress, and a campaign level's
     /// milestones file or a challenge's goals; each company its milestones. A goal counts what the world keeps, by its
-    /// unit: credits the company's balance, buildings the objects it has built, employees its employees; the world keeps
-    /// no other, so any other goal stays at 0. The level ends when its primary goal is reached.
+    /// unit: credits the company's balance, buildings the objects it has built, employees its employees, products the
+    /// products it has sold; the world keeps no other, so any other goal stays at 0. The level ends when its primary
+    /// goal is reached.
     /// </summary>
     public partial class World
     {
         const string Credits = "LVL_Unit_Credits";
         const string Buildings = "LVL_Unit_Buildings";
         const string Employees = "LVL_Unit_Employees";
+        const string Products = "LVL_Unit_Products";
 
         Level _level;
 
         /// <summary>
-        /// The level's states on object 1 at the start: its identifier, progress 0, and its milestones file or goals.
+        /// The level's states on object 1 at the start: its identifier, progress 0, its milestones file or goals, and the
+        /// sections of the interface it opens.
         /// </summary>
         void SetLevelStates()
         {
@@ -129,6 +134,12 @@ namespace BackendStandIn
                 SetState(GlobalObject, StateType.GoalsStateType, GoalsOf(0));
             }
             SetState(GlobalObject, StateType.ProgressStateType, Progress(0f, ChallengeState.Pending));
+            if (_level.UISections != null)
+            {
+                builder.Clear();
+                byte sections = (byte)_level.UISections.Sum(section => (int)Enum.Parse<UIGatingManager.State>(section));
+                SetState(GlobalObject, StateType.UIGatingStateType, Frames.Finished(builder, ByteMessage.CreateByteMessage(builder, sections).Value));
+            }
         }
 
         /// <summary>
@@ -160,8 +171,8 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// The amount goes from the company's account, a payment of the kind that day; a balance below zero puts it out of
-        /// business.
+        /// The amount goes from the company's account (a sale's, negative, comes in), a payment of the kind that day; a
+        /// balance below zero puts it out of business.
         /// </summary>
         void Pay(uint company, long amount, string kind)
         {
@@ -271,6 +282,8 @@ namespace BackendStandIn
                     return Owned(company, StateType.TileTransform);
                 case Employees:
                     return Owned(company, StateType.Employee);
+                case Products:
+                    return _days.TryGetValue(company, out var days) ? days.Values.Sum(day => day.Sold) : 0;
                 default:
                     return 0f;
             }

@@ -66,12 +66,12 @@ namespace BackendStandIn
 
     /// <summary>
     /// The world's figures per company and day: the parts of the net worth as they last were that day (carried on from
-    /// the day before), and what was paid that day by the kinds the transaction statistics name (negative amounts).
-    /// A month is 30 days, as the client counts them.
+    /// the day before), what was paid that day by the kinds the transaction statistics name (negative amounts; product
+    /// sales are the positive ones) and how many products were sold. A month is 30 days, as the client counts them.
     /// </summary>
     public partial class World
     {
-        public const string FacilityPurchases = "FacilityPurchases", MaterialPurchases = "MaterialPurchases", Wages = "Wages";
+        public const string FacilityPurchases = "FacilityPurchases", MaterialPurchases = "MaterialPurchases", Wages = "Wages", ProductSales = "ProductSales";
         const int DaysPerMonth = 30;
 
         public class DayFigures
@@ -80,6 +80,7 @@ namespace BackendStandIn
             public long Materials { get; set; }
             public long Machines { get; set; }
             public Dictionary<string, long> Payments { get; set; } = new Dictionary<string, long>();
+            public int Sold { get; set; }
 
             public long NetWorth => Account + Materials + Machines;
 
@@ -180,8 +181,8 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// The transaction statistics' fields, each a number (no days) or a number per day: the expenses are all the
-        /// payments; the world keeps no revenue, upkeep or sales.
+        /// The transaction statistics' fields, each a number (no days) or a number per day: the revenue is the product
+        /// sales, the expenses are all the other payments; the world keeps no upkeep or module sales.
         /// </summary>
         static string Transactions(int[] days, Func<Func<DayFigures, long>, long[]> sums)
         {
@@ -189,14 +190,14 @@ namespace BackendStandIn
             Func<DayFigures, long> none = figures => 0;
             var answer = new Dictionary<string, object>
             {
-                ["Revenue"] = field(none),
-                ["Expenses"] = field(figures => figures.Payments.Values.Sum()),
+                ["Revenue"] = field(figures => figures.Paid(ProductSales)),
+                ["Expenses"] = field(figures => figures.Payments.Values.Sum() - figures.Paid(ProductSales)),
                 ["Wages"] = field(figures => figures.Paid(Wages)),
                 ["Upkeep"] = field(none),
                 ["FacilityPurchases"] = field(figures => figures.Paid(FacilityPurchases)),
                 ["MaterialPurchases"] = field(figures => figures.Paid(MaterialPurchases)),
                 ["ModuleSales"] = field(none),
-                ["ProductSales"] = field(none)
+                ["ProductSales"] = field(figures => figures.Paid(ProductSales))
             };
             if (days != null)
             {

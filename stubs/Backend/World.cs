@@ -60,6 +60,7 @@ namespace BackendStandIn
             var plot = engineflats.PlotState.CreatePlotState(builder, builder.CreateString(PlotScene));
             world.SetState(GlobalObject, StateType.PlotStateType, Frames.Finished(builder, plot.Value));
             world.SetWorldObjects(modsFolder);
+            world.ReadBuildingAreas(modsFolder);
             world._level = Level.Read(modsFolder, world.Mod);
             world.SetLevelStates();
             return world;
@@ -83,6 +84,7 @@ namespace BackendStandIn
             world.Data = GameData.Read(modsFolder, world.Mod);
             world._level = Level.Read(modsFolder, world.Mod);
             world.ReadCompanyData(modsFolder);
+            world.ReadBuildingAreas(modsFolder);
             foreach (var entity in saved.Entities)
             {
                 var states = new SortedDictionary<ushort, byte[]>();
@@ -155,12 +157,14 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// When a day has passed since the date was last set, the new date goes to every session in the game.
+        /// What the time has brought (Tick); when a day has passed since the date was last set, the new date goes to every
+        /// session in the game.
         /// </summary>
         public void PassDays()
         {
             lock (this)
             {
+                Tick();
                 var date = engineflats.GameTimeState.GetRootAsGameTimeState(new ByteBuffer(_entities[GlobalObject][(ushort)StateType.GameTime]));
                 if ((uint)(Time / Data.SecondsPerDay) != date.Day)
                 {

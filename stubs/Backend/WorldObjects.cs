@@ -16,8 +16,8 @@ namespace BackendStandIn
     /// (StaticDimension-, Icon-, Inventory-, Crafter-, Conveyor-, LogisticsWorkplaceProperties) and the server's own
     /// (Assembly-, ResearchStation-, SamplingStation-, TrashCan-, Pallet-, BlueprintDesignerProperties). Each message
     /// is applied at once and the changed states go to every session: a process (crafting, assembly, research,
-    /// sampling) takes its inputs and gives its outputs when it starts and runs until it is stopped, and a material
-    /// order is delivered when it is placed; nothing is simulated, so no product is assembled.
+    /// sampling) takes its inputs when it starts and gives its outputs when its time is up (WorldProduction.cs), unless
+    /// it is stopped first, and a material order is delivered when it is placed.
     /// </summary>
     public partial class World
     {
@@ -214,6 +214,13 @@ namespace BackendStandIn
             if (Data.TryGet("CrafterProperties", buildableID, out entry))
             {
                 SetState(entity, StateType.Crafter, Crafter(entity, 0, 0f, 0f, CrafterMode.Idle, buildableID));
+                List<Slot> own = Slots(entity);
+                if (own != null && own.Count > 0)
+                {
+                    // A crafter's own last slot is its output: taken from, not put into.
+                    own[own.Count - 1].Flags = CanTake;
+                    SetSlots(entity, own);
+                }
             }
             if (Data.TryGet("AssemblyProperties", buildableID, out entry))
             {
@@ -404,6 +411,12 @@ namespace BackendStandIn
                             });
                         }
                         return true;
+                    case MessageType.SetProductDiscountMessage:
+                        {
+                            var discount = UIntAndIntMessage.GetRootAsUIntAndIntMessage(message);
+                            SetDiscount(discount.UintData, discount.IntData);
+                        }
+                        return true;
                     case MessageType.ChangeBlueprintLook:
                         {
                             var look = ChangeBlueprintLookMessage.GetRootAsChangeBlueprintLookMessage(message);
@@ -534,7 +547,7 @@ namespace BackendStandIn
 
         /// <summary>
         /// Crafts as many of the selected module as asked and as the player's inventory has the materials for: the
-        /// materials go from the player's inventory and the modules' material comes into it.
+        /// materials go from the player's inventory; the modules come when the crafting ends.
         /// </summary>
         public void StartCrafting(uint player, uint crafter, byte amount)
         {
@@ -570,7 +583,6 @@ namespace BackendStandIn
                 {
                     Take(inventory, input.GetProperty("MaterialID").GetUInt16(), input.GetProperty("Amount").GetInt32() * batches);
                 }
-                Put(inventory, manifest.GetProperty("MaterialID").GetUInt16(), manifest.GetProperty("OutputAmount").GetInt32() * batches);
                 SetSlots(player, inventory);
                 SetState(crafter, StateType.Crafter, Crafter(crafter, module, Time, duration * batches, CrafterMode.Crafting, BuildableOf(crafter)));
                 Publish(crafter, StateType.Crafter);
@@ -637,7 +649,7 @@ namespace BackendStandIn
 
         /// <summary>
         /// Assembles as many of the station's blueprint as asked and as the player's inventory has the modules for:
-        /// one of each module's material a product, taken from the player's inventory.
+        /// one of each module's material a product, taken from the player's inventory; the products come when it ends.
         /// </summary>
         public void StartAssembly(uint player, uint station, byte amount)
         {
@@ -702,8 +714,8 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// Researches with up to the asked amount of the company's stored data of the type: it goes from the storage
-        /// to the current research project; a project that needs no more data is finished.
+        /// Researches with up to the asked amount of the company's stored data of the type: it goes from the storage,
+        /// and to the current research project when the research ends (Research).
         /// </summary>
         public void StartResearch(uint station, ushort dataType, byte amount)
         {
@@ -727,7 +739,17 @@ namespace BackendStandIn
                 SetState(station, StateType.ResearchStationStateType, Frames.Finished(builder, ResearchStationState.CreateResearchStationState(builder, Time,
                     properties.GetProperty("Duration").GetSingle() * used, ResearchStationMode.Researching, dataType).Value));
                 Publish(station, StateType.ResearchStationStateType);
+            }
+        }
 
+        /// <summary>
+        /// The used data of the type goes to the company's current research project; a project that needs no more data
+        /// is finished.
+        /// </summary>
+        void Research(uint company, ushort dataType, uint used)
+        {
+            lock (this)
+            {
                 ushort current = CurrentResearchProject(company);
                 Dictionary<ushort, List<(ushort DataType, uint Amount)>> projects = ResearchProjects(company);
                 if (current == 0 || !projects.ContainsKey(current))
@@ -831,7 +853,7 @@ namespace BackendStandIn
 
         /// <summary>
         /// Samples as many of the module as asked and as the player's inventory holds: its material goes from the
-        /// inventory, and the data it yields goes to the company's storage.
+        /// inventory, and the data it yields goes to the company's storage when the sampling ends (Sample).
         /// </summary>
         public void StartSampling(uint player, uint station, ushort module, byte amount)
         {
@@ -853,7 +875,27 @@ namespace BackendStandIn
                 }
                 Take(inventory, material, samples);
                 SetSlots(player, inventory);
-                uint company = CompanyOf(player);
+                var sampling = SamplingStationState.GetRootAsSamplingStationState(state);
+                SetState(station, StateType.SamplingStationStateType, SamplingStation(Time, properties.GetProperty("Duration").GetSingle() * samples, SamplingStationMode.Sampling,
+                    sampling.GetAllowedModulesArray() ?? new uint[0], module));
+                Publish(station, StateType.SamplingStationStateType);
+                Publish(player, StateType.Inventory);
+                SetCraftingCapabilities(player);
+            }
+        }
+
+        /// <summary>
+        /// The data the samples of the module yield goes to the company's storage.
+        /// </summary>
+        void Sample(uint company, ushort module, int samples)
+        {
+            lock (this)
+            {
+                JsonElement manifest;
+                if (!Data.TryGet("Modules", module, out manifest))
+                {
+                    return;
+                }
                 Dictionary<ushort, uint> stored = StoredData(company);
                 foreach (JsonElement data in manifest.GetProperty("ResearchDataYield").EnumerateArray())
                 {
@@ -861,12 +903,6 @@ namespace BackendStandIn
                     stored[dataType] = (stored.TryGetValue(dataType, out uint held) ? held : 0u) + data.GetProperty("Amount").GetUInt32() * (uint)samples;
                 }
                 SetStoredData(company, stored);
-                var sampling = SamplingStationState.GetRootAsSamplingStationState(state);
-                SetState(station, StateType.SamplingStationStateType, SamplingStation(Time, properties.GetProperty("Duration").GetSingle() * samples, SamplingStationMode.Sampling,
-                    sampling.GetAllowedModulesArray() ?? new uint[0], module));
-                Publish(station, StateType.SamplingStationStateType);
-                Publish(player, StateType.Inventory);
-                SetCraftingCapabilities(player);
             }
         }
 
@@ -985,9 +1021,11 @@ namespace BackendStandIn
                 {
                     SetState(pallet, StateType.SellPlaceStateType, EmptyTable());
                     Publish(pallet, StateType.SellPlaceStateType);
+                    SetSellDays(pallet);
                 }
                 else
                 {
+                    RemoveState(pallet, StateType.SellTimeStateType);
                     SetState(pallet, StateType.BuyPlaceStateType, BuyPlace(new ushort[0], Time, properties.GetProperty("OrderArriveInterval").GetSingle()));
                     Publish(pallet, StateType.BuyPlaceStateType);
                 }
