@@ -80,6 +80,13 @@ namespace Tests
                 PlayerStart.RunUntil(() => cells() == lines[1] && looks() == (lines[1] == "" ? 1 : 2));
             }
 
+            // Another case on the first one's cell is refused: a click there puts nothing on the grid.
+            var asked = Fields.Get<System.Collections.Generic.Dictionary<ushort, Action<bool>>>(Fields.Get<BlueprintDesigner.IControl>(designer, "_control"), "_answerCallbacks");
+            PlayerStart.Type(">_listItemViewPrefab(Clone)", ">_gridTargetImage 0.09,0.03 move");
+            PlayerStart.RunUntil(() => asked.Count == 0);
+            Assert.False(Fields.Get<bool>(gridDesigner, "_placementAllowed"));
+            PlayerStart.Type(">_gridTargetImage 0.09,0.03", ">_gridTargetImage 0.09,0.03 right");
+
             // With the looks the toy car must have, the finish button sends it to production.
             PlayerStart.RunUntil(() => Fields.Get<GUIButton>(Fields.Get<FinishDesignChecklist>(designer, "_finishChecklist"), "_finishButton").interactable);
             PlayerStart.Type(">_finishChecklist/_finishButton");

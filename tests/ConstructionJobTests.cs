@@ -100,6 +100,14 @@ namespace Tests
             PlayerStart.Type("@5.9,10.5 click");
             Assert.Empty(_server.Messages(MessageType.BuildMessage));
             Assert.Contains(Object.FindObjectsOfType<RisingTextInfo>(), rising => rising.GetComponentInChildren<TMP_Text>().text.Contains("msg_buildable_not_enough_materials".Localize()));
+
+            // With its wood, a tile a shelf of the world takes is blocked: the click builds nothing.
+            Built(session, Shelf, 6, 11, 0);
+            Hold(session, (Wood, 4));
+            PlayerStart.Type("@5.9,11.5");
+            PlayerStart.RunUntil(() => Fields.Get<BuildableRequestResult>(session.BuilderHologram, "_currentRequestResult") == BuildableRequestResult.TileIsBlocked);
+            PlayerStart.Type("@5.9,11.5 click");
+            Assert.Empty(_server.Messages(MessageType.BuildMessage));
         }
 
         /// <summary>

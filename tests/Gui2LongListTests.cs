@@ -37,9 +37,9 @@ namespace Tests
                 uint car = cars[name] = world.NewBlueprint(session.Player.ID, 1);
                 // The motor (module 2) at (1, 1), not rotated.
                 world.PlaceBlueprintModule(car, new engineflats.BlueprintGridModule().__assign(0, new ByteBuffer(new byte[] { 2, 0, 1, 1, 0, 0 })));
-                world.AdvanceBlueprint(car);
                 world.Apply(session.Player.ID, MessageType.SetBlueprintSettingsMessage,
                     new ByteBuffer(Table(b => engineflats.SetBlueprintSettings.CreateSetBlueprintSettings(b, car, b.CreateString(name), 1))));
+                world.AdvanceBlueprint(car);
             }
             uint station = world.Build(session.Player.ID, 1, 1, 0, 102);
             PlayerStart.RunUntil(() => session.IDManager.GetObject(station) != null && session.InteractableTilesManager.GetInteractableTiles(station) != null);

@@ -271,6 +271,8 @@ namespace Tests
             uint car = world.NewBlueprint(session.Player.ID, ToyCar);
             // The grid module struct as laid out: the motor's ID, at (1, 1), not rotated.
             world.PlaceBlueprintModule(car, new engineflats.BlueprintGridModule().__assign(0, new ByteBuffer(new byte[] { Motor, 0, 1, 1, 0, 0 })));
+            world.Apply(session.Player.ID, GalroLio.Backend.MessageType.SetBlueprintSettingsMessage,
+                new ByteBuffer(Table(b => engineflats.SetBlueprintSettings.CreateSetBlueprintSettings(b, car, b.CreateString("Car"), 1))));
             world.AdvanceBlueprint(car);
             world.NewBlueprint(session.Player.ID, ToyCar);
             // In the player's inventory a motor (material 5), a wooden case (material 4) and a free slot.

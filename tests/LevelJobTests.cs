@@ -204,7 +204,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AChallengeStartedWithLittleMoneyEndsInTheGameOverDialogWhenABuildTakesTheBalanceBelowZero()
+        public void AChallengeStartedWithLittleMoneyEndsInTheGameOverDialogWhenAnOrderTakesTheBalanceBelowZero()
         {
             SessionManager session = Start(3);
 
@@ -217,10 +217,12 @@ namespace Tests
             Assert.False(_root.ModalDialog.gameObject.activeSelf);
             Assert.Empty(Timescales());
 
-            // Out of business: the game over dialog, and the game paused.
-            BuildPallets(session, 14);
+            // Out of business when a pallet's second stack of metal, 60 each, is paid: the game over dialog, and the game
+            // paused.
+            WorldObjectJobTests.Clicked(session, session.StateSync.GetStatesOfType(StateType.PalletStateType).States.Keys.First());
+            PlayerStart.Type(">_rowPrefab(Clone)/_quantityWidget/_increaseButton#1", ">_rowPrefab(Clone)/_quantityWidget/_increaseButton#1");
             PlayerStart.RunUntil(() => _root.ModalDialog.gameObject.activeSelf);
-            Assert.Equal(-50, Account(session).Balance);
+            Assert.Equal(-20, Account(session).Balance);
             Assert.True(Account(session).OutOfBusiness);
             Assert.Equal("Game over", Fields.Get<TMP_Text>(_root.ModalDialog, "_title").text);
             PlayerStart.RunUntil(() => Timescales().Length == 1);

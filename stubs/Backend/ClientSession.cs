@@ -12,8 +12,8 @@ namespace BackendStandIn
     /// <summary>
     /// Reads the client's frames and queues the answers: after the handshake the game data (InitGameMessage
     /// with the manifest JSON), after ClientReadyForGame the time sync, the world's states and the player's
-    /// spawn; requests get a response, a few messages change the world, the rest are ignored. A build needs its
-    /// buildable's materials in the player's inventory and takes them.
+    /// spawn; requests the world answers get a response, a few messages change the world, the rest are ignored. A build
+    /// needs free tiles, its price in the account and its buildable's materials in the player's inventory, and takes them.
     /// </summary>
     public class ClientSession
     {
@@ -115,7 +115,7 @@ namespace BackendStandIn
                     {
                         var build = engineflats.BuildMessage.GetRootAsBuildMessage(buffer);
                         engineflats.Coordinate2 position = build.Position.Value;
-                        if (_world.TakeBuildMaterials(_player, build.BuildableID))
+                        if (_world.CanBuild(_player, position.X, position.Y, build.Rotation, build.BuildableID) == 0 && _world.TakeBuildMaterials(_player, build.BuildableID))
                         {
                             _world.Build(_player, position.X, position.Y, build.Rotation, build.BuildableID);
                             _world.Charge(_player, build.BuildableID);
@@ -160,7 +160,15 @@ namespace BackendStandIn
                     {
                         var requestType = (RequestType)BitConverter.ToUInt16(content, 0);
                         ushort requestID = BitConverter.ToUInt16(content, 2);
-                        Queue(Frames.Response(requestID, Answer(requestType, new ByteBuffer(content, 4))));
+                        byte[] answer = Answer(requestType, new ByteBuffer(content, 4));
+                        if (answer == null)
+                        {
+                            Console.Error.WriteLine("Backend stand-in: no answer to " + requestType);
+                        }
+                        else
+                        {
+                            Queue(Frames.Response(requestID, answer));
+                        }
                     }
                     break;
 
@@ -174,8 +182,8 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// The plainest success each request's caller reads: "yes" as one byte (0 where 0 means success),
-        /// new IDs for what the client asks to be made, or a table of defaults.
+        /// The world's answer to the request, in the layout its caller reads; null for a request no case of the world
+        /// handles, which gets no answer.
         /// </summary>
         byte[] Answer(RequestType type, ByteBuffer request)
         {
@@ -183,17 +191,26 @@ namespace BackendStandIn
             {
                 case RequestType.CanBuildRequest:
                     {
-                        // 3: the materials are missing (the client's BuildableRequestResult).
-                        ushort buildable = engineflats.CanBuildRequest.GetRootAsCanBuildRequest(request).BuildableID;
-                        return new byte[] { (byte)(_world.HasBuildMaterials(_player, buildable) ? 0 : 3) };
+                        var build = engineflats.CanBuildRequest.GetRootAsCanBuildRequest(request);
+                        return new byte[] { _world.CanBuild(_player, build.Position.Value.X, build.Position.Value.Y, build.Rotation, build.BuildableID) };
                     }
 
                 case RequestType.CanEntityBeMovedRequest:
-                    return new byte[] { 0 };
+                    {
+                        var move = engineflats.EntityTransformFlat.GetRootAsEntityTransformFlat(request);
+                        return new byte[] { _world.CanMove(move.EntityID, move.Position.Value.X, move.Position.Value.Y, move.Rotation) };
+                    }
 
                 case RequestType.CanStartConveyorBeltRequest:
                     // 1: the tile counts as blocked, here for want of the conveyor's materials.
                     return new byte[] { (byte)(_world.CanStartConveyor(_player) ? 0 : 1) };
+
+                case RequestType.CanModuleBePlacedInBlueprintGrid:
+                case RequestType.CanModuleBeMovedInBlueprintGrid:
+                    {
+                        var asked = engineflats.GridModuleAndBlueprint.GetRootAsGridModuleAndBlueprint(request);
+                        return new byte[] { _world.CanPlaceBlueprintModule(asked.BlueprintID, asked.GridModule.Value, type == RequestType.CanModuleBeMovedInBlueprintGrid) };
+                    }
 
                 case RequestType.AdvanceBlueprintPhaseRequest:
                     return new byte[] { _world.AdvanceBlueprint(request.GetUint(request.Position)) };
@@ -215,10 +232,13 @@ namespace BackendStandIn
                     }
 
                 case RequestType.MaxAddConveyorSegmentsRequest:
-                    return new byte[] { (byte)Math.Min(engineflats.ConveyorSegments.GetRootAsConveyorSegments(request).Distance, (ushort)byte.MaxValue) };
+                    {
+                        var segments = engineflats.ConveyorSegments.GetRootAsConveyorSegments(request);
+                        return new byte[] { _world.FreeConveyorTiles(segments.ConveyorID, segments.Direction, Math.Min(segments.Distance, (ushort)byte.MaxValue)) };
+                    }
 
                 default:
-                    return _world.Answer(_player, type, request) ?? _world.AnswerCompany(_player, type, request) ?? new byte[] { 1 };
+                    return _world.Answer(_player, type, request) ?? _world.AnswerCompany(_player, type, request);
             }
         }
 

@@ -295,6 +295,10 @@ namespace BackendStandIn
         {
             lock (this)
             {
+                if (!_characters.Characters.ContainsKey(look.CharacterType))
+                {
+                    return;
+                }
                 SetState(player, StateType.CharacterLook, CharacterLook(look.CharacterType, look.GetCharacterLookPartsArray() ?? new ushort[0],
                     look.SkinColor, look.HairColor, look.ColorPalette));
                 Publish(player, StateType.CharacterLook);
@@ -345,7 +349,55 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// Moves the blueprint to its next phase (design, production, archived): 0 when done, 2 when it is in the last.
+        /// 1 when the blueprint's grid takes the module where asked, placed anew or (moved) its module of that index
+        /// moved there, 0 otherwise.
+        /// </summary>
+        public byte CanPlaceBlueprintModule(uint blueprint, engineflats.BlueprintGridModule module, bool moved)
+        {
+            lock (this)
+            {
+                engineflats.BlueprintDefinitionState definition;
+                if (!TryGetBlueprint(blueprint, out definition) || (moved && module.ModuleID >= definition.GridModulesLength))
+                {
+                    return 0;
+                }
+                ushort moduleID = moved ? definition.GridModules(module.ModuleID).Value.ModuleID : module.ModuleID;
+                List<(ushort Module, sbyte X, sbyte Y, byte Rotation)> modules = GridModules(definition);
+                if (moved)
+                {
+                    modules.RemoveAt(module.ModuleID);
+                }
+                modules.Add((moduleID, module.PosX, module.PosY, module.Rotation));
+                return (byte)(GridFits(definition.ProductType, modules) ? 1 : 0);
+            }
+        }
+
+        /// <summary>
+        /// Whether the modules' cells (their GridDimensions, rotated) are all on the product type's grid fields, no cell
+        /// taken twice.
+        /// </summary>
+        bool GridFits(ushort productType, List<(ushort Module, sbyte X, sbyte Y, byte Rotation)> modules)
+        {
+            JsonElement product;
+            if (!Data.TryGet("ProductTypes", productType, out product))
+            {
+                return false;
+            }
+            List<(int X, int Y)> free = Turned(product.GetProperty("GridFields"), 0, 0, 0);
+            return modules.All(placed => Data.TryGet("Modules", placed.Module, out JsonElement module)
+                && Turned(module.GetProperty("GridDimensions"), placed.X, placed.Y, placed.Rotation).All(free.Remove));
+        }
+
+        static List<(ushort Module, sbyte X, sbyte Y, byte Rotation)> GridModules(engineflats.BlueprintDefinitionState definition)
+        {
+            return Enumerable.Range(0, definition.GridModulesLength).Select(i => definition.GridModules(i).Value)
+                .Select(placed => (placed.ModuleID, placed.PosX, placed.PosY, placed.Rotation)).ToList();
+        }
+
+        /// <summary>
+        /// Moves the blueprint to its next phase (design, production, archived): 0 when done, 2 when it is in the last;
+        /// one in design stays there with 6 when its grid does not fit, 3 without a name, 1 when a mandatory feature of
+        /// its product type is missing (the designer's codes).
         /// </summary>
         public byte AdvanceBlueprint(uint blueprint)
         {
@@ -356,11 +408,25 @@ namespace BackendStandIn
                 {
                     return 2;
                 }
-                var modules = new List<(ushort, sbyte, sbyte, byte)>();
-                for (int i = 0; i < definition.GridModulesLength; i++)
+                List<(ushort Module, sbyte X, sbyte Y, byte Rotation)> modules = GridModules(definition);
+                if (definition.Phase == engineflats.BlueprintDefinitionPhase.DesignPhase)
                 {
-                    engineflats.BlueprintGridModule placed = definition.GridModules(i).Value;
-                    modules.Add((placed.ModuleID, placed.PosX, placed.PosY, placed.Rotation));
+                    if (!GridFits(definition.ProductType, modules))
+                    {
+                        return 6;
+                    }
+                    if (string.IsNullOrEmpty(definition.Name))
+                    {
+                        return 3;
+                    }
+                    JsonElement product;
+                    Data.TryGet("ProductTypes", definition.ProductType, out product);
+                    var features = Enumerable.Range(0, definition.FeaturesLength).Select(i => definition.Features(i).Value)
+                        .Where(feature => feature.Value > 0).Select(feature => feature.FeatureID);
+                    if (product.GetProperty("MandatoryFeatures").EnumerateArray().Any(mandatory => !features.Contains(mandatory.GetUInt16())))
+                    {
+                        return 1;
+                    }
                 }
                 SetState(blueprint, StateType.BlueprintDefinition, BlueprintDefinition(definition.ProductType, definition.Name, definition.Phase + 1, definition.CaseModule, modules));
                 Publish(blueprint, StateType.BlueprintDefinition);

@@ -180,6 +180,76 @@ namespace BackendStandIn
         }
 
         /// <summary>
+        /// The client's BuildableRequestResult for the build: 1 (TileIsBlocked) when a built object takes one of its
+        /// tiles, 8 (NotEnoughMoney) when the builder's company's balance does not cover its price, 3 (MaterialsMissing)
+        /// when the builder's inventory lacks its materials, else 0.
+        /// </summary>
+        public byte CanBuild(uint builder, short x, short y, byte rotation, ushort buildableID)
+        {
+            lock (this)
+            {
+                ByteBuffer account = State(CompanyOf(builder), StateType.Account);
+                return (byte)(!TilesFree(0, Tiles(buildableID, x, y, rotation)) ? 1
+                    : account != null && AccountState.GetRootAsAccountState(account).Balance < Data.Price(buildableID) ? 8
+                    : HasBuildMaterials(builder, buildableID) ? 0 : 3);
+            }
+        }
+
+        /// <summary>
+        /// 0 when the built object can be moved there, 1 (TileIsBlocked) when another one takes one of its tiles.
+        /// </summary>
+        public byte CanMove(uint entity, short x, short y, byte rotation)
+        {
+            lock (this)
+            {
+                return (byte)(TilesFree(entity, Tiles(BuildableOf(entity), x, y, rotation)) ? 0 : 1);
+            }
+        }
+
+        /// <summary>
+        /// The tiles the buildable covers at the position: its static dimensions' blocked tiles (one tile without them),
+        /// rotated.
+        /// </summary>
+        List<(int X, int Y)> Tiles(ushort buildableID, int x, int y, byte rotation)
+        {
+            JsonElement entry;
+            return Data.TryGet("StaticDimensionProperties", buildableID, out entry) ? Turned(entry.GetProperty("BlockedTiles"), x, y, rotation) : new List<(int, int)> { (x, y) };
+        }
+
+        /// <summary>
+        /// The cells ({X, Y} entries) turned a quarter turn counter-clockwise per rotation step, as the client turns a
+        /// model or a grid shape, and moved to the position.
+        /// </summary>
+        static List<(int X, int Y)> Turned(JsonElement cells, int x, int y, int rotation)
+        {
+            return cells.EnumerateArray().Select(cell =>
+            {
+                (int X, int Y) turned = (cell.GetProperty("X").GetInt32(), cell.GetProperty("Y").GetInt32());
+                for (int i = 0; i < rotation; i++)
+                {
+                    turned = (-turned.Y, turned.X);
+                }
+                return (x + turned.X, y + turned.Y);
+            }).ToList();
+        }
+
+        /// <summary>
+        /// Whether no built object but the one left out covers one of the tiles.
+        /// </summary>
+        bool TilesFree(uint except, IList<(int X, int Y)> tiles)
+        {
+            foreach (uint entity in _entities.Keys.Where(entity => entity != except && State(entity, StateType.ConstructState) != null))
+            {
+                var transform = TileTransformState.GetRootAsTileTransformState(State(entity, StateType.TileTransform));
+                if (Tiles(BuildableOf(entity), transform.Position.Value.X, transform.Position.Value.Y, transform.Rotation).Intersect(tiles).Any())
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
         /// The states of a newly built object, from its buildable's game data.
         /// </summary>
         void SetBuiltStates(uint entity, ushort buildableID)
@@ -270,7 +340,10 @@ namespace BackendStandIn
                         {
                             var move = EntityTransformFlat.GetRootAsEntityTransformFlat(message);
                             engineflats.Coordinate2 position = move.Position.Value;
-                            MoveEntity(move.EntityID, position.X, position.Y, move.Rotation);
+                            if (CanMove(move.EntityID, position.X, position.Y, move.Rotation) == 0)
+                            {
+                                MoveEntity(move.EntityID, position.X, position.Y, move.Rotation);
+                            }
                         }
                         return true;
                     case MessageType.StartDeconstructionMessage:
@@ -441,10 +514,6 @@ namespace BackendStandIn
                         LogisticsConnection connection = create.Connection.Value;
                         return new byte[] { Connect(connection.From.EntityId, connection.From.Slot, connection.To.EntityId, connection.To.Slot, (LogisticsConnectionMode)create.Mode) };
                     }
-                case RequestType.CreateNewLogisticsLinkRequest:
-                case RequestType.SetLogisticsRule:
-                    // The world keeps neither a workplace's logistics links nor logistics rules: none is made.
-                    return new byte[4];
                 case RequestType.BatchedLogisticsConnectionResult:
                     {
                         var asked = CreateBatchedLogisticsConnectionRequest.GetRootAsCreateBatchedLogisticsConnectionRequest(request);
@@ -1088,6 +1157,30 @@ namespace BackendStandIn
         }
 
         /// <summary>
+        /// How many tiles from the conveyor's last point on in the direction, up to the distance, no built object covers.
+        /// </summary>
+        public byte FreeConveyorTiles(uint conveyor, byte direction, int distance)
+        {
+            lock (this)
+            {
+                List<(int X, int Y)> points = ConveyorPoints(conveyor);
+                if (points == null)
+                {
+                    return 0;
+                }
+                engineflats.Coordinate2 start = TileTransformState.GetRootAsTileTransformState(State(conveyor, StateType.TileTransform)).Position.Value;
+                (int x, int y) = (start.X + points[points.Count - 1].X, start.Y + points[points.Count - 1].Y);
+                (int dx, int dy) = direction == 0 ? (1, 0) : direction == 1 ? (0, 1) : direction == 2 ? (-1, 0) : (0, -1);
+                int free = 0;
+                while (free < distance && TilesFree(0, new[] { (x + dx * (free + 1), y + dy * (free + 1)) }))
+                {
+                    free++;
+                }
+                return (byte)free;
+            }
+        }
+
+        /// <summary>
         /// The conveyor's last segment goes, or the conveyor with its end when it has only its start: 1 when something
         /// went, 0 for no conveyor.
         /// </summary>
@@ -1309,20 +1402,22 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// Whether the world makes the connection: MissingReservationSlot when the source has no reservation slot there,
-        /// or the target neither has the slot nor takes a new one (then toSlot becomes the new slot's index).
+        /// Whether the world makes the connection: SameFromAndTo when the source and the target are the same object,
+        /// MissingReservationSlot when the source has no reservation slot there, or the target neither has the slot nor
+        /// takes a new one (then toSlot becomes the new slot's index).
         /// </summary>
         BatchedConnectionError Resolve(uint fromEntity, int fromSlot, uint toEntity, ref int toSlot, LogisticsConnectionMode mode, out LogisticsSlotData source, out bool newSlot)
         {
             Logistics to = LogisticsOf(toEntity);
             source = LogisticsOf(fromEntity)?.Slots.Find(slot => slot.Slot == fromSlot);
-            newSlot = source != null && to != null && (toSlot == NewLogisticsSlot || toSlot == WholeLogisticsObject) && mode != LogisticsConnectionMode.Remove && to.ReservationAvailable;
+            newSlot = fromEntity != toEntity && source != null && to != null && (toSlot == NewLogisticsSlot || toSlot == WholeLogisticsObject) && mode != LogisticsConnectionMode.Remove && to.ReservationAvailable;
             if (newSlot)
             {
                 toSlot = NextLogisticsSlot(to);
             }
             int target = toSlot;
-            return source != null && to != null && (newSlot || to.Slots.Exists(slot => slot.Slot == target)) ? BatchedConnectionError.None : BatchedConnectionError.MissingReservationSlot;
+            return fromEntity == toEntity ? BatchedConnectionError.SameFromAndTo
+                : source != null && to != null && (newSlot || to.Slots.Exists(slot => slot.Slot == target)) ? BatchedConnectionError.None : BatchedConnectionError.MissingReservationSlot;
         }
 
         static int NextLogisticsSlot(Logistics logistics)
