@@ -49,7 +49,7 @@ namespace Tests
                     engineflats.InventorySlot.CreateInventorySlot(b, 1 | 2, default, engineflats.InventorySlotContentType.Material, slot.Material, slot.Amount)).ToArray()))));
             _game.World.Publish(session.Player.ID, StateType.Inventory);
             PlayerStart.RunUntil(() => session.StateSync.TryGetStateOfObject(session.Player.ID, StateType.Inventory, out ByteBuffer inventory)
-                && engineflats.InventoryState.GetRootAsInventoryState(inventory).SlotsLength == slots.Length);
+                && Enumerable.Range(0, slots.Length).All(i => engineflats.InventoryState.GetRootAsInventoryState(inventory).Slots(i)?.ContentMaterialAmount == slots[i].Amount));
         }
 
         private engineflats.BuildMessage LastBuild()
@@ -150,13 +150,13 @@ namespace Tests
             PlayerStart.Type(">ConstructionPanel_Item_Prefab(Clone)#2", "@3.5,4.5");
             PlayerStart.RunUntil(() => _server.Requests(RequestType.CanStartConveyorBeltRequest).Count > 0);
             PlayerStart.Type("@3.5,4.5 click");
-            PlayerStart.RunUntil(() => _server.Requests(RequestType.StartConveyorBeltRequest).Count == 1);
+            PlayerStart.RunUntil(() => _server.Requests(RequestType.StartConveyorBeltRequest).Count == 1 && !Fields.Get<bool>(session.ConveyorHologram, "_waitingForNewConveyor"));
             var start = engineflats.Position.GetRootAsPosition(_server.Requests(RequestType.StartConveyorBeltRequest)[0]);
             Assert.Equal((3, 4), (start.Coordinate.Value.X, start.Coordinate.Value.Y));
 
             // Towards the pointer along +x the server allows all five tiles; the click adds them to the new belt.
             PlayerStart.Type("@8.5,4.5");
-            PlayerStart.RunUntil(() => _server.Requests(RequestType.MaxAddConveyorSegmentsRequest).Count > 0);
+            PlayerStart.RunUntil(() => session.ConveyorHologram.CurrentTargetPosition == new Coordinate2(8, 4));
             PlayerStart.Type("@8.5,4.5 click");
             PlayerStart.RunUntil(() => _server.Messages(MessageType.AddConveyorBeltSegmentsMessage).Count == 1);
             var added = engineflats.ConveyorSegments.GetRootAsConveyorSegments(_server.Messages(MessageType.AddConveyorBeltSegmentsMessage)[0]);

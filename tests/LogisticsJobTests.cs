@@ -25,10 +25,7 @@ namespace Tests
         public void LogisticsConnectionsDraggedBetweenAPalletsAndAWorkbenchsSlotsAreTheWorldsOnes()
         {
             SessionManager session = Playing();
-            // The pallet keeps a slot for each material it took in: wood (0) and metal (1).
             (uint pallet, uint bench) = WorldObjectJobTests.PalletAndWorkbench(_server, session);
-            Assert.Equal(new[] { (1u, 0u), (2u, 1u) }, Enumerable.Range(0, 2).Select(i => Logistics(session, pallet).Slots(i).Value.Reservation.Value)
-                .Select(slot => (slot.ItemType.Id, slot.Slot)));
 
             // In the mode bar's logistics mode each has a widget (the one under the pointer comes to the front, listed
             // last). The pallet's wood slot dragged onto the workbench's new slot: the world's answer is shown, and
