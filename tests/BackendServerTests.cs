@@ -34,7 +34,6 @@ namespace Tests
             Process runner = Runner.Start("", 9090, _folder);
             try
             {
-                Dispatcher();
                 IEnumerator test = new TestConnection().TestConnectionWithEnumeratorPasses();
                 while (test.MoveNext())
                 {
@@ -47,15 +46,6 @@ namespace Tests
                 runner.Kill();
                 runner.Dispose();
             }
-        }
-
-        /// <summary>
-        /// RemoteConnection raises its events through U3D's main-thread dispatcher.
-        /// </summary>
-        static void Dispatcher()
-        {
-            EngineHost.Reset();
-            U3D.Threading.Dispatcher.Initialize();
         }
     }
 }

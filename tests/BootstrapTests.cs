@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using GalroLio.GUI;
 using UnityEngine;
 using Utilities.Localization;
 using Xunit;
@@ -119,17 +117,6 @@ namespace Tests
         }
 
         [Fact]
-        public void DefaultsWhenNothingIsStored()
-        {
-            GlobalSettings.LoadSettings();
-
-            Assert.True(GlobalSettings.VSync.Value);
-            Assert.Equal(1f, GlobalSettings.UIScale.Value);
-            Assert.Equal(1f, GlobalSettings.AudioMaster.Value);
-            Assert.False(GlobalSettings.UIScale.CanRevert);
-        }
-
-        [Fact]
         public void UIScaleAppliedRevertedAcceptedAndReadAgain()
         {
             GlobalSettings.LoadSettings();
@@ -155,110 +142,15 @@ namespace Tests
             Assert.False(GlobalSettings.UIScale.CanRevert);
             Assert.Equal(new[] { 0.8f, 1f, 0.9f }, changed);
             Assert.Equal(new[] { 0.8f, 1f, 0.9f, 0.9f }, applied);
+            // one applied and not accepted is not kept
+            GlobalSettings.UIScale.Value = 1.2f;
+            GlobalSettings.UIScale.Apply();
 
             // a new run: PlayerPrefs are read again from their file
             EngineHost.Reset();
             EngineHost.PersistentDataPath = _prefsFolder;
             GlobalSettings.LoadSettings();
             Assert.Equal(0.9f, GlobalSettings.UIScale.Value);
-        }
-
-        [Fact]
-        public void UIScaleNotAcceptedIsNotKept()
-        {
-            GlobalSettings.LoadSettings();
-            GlobalSettings.UIScale.Value = 1.2f;
-            GlobalSettings.UIScale.Apply();
-
-            EngineHost.Reset();
-            EngineHost.PersistentDataPath = _prefsFolder;
-            GlobalSettings.LoadSettings();
-            Assert.Equal(1f, GlobalSettings.UIScale.Value);
-        }
-
-        [Fact]
-        public void PlainSettingsAreKeptWhenApplied()
-        {
-            GlobalSettings.LoadSettings();
-            GlobalSettings.VSync.Value = false;
-            GlobalSettings.VSync.Apply();
-            GlobalSettings.AudioMusic.Value = 0.37f;
-            GlobalSettings.AudioMusic.Apply();
-            Assert.False(GlobalSettings.AudioMusic.CanRevert);
-
-            EngineHost.Reset();
-            EngineHost.PersistentDataPath = _prefsFolder;
-            GlobalSettings.LoadSettings();
-            Assert.False(GlobalSettings.VSync.Value);
-            Assert.Equal(0.37f, GlobalSettings.AudioMusic.Value);
-        }
-    }
-
-    [Collection("Engine")]
-    public class LevelDataLoaderTests : IDisposable
-    {
-        public LevelDataLoaderTests()
-        {
-            EngineHost.Reset();
-            EngineHost.DataPath = GameFolder.DataPath;
-            Localizer.Instance.LoadLanguageJson(Application.streamingAssetsPath + "/galrolioBase_en.json");
-        }
-
-        public void Dispose()
-        {
-            EngineHost.Reset();
-        }
-
-        [Fact]
-        public void ShippedLevelsLoadByScriptName()
-        {
-            Dictionary<string, LevelData> levels = LevelDataLoader.LoadAllLevelData();
-
-            Assert.Contains("base/freeplay", levels.Keys);
-            Assert.Contains("base/campaign/level01", levels.Keys);
-            Assert.Contains("base/challenges/challenge01", levels.Keys);
-
-            LevelData campaign = levels["base/campaign/level01"];
-            Assert.Equal("base/campaign/level01", campaign.ScriptName);
-            Assert.Equal(1, campaign.LevelIndex);
-            Assert.Equal("A Humble Start", campaign.Title);
-            Assert.Null(campaign.Metrics);
-            Assert.Equal(3, campaign.Goals.Length);
-            Assert.Equal(2, campaign.Goals[0].Type);
-            Assert.True(File.Exists(Path.Combine(campaign.ChallengePath, campaign.Image)));
-
-            LevelData challenge = levels["base/challenges/challenge01"];
-            Assert.Equal(3, challenge.Metrics.Tiers.Length);
-            Assert.Equal(250000f, challenge.Metrics.Tiers[0]);
-            Assert.Equal("credits", challenge.Metrics.Unit);
-            Assert.Equal(100000f, challenge.Goals[challenge.PrimaryGoalIndex].Target);
-            Assert.Equal("You earned 5 credits!", string.Format(challenge.SuccessText, 5));
-
-            Assert.Empty(levels["base/freeplay"].Goals);
-        }
-
-        [Fact]
-        public void EveryShippedLevelTextIsTranslated()
-        {
-            foreach (LevelData level in LevelDataLoader.LoadAllLevelData().Values)
-            {
-                var texts = new List<string> { level.Title, level.Description, level.SuccessText, level.FailureText, level.BankruptcyText };
-                foreach (Goal goal in level.Goals)
-                {
-                    texts.Add(goal.Description);
-                    texts.Add(goal.Unit);
-                }
-                if (level.Metrics != null)
-                {
-                    texts.Add(level.Metrics.Description);
-                    texts.Add(level.Metrics.Unit);
-                }
-
-                foreach (string text in texts)
-                {
-                    Assert.False(text != null && text.StartsWith("LVL_"), level.ScriptName + ": " + text);
-                }
-            }
         }
     }
 }

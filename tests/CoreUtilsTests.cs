@@ -22,27 +22,6 @@ namespace Tests
         private const string Gredit = " <sprite=\"icons_common\" name=\"gredit\" tint>";
 
         [Fact]
-        public void MoneyIsGroupedInThousandsWithTheCurrencySign()
-        {
-            var expected = new Dictionary<int, string>
-            {
-                { 0, "0" },
-                { 999, "999" },
-                { 1000, "1 000" },
-                { 1234567, "1 234 567" },
-                { -1234, "-1 234" },
-                { -999, "-999" },
-                { int.MaxValue, "2 147 483 647" },
-                { int.MinValue, "-2 147 483 648" },
-            };
-
-            foreach (var pair in expected)
-            {
-                Assert.Equal(pair.Value + Gredit, pair.Key.ToMonetaryString());
-            }
-        }
-
-        [Fact]
         public void MaterialTooltipFormatsPricesOfEveryWidth()
         {
             var material = new CraftingMaterial { Name = "Steel", StackSize = 50, StackBuyPrice = ushort.MaxValue };

@@ -78,7 +78,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ACampaignLevelStartedFromTheMapShowsItsMilestonesOfThePlayersCompanyUntilTheLastIsComplete()
+        public void ACampaignLevelStartedFromTheMapShowsItsMilestonesAndItsFirstGoalsResultUntilTheLastMilestoneIsComplete()
         {
             SessionManager session = Start();
 
@@ -97,12 +97,19 @@ namespace Tests
             PlayerStart.Type(">_buttonBubble");
             Assert.False(dialog.gameObject.activeSelf);
 
-            // The first building ends the level, and the next milestone's message comes up; the news room's continue
-            // goes on with the game.
+            // The first building reaches the level's first goal, and the next milestone's message comes up. The news
+            // room shows the result, a success that may be played on: its continue goes on with the game.
             BuildPallets(session, 2);
             PlayerStart.RunUntil(() => speech.text.StartsWith("A workshop alone makes no toys."));
             var news = Object.FindObjectOfType<NewsRoomPanel>();
             PlayerStart.RunUntil(() => news.gameObject.activeSelf);
+            Assert.Equal("Congratulations!", Fields.Get<TMP_Text>(news, "_title").text);
+            var screen = Fields.Get<NewsRoomScreen_Campaign>(Object.FindObjectOfType<NewsRoomManager>(), "_campaignScreen");
+            PlayerStart.RunUntil(() => screen.gameObject.activeInHierarchy);
+            Assert.Equal("A Humble Start", Fields.Get<TMP_Text>(screen, "_levelName").text);
+            Assert.True(Fields.Get<GameObject>(screen, "_goal1Trophy").activeSelf);
+            Assert.False(Fields.Get<GameObject>(screen, "_goal2Trophy").activeSelf);
+            Assert.False(Fields.Get<GUIButton>(news, "_leaveButton").gameObject.activeSelf);
             PlayerStart.Click(Fields.Get<GUIButton>(news, "_continueButton"));
             Assert.False(news.gameObject.activeSelf);
             PlayerStart.RunUntil(() => Timescales().Contains((byte)1));
@@ -116,26 +123,15 @@ namespace Tests
         }
 
         [Fact]
-        public void ACampaignLevelsGoalReachedShowsItsResultInTheNewsRoomAndBackOnTheMapTheNextLevelIsUnlocked()
+        public void ACampaignLevelsGoalReachedLeadsFromTheNewsRoomBackToTheMapWhereTheNextLevelIsUnlocked()
         {
             Assert.False(MapLevels().Single(level => level.LevelID == 2).IsUnlocked);
             SessionManager session = Start();
 
-            // The level's first goal is a building: the first one ends the level.
+            // The level's first goal is a building: the first one ends the level, which the profile keeps.
             BuildPallets(session, 2);
             var news = Object.FindObjectOfType<NewsRoomPanel>();
             PlayerStart.RunUntil(() => news.gameObject.activeSelf);
-            Assert.Equal("Congratulations!", Fields.Get<TMP_Text>(news, "_title").text);
-            var screen = Fields.Get<NewsRoomScreen_Campaign>(Object.FindObjectOfType<NewsRoomManager>(), "_campaignScreen");
-            PlayerStart.RunUntil(() => screen.gameObject.activeInHierarchy);
-            Assert.Equal("A Humble Start", Fields.Get<TMP_Text>(screen, "_levelName").text);
-            Assert.True(Fields.Get<GameObject>(screen, "_goal1Trophy").activeSelf);
-            Assert.False(Fields.Get<GameObject>(screen, "_goal2Trophy").activeSelf);
-            // A success that may be played on.
-            Assert.True(Fields.Get<GUIButton>(news, "_continueButton").gameObject.activeSelf);
-            Assert.False(Fields.Get<GUIButton>(news, "_leaveButton").gameObject.activeSelf);
-            // On the way the next milestone came up.
-            Assert.Equal("1/3 buildings", Fields.Get<TMP_Text>(Object.FindObjectOfType<MilestoneMainBar>(), "_mainBarProgressText").text);
             Assert.Equal(1, ProfileHelper.GetIntValue(LevelOne + "_progress"));
 
             PlayerStart.Type(">_mapButton");

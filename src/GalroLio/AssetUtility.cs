@@ -4,6 +4,8 @@ using GalroLio.Assets;
 using GalroLio.GUI;
 using UnityEngine;
 using Utilities.Localization;
+using FeatureValue = GalroLio.Assets.FeatureValue;
+using MaterialAmount = GalroLio.Assets.MaterialAmount;
 
 namespace GalroLio
 {
@@ -97,7 +99,7 @@ namespace GalroLio
                 sb.Append(GetSubsectionHeaderString(Localizer.Instance["BD_Features"], "FF0"));
                 for (int i = 0; i < module.Features.Length; i++)
                 {
-                    GalroLio.Assets.FeatureValue featureValue = module.Features[i];
+                    FeatureValue featureValue = module.Features[i];
                     // Stored values are in tenths, so 15 shows as "1.5". Negative values are
                     // always yellow; otherwise drawbacks are orange and benefits green.
                     sb.AppendFormat("<sprite=\"{0}\" name=\"{1}\"> {2} <color=#{4}>{3}</color>\n", featureValue.Feature.SpriteSheet.name, featureValue.Feature.SpriteSheetEntry, featureValue.Feature.Name, (featureValue.Value * 0.1f).ToString("0.0"), featureValue.Value < 0 ? "FF0" : featureValue.Feature.IsDrawback ? "FF761A" : "68BCA3");
@@ -196,7 +198,7 @@ namespace GalroLio
             return $"<voffset=1.2em><line-height=130%><size=120%>{category.Name.LocalizeAndParse()}</size></line-height></voffset>\n{category.Description.LocalizeAndParse()}";
         }
 
-        public static void AppendCompactMaterialAmountString(StringBuilder sb, GalroLio.Assets.MaterialAmount material)
+        public static void AppendCompactMaterialAmountString(StringBuilder sb, MaterialAmount material)
         {
             sb.AppendFormat("{0}x {1}", material.Amount.ToString(), GetInlineMaterialIconString(material.Material, false));
         }

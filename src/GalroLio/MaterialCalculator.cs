@@ -1,6 +1,7 @@
 using GalroLio.Assets;
 using engineflats;
 using System.Collections.Generic;
+using MaterialAmount = GalroLio.Assets.MaterialAmount;
 
 namespace GalroLio
 {
@@ -16,9 +17,9 @@ namespace GalroLio
         /// Returns each needed material that the inventory cannot fully cover. It returns an empty
         /// array for an unknown buildable ID or for materials that are not found in the database.
         /// </summary>
-        public GalroLio.Assets.MaterialAmount[] GetMissingMaterialsForConstruction(uint buildableID, InventoryState playerInventory)
+        public MaterialAmount[] GetMissingMaterialsForConstruction(uint buildableID, InventoryState playerInventory)
         {
-            List<GalroLio.Assets.MaterialAmount> missingMaterials = new List<GalroLio.Assets.MaterialAmount>();
+            List<MaterialAmount> missingMaterials = new List<MaterialAmount>();
             if (_gameDB.Manifest.BuildableProperties.TryGetValue((int)buildableID, out BuildablePropertyManifest buildableProperties))
             {
                 foreach (MaterialAmountManifest material in buildableProperties.NeededMaterials)
@@ -31,7 +32,7 @@ namespace GalroLio
                         {
                             // The entry records the full required amount, not the shortfall. For
                             // example, needing 10 while holding 7 gives 10, not 3.
-                            missingMaterials.Add(new GalroLio.Assets.MaterialAmount(craftMaterial, material.Amount));
+                            missingMaterials.Add(new MaterialAmount(craftMaterial, material.Amount));
                         }
                     }
                 }

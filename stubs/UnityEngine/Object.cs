@@ -20,7 +20,7 @@ namespace UnityEngine
         HideAndDontSave = 61
     }
 
-    public partial class Object
+    public class Object
     {
         private string m_Name = "";
         internal bool m_Destroyed;
@@ -196,7 +196,7 @@ namespace UnityEngine
         }
     }
 
-    public partial class Component : Object
+    public class Component : Object
     {
         internal GameObject m_GameObject;
         // Awake has been called (or, for components without messages, the object has been active once).
@@ -253,7 +253,7 @@ namespace UnityEngine
         }
     }
 
-    public partial class Behaviour : Component
+    public class Behaviour : Component
     {
         internal bool m_Enabled = true;
         // OnEnable has been called and OnDisable not since.
@@ -283,7 +283,7 @@ namespace UnityEngine
         }
     }
 
-    public partial class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Behaviour
     {
         // Runs the routine up to its first yield now; returns null (with an error) on an inactive object, as Unity does.
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -302,7 +302,7 @@ namespace UnityEngine
         }
     }
 
-    public partial class ScriptableObject : Object
+    public class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject
         {
@@ -317,7 +317,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed partial class GameObject : Object
+    public sealed class GameObject : Object
     {
         internal readonly List<Component> m_Components = new List<Component>();
         internal bool m_ActiveSelf = true;

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public partial struct Vector3 : IEquatable<Vector3>
+    public struct Vector3 : IEquatable<Vector3>
     {
         public float x;
         public float y;

@@ -1,6 +1,8 @@
 using UnityEngine;
 using engineflats;
 using GalroLio.Assets;
+using FeatureValue = GalroLio.Assets.FeatureValue;
+using MaterialAmount = GalroLio.Assets.MaterialAmount;
 
 namespace GalroLio.GUI
 {
@@ -23,7 +25,7 @@ namespace GalroLio.GUI
         public readonly FeatureState[] Drawbacks;
         public readonly FeatureState[] RemainingFeatures;
         public readonly FeatureState[] RemainingDrawbacks;
-        public readonly GalroLio.Assets.MaterialAmount[] Parts;
+        public readonly MaterialAmount[] Parts;
         public readonly string[] Tags;
         public readonly int FormFactor;
         public readonly int ColorVariance;
@@ -36,7 +38,7 @@ namespace GalroLio.GUI
         public readonly byte MarketShare;
         public readonly float MinFeatureValue;
 
-        public BlueprintModel(uint id, string name, uint ownerCompanyID, ProductType type, Sprite icon, BlueprintDefinitionPhase phase, ModuleOnGrid[] modules, ProductTypeCase caseModule, FeatureState[] features, FeatureState[] drawbacks, FeatureState[] remainingFeatures, FeatureState[] remainingDrawbacks, GalroLio.Assets.MaterialAmount[] parts, string[] tags, int formFactor, int colorVariance, ushort price, float marketAppeal, float marketRating, ushort totalSold, uint totalRevenue, string releaseDate, byte marketShare, float minFeatureValue)
+        public BlueprintModel(uint id, string name, uint ownerCompanyID, ProductType type, Sprite icon, BlueprintDefinitionPhase phase, ModuleOnGrid[] modules, ProductTypeCase caseModule, FeatureState[] features, FeatureState[] drawbacks, FeatureState[] remainingFeatures, FeatureState[] remainingDrawbacks, MaterialAmount[] parts, string[] tags, int formFactor, int colorVariance, ushort price, float marketAppeal, float marketRating, ushort totalSold, uint totalRevenue, string releaseDate, byte marketShare, float minFeatureValue)
         {
             this.ID = id;
             this.Name = name;
@@ -132,7 +134,7 @@ namespace GalroLio.GUI
         public sbyte BlueprintValue;
         public sbyte ProductTypeValue;
 
-        public FeatureState(GalroLio.Assets.FeatureValue? blueprintValue, GalroLio.Assets.FeatureValue? productTypeValue)
+        public FeatureState(FeatureValue? blueprintValue, FeatureValue? productTypeValue)
         {
             // At least one of the two values must be present. If both are null, accessing .Value
             // throws.

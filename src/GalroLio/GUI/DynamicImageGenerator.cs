@@ -34,7 +34,7 @@ namespace GalroLio.GUI
         /// <summary>
         /// One generator per prefab, made on the first request and shared by every caller after.
         /// </summary>
-        private static readonly Dictionary<DynamicImageGenerator, DynamicImageGenerator> s_generators = new Dictionary<DynamicImageGenerator, DynamicImageGenerator>();
+        private static readonly Dictionary<DynamicImageGenerator, DynamicImageGenerator> _generators = new Dictionary<DynamicImageGenerator, DynamicImageGenerator>();
 
         /// <summary>
         /// Whether or not this is being used for a DynamicImageCarousel or a DynamicLongList
@@ -44,12 +44,12 @@ namespace GalroLio.GUI
         /// <summary>
         /// The character visualization used as a handle for generating character images.
         /// </summary>
-        [SerializeField] private CharacterVisualization _handle;
+        private CharacterVisualization _handle;
 
         /// <summary>
         /// Reference to pooled cameras used to render different character looks.
         /// </summary>
-        [SerializeField] private CameraPoses _cameras;
+        private CameraPoses _cameras;
 
         /// <summary>
         /// Assets needed to construct character data.
@@ -58,91 +58,61 @@ namespace GalroLio.GUI
 
         /// <summary>
         /// Every image asked for, by what it shows: asking again for the same look gives the same
-        /// sprite, drawn once.
+        /// sprite. There is no renderer, so the images stay blank.
         /// </summary>
         private readonly Dictionary<(UnityEngine.Object, string), Sprite> _images = new Dictionary<(UnityEngine.Object, string), Sprite>();
-        private readonly Queue<PendingImage> _pending = new Queue<PendingImage>();
 
         /// <summary>
-        /// The texture the images of the current chunk are drawn into, side by side.
+        /// The texture of the current chunk's images, side by side.
         /// </summary>
         private Texture2D _chunk;
         private int _chunkUsed;
-        private RenderTexture _imageTarget;
 
         /// <summary>
         /// The model shown live into a render texture (SetImage / SetRenderTexture), if any.
         /// </summary>
         private GameObject _liveModel;
-        private RenderTexture _liveTarget;
 
         /// <summary>
         /// Raised whenever the live model is placed or turned.
         /// </summary>
         public event Action OnMove = delegate { };
 
-        private struct PendingImage
-        {
-            public Sprite Sprite;
-            /// <summary>
-            /// Puts the subject in front of the camera; returns the object to remove after drawing,
-            /// or null for the character handle, which is kept.
-            /// </summary>
-            public Func<GameObject> Stage;
-        }
-
         public static DynamicImageGenerator GetGenerator(DynamicImageGenerator prefab)
         {
             DynamicImageGenerator generator;
-            if (!s_generators.TryGetValue(prefab, out generator) || generator == null)
+            if (!_generators.TryGetValue(prefab, out generator) || generator == null)
             {
                 generator = Instantiate(prefab);
                 DontDestroyOnLoad(generator.gameObject);
-                s_generators[prefab] = generator;
+                _generators[prefab] = generator;
             }
             return generator;
         }
 
         private void Awake()
         {
-            _imageTarget = new RenderTexture(ImageWidth, ImageHeight, 16);
-            // The camera draws only when asked: for queued images, or live once a render texture is set.
+            _cameras = GetComponentInChildren<CameraPoses>();
+            // The camera draws only live, once a render texture is set.
             _cameras.Camera.enabled = false;
-            _handle.gameObject.SetActive(false);
         }
 
         public Sprite GetImage(DynamicCharacterImage image)
         {
             var key = ((UnityEngine.Object)image.BackgroundPrefab, $"character {image.Model} {image.SkinColor} {image.HairColor} {image.ClothingPalette} [{string.Join(",", image.LookPartIds)}] {image.AnimationName} {image.AnimationTime}");
-            return GetImage(key, () =>
-            {
-                if (_assets != image.AssetDB)
-                {
-                    _assets = image.AssetDB;
-                    _handle.Initialize(_assets);
-                }
-                _handle.gameObject.SetActive(true);
-                _handle.Show(image);
-                _cameras.TakePortraitPose();
-                return null;
-            });
+            return GetImage(key);
         }
 
         public Sprite GetImage(DynamicPetImage image)
         {
             var key = ((UnityEngine.Object)null, "pet " + image.AssetName);
-            return GetImage(key, () =>
-            {
-                GameObject pet = Instantiate(image.AssetCollection.Models.Find(image.AssetName), transform);
-                _cameras.TakeObjectPose();
-                return pet;
-            });
+            return GetImage(key);
         }
 
         public Sprite GetImage(DynamicProductVisualizationImage image)
         {
             var key = ((UnityEngine.Object)image.Prefab, $"product [{string.Join(",", image.Tags)}] {image.ColorVariance} {image.Rotation} {image.Scale}");
-            return GetImage(key, () => StageProduct(image));
+            return GetImage(key);
         }
 
         /// <summary>
@@ -163,7 +133,6 @@ namespace GalroLio.GUI
         /// </summary>
         public void SetRenderTexture(RenderTexture renderTexture)
         {
-            _liveTarget = renderTexture;
             _cameras.Camera.targetTexture = renderTexture;
             _cameras.Camera.enabled = true;
         }
@@ -172,7 +141,6 @@ namespace GalroLio.GUI
         {
             _cameras.Camera.enabled = false;
             _cameras.Camera.targetTexture = null;
-            _liveTarget = null;
             if (_liveModel != null)
             {
                 Destroy(_liveModel);
@@ -200,10 +168,7 @@ namespace GalroLio.GUI
             return _liveModel.transform.localToWorldMatrix;
         }
 
-        /// <summary>
-        /// The sprite is handed out at once and its pixels are drawn when the request's turn comes.
-        /// </summary>
-        private Sprite GetImage((UnityEngine.Object, string) key, Func<GameObject> stage)
+        private Sprite GetImage((UnityEngine.Object, string) key)
         {
             Sprite sprite;
             if (_images.TryGetValue(key, out sprite))
@@ -220,7 +185,6 @@ namespace GalroLio.GUI
             _chunkUsed++;
 
             _images[key] = sprite;
-            _pending.Enqueue(new PendingImage { Sprite = sprite, Stage = stage });
             return sprite;
         }
 
@@ -233,49 +197,6 @@ namespace GalroLio.GUI
             product.transform.localScale = Vector3.one * image.Scale;
             _cameras.TakeObjectPose();
             return product.gameObject;
-        }
-
-        /// <summary>
-        /// Draws up to one chunk of queued images per frame, each into its place in its chunk.
-        /// </summary>
-        private void LateUpdate()
-        {
-            if (_pending.Count == 0)
-            {
-                return;
-            }
-
-            Camera camera = _cameras.Camera;
-            if (_liveModel != null)
-            {
-                _liveModel.SetActive(false);
-            }
-            camera.targetTexture = _imageTarget;
-            RenderTexture.active = _imageTarget;
-
-            for (int i = 0; i < NumImagesInChunk && _pending.Count > 0; i++)
-            {
-                PendingImage image = _pending.Dequeue();
-                GameObject subject = image.Stage();
-                camera.Render();
-
-                Rect cell = image.Sprite.rect;
-                image.Sprite.texture.ReadPixels(new Rect(0, 0, cell.width, cell.height), (int)cell.x, (int)cell.y);
-                image.Sprite.texture.Apply();
-
-                if (subject != null)
-                {
-                    DestroyImmediate(subject);
-                }
-            }
-
-            RenderTexture.active = null;
-            camera.targetTexture = _liveTarget;
-            _handle.gameObject.SetActive(false);
-            if (_liveModel != null)
-            {
-                _liveModel.SetActive(true);
-            }
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for Unity's engine core (UnityEngine.CoreModule): Matrix4x4, as the transforms' matrices.
 namespace UnityEngine
 {
-    public partial struct Matrix4x4
+    public struct Matrix4x4
     {
         public float m00, m10, m20, m30;
         public float m01, m11, m21, m31;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public partial class Transform : Component, IEnumerable
+    public class Transform : Component, IEnumerable
     {
         internal Transform m_Parent;
         internal readonly List<Transform> m_Children = new List<Transform>();
@@ -346,7 +346,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed partial class RectTransform : Transform
+    public sealed class RectTransform : Transform
     {
         // Unity's defaults for a new UI object.
         internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);

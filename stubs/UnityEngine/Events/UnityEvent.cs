@@ -9,7 +9,7 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    public abstract partial class UnityEventBase
+    public abstract class UnityEventBase
     {
         private readonly List<Delegate> _listeners = new List<Delegate>();
 
@@ -47,7 +47,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public partial class UnityEvent : UnityEventBase
+    public class UnityEvent : UnityEventBase
     {
         private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
@@ -80,7 +80,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public partial class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call)
         {
@@ -97,7 +97,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public partial class UnityEvent<T0, T1> : UnityEventBase
+    public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call)
         {

@@ -118,7 +118,7 @@ namespace UnityEngine
 {
     using UnityEngine.SceneManagement;
 
-    public partial class AsyncOperation : YieldInstruction
+    public class AsyncOperation : YieldInstruction
     {
         internal bool m_IsDone;
         internal float m_Progress;
