@@ -90,12 +90,14 @@ namespace Tests
             Assert.Equal("First workshop", Fields.Get<TMP_Text>(bar, "_mainBarUpcomingText").text);
             Assert.Equal("0/1 buildings", Fields.Get<TMP_Text>(bar, "_mainBarProgressText").text);
             Assert.True(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
-            // Its message comes up in the milestone dialog, which a click on the bubble closes.
+            // Its message comes up in the milestone dialog, which a click on the bubble closes; the ground behind it gets
+            // no click.
             var dialog = Fields.Get<MilestoneDialog>(panel, "_dialog");
             var speech = Fields.Get<TMP_Text>(dialog, "_speechText");
             PlayerStart.RunUntil(() => speech.text == "Welcome to your plot! Open the construction menu and build your first workshop.");
             PlayerStart.Type(">_buttonBubble");
             Assert.False(dialog.gameObject.activeSelf);
+            Assert.Empty(_server.Messages(GalroLio.Backend.MessageType.WalkToPositionMessage));
 
             // The first building ends the level, and the next milestone's message comes up; the news room's continue
             // goes on with the game.

@@ -130,7 +130,7 @@ namespace Tests
             Make(1, "Bolt Works", "Bob");
             Assert.True(root.MainMenu.gameObject.activeSelf);
             Assert.Equal(1, PlayerPrefs.GetInt("lastprofile"));
-            Assert.Equal("Bolt Works", Fields.Get<TMP_Text>(current, "_companyName").text);
+            PlayerStart.RunUntil(() => Fields.Get<TMP_Text>(current, "_companyName").text == "Bolt Works");
             Make(2, "Cleo Labs", "Cleo");
 
             // The current profile can't be deleted from the list; another one can, after the question, and the current

@@ -29,7 +29,9 @@ namespace Tests
             PlayerStart.RunUntil(() => session.InteractableTilesManager.GetInteractableTiles(entity) != null);
             GameObject clicked = session.IDManager.GetObject(entity);
             Vector3 centre = clicked.GetComponentInChildren<Collider>().bounds.center;
-            PlayerStart.Type(string.Format(System.Globalization.CultureInfo.InvariantCulture, "@{0},{1} click", centre.x, centre.z));
+            // The mouse over it first, as a hand moves it there: a window just closed hands the hover back a frame later.
+            string over = string.Format(System.Globalization.CultureInfo.InvariantCulture, "@{0},{1}", centre.x, centre.z);
+            PlayerStart.Type(over, over + " click");
             return clicked;
         }
 

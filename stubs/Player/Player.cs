@@ -202,16 +202,15 @@ namespace PlayerStandIn
                 return;
             }
             // As the input module: the press selects what can be selected there (an input field gets focus), the
-            // release clicks.
+            // release clicks, in its frame, after the press's frame has seen the UI there.
             pointer.button = (PointerEventData.InputButton)Math.Max(word, 0);
             Console.WriteLine("Player: click " + (word > 0 ? words[word] + " " : "") + PathOf(target.transform));
             EngineHost.PressMouseButton((int)pointer.button);
-            EngineHost.ReleaseMouseButton((int)pointer.button);
+            EngineHost.ReleaseMouseButton((int)pointer.button, () => Send<IPointerClickHandler>(target, handler => handler.OnPointerClick(pointer)));
             if (EventSystem.current != null)
             {
                 EventSystem.current.SetSelectedGameObject(target.GetComponent<ISelectHandler>() != null ? target : null);
             }
-            Send<IPointerClickHandler>(target, handler => handler.OnPointerClick(pointer));
         }
 
         private static GameObject Find(List<GameObject> objects, string path, int nth)

@@ -17,8 +17,11 @@
 //                                                   ... over this UI object, which a GraphicRaycaster above it finds
 //                                                   while the pointer stays there (the UI is not laid out) ...
 //   static void PressMouseButton(int button)        ... and the button (0 left, 1 right, 2 middle) goes down and is
-//   static void ReleaseMouseButton(int button)      held, or goes up: queued in the order asked, each frame takes the
-//                                                   next move and at most one button change.
+//   static void ReleaseMouseButton(int button[, Action then])
+//                                                   held, or goes up: queued in the order asked, each frame takes the
+//                                                   next move and at most one button change (then is done in the
+//                                                   frame the button goes up, before Update, as the EventSystem's
+//                                                   input module comes first).
 //   static string DataPath                          Application.dataPath (streamingAssetsPath is DataPath/StreamingAssets).
 //   static string PersistentDataPath                where PlayerPrefs keeps its file.
 //   static GameObject BuildPrefab(params Type[] componentTypes)
@@ -59,6 +62,7 @@ namespace UnityEngine
             Time.Advance(deltaTime);
             Input.BeginFrame();
             Engine.RunStarts();
+            Input.SendRelease();
             Engine.SendToStarted("Update");
             Coroutines.ResumeAfterUpdate();
             SceneRegistry.ProcessQueue();
@@ -101,9 +105,9 @@ namespace UnityEngine
             Input.SetMouseButton(button, true);
         }
 
-        public static void ReleaseMouseButton(int button)
+        public static void ReleaseMouseButton(int button, Action then = null)
         {
-            Input.SetMouseButton(button, false);
+            Input.SetMouseButton(button, false, then);
         }
 
         public static GameObject BuildPrefab(params Type[] componentTypes)

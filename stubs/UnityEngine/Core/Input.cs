@@ -51,6 +51,7 @@ namespace UnityEngine
             public Vector3 Position;
             public int Button = -1;
             public bool Down;
+            public System.Action Then;
         }
 
         private static readonly List<PointerFrame> s_PointerQueue = new List<PointerFrame>();
@@ -58,6 +59,7 @@ namespace UnityEngine
         private static readonly bool[] s_MouseHeld = new bool[3];
         private static readonly bool[] s_MouseDown = new bool[3];
         private static readonly bool[] s_MouseUp = new bool[3];
+        private static System.Action s_Then;
 
         internal static void Press(KeyCode key)
         {
@@ -76,8 +78,9 @@ namespace UnityEngine
             last.Position = position;
         }
 
-        // The button goes down or up where the pointer is then, one change a frame.
-        internal static void SetMouseButton(int button, bool down)
+        // The button goes down or up where the pointer is then, one change a frame; then (if given) is done in that
+        // frame before Update.
+        internal static void SetMouseButton(int button, bool down, System.Action then = null)
         {
             PointerFrame last = s_PointerQueue.Count > 0 ? s_PointerQueue[s_PointerQueue.Count - 1] : null;
             if (last == null || last.Button >= 0)
@@ -87,6 +90,7 @@ namespace UnityEngine
             }
             last.Button = button;
             last.Down = down;
+            last.Then = then;
         }
 
         // At the start of a frame: the queued keys go down (and are held) for this frame; last frame's go up. The
@@ -100,6 +104,7 @@ namespace UnityEngine
                 PointerFrame frame = s_PointerQueue[0];
                 s_PointerQueue.RemoveAt(0);
                 s_MousePosition = frame.Position;
+                s_Then = frame.Then;
                 if (frame.Button >= 0 && s_MouseHeld[frame.Button] != frame.Down)
                 {
                     s_MouseHeld[frame.Button] = frame.Down;
@@ -115,8 +120,18 @@ namespace UnityEngine
             s_Queued.Clear();
         }
 
+        // Before the frame's Update: what the host gave the frame's button change to do, as the input module (first
+        // in Unity's script order) sends a click in the frame of the release.
+        internal static void SendRelease()
+        {
+            System.Action then = s_Then;
+            s_Then = null;
+            then?.Invoke();
+        }
+
         internal static void Reset()
         {
+            s_Then = null;
             s_Queued.Clear();
             s_Down.Clear();
             s_Up.Clear();
