@@ -131,6 +131,12 @@ namespace Tests
             PlayerStart.Click(slots[2]);
             Assert.Equal((shelf, (ushort)2), (Transfer(RequestType.SwapWithHandSlotRequest).Entity, Transfer(RequestType.SwapWithHandSlotRequest).Slot));
             PlayerStart.RunUntil(() => Hand(session).ContentMaterialID == Metal);
+
+            // The wood dragged from its slot (into the hand, for the metal) and dropped on the empty one lies there.
+            PlayerStart.Click(slots[2], "press");
+            PlayerStart.RunUntil(() => Hand(session).ContentMaterialID == Wood);
+            PlayerStart.Click(slots[0], "release");
+            PlayerStart.RunUntil(() => Hand(session).ContentType == engineflats.InventorySlotContentType.Empty && Fields.Get<TMPro.TextMeshProUGUI>(slots[0], "_amountText").text == "4");
         }
 
         /// <summary>

@@ -228,7 +228,8 @@ namespace PlayerStandIn
 
         // The left button dragging over the UI, as the input module sends it: the pointer leaves what it was over and
         // enters the target (and their parents up to the one they share); a press goes down on the target and begins
-        // to drag it; while pressed a move drags; a release goes up and ends the drag where it went down.
+        // to drag it; while pressed a move drags; a release goes up, drops on the target and ends the drag where it
+        // went down.
         private static void Drag(GameObject target, string action, PointerEventData pointer)
         {
             pointer.button = PointerEventData.InputButton.Left;
@@ -258,12 +259,13 @@ namespace PlayerStandIn
             if (action == "release")
             {
                 EngineHost.ReleaseMouseButton(0);
-            }
-            if (action == "release" && s_Pressed != null)
-            {
-                Send<IPointerUpHandler>(s_Pressed, handler => handler.OnPointerUp(pointer));
-                Send<IEndDragHandler>(s_Pressed, handler => handler.OnEndDrag(pointer));
-                s_Pressed = null;
+                if (s_Pressed != null)
+                {
+                    Send<IPointerUpHandler>(s_Pressed, handler => handler.OnPointerUp(pointer));
+                    Send<IDropHandler>(target, handler => handler.OnDrop(pointer));
+                    Send<IEndDragHandler>(s_Pressed, handler => handler.OnEndDrag(pointer));
+                    s_Pressed = null;
+                }
             }
         }
 

@@ -10,7 +10,7 @@ namespace GalroLio.GUI
     /// drags on to the inventory it is bound to.
     /// </summary>
     [GUIElement(Type = ElementType.Widget)]
-    public class InventorySlot : MonoBehaviour, ProvidedGUITooltip.ITooltipProvider, IPointerClickHandler, IBeginDragHandler, IEndDragHandler, IPointerEnterHandler, IPointerExitHandler
+    public class InventorySlot : MonoBehaviour, ProvidedGUITooltip.ITooltipProvider, IPointerClickHandler, IBeginDragHandler, IEndDragHandler, IDropHandler, IPointerEnterHandler, IPointerExitHandler
     {
         [SerializeField] private Image _icon;
         [SerializeField] private TextMeshProUGUI _amountText;
@@ -105,6 +105,14 @@ namespace GalroLio.GUI
             if (_inventory != null)
             {
                 _inventory.HandleEndDrag(_index, eventData);
+            }
+        }
+
+        void IDropHandler.OnDrop(PointerEventData eventData)
+        {
+            if (_inventory != null)
+            {
+                _inventory.HandleDrop(_index, eventData);
             }
         }
     }
