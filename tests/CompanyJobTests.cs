@@ -56,13 +56,14 @@ namespace Tests
         public void ChatTextGoesToTheWorldWhichShowsItInABubbleOverThePlayer()
         {
             SessionManager session = Playing();
-            PlayerStart.Type("<Return>", "Hello world");
-            Assert.Equal("Hello world", chatflats.SendChatMessage.GetRootAsSendChatMessage(_server.Messages(MessageType.ChatMessage).Single()).Message);
+            PlayerStart.Type("<Return>", "Hello :smile:");
+            Assert.Equal("Hello :smile:", chatflats.SendChatMessage.GetRootAsSendChatMessage(_server.Messages(MessageType.ChatMessage).Single()).Message);
             // The Return that sent it closed the chat and opens no new one.
             Assert.Null(Object.FindObjectOfType<ChatPanel>());
 
-            // The world's chat event: a bubble following the player, typing the text out.
-            Func<BubbleText> said = () => Object.FindObjectsOfType<BubbleText>().FirstOrDefault(text => text.GetComponent<TMPro.TextMeshProUGUI>().text == "Hello world");
+            // The world's chat event: a bubble following the player, typing the text out, the emoji's code as its sprite.
+            Func<BubbleText> said = () => Object.FindObjectsOfType<BubbleText>()
+                .FirstOrDefault(text => text.GetComponent<TMPro.TextMeshProUGUI>().text == "Hello <sprite=\"icons_character_status\" name=\"smile\">  ");
             PlayerStart.RunUntil(() => said() != null);
             Assert.Same(session.Player.Object.transform, said().GetComponentInParent<Bubble>().GUIWorldPos.FollowTarget);
         }

@@ -236,11 +236,10 @@ namespace Tests
             var manual = Object.FindObjectOfType<ManualButton>();
             // The world unlocks the handbook's two pages from the start, which marks no page as new.
             Assert.Equal(new byte[] { 0, 1 }, session.GoodCompanion.GetUnlockedIndices());
-            Assert.Equal(0, manual.NewPageCount);
             var content = Fields.Get<GoodCompanionLayout>(Fields.Get<GoodCompanionDisplayer>(session.GoodCompanion, "_displayer"), "ContentParent");
             string[] Texts() => content.GetComponentsInChildren<TMPro.TMP_Text>().Select(text => text.text).ToArray();
 
-            // It opens on the first page's text; the second page shows its header and text.
+            // It opens on the first page's text; the second page shows its header and text; no new page was read.
             PlayerStart.Type(">ButtonOpenManualWindow");
             Assert.True(session.GoodCompanion.IsOpen);
             Assert.True(session.GoodCompanion.gameObject.activeSelf);
@@ -248,6 +247,7 @@ namespace Tests
             PlayerStart.Type(">PageItemPrefab(Clone)#2");
             PlayerStart.RunUntil(() => Texts().Length == 2);
             Assert.Equal(new[] { "Building", "Open the construction panel, pick a building and click where it should stand." }, Texts());
+            Assert.Equal(0, manual.NewPageCount);
             PlayerStart.Type(">ButtonOpenManualWindow");
             Assert.False(session.GoodCompanion.gameObject.activeSelf);
             // Open pauses the game, closing runs it again.

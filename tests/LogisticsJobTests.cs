@@ -107,18 +107,21 @@ namespace Tests
             Assert.Equal((employee, station), (assigned.First, assigned.Second));
             PlayerStart.RunUntil(() => AIState.GetRootAsAIState(session.StateSync.GetStateOfObject(employee, StateType.AIStateType)).Workplace == station);
 
-            // The station clicked in the world: its panel shows the reach around it and lists the employee, until closed.
+            // The station clicked in the world: its panel shows the reach around it and lists the employee, whose click
+            // there ripples and opens its panel, until closed.
             PlayerStart.Type("<Escape>", "@5.5,1.5 click");
             PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<LogisticsWorkplacePanel>() != null);
             Assert.Equal(renderers + 1, stationObject.GetComponentsInChildren<MeshRenderer>().Length);
             var list = Fields.Get<GUIList<AssignedEmployeeItem>>(Fields.Get<AssignedEmployeeWidget>(UnityEngine.Object.FindObjectOfType<LogisticsWorkplacePanel>(), "_employees"), "_list");
             PlayerStart.RunUntil(() => list.Count == 1 && list[0].CustomID == employee);
-            PlayerStart.Type("<Escape>");
+            PlayerStart.Click(list[0]);
+            GameObject ripple = Fields.Get<RectTransform>(list[0], "_outlineBorderRect").gameObject;
+            Assert.True(ripple.activeSelf);
+            PlayerStart.RunUntil(() => !ripple.activeSelf && UnityEngine.Object.FindObjectOfType<EmployeePanel>() != null);
+            PlayerStart.Type(">InteractionWindow(Clone)/_closeButton");
             Assert.Equal(renderers, stationObject.GetComponentsInChildren<MeshRenderer>().Length);
 
             // Fire asks first; yes fires the employee, who leaves the world and the station.
-            PlayerStart.Type("@2,2 click");
-            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<EmployeePanel>() != null);
             PlayerStart.Type(">_fireEmployeeButton");
             Assert.Empty(_server.Messages(MessageType.FireEmployeeMessage));
             PlayerStart.Type(">_yesButton");

@@ -144,6 +144,9 @@ namespace Tests
             Assert.False(DLLInterface.HasProfile(1));
             Assert.True(DLLInterface.HasProfile(0));
             Assert.Equal("Acme Toys", ProfileHelper.GetStringValue("companyname", ""));
+            // Listed again, the deleted slot shows no names.
+            PlayerStart.Type(">_currentProfile");
+            Assert.False(Fields.Get<TMP_Text>(Fields.Get<ProfileSlot[]>(Fields.Get<ProfileList>(root.MainMenu, "_profileList"), "_slots")[1], "_companyName").gameObject.activeInHierarchy);
         }
 
         [Fact]
@@ -368,13 +371,15 @@ namespace Tests
         [Fact]
         public void TheMasterVolumeAndTooltipScaleSlidersSelectedInTheSettingsStepWithTheArrowKeysAndTheValuesAreKept()
         {
-            Menu();
+            GameRoot root = Menu();
             PlayerStart.Type(">_settingsBtn", ">_contentAudio/SettingSliderPrefab(Clone)/_slider", "<LeftArrow>", "<LeftArrow>", "<RightArrow>", "<LeftArrow>");
-            // The UI page's second slider, the tooltip scale.
-            PlayerStart.Type(">_btnRight", ">_contentUI/SettingSliderPrefab(Clone)/_slider#2", "<RightArrow>");
+            // The UI page's second slider, the tooltip scale, then its first, the UI scale.
+            PlayerStart.Type(">_btnRight", ">_contentUI/SettingSliderPrefab(Clone)/_slider#2", "<RightArrow>", ">_contentUI/SettingSliderPrefab(Clone)/_slider#1", "<RightArrow>");
 
             Assert.Equal(0.98f, GlobalSettings.AudioMaster.Value, 3);
             Assert.Equal(1.1f, GlobalSettings.TooltipScale.Value, 3);
+            // Applied: the music's volume, the root canvas's scale.
+            Assert.Equal((0.98f, 1.1f), (DarkTonic.MasterAudio.MasterAudio.PlaylistMasterVolume, root.GetComponent<Canvas>().scaleFactor));
             // Kept for the next start, which reads the settings again.
             GlobalSettings.LoadSettings();
             Assert.Equal(0.98f, GlobalSettings.AudioMaster.Value, 3);

@@ -145,16 +145,16 @@ namespace Tests
         public void TheBuildingForSaleIsBoughtAtItsSignForItsPriceAndTheCompanyIsTold()
         {
             SessionManager session = Playing();
-            // The plot's building 1 and its sign, as the world makes them from the plot's data.
+            // The sign of the plot's building 1, as the world makes them from the plot's data.
             uint sign = session.StateSync.GetStatesOfType(StateType.BuildingForSalePointStateType).States.Keys.Single();
-            uint building = engineflats.PartOfBuildingState.GetRootAsPartOfBuildingState(session.StateSync.GetStateOfObject(sign, StateType.PartOfBuildingStateType)).BuildingID;
 
             GameObject clicked = Clicked(session, sign);
             var panel = session.WindowManager.GetInteractionWindow(clicked.transform).GetComponentInChildren<BuildingForSalePanel>();
             Assert.Equal(20000.ToMonetaryString(), Fields.Get<TMP_Text>(panel, "_priceLabel").text);
             PlayerStart.Click(Fields.Get<GUIButton>(panel, "_buyButton"));
 
-            PlayerStart.RunUntil(() => engineflats.BuildingState.GetRootAsBuildingState(session.StateSync.GetStateOfObject(building, StateType.BuildingStateType)).Unlocked);
+            // The plot shows its building unlocked.
+            PlayerStart.RunUntil(() => session.Plots.PlotRepresentation.Value.GetFacility(1).IsUnlocked);
             Assert.Equal(100000 - 20000, engineflats.AccountState.GetRootAsAccountState(session.StateSync.GetStateOfObject(session.Player.CompanyID, StateType.Account)).Balance);
             PlayerStart.RunUntil(() => !session.StateSync.HasObjectState(sign, StateType.BuildingForSalePointStateType));
             // The notification list shows the purchase.

@@ -4,6 +4,8 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    // As Unity's: an object that carries a Graphic gets a RectTransform.
+    [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] protected Material m_Material;
