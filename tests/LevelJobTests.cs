@@ -194,15 +194,21 @@ namespace Tests
             PlayerStart.Type(">BtnPageNext");
             PlayerStart.RunUntil(() => shown().SequenceEqual(new[] { "21 Player 21 500", "22 Player 22 400", "23 Ada 300", "24 Player 24 200", "25 Player 25 100" }));
             Assert.Equal(new[] { false, false, true, false, false }, rows.Take(5).Select(row => Fields.Get<GameObject>(row, "_isPlayerMarker").activeSelf));
+            // "Show rank": the rows around the player's, on its page as the dialer counts them, from 1.
+            PlayerStart.Type(">BtnShowRank");
+            PlayerStart.RunUntil(() => Fields.Get<ChallengeHighscores>(overview, "_highscores").InputFieldPageNumber.text == "2/2" && shown()[9] == "23 Ada 300");
 
-            // With its goal lowered to the capital it starts with, the challenge ends at once: the player's score, its
-            // balance, goes in at its rank, after the 16th's equal score.
+            // With a building as its goal, the challenge ends with the first pallet: the news room tells of it, and back on
+            // the map the player's score, its balance, has its rank.
             ChangeGameData(data => { });
             string level = System.IO.Path.Combine(_game.ModsFolder, ChallengeOne, "level.json");
-            System.IO.File.WriteAllText(level, System.IO.File.ReadAllText(level).Replace("\"Target\": 100000", "\"Target\": 1000"));
-            PlayerStart.Type(">BtnBack", ">_challengeDetails/_startBtn");
-            PlayerStart.RunUntil(() => System.IO.File.ReadAllLines(file).Length == 26);
-            Assert.Equal(ChallengeOne + "\t1000\tAda", System.IO.File.ReadAllLines(file)[16]);
+            System.IO.File.WriteAllText(level, System.IO.File.ReadAllText(level).Replace("\"Target\": 100000, \"Unit\": \"LVL_Unit_Credits\"", "\"Target\": 1, \"Unit\": \"LVL_Unit_Buildings\""));
+            PlayerStart.Type(">BtnBack");
+            BuildPallets(Start(), 2);
+            PlayerStart.RunUntil(() => Object.FindObjectOfType<NewsRoomScreen_Challenge>() != null
+                && Fields.Get<TMP_Text>(Object.FindObjectOfType<NewsRoomScreen_Challenge>(), "_description").text == "You earned <b>850</b> credits!");
+            PlayerStart.Type(">_mapButton");
+            PlayerStart.RunUntil(() => Fields.Get<TMP_Text>(Fields.Get<LevelDetails>(overview, "_challengeDetails"), "_rankNumber").text == "18");
         }
 
         [Fact]

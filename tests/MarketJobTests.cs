@@ -88,18 +88,23 @@ namespace Tests
             string today = date.text;
             PlayerStart.RunUntil(() => date.text != today);
 
-            // This month's tables: the net worth's parts, and what the materials cost.
+            // This month's tables: the net worth's parts, and what the materials cost, all the costs and the profit.
             var netWorth = Fields.Get<BalanceQuarterNetworthWidget>(panel, "_netWorthCurrent");
             Assert.Equal((99810.ToMonetaryString(), 40.ToMonetaryString(), 150.ToMonetaryString(), 100000.ToMonetaryString()),
                 (Fields.Get<TMPro.TMP_Text>(netWorth, "_accountBalance").text, Fields.Get<TMPro.TMP_Text>(netWorth, "_materialStorage").text,
                 Fields.Get<TMPro.TMP_Text>(netWorth, "_equipment").text, Fields.Get<TMPro.TMP_Text>(netWorth, "_netWorth").text));
-            Assert.Equal((-40).ToMonetaryString(), Fields.Get<TMPro.TMP_Text>(Fields.Get<BalanceQuarterCashflowWidget>(panel, "_cashFlowCurrent"), "_materialPurchases").text);
+            var cashFlow = Fields.Get<BalanceQuarterCashflowWidget>(panel, "_cashFlowCurrent");
+            Assert.Equal(((-40).ToMonetaryString(), (-190).ToMonetaryString(), (-190).ToMonetaryString()), (Fields.Get<TMPro.TMP_Text>(cashFlow, "_materialPurchases").text,
+                Fields.Get<TMPro.TMP_Text>(cashFlow, "_totalCosts").text, Fields.Get<TMPro.TMP_Text>(cashFlow, "_profit").text));
             // The charts: the weeks' expenses are both payments; the net worth since the company's first day is 100 000,
             // before it nothing.
             var expenses = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(Fields.Get<LineChartContainer>(panel, "_cashFlowChart"), "_groups")[1].Data;
             var worth = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(Fields.Get<LineChartContainer>(panel, "_netWorthChart"), "_groups")[0].Data;
             PlayerStart.RunUntil(() => expenses.Samples.Sum(sample => sample.y) == -190 && worth.Samples.Count == 90);
             Assert.Equal((0f, 100000f), (worth.Samples[0].y, worth.Samples[89].y));
+            // Its horizontal scale runs over the days.
+            var days = Fields.Get<System.Collections.Generic.List<LineChartScale>>(Fields.Get<LineChartContainer>(panel, "_netWorthChart"), "_scales")[0];
+            Assert.Equal(("Day " + worth.Samples[0].x, "Day " + worth.Samples[89].x), (Fields.Get<TMPro.TMP_Text>(days, "_minText").text, Fields.Get<TMPro.TMP_Text>(days, "_maxText").text));
         }
     }
 }

@@ -164,6 +164,7 @@ namespace GalroLio.GUI
 
                 scoredata[i].Score = DLLInterface.GetHighscoreEntryScore(i);
                 scoredata[i].IsPlayer =  DLLInterface.IsHighscoreEntryCurrentPlayer(i);
+                if(scoredata[i].IsPlayer) playerRank = scoredata[i].Rank;
             }
 
             // A table with no entries shows the no-data state instead of an empty table.
@@ -173,7 +174,8 @@ namespace GalroLio.GUI
 
                 if(_currentHighscoreType == (int) Highscores.LeaderboardType.Support_Nearby)
                 {
-                    _currentHighscorePage = Mathf.FloorToInt(playerRank / 20.0f);
+                    // Ranks and pages count from 1: rank 23 is on page 2.
+                    _currentHighscorePage = Mathf.FloorToInt((playerRank - 1) / 20.0f) + 1;
                 }
 
                 // The page count rounds up; for example, 45 entries give 3 pages.
