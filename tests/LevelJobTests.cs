@@ -137,8 +137,8 @@ namespace Tests
             Assert.Equal(1, ProfileHelper.GetIntValue(LevelOne + "_progress"));
 
             PlayerStart.Type(">_mapButton");
-            PlayerStart.RunUntil(() => _root.CurrentSession == null && Fields.Get<LevelOverview>(_root.MainMenu, "_levelOverview").gameObject.activeSelf);
-            Assert.True(MapLevels().Single(level => level.LevelID == 2).IsUnlocked);
+            PlayerStart.RunUntil(() => _root.CurrentSession == null && Fields.Get<LevelOverview>(_root.MainMenu, "_levelOverview").gameObject.activeSelf
+                && MapLevels().Single(level => level.LevelID == 2).IsUnlocked);
         }
 
         [Fact]
