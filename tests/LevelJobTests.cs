@@ -90,12 +90,14 @@ namespace Tests
             Assert.Equal("First workshop", Fields.Get<TMP_Text>(bar, "_mainBarUpcomingText").text);
             Assert.Equal("0/1 buildings", Fields.Get<TMP_Text>(bar, "_mainBarProgressText").text);
             Assert.True(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
-            // Its message comes up in the milestone dialog, which a click on the bubble closes.
+            // Its message comes up in the milestone dialog, which a click on the bubble closes; the ground behind it gets
+            // no click.
             var dialog = Fields.Get<MilestoneDialog>(panel, "_dialog");
             var speech = Fields.Get<TMP_Text>(dialog, "_speechText");
             PlayerStart.RunUntil(() => speech.text == "Welcome to your plot! Open the construction menu and build your first workshop.");
             PlayerStart.Type(">_buttonBubble");
             Assert.False(dialog.gameObject.activeSelf);
+            Assert.Empty(_server.Messages(GalroLio.Backend.MessageType.WalkToPositionMessage));
 
             // The first building reaches the level's first goal, and the next milestone's message comes up. The news
             // room shows the result, a success that may be played on: its continue goes on with the game.
@@ -135,8 +137,8 @@ namespace Tests
             Assert.Equal(1, ProfileHelper.GetIntValue(LevelOne + "_progress"));
 
             PlayerStart.Type(">_mapButton");
-            PlayerStart.RunUntil(() => _root.CurrentSession == null && Fields.Get<LevelOverview>(_root.MainMenu, "_levelOverview").gameObject.activeSelf);
-            Assert.True(MapLevels().Single(level => level.LevelID == 2).IsUnlocked);
+            PlayerStart.RunUntil(() => _root.CurrentSession == null && Fields.Get<LevelOverview>(_root.MainMenu, "_levelOverview").gameObject.activeSelf
+                && MapLevels().Single(level => level.LevelID == 2).IsUnlocked);
         }
 
         [Fact]
@@ -189,10 +191,14 @@ namespace Tests
             PlayerStart.Type(">BtnPageNext");
             PlayerStart.RunUntil(() => shown().SequenceEqual(new[] { "21 Player 21 500", "22 Player 22 400", "23 Ada 300", "24 Player 24 200", "25 Player 25 100" }));
             Assert.Equal(new[] { false, false, true, false, false }, rows.Take(5).Select(row => Fields.Get<GameObject>(row, "_isPlayerMarker").activeSelf));
+            // "Show rank": the rows around the player's, on its page as the dialer counts them, from 1.
+            PlayerStart.Type(">BtnShowRank");
+            PlayerStart.RunUntil(() => Fields.Get<ChallengeHighscores>(overview, "_highscores").InputFieldPageNumber.text == "2/2" && shown()[9] == "23 Ada 300");
 
             // Played to its end, with days of two seconds: a pallet built (3 000 less 150) holds three products of a
             // blueprint and is switched to selling at its tab; on its next sell day they go for 120 each, which is the goal.
-            // The player's score, its balance, replaces its earlier row: back on the map it is the first of 25.
+            // The news room tells of it; the player's score, its balance, replaces its earlier row: back on the map it is the
+            // first of 25.
             ChangeGameData(data => data["TuningValues"]["SecondsPerDay"] = 2);
             PlayerStart.Type(">BtnBack");
             SessionManager session = Start(3);
@@ -210,7 +216,8 @@ namespace Tests
             WorldObjectJobTests.Clicked(session, pallet);
             PlayerStart.RunUntil(() => Object.FindObjectOfType<CommercePanel>() != null);
             PlayerStart.Type(">_buyTabs/SellTab");
-            PlayerStart.RunUntil(() => Object.FindObjectOfType<NewsRoomPanel>() != null && Object.FindObjectOfType<NewsRoomPanel>().gameObject.activeSelf);
+            PlayerStart.RunUntil(() => Object.FindObjectOfType<NewsRoomScreen_Challenge>() != null
+                && Fields.Get<TMP_Text>(Object.FindObjectOfType<NewsRoomScreen_Challenge>(), "_description").text == "You earned <b>3210</b> credits!");
             PlayerStart.Type(">_mapButton");
             PlayerStart.RunUntil(() => Fields.Get<GUIButton>(overview, "_buttonShowHighscores").isActiveAndEnabled && Fields.Get<TMP_Text>(Fields.Get<LevelDetails>(overview, "_challengeDetails"), "_rankNumber").text == "1");
             PlayerStart.Type(">_buttonShowHighscores");

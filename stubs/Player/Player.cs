@@ -202,16 +202,15 @@ namespace PlayerStandIn
                 return;
             }
             // As the input module: the press selects what can be selected there (an input field gets focus), the
-            // release clicks.
+            // release clicks, in its frame, after the press's frame has seen the UI there.
             pointer.button = (PointerEventData.InputButton)Math.Max(word, 0);
             Console.WriteLine("Player: click " + (word > 0 ? words[word] + " " : "") + PathOf(target.transform));
             EngineHost.PressMouseButton((int)pointer.button);
-            EngineHost.ReleaseMouseButton((int)pointer.button);
+            EngineHost.ReleaseMouseButton((int)pointer.button, () => Send<IPointerClickHandler>(target, handler => handler.OnPointerClick(pointer)));
             if (EventSystem.current != null)
             {
                 EventSystem.current.SetSelectedGameObject(target.GetComponent<ISelectHandler>() != null ? target : null);
             }
-            Send<IPointerClickHandler>(target, handler => handler.OnPointerClick(pointer));
         }
 
         private static GameObject Find(List<GameObject> objects, string path, int nth)
@@ -229,7 +228,8 @@ namespace PlayerStandIn
 
         // The left button dragging over the UI, as the input module sends it: the pointer leaves what it was over and
         // enters the target (and their parents up to the one they share); a press goes down on the target and begins
-        // to drag it; while pressed a move drags; a release goes up and ends the drag where it went down.
+        // to drag it; while pressed a move drags; a release goes up, drops on the target and ends the drag where it
+        // went down.
         private static void Drag(GameObject target, string action, PointerEventData pointer)
         {
             pointer.button = PointerEventData.InputButton.Left;
@@ -259,12 +259,13 @@ namespace PlayerStandIn
             if (action == "release")
             {
                 EngineHost.ReleaseMouseButton(0);
-            }
-            if (action == "release" && s_Pressed != null)
-            {
-                Send<IPointerUpHandler>(s_Pressed, handler => handler.OnPointerUp(pointer));
-                Send<IEndDragHandler>(s_Pressed, handler => handler.OnEndDrag(pointer));
-                s_Pressed = null;
+                if (s_Pressed != null)
+                {
+                    Send<IPointerUpHandler>(s_Pressed, handler => handler.OnPointerUp(pointer));
+                    Send<IDropHandler>(target, handler => handler.OnDrop(pointer));
+                    Send<IEndDragHandler>(s_Pressed, handler => handler.OnEndDrag(pointer));
+                    s_Pressed = null;
+                }
             }
         }
 
