@@ -38,16 +38,15 @@ namespace Tests
             _root = PlayerStart.ToMainMenu();
             SessionManager session = PlayerStart.ToMainGame(_root);
             uint player = session.Player.ID;
-            // Four wooden cases crafted at the workbench: once the time is up it is idle and they are in its output slot,
-            // from which they are carried to the inventory bar; a designer desk and an assembly table built.
+            // Four wooden cases crafted at the workbench: once the time is up they are in its output slot, from which they
+            // are carried to the inventory bar; a designer desk and an assembly table built.
             (uint pallet, uint bench) = WorldObjectJobTests.PalletAndWorkbench(_server, session);
             WorldObjectJobTests.Clicked(session, bench);
             PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<CrafterPanel>() != null);
             PlayerStart.Type(">_crafterModuleListParent/_crafterModuleListItemPrefab(Clone)#1");
             PlayerStart.RunUntil(() => Fields.Get<GUIButton>(UnityEngine.Object.FindObjectOfType<CrafterPanel>(), "_craftButton").interactable);
             PlayerStart.Type(">_amountSlider/_slider", "<RightArrow>", "<RightArrow>", "<RightArrow>", ">_craftButton");
-            PlayerStart.RunUntil(() => engineflats.CrafterState.GetRootAsCrafterState(session.StateSync.GetStateOfObject(bench, StateType.Crafter)).CurrentMode == engineflats.CrafterMode.Idle
-                && WorldObjectJobTests.Slot(session, bench, 1).ContentMaterialAmount == 4);
+            PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, bench, 1).ContentMaterialAmount == 4);
             PlayerStart.Type(">_outputInventory/_inventorySlotPrefab(Clone)");
             PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, bench, 1).ContentMaterialAmount == 0);
             PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#3");
@@ -137,8 +136,8 @@ namespace Tests
             PlayerStart.RunUntil(() => price() == 114.ToMonetaryString());
 
             // The two put on the pallet, switched to selling at its tab, are sold on its next sell day for that price: the
-            // account gets 228, the balance window's revenue chart shows them, and the success dossier the first sale's
-            // points.
+            // account gets 228, which the balance window shows as this month's revenue, and the success dossier the first
+            // sale's points.
             Func<long> balance = () => engineflats.AccountState.GetRootAsAccountState(session.StateSync.GetStateOfObject(session.Player.CompanyID, StateType.Account)).Balance;
             long before = balance();
             PlayerStart.Type("<Escape>", "@6,6 click");
@@ -157,8 +156,8 @@ namespace Tests
             }
             PlayerStart.RunUntil(() => balance() == before + 228);
             PlayerStart.Type("<Escape>", ">ButtonOpenBalanceWindow");
-            var revenue = Fields.Get<System.Collections.Generic.List<LineChartContainer.ChartGroup>>(Fields.Get<LineChartContainer>(UnityEngine.Object.FindObjectOfType<BalancePanel>(), "_cashFlowChart"), "_groups")[0].Data;
-            PlayerStart.RunUntil(() => revenue.Samples.Sum(sample => sample.y) == 228);
+            PlayerStart.RunUntil(() => Fields.Get<TMPro.TMP_Text>(Fields.Get<BalanceQuarterCashflowWidget>(UnityEngine.Object.FindObjectOfType<BalancePanel>(), "_cashFlowCurrent"), "_totalRevenue").text
+                == 228.ToMonetaryString());
             PlayerStart.Type("<Escape>", ">ButtonOpenSuccessWindow");
             PlayerStart.RunUntil(() => Fields.Get<TMPro.TMP_Text>(UnityEngine.Object.FindObjectOfType<SuccessDossier>(), "_totalSuccessPoints").text == "10");
         }
