@@ -137,8 +137,9 @@ namespace Tests
             Assert.Equal((8, 2), (moved.Position.Value.X, moved.Position.Value.Y));
             Assert.Equal(1, moved.Rotation);
 
-            // Demolish: a click on the shelf starts its deconstruction.
-            PlayerStart.Type(">_toggleDemolish", "@9.5,9.5 click");
+            // Demolish (a second click on the mode's own toggle changes nothing): a click on the shelf starts its
+            // deconstruction.
+            PlayerStart.Type(">_toggleDemolish", ">_toggleDemolish", "@9.5,9.5 click");
             PlayerStart.RunUntil(() => _server.Messages(MessageType.StartDeconstructionMessage).Count == 1);
             Assert.Equal(shelf, engineflats.StartDeconstructionMessage.GetRootAsStartDeconstructionMessage(_server.Messages(MessageType.StartDeconstructionMessage)[0]).ConstructID);
         }
