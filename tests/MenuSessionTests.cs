@@ -231,6 +231,9 @@ namespace Tests
             PlayerStart.RunUntil(() => root.CurrentSession != null && root.CurrentSession != first && Running(root));
 
             Assert.Equal(("FRP_first", false, (string)null, false, true), _server.Starts.Last());
+            // The new session gets its plot, and the camera follows the player there.
+            PlayerStart.RunUntil(() => root.MainCamera.gameObject.activeSelf && root.MainCamera.transform.position == root.CurrentSession.Player.Object.transform.position);
+            Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Plot01").isLoaded);
         }
 
         [Fact]

@@ -66,16 +66,16 @@ namespace GalroLio.GUI
             _slider.maxValue = Mathf.Round(maxValue * stepsPerUnit);
             SetSliderValue(value);
             UpdateValueText();
-            // Setting the slider up is not a change to report once the mouse is up.
-            _changePending = false;
         }
 
         /// <summary>
-        /// Moves the slider to the value (within its range); a move raises the events.
+        /// Moves the slider to the value (within its range); a move raises the "is changing" events
+        /// only, since showing a value is not a change of the player's.
         /// </summary>
         public void SetSliderValue(float value)
         {
             _slider.value = Mathf.Round(value * _stepsPerUnit);
+            _changePending = false;
         }
 
         private void Update()

@@ -1,8 +1,9 @@
 // Stand-in only, not Unity's API: the host's handle on the engine stand-in, used by stubs/Player and the tests.
 //   static void RunFrame(float deltaTime)           one frame: Time advances by deltaTime seconds (unscaled); keys
-//                                                   pressed since the last frame go down; Start, Update, coroutines,
-//                                                   queued scene loads, LateUpdate, end-of-frame coroutines, destroys,
-//                                                   and OnApplicationQuit (once) after Application.Quit.
+//                                                   pressed since the last frame go down; queued scene loads (Unity's
+//                                                   EarlyUpdate), Start, Update, coroutines, LateUpdate, end-of-frame
+//                                                   coroutines, destroys, and OnApplicationQuit (once) after
+//                                                   Application.Quit.
 //   static bool QuitRequested { get; }              Application.Quit was called; the player stops after that frame.
 //   static Action<Scene> SceneBuilder               called by every scene load with the new, empty scene (name and
 //                                                   buildIndex set); objects made during the call go into that scene
@@ -61,11 +62,11 @@ namespace UnityEngine
         {
             Time.Advance(deltaTime);
             Input.BeginFrame();
+            SceneRegistry.ProcessQueue();
             Engine.RunStarts();
             Input.SendRelease();
             Engine.SendToStarted("Update");
             Coroutines.ResumeAfterUpdate();
-            SceneRegistry.ProcessQueue();
             Engine.RunStarts();
             Engine.SendToStarted("LateUpdate");
             Coroutines.ResumeAtEndOfFrame();
