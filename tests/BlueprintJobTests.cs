@@ -47,10 +47,12 @@ namespace Tests
             PlayerStart.RunUntil(() => Fields.Get<GUIButton>(UnityEngine.Object.FindObjectOfType<CrafterPanel>(), "_craftButton").interactable);
             PlayerStart.Type(">_amountSlider/_slider", "<RightArrow>", "<RightArrow>", "<RightArrow>", ">_craftButton");
             PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, bench, 1).ContentMaterialAmount == 4);
-            PlayerStart.Type(">_outputInventory/_inventorySlotPrefab(Clone)");
+            // Two more would not fit the output's stack of five: that craft is refused, and its wood stays (8 left).
+            PlayerStart.Type(">_amountSlider/_slider", "<RightArrow>", ">_craftButton", ">_outputInventory/_inventorySlotPrefab(Clone)");
             PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, bench, 1).ContentMaterialAmount == 0);
             PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#3");
             PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, player, 2).ContentMaterialAmount == 4);
+            Assert.Equal(8, WorldObjectJobTests.Slot(session, player, 0).ContentMaterialAmount);
             WorldObjectJobTests.Place(_server, session, 1, "Designer", "5.9,10.5");
             WorldObjectJobTests.Place(_server, session, 1, "Assembly", "9.9,10.5");
 
@@ -118,7 +120,10 @@ namespace Tests
             PlayerStart.Type(">m_Content/_blueprintItemViewPrefab(Clone)");
             PlayerStart.RunUntil(() => assembly().CurrentBlueprint == blueprint);
             PlayerStart.RunUntil(() => Fields.Get<GUIButton>(UnityEngine.Object.FindObjectOfType<AssemblyPanel>(), "_assembleButton").interactable);
-            PlayerStart.Type(">AssemblyPanel(Clone)/_amountSlider/_slider", "<RightArrow>", ">_assembleButton");
+            // The idle table's button shows the two products' time (a second each).
+            PlayerStart.Type(">AssemblyPanel(Clone)/_amountSlider/_slider", "<RightArrow>");
+            Assert.EndsWith(">02s", Fields.Get<TMPro.TextMeshProUGUI>(UnityEngine.Object.FindObjectOfType<AssemblyPanel>(), "_assembleTimeButtonLabel").text);
+            PlayerStart.Type(">_assembleButton");
             Func<int[]> held = () => Enumerable.Range(0, 8).Where(i => session.StateSync.TryGetStateOfObject(WorldObjectJobTests.Slot(session, player, i).ContentEntity, StateType.Product, out var product)
                 && engineflats.ProductState.GetRootAsProductState(product).BlueprintID == blueprint).ToArray();
             PlayerStart.RunUntil(() => assembly().CurrentMode == engineflats.AssemblyMode.Idle && held().Length == 2);

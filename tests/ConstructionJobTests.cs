@@ -155,9 +155,13 @@ namespace Tests
             PlayerStart.Type(">_constructionButton", ">_toggleCategoriesPrefab(Clone)#4", ">ConstructionPanel_Item_Prefab(Clone)#1");
             Assert.True(Fields.Get<UnityEngine.MeshRenderer>(session.BuilderHologram, "_logisticsRangeIndicator").sharedMaterial.HasProperty("_range"));
 
-            // The conveyor is its second item. Over a tile the server lets a belt start on, a click starts one there.
-            PlayerStart.Type(">ConstructionPanel_Item_Prefab(Clone)#2", "@3.5,4.5");
-            PlayerStart.RunUntil(() => _server.Requests(RequestType.CanStartConveyorBeltRequest).Count > 0);
+            // The conveyor is its second item. Over a shelf's tile the server refuses a belt, so the click starts none;
+            // over a tile the server lets a belt start on, a click starts one there.
+            Built(session, Shelf, 2, 4, 0);
+            PlayerStart.Type(">ConstructionPanel_Item_Prefab(Clone)#2", "@2.5,4.5");
+            PlayerStart.RunUntil(() => session.ConveyorHologram.Blocked);
+            PlayerStart.Type("@2.5,4.5 click", "@3.5,4.5");
+            PlayerStart.RunUntil(() => !session.ConveyorHologram.Blocked);
             PlayerStart.Type("@3.5,4.5 click");
             PlayerStart.RunUntil(() => _server.Requests(RequestType.StartConveyorBeltRequest).Count == 1 && !Fields.Get<bool>(session.ConveyorHologram, "_waitingForNewConveyor"));
             var start = engineflats.Position.GetRootAsPosition(_server.Requests(RequestType.StartConveyorBeltRequest)[0]);

@@ -202,8 +202,11 @@ namespace BackendStandIn
                     }
 
                 case RequestType.CanStartConveyorBeltRequest:
-                    // 1: the tile counts as blocked, here for want of the conveyor's materials.
-                    return new byte[] { (byte)(_world.CanStartConveyor(_player) ? 0 : 1) };
+                    {
+                        // 1: the tile counts as blocked, when it is taken or for want of the conveyor's materials.
+                        engineflats.Coordinate2 position = engineflats.Position.GetRootAsPosition(request).Coordinate.Value;
+                        return new byte[] { (byte)(_world.CanStartConveyor(_player, position.X, position.Y) ? 0 : 1) };
+                    }
 
                 case RequestType.CanModuleBePlacedInBlueprintGrid:
                 case RequestType.CanModuleBeMovedInBlueprintGrid:

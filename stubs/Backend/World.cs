@@ -439,7 +439,8 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// The assembly station's blueprint becomes the one chosen; its time and mode stay.
+        /// The assembly station's blueprint becomes the one chosen; its mode stays, and its time while it assembles (an
+        /// idle station holds one product's time).
         /// </summary>
         public void SelectAssemblyBlueprint(uint station, uint blueprint)
         {
@@ -453,7 +454,8 @@ namespace BackendStandIn
                 var assembly = engineflats.AssemblyState.GetRootAsAssemblyState(new ByteBuffer(state));
                 var builder = new FlatBufferBuilder(32);
                 SetState(station, StateType.Assembly, Frames.Finished(builder,
-                    engineflats.AssemblyState.CreateAssemblyState(builder, assembly.StartTime, assembly.Duration, blueprint, assembly.CurrentMode).Value));
+                    engineflats.AssemblyState.CreateAssemblyState(builder, assembly.StartTime,
+                    assembly.CurrentMode == engineflats.AssemblyMode.Idle ? AssemblyTime(blueprint) : assembly.Duration, blueprint, assembly.CurrentMode).Value));
                 Publish(station, StateType.Assembly);
             }
         }

@@ -234,19 +234,38 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// Whether no built object but the one left out covers one of the tiles.
+        /// Whether no built object or conveyor but the one left out covers one of the tiles.
         /// </summary>
         bool TilesFree(uint except, IList<(int X, int Y)> tiles)
         {
-            foreach (uint entity in _entities.Keys.Where(entity => entity != except && State(entity, StateType.ConstructState) != null))
+            foreach (uint entity in _entities.Keys.Where(entity => entity != except && (State(entity, StateType.ConstructState) != null || State(entity, StateType.ConveyorPathStateType) != null)))
             {
                 var transform = TileTransformState.GetRootAsTileTransformState(State(entity, StateType.TileTransform));
-                if (Tiles(BuildableOf(entity), transform.Position.Value.X, transform.Position.Value.Y, transform.Rotation).Intersect(tiles).Any())
+                List<(int X, int Y)> path = ConveyorPoints(entity);
+                if ((path != null ? PathTiles(path, transform.Position.Value.X, transform.Position.Value.Y)
+                    : Tiles(BuildableOf(entity), transform.Position.Value.X, transform.Position.Value.Y, transform.Rotation)).Intersect(tiles).Any())
                 {
                     return false;
                 }
             }
             return true;
+        }
+
+        /// <summary>
+        /// The tiles along a conveyor's path (its corners, from its start), moved to its start.
+        /// </summary>
+        static IEnumerable<(int X, int Y)> PathTiles(List<(int X, int Y)> corners, int x, int y)
+        {
+            var tiles = new List<(int X, int Y)> { corners[0] };
+            foreach ((int X, int Y) corner in corners)
+            {
+                while (tiles[tiles.Count - 1] != corner)
+                {
+                    (int X, int Y) last = tiles[tiles.Count - 1];
+                    tiles.Add((last.X + Math.Sign(corner.X - last.X), last.Y + Math.Sign(corner.Y - last.Y)));
+                }
+            }
+            return tiles.Select(tile => (x + tile.X, y + tile.Y));
         }
 
         /// <summary>
@@ -616,7 +635,8 @@ namespace BackendStandIn
 
         /// <summary>
         /// Crafts as many of the selected module as asked and as the player's inventory has the materials for: the
-        /// materials go from the player's inventory; the modules come when the crafting ends.
+        /// materials go from the player's inventory; the modules come when the crafting ends. Refused when the crafter's
+        /// output slot cannot take them.
         /// </summary>
         public void StartCrafting(uint player, uint crafter, byte amount)
         {
@@ -644,7 +664,9 @@ namespace BackendStandIn
                     return;
                 }
                 int batches = Math.Min(amount, Craftable(inventory, manifest));
-                if (batches == 0)
+                List<Slot> output = Slots(crafter);
+                if (batches == 0 || output != null && Put(output.Skip(output.Count - 1).ToList(), manifest.GetProperty("MaterialID").GetUInt16(),
+                    manifest.GetProperty("OutputAmount").GetInt32() * batches) > 0)
                 {
                     return;
                 }
@@ -775,8 +797,9 @@ namespace BackendStandIn
                 if (state != null)
                 {
                     var builder = new FlatBufferBuilder(32);
-                    SetState(station, StateType.Assembly, Frames.Finished(builder, AssemblyState.CreateAssemblyState(builder, 0f, 0f,
-                        AssemblyState.GetRootAsAssemblyState(state).CurrentBlueprint, AssemblyMode.Idle).Value));
+                    uint blueprint = AssemblyState.GetRootAsAssemblyState(state).CurrentBlueprint;
+                    SetState(station, StateType.Assembly, Frames.Finished(builder, AssemblyState.CreateAssemblyState(builder, 0f, AssemblyTime(blueprint),
+                        blueprint, AssemblyMode.Idle).Value));
                     Publish(station, StateType.Assembly);
                 }
             }
@@ -1133,23 +1156,27 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// Whether the player holds the conveyor's materials.
+        /// Whether no built object or conveyor takes the tile and the player holds the conveyor's materials.
         /// </summary>
-        public bool CanStartConveyor(uint player)
+        public bool CanStartConveyor(uint player, short x, short y)
         {
-            return HasBuildMaterials(player, ConveyorBuildable);
+            lock (this)
+            {
+                return TilesFree(0, new[] { ((int)x, (int)y) }) && HasBuildMaterials(player, ConveyorBuildable);
+            }
         }
 
         /// <summary>
         /// A conveyor of the player's company starting on the tile, built as its buildable is (its materials and its
         /// price, however long it gets): the belt, its path of one point, no content, and its end on the same tile
-        /// (made first, as the client hangs the belt's output on it). 0 when the player lacks the materials.
+        /// (made first, as the client hangs the belt's output on it). 0 when the tile is taken or the player lacks the
+        /// materials.
         /// </summary>
         public uint StartConveyor(uint player, short x, short y)
         {
             lock (this)
             {
-                if (!TakeBuildMaterials(player, ConveyorBuildable))
+                if (!CanStartConveyor(player, x, y) || !TakeBuildMaterials(player, ConveyorBuildable))
                 {
                     return 0;
                 }
@@ -1938,9 +1965,9 @@ namespace BackendStandIn
 
         /// <summary>
         /// Puts the amount of the material into the slots, onto its stacks first, then into empty slots, up to its
-        /// stack size; what does not fit is lost.
+        /// stack size; what does not fit is lost, and its amount returned.
         /// </summary>
-        void Put(List<Slot> slots, ushort material, int amount)
+        int Put(List<Slot> slots, ushort material, int amount)
         {
             JsonElement manifest;
             int stack = Data.TryGet("Materials", material, out manifest) ? manifest.GetProperty("StackSize").GetInt32() : ushort.MaxValue;
@@ -1957,6 +1984,7 @@ namespace BackendStandIn
                 slot.Amount += (ushort)put;
                 amount -= put;
             }
+            return amount;
         }
     }
 }

@@ -145,9 +145,7 @@ namespace BackendStandIn
             BlueprintDefinitionState definition;
             if (inventory != null && TryGetBlueprint(state.CurrentBlueprint, out definition))
             {
-                float each = Enumerable.Range(0, definition.GridModulesLength).Select(i => definition.GridModules(i).Value.ModuleID).Prepend(definition.CaseModule)
-                    .Sum(module => Data.TryGet("Modules", module, out JsonElement manifest) ? manifest.GetProperty("AssemblyTime").GetSingle() : 0f);
-                for (int i = Times(state.Duration, each); i > 0; i--)
+                for (int i = Times(state.Duration, AssemblyTime(state.CurrentBlueprint)); i > 0; i--)
                 {
                     Slot free = inventory.Find(slot => slot.Type == InventorySlotContentType.Empty && (slot.Flags & CanPut) != 0 && (slot.Flags & HasToBeMaterial) == 0);
                     if (free == null)
@@ -166,6 +164,16 @@ namespace BackendStandIn
                 Publish(player, StateType.Inventory);
             }
             CancelAssembly(station);
+        }
+
+        /// <summary>
+        /// One product's assembly time: the sum of its case's and its grid's modules' (0 for no blueprint).
+        /// </summary>
+        float AssemblyTime(uint blueprint)
+        {
+            BlueprintDefinitionState definition;
+            return !TryGetBlueprint(blueprint, out definition) ? 0f : Enumerable.Range(0, definition.GridModulesLength).Select(i => definition.GridModules(i).Value.ModuleID)
+                .Prepend(definition.CaseModule).Sum(module => Data.TryGet("Modules", module, out JsonElement manifest) ? manifest.GetProperty("AssemblyTime").GetSingle() : 0f);
         }
 
         /// <summary>
