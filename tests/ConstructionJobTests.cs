@@ -127,9 +127,13 @@ namespace Tests
             uint bench = Built(session, Workbench, 4, 5, 1);
             uint shelf = Built(session, Shelf, 9, 9, 0);
 
-            // Move: pick the bench, carry it to the pointer (turned, its centre is half a tile along y), put it down.
-            PlayerStart.Type(">_constructionButton", ">_toggleMove", "@4.5,5.5 click", "@8.5,3.1");
-            PlayerStart.RunUntil(() => _server.Requests(RequestType.CanEntityBeMovedRequest).Count > 0);
+            // Move: pick the bench, carry it to the pointer (turned, its centre is half a tile along y), put it down;
+            // over the shelf's tile the world refuses it, and the click there moves nothing.
+            System.Func<BuildableRequestResult> result = () => Fields.Get<BuildableRequestResult>(session.MoveConstructHologram, "_currentRequestResult");
+            PlayerStart.Type(">_constructionButton", ">_toggleMove", "@4.5,5.5 click", "@9.5,10.1");
+            PlayerStart.RunUntil(() => result() == BuildableRequestResult.TileIsBlocked);
+            PlayerStart.Type("@9.5,10.1 click", "@8.5,3.1");
+            PlayerStart.RunUntil(() => result() == BuildableRequestResult.Success);
             PlayerStart.Type("@8.5,3.1 click");
             PlayerStart.RunUntil(() => _server.Messages(MessageType.MoveEntityMessage).Count == 1);
             var moved = engineflats.EntityTransformFlat.GetRootAsEntityTransformFlat(_server.Messages(MessageType.MoveEntityMessage)[0]);

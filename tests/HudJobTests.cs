@@ -233,13 +233,18 @@ namespace Tests
             var dataArea = Fields.Get<ResearchDataArea>(panel, "_dataArea");
             var research = Fields.Get<GUIButton>(dataArea, "_researchButton");
             PlayerStart.RunUntil(() => research.interactable);
-            PlayerStart.Type(">_dataArea/_amountSlider/_slider", "<RightArrow>", "<RightArrow>", "<RightArrow>", ">_researchButton");
+            // Two of them researched, then cancelled.
+            PlayerStart.Type(">_dataArea/_amountSlider/_slider", "<RightArrow>", ">_researchButton");
             var start = Sent(MessageType.StartResearchMessage, engineflats.StartResearchMessage.GetRootAsStartResearchMessage);
-            Assert.Equal((station, (ushort)1, (byte)3), (start.StationID, start.DataTypeID, start.Amount));
+            Assert.Equal((station, (ushort)1, (byte)2), (start.StationID, start.DataTypeID, start.Amount));
 
             PlayerStart.RunUntil(() => Fields.Get<GameObject>(dataArea, "_progress").activeSelf);
             PlayerStart.Type(">_dataArea/_cancelButton");
             Assert.Equal(station, _server.Messages(MessageType.StopResearchMessage).Single().GetUint(0));
+            // The last one researched until its time is up: the project has it, 1 of 5.
+            PlayerStart.RunUntil(() => research.gameObject.activeSelf && research.interactable);
+            PlayerStart.Type(">_researchButton");
+            PlayerStart.RunUntil(() => Fields.Get<TMPro.TMP_Text>(Fields.Get<ProgressBar>(Fields.Get<DataAmountWidget[]>(dataArea, "_dataAmountWidgets")[0], "_progressBar"), "_progressText").text == "1/5");
         }
     }
 }

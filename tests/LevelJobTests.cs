@@ -83,6 +83,10 @@ namespace Tests
             SessionManager session = Start();
 
             Assert.Equal(LevelOne, _server.Starts.Single().Mod);
+            // Its sections, construction and market, are offered; research, logistics and employees are not.
+            System.Func<string, bool> offered = button => Fields.Get<GUIButton>(Object.FindObjectOfType<Modebar>(), button).isActiveAndEnabled;
+            PlayerStart.RunUntil(() => offered("_constructionButton") && !offered("_logisticsButton") && !offered("_employeesButton")
+                && !Object.FindObjectOfType<ResearchButton>().ButtonOpenResearchWindow.isActiveAndEnabled);
             // The milestones of the level's own file, the first one upcoming; another company's are not the player's.
             MilestonesPanel panel = Object.FindObjectOfType<MilestonesPanel>();
             var bar = Object.FindObjectOfType<MilestoneMainBar>();
@@ -173,7 +177,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AChallengesHighscoresShowTheRanksOfTheFilePageByPageAndItsEndByPlayReplacesThePlayersScore()
+        public void AChallengesHighscoresShowTheRanksOfTheFilePageByPageAndItsEndBySellingProductsPutOnAPalletReplacesThePlayersScore()
         {
             // The stand-in's highscore file: 25 ranks of the first challenge, the player's (Ada's) the 23rd.
             string file = System.IO.Path.Combine(_folder, "backend", "highscores.txt");
@@ -195,10 +199,10 @@ namespace Tests
             PlayerStart.Type(">BtnShowRank");
             PlayerStart.RunUntil(() => Fields.Get<ChallengeHighscores>(overview, "_highscores").InputFieldPageNumber.text == "2/2" && shown()[9] == "23 Ada 300");
 
-            // Played to its end, with days of two seconds: a pallet built (3 000 less 150) holds three products of a
-            // blueprint and is switched to selling at its tab; on its next sell day they go for 120 each, which is the goal.
-            // The news room tells of it; the player's score, its balance, replaces its earlier row: back on the map it is the
-            // first of 25.
+            // Its end, with days of two seconds: the player builds a pallet (3 000 less 150), the test puts a blueprint and
+            // three products of it into the world, on the pallet, and the player switches the pallet to selling at its tab;
+            // on its next sell day they go for 120 each, which is the goal. The news room tells of it; the player's score,
+            // its balance, replaces its earlier row: back on the map it is the first of 25.
             ChangeGameData(data => data["TuningValues"]["SecondsPerDay"] = 2);
             PlayerStart.Type(">BtnBack");
             SessionManager session = Start(3);

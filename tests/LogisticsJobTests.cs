@@ -45,11 +45,15 @@ namespace Tests
             PlayerStart.RunUntil(() => Logistics(session, bench).SlotsLength == 2);
             Assert.Equal(2u, Logistics(session, bench).Slots(1).Value.Reservation.Value.ItemType.Id);
 
-            // The pallet's new slot has no material to give: the world refuses, and the panel says so.
-            PlayerStart.Type(">_newSlot#1 press", Slot + "1 move");
-            PlayerStart.RunUntil(() => Fields.Get<TMPro.TextMeshProUGUI>(Fields.Get<LogisticsEditPanelHint>(editPanel, "_hint"), "_hintText").text == "A reservation slot is missing.");
+            // The pallet's wood slot onto its own new slot, then that new slot, which has no material to give, onto the
+            // workbench: the world refuses both, and the panel says so.
+            System.Func<string> hint = () => Fields.Get<TMPro.TextMeshProUGUI>(Fields.Get<LogisticsEditPanelHint>(editPanel, "_hint"), "_hintText").text;
+            PlayerStart.Type(Slot + "1 press", ">_newSlot#2 move");
+            PlayerStart.RunUntil(() => hint() == "Start and destination are the same.");
+            PlayerStart.Type(">_newSlot#2 release", ">_newSlot#2 press", Slot + "1 move");
+            PlayerStart.RunUntil(() => hint() == "A reservation slot is missing.");
             PlayerStart.Type(Slot + "3 release");
-            PlayerStart.RunUntil(() => _server.Requests(RequestType.CreateBatchedLogisticsConnection).Count == 3);
+            PlayerStart.RunUntil(() => _server.Requests(RequestType.CreateBatchedLogisticsConnection).Count == 4);
             Assert.Equal(2, Logistics(session, bench).SlotsLength);
 
             // Once the new links' lines have flashed, a link's delete button breaks it in the world.

@@ -10,7 +10,6 @@ using System.Text.Json.Nodes;
 using System.Threading;
 using BackendStandIn;
 using GalroLio;
-using GalroLio.Assets;
 using GalroLio.Backend;
 using GalroLio.GUI;
 using PlayerStandIn;
@@ -43,33 +42,6 @@ namespace Tests
         public static void Set(params string[] args)
         {
             typeof(Environment).GetField("s_commandLineArgs", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, args);
-        }
-    }
-
-    internal static class AssetCollections
-    {
-        /// <summary>
-        /// The asset collection as Unity loads it with no assets: empty lists, so lookups give the default.
-        /// </summary>
-        public static AssetCollection Empty()
-        {
-            var assets = ScriptableObject.CreateInstance<AssetCollection>();
-            assets.Sprites = AssetList<SpriteAssetList>();
-            assets.TextSpriteSheets = AssetList<TextSpriteAssetList>();
-            assets.Models = AssetList<ModelAssetList>();
-            return assets;
-        }
-
-        /// <summary>
-        /// An empty asset list, as Unity deserializes it.
-        /// </summary>
-        private static T AssetList<T>() where T : ISerializationCallbackReceiver, new()
-        {
-            var list = new T();
-            var assets = typeof(T).GetField("Assets");
-            assets.SetValue(list, Activator.CreateInstance(assets.FieldType));
-            list.OnAfterDeserialize();
-            return list;
         }
     }
 

@@ -160,6 +160,14 @@ namespace Tests
             // The notification list shows the purchase.
             var notifications = Fields.Get<GUIList<GUIButton>>(Object.FindObjectOfType<NotificationPanel>(), "_notifications");
             Assert.Equal(1, notifications.Count);
+
+            // A walk onto its area puts the player in it, and the plot shows its inside; a walk out closes it again.
+            FacilityRepresentation facility = session.Plots.PlotRepresentation.Value.GetFacility(1);
+            System.Func<bool> inside = () => Fields.Get<GameObject>(facility, "_shownWhenOpen").activeSelf && !Fields.Get<GameObject>(facility, "_shownWhenClosed").activeSelf;
+            PlayerStart.Type("@-2.5,0.5 click");
+            PlayerStart.RunUntil(inside);
+            PlayerStart.Type("@3.5,3.5 click");
+            PlayerStart.RunUntil(() => !inside());
         }
     }
 }

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace GalroLio.GUI
 {
     /// <summary>
-    /// A character put together from a requested look, held in a pose in front of a background, for
-    /// an image generator to draw.
+    /// The type of the image generator's character handle (DynamicImageGenerator._handle); it holds
+    /// nothing, as the generator's character images stay blank.
     /// </summary>
     public class CharacterVisualization : MonoBehaviour
     {
