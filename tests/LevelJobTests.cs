@@ -149,10 +149,9 @@ namespace Tests
             Assert.Equal(ChallengeOne, _server.Starts.Single().Mod);
             ChallengePanel panel = Object.FindObjectOfType<ChallengePanel>();
             Assert.Equal("Money Maker", Fields.Get<TMP_Text>(panel, "_titleText").text);
-            // Its goals as far as the world keeps them: no product sold yet, bankruptcy not counted; its metric the balance
-            // it starts with.
+            // Its goal as the world keeps it: no product sold yet; its metric the balance it starts with.
             var goals = Fields.Get<GUIList<ChallengeGoalItem>>(panel, "_goalsList");
-            Assert.Equal(new[] { ("Sell 3 products", "0 / 3 products"), ("Do not go bankrupt", "0 / 1 ") },
+            Assert.Equal(new[] { ("Sell 24 products", "0 / 24 products") },
                 Enumerable.Range(0, goals.Count).Select(i => (Fields.Get<ItemTextComponent>(goals[i], "_label").Text, Fields.Get<ItemTextComponent>(goals[i], "_progressLabel").Text)));
             Assert.Equal("3 000 credits", Fields.Get<TMP_Text>(Fields.Get<ChallengeProgressWidget>(panel, "_progress"), "_currentValue").text);
 
@@ -195,7 +194,7 @@ namespace Tests
             PlayerStart.Type(">BtnShowRank");
             PlayerStart.RunUntil(() => Fields.Get<ChallengeHighscores>(overview, "_highscores").InputFieldPageNumber.text == "2/2" && shown()[9] == "23 Ada 300");
 
-            // Played to its end, with days of two seconds: a pallet built (3 000 less 150) holds three products of a
+            // Played to its end, with days of two seconds: a pallet built (3 000 less 150) holds 24 products of a
             // blueprint and is switched to selling at its tab; on its next sell day they go for 120 each, which is the goal.
             // The news room tells of it; the player's score, its balance, replaces its earlier row: back on the map it is the
             // first of 25.
@@ -205,7 +204,7 @@ namespace Tests
             BuildPallets(session, 2);
             uint pallet = session.StateSync.GetStatesOfType(StateType.PalletStateType).States.Keys.Single();
             uint blueprint = _game.World.NewBlueprint(session.Player.ID, 1);
-            uint[] products = Enumerable.Range(0, 3).Select(i => _game.World.NewEntity()).ToArray();
+            uint[] products = Enumerable.Range(0, 24).Select(i => _game.World.NewEntity()).ToArray();
             foreach (uint product in products)
             {
                 _game.World.SetState(product, StateType.Product, StatePackets.Table(b => ProductState.CreateProductState(b, blueprint)));
@@ -217,11 +216,11 @@ namespace Tests
             PlayerStart.RunUntil(() => Object.FindObjectOfType<CommercePanel>() != null);
             PlayerStart.Type(">_buyTabs/SellTab");
             PlayerStart.RunUntil(() => Object.FindObjectOfType<NewsRoomScreen_Challenge>() != null
-                && Fields.Get<TMP_Text>(Object.FindObjectOfType<NewsRoomScreen_Challenge>(), "_description").text == "You earned <b>3210</b> credits!");
+                && Fields.Get<TMP_Text>(Object.FindObjectOfType<NewsRoomScreen_Challenge>(), "_description").text == "You earned <b>5730</b> credits!");
             PlayerStart.Type(">_mapButton");
             PlayerStart.RunUntil(() => Fields.Get<GUIButton>(overview, "_buttonShowHighscores").isActiveAndEnabled && Fields.Get<TMP_Text>(Fields.Get<LevelDetails>(overview, "_challengeDetails"), "_rankNumber").text == "1");
             PlayerStart.Type(">_buttonShowHighscores");
-            PlayerStart.RunUntil(() => shown().Length == 20 && shown()[0] == "1 Ada 3210");
+            PlayerStart.RunUntil(() => shown().Length == 20 && shown()[0] == "1 Ada 5730");
             PlayerStart.Type(">BtnPageNext");
             PlayerStart.RunUntil(() => shown().SequenceEqual(new[] { "21 Player 20 600", "22 Player 21 500", "23 Player 22 400", "24 Player 24 200", "25 Player 25 100" }));
         }

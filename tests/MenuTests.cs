@@ -55,16 +55,16 @@ namespace Tests
                 var trophy = Fields.Get<ChallengeTrophyItem>(bar, "_mainBarItemTier" + tier);
                 return Fields.Get<UnityEngine.UI.Image>(trophy, "_trophy").sprite == Fields.Get<Sprite>(trophy, "_trophySpriteColored");
             };
-            // At its start the balance, 3 000 credits, is over each of its tiers.
-            Assert.True(coloured(3));
+            // At its start the balance, 3 000 credits, is below each of its tiers.
+            Assert.False(coloured(1));
 
             // The server's progress: 150 000 credits of the tiers 100 000, 150 000, 250 000.
             _game.World.SetState(World.GlobalObject, StateType.ProgressStateType, Table(b => engineflats.ProgressState.CreateProgressState(b,
                 engineflats.ProgressState.CreateTiersVector(b, new[] { 100000f, 150000f, 250000f }), 150000f)));
             _game.World.Publish(World.GlobalObject, StateType.ProgressStateType);
-            PlayerStart.RunUntil(() => !coloured(3));
+            PlayerStart.RunUntil(() => coloured(2));
             Assert.True(coloured(1));
-            Assert.True(coloured(2));
+            Assert.False(coloured(3));
         }
     }
 }

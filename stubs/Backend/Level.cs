@@ -98,8 +98,8 @@ namespace BackendStandIn
     /// The level's part of the world: object 1 has the level's identifier and progress, and a campaign level's
     /// milestones file or a challenge's goals; each company its milestones. A goal counts what the world keeps, by its
     /// unit: credits the company's balance, buildings the objects it has built, employees its employees, products the
-    /// products it has sold; the world keeps no other, so any other goal stays at 0. The level ends when its primary
-    /// goal is reached.
+    /// products it has sold, days the days the level has run; the world keeps no other, so any other goal stays at 0.
+    /// The level ends when its primary goal is reached.
     /// </summary>
     public partial class World
     {
@@ -107,6 +107,7 @@ namespace BackendStandIn
         const string Buildings = "LVL_Unit_Buildings";
         const string Employees = "LVL_Unit_Employees";
         const string Products = "LVL_Unit_Products";
+        const string Days = "LVL_Unit_Days";
 
         Level _level;
 
@@ -228,9 +229,11 @@ namespace BackendStandIn
             }
             Level.Goal primary = _level.Goals[_level.PrimaryGoalIndex];
             bool success = Count(company, primary.Unit) >= primary.Target;
-            // A campaign level's progress is its goals reached in order, a challenge's its metric.
+            // A campaign level's progress is its goals reached in order, a challenge's its metric; a metric where lower
+            // is better goes to the client as its gap to the first tier, as the client reads it.
             float reached = _level.Type == LevelType.Campaign ? Reached(company, _level.Goals) : Count(company, _level.Metrics.Unit);
-            SetState(GlobalObject, StateType.ProgressStateType, Progress(reached, success ? ChallengeState.Success : ChallengeState.Pending));
+            SetState(GlobalObject, StateType.ProgressStateType, Progress(LowerIsBetter ? _level.Metrics.Tiers[0] - reached : reached,
+                success ? ChallengeState.Success : ChallengeState.Pending));
             Publish(GlobalObject, StateType.ProgressStateType);
             if (success)
             {
@@ -241,7 +244,7 @@ namespace BackendStandIn
         /// <summary>
         /// The news room's event: a campaign level may be played on, a challenge is over and the company's player gets
         /// its metric as a score in the challenge's highscore table. The progress goes into the active profile, where the
-        /// map reads it.
+        /// map reads it, unless an earlier end's was better, as in the highscore table.
         /// </summary>
         void EndLevel(uint company, float progress)
         {
@@ -253,10 +256,20 @@ namespace BackendStandIn
             Publish(Frames.Frame(MessageType.EventMessage, content));
             if (_level.Type == LevelType.Challenge)
             {
-                Highscores.Add(_level.ScriptName, _players.First(player => CompanyOf(player.Value) == company).Key, (int)progress, _level.Metrics.Direction == 1);
+                Highscores.Add(_level.ScriptName, _players.First(player => CompanyOf(player.Value) == company).Key, (int)progress, LowerIsBetter);
             }
-            Profiles.SetValue(_level.ScriptName + "_progress", progress.ToString(CultureInfo.InvariantCulture));
-            Profiles.SaveActive();
+            float earlier;
+            if (!float.TryParse(Profiles.GetValue(_level.ScriptName + "_progress", null), NumberStyles.Float, CultureInfo.InvariantCulture, out earlier)
+                || (LowerIsBetter ? progress < earlier : progress > earlier))
+            {
+                Profiles.SetValue(_level.ScriptName + "_progress", progress.ToString(CultureInfo.InvariantCulture));
+                Profiles.SaveActive();
+            }
+        }
+
+        bool LowerIsBetter
+        {
+            get { return _level.Metrics != null && _level.Metrics.Direction == 1; }
         }
 
         /// <summary>
@@ -284,6 +297,8 @@ namespace BackendStandIn
                     return Owned(company, StateType.Employee);
                 case Products:
                     return _days.TryGetValue(company, out var days) ? days.Values.Sum(day => day.Sold) : 0;
+                case Days:
+                    return Day;
                 default:
                     return 0f;
             }

@@ -158,7 +158,7 @@ namespace BackendStandIn
 
         /// <summary>
         /// What the time has brought (Tick); when a day has passed since the date was last set, the new date goes to every
-        /// session in the game.
+        /// session in the game, and the level sees the new day.
         /// </summary>
         public void PassDays()
         {
@@ -170,6 +170,10 @@ namespace BackendStandIn
                 {
                     SetGameTime();
                     Publish(GlobalObject, StateType.GameTime);
+                    foreach (uint player in _players.Values)
+                    {
+                        UpdateLevel(CompanyOf(player));
+                    }
                 }
             }
         }
@@ -401,7 +405,8 @@ namespace BackendStandIn
         /// <summary>
         /// Moves the blueprint to its next phase (design, production, archived): 0 when done, 2 when it is in the last;
         /// one in design stays there with 6 when its grid does not fit, 3 without a name, 1 when a mandatory feature of
-        /// its product type is missing (the designer's codes).
+        /// its product type is missing (the designer's codes). One that goes to production is released then (its market
+        /// data).
         /// </summary>
         public byte AdvanceBlueprint(uint blueprint)
         {
@@ -434,6 +439,10 @@ namespace BackendStandIn
                 }
                 SetState(blueprint, StateType.BlueprintDefinition, BlueprintDefinition(definition.ProductType, definition.Name, definition.Phase + 1, definition.CaseModule, modules));
                 Publish(blueprint, StateType.BlueprintDefinition);
+                if (definition.Phase == engineflats.BlueprintDefinitionPhase.DesignPhase)
+                {
+                    SetMarketData(blueprint, 0, 0, Time, 0);
+                }
                 return 0;
             }
         }

@@ -15,9 +15,9 @@ namespace BackendStandIn
     /// modules into its own last slot, or the player's inventory for a crafter without one; an assembly's products, one
     /// a free slot, into the player's inventory; a sampling's data into the company's storage; a research's data to the
     /// current project). A selling pallet sells every day: on its next sell day the products it holds go for the market's
-    /// expected price of their type times their blueprint's price factor, and the count of the company's products sold
-    /// goes to its success tokens counted in products and to a level's products goal. A player is part of the plot's
-    /// building on whose area it stands.
+    /// expected price of their type times their blueprint's price factor, their blueprint's market data keeps them, and
+    /// the count of the company's products sold goes to its success tokens counted in products and to a level's
+    /// products goal. A player is part of the plot's building on whose area it stands.
     /// </summary>
     public partial class World
     {
@@ -240,7 +240,8 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// The pallet's products are sold and go; the account of its company is credited, the day's figures keep the sale.
+        /// The pallet's products are sold and go; the account of its company is credited, the day's figures and each
+        /// product's blueprint keep the sale.
         /// </summary>
         void Sell(uint pallet)
         {
@@ -251,7 +252,9 @@ namespace BackendStandIn
             int sold = 0;
             foreach (Slot slot in (slots ?? new List<Slot>()).Where(slot => slot.Type == InventorySlotContentType.Entity && State(slot.Entity, StateType.Product) != null))
             {
-                revenue += Price(slot.Entity);
+                long price = Price(slot.Entity);
+                AddSale(ProductState.GetRootAsProductState(State(slot.Entity, StateType.Product)).BlueprintID, price);
+                revenue += price;
                 sold++;
                 Delete(slot.Entity);
                 (slot.Type, slot.Entity) = (InventorySlotContentType.Empty, 0);
@@ -265,6 +268,48 @@ namespace BackendStandIn
             Today(company).Sold += sold;
             CountSoldProducts(company);
             Pay(company, -revenue, ProductSales);
+        }
+
+        /// <summary>
+        /// A product of the blueprint sold for the price: its market data gets the unit and the revenue, and each
+        /// blueprint of its product type its part of the type's units sold as its share (in percent).
+        /// </summary>
+        void AddSale(uint blueprint, long price)
+        {
+            BlueprintDefinitionState definition;
+            TryGetBlueprint(blueprint, out definition);
+            (int units, long revenue, float release) = MarketData(blueprint);
+            SetMarketData(blueprint, units + 1, revenue + price, release, 0);
+            List<uint> ofType = _entities.Keys.Where(entity => State(entity, StateType.ProductMarketDataStateType) != null
+                && TryGetBlueprint(entity, out var other) && other.ProductType == definition.ProductType).ToList();
+            int total = ofType.Sum(entity => MarketData(entity).Units);
+            foreach (uint entity in ofType)
+            {
+                (units, revenue, release) = MarketData(entity);
+                SetMarketData(entity, units, revenue, release, (byte)(units * 100 / total));
+            }
+        }
+
+        /// <summary>
+        /// The blueprint's units sold, revenue and release time (none before it went to production).
+        /// </summary>
+        (int Units, long Revenue, float Release) MarketData(uint blueprint)
+        {
+            ByteBuffer state = State(blueprint, StateType.ProductMarketDataStateType);
+            if (state == null)
+            {
+                return (0, 0, 0f);
+            }
+            ProductMarketState data = ProductMarketState.GetRootAsProductMarketState(state);
+            return (data.TotalUnitsSold, data.TotalRevenue, data.ReleaseTime);
+        }
+
+        void SetMarketData(uint blueprint, int units, long revenue, float release, byte share)
+        {
+            var builder = new FlatBufferBuilder(32);
+            SetState(blueprint, StateType.ProductMarketDataStateType, Frames.Finished(builder,
+                ProductMarketState.CreateProductMarketState(builder, (ushort)units, (uint)revenue, release, share).Value));
+            Publish(blueprint, StateType.ProductMarketDataStateType);
         }
 
         /// <summary>
