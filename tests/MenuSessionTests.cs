@@ -383,6 +383,11 @@ namespace Tests
             Assert.Equal(1.1f, GlobalSettings.TooltipScale.Value, 3);
             // Applied: the music's volume, the root canvas's scale.
             Assert.Equal((0.98f, 1.1f), (DarkTonic.MasterAudio.MasterAudio.PlaylistMasterVolume, root.GetComponent<Canvas>().scaleFactor));
+            // The UI scale's revert sets it back and greys its apply and revert buttons.
+            var settings = Fields.Get<Settings>(root.MainMenu, "_settings");
+            PlayerStart.Type(">_revertBtn_UI");
+            Assert.Equal(1f, root.GetComponent<Canvas>().scaleFactor);
+            Assert.False(Fields.Get<GUIButton>(settings, "_applyBtn_UI").interactable || Fields.Get<GUIButton>(settings, "_revertBtn_UI").interactable);
             // Kept for the next start, which reads the settings again.
             GlobalSettings.LoadSettings();
             Assert.Equal(0.98f, GlobalSettings.AudioMaster.Value, 3);

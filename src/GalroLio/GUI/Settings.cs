@@ -232,6 +232,8 @@ namespace GalroLio.GUI
             // Moves the slider back to the reverted value so the slider and the setting agree
             // again.
             _sliderUIScale.SetSliderValue(GlobalSettings.UIScale.Value);
+            _applyBtn_UI.interactable = GlobalSettings.UIScale.CanRevert;
+            _revertBtn_UI.interactable = GlobalSettings.UIScale.CanRevert;
         }
 
         private void SliderChange_AudioMaster(float pVolMaster)
