@@ -2,6 +2,7 @@
 // plot with PlotData's editing calls and prints it as a plot file (PlotDataSerializer.ToJSON), like game/Mods/base/plots.
 // Usage: dotnet run --project examples/PlotEditor [-- x1,y1,x2,y2]   (the blocked rectangle in tiles, end excluded)
 using System;
+using System.Globalization;
 using GalroLio.EditorUtil;
 using UnityEngine;
 
@@ -11,7 +12,7 @@ namespace PlotEditorExample
     {
         public static void Main(string[] args)
         {
-            float[] blocked = Array.ConvertAll((args.Length > 0 ? args[0] : "-10,-10,-7,-8").Split(','), float.Parse);
+            float[] blocked = Array.ConvertAll((args.Length > 0 ? args[0] : "-10,-10,-7,-8").Split(','), value => float.Parse(value, CultureInfo.InvariantCulture));
             PlotData plot = new GameObject("Plot").AddComponent<PlotData>();
             plot.Scene = "ExamplePlot";
             plot.Buildings = new[] { new PlotData.BuildingInfo { Price = 25000, ForSalePosition = new Coordinate2(3, -1), Orientation = 1 } };
