@@ -19,9 +19,10 @@ namespace PlayerStandIn
 
         private static readonly ConcurrentQueue<string> s_Lines = new ConcurrentQueue<string>();
 
-        // The UI object the pointer is over, and the one the left button went down on while it is held.
+        // The UI object the pointer is over, and the one a drag's button went down on while it is held, and that button.
         private static GameObject s_Over;
         private static GameObject s_Pressed;
+        private static PointerEventData.InputButton s_PressedButton;
 
         public static int Main()
         {
@@ -89,7 +90,8 @@ namespace PlayerStandIn
             }
         }
 
-        // The next line: "<Key>" presses that key (a KeyCode name, for the keys a line can't type: Escape, F1, ...);
+        // The next line: "<Key>" presses that key (a KeyCode name, for the keys a line can't type: Escape, F1, ...),
+        // "<Key down>" holds it down until "<Key up>";
         // ">path" clicks the active object whose hierarchy path ends with path, as the pointer would; "?" lists
         // what can be clicked; "@x,z" moves the mouse over the world point (x, 0, z) (see Point). Any other line goes
         // into the focused input field, if one is, and Return is pressed for one frame.
@@ -107,10 +109,19 @@ namespace PlayerStandIn
         public static void Type(string line)
         {
             KeyCode key;
-            if (line.Length > 2 && line.StartsWith("<") && line.EndsWith(">") && Enum.TryParse(line.Substring(1, line.Length - 2), true, out key))
+            string[] keyWords = line.Length > 2 && line.StartsWith("<") && line.EndsWith(">") ? line.Substring(1, line.Length - 2).Split(' ') : new string[0];
+            if (keyWords.Length > 0 && Enum.TryParse(keyWords[0], true, out key))
             {
-                EngineHost.PressKey(key);
-                return;
+                if (keyWords.Length == 1)
+                {
+                    EngineHost.PressKey(key);
+                    return;
+                }
+                if (keyWords.Length == 2 && (keyWords[1] == "down" || keyWords[1] == "up"))
+                {
+                    EngineHost.HoldKey(key, keyWords[1] == "down");
+                    return;
+                }
             }
             if (line.StartsWith(">"))
             {
@@ -143,19 +154,31 @@ namespace PlayerStandIn
             EngineHost.PressKey(KeyCode.Return);
         }
 
-        // "path[#n] [x,y] [right|middle|press|move|release]": the first or the n-th object whose path ends with path (an
+        // "path[#n] [x,y] [press|move|release] [right|middle]": the first or the n-th object whose path ends with path (an
         // object that takes no click, such as the product designer's grid, where no clickable one has that path). The
         // mouse moves over it, to the point x,y of its rect (fractions of its width and height from the lower left
-        // corner; its centre if not given), and there clicks (the left button unless named) or drags.
+        // corner; its centre if not given), and there clicks or drags (with the left button unless named).
         private static void Click(string path)
         {
             string[] words = { "left", "right", "middle", "press", "move", "release" };
             int space = path.LastIndexOf(' ');
             int word = space < 0 ? -1 : Array.IndexOf(words, path.Substring(space + 1));
+            int button = 0;
             if (word >= 0)
             {
                 path = path.Substring(0, space);
                 space = path.LastIndexOf(' ');
+            }
+            if (word >= 0 && word < 3)
+            {
+                // A button, after a drag's action or alone.
+                button = word;
+                word = space < 0 ? -1 : Array.IndexOf(words, path.Substring(space + 1));
+                if (word >= 3)
+                {
+                    path = path.Substring(0, space);
+                    space = path.LastIndexOf(' ');
+                }
             }
             string[] point = space < 0 ? new string[0] : path.Substring(space + 1).Split(',');
             float x;
@@ -195,16 +218,16 @@ namespace PlayerStandIn
             EngineHost.MovePointer(screen, target);
             PointerEventData pointer = new PointerEventData(EventSystem.current);
             pointer.position = screen;
+            pointer.button = (PointerEventData.InputButton)button;
             if (word >= 3)
             {
-                Console.WriteLine("Player: " + words[word] + " " + PathOf(target.transform));
+                Console.WriteLine("Player: " + words[word] + (button > 0 ? " " + words[button] : "") + " " + PathOf(target.transform));
                 Drag(target, words[word], pointer);
                 return;
             }
             // As the input module: the press selects what can be selected there (an input field gets focus), the
             // release clicks, in its frame, after the press's frame has seen the UI there.
-            pointer.button = (PointerEventData.InputButton)Math.Max(word, 0);
-            Console.WriteLine("Player: click " + (word > 0 ? words[word] + " " : "") + PathOf(target.transform));
+            Console.WriteLine("Player: click " + (button > 0 ? words[button] + " " : "") + PathOf(target.transform));
             EngineHost.PressMouseButton((int)pointer.button);
             EngineHost.ReleaseMouseButton((int)pointer.button, () => Send<IPointerClickHandler>(target, handler => handler.OnPointerClick(pointer)));
             if (EventSystem.current != null)
@@ -226,13 +249,16 @@ namespace PlayerStandIn
             return null;
         }
 
-        // The left button dragging over the UI, as the input module sends it: the pointer leaves what it was over and
-        // enters the target (and their parents up to the one they share); a press goes down on the target and begins
-        // to drag it; while pressed a move drags; a release goes up, drops on the target and ends the drag where it
-        // went down.
+        // A button dragging over the UI, as the input module sends it: the pointer leaves what it was over and enters
+        // the target (and their parents up to the one they share); a press of the pointer's button goes down on the
+        // target and begins to drag it; while pressed a move drags; a release goes up, drops on the target and ends
+        // the drag where it went down, with the pressed button.
         private static void Drag(GameObject target, string action, PointerEventData pointer)
         {
-            pointer.button = PointerEventData.InputButton.Left;
+            if (s_Pressed != null)
+            {
+                pointer.button = s_PressedButton;
+            }
             if (target != s_Over)
             {
                 for (Transform left = s_Over == null ? null : s_Over.transform; left != null && !target.transform.IsChildOf(left); left = left.parent)
@@ -247,8 +273,9 @@ namespace PlayerStandIn
             }
             if (action == "press")
             {
-                EngineHost.PressMouseButton(0);
+                EngineHost.PressMouseButton((int)pointer.button);
                 s_Pressed = target;
+                s_PressedButton = pointer.button;
                 Send<IPointerDownHandler>(target, handler => handler.OnPointerDown(pointer));
                 Send<IBeginDragHandler>(target, handler => handler.OnBeginDrag(pointer));
             }
@@ -258,7 +285,7 @@ namespace PlayerStandIn
             }
             if (action == "release")
             {
-                EngineHost.ReleaseMouseButton(0);
+                EngineHost.ReleaseMouseButton((int)pointer.button);
                 if (s_Pressed != null)
                 {
                     Send<IPointerUpHandler>(s_Pressed, handler => handler.OnPointerUp(pointer));

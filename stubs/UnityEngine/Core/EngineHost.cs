@@ -12,6 +12,8 @@
 //   static Scene LoadScene(int buildIndex)          loads a scene now, replacing the loaded ones (the player's start).
 //   static void PressKey(KeyCode key)               the key is down (GetKey, GetKeyDown) in the next frame and up
 //                                                   (GetKeyUp) in the one after.
+//   static void HoldKey(KeyCode key, bool held)     held: the key goes down in the next frame and GetKey stays true;
+//                                                   let go: it goes up (GetKeyUp) in the next frame.
 //   static void MovePointer(Vector3 screenPosition) the mouse moves there (Input.mousePosition, pixels from the lower
 //                                                   left corner) ...
 //   static void MovePointer(Vector3 screenPosition, GameObject over)
@@ -87,6 +89,11 @@ namespace UnityEngine
         public static void PressKey(KeyCode key)
         {
             Input.Press(key);
+        }
+
+        public static void HoldKey(KeyCode key, bool held)
+        {
+            Input.Hold(key, held);
         }
 
         public static void MovePointer(Vector3 screenPosition)

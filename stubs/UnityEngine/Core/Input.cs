@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input: the keys the host presses (EngineHost.PressKey), and the mouse's position and buttons as
+// Stand-in for Unity's Input: the keys the host presses or holds (EngineHost.PressKey, HoldKey), and the mouse's position and buttons as
 // the host moves and presses them (EngineHost.MovePointer, PressMouseButton, ReleaseMouseButton); no wheel.
 using System.Collections.Generic;
 
@@ -44,6 +44,8 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_Queued = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> s_LetGo = new HashSet<KeyCode>();
 
         // The pointer's frames to come: each a position and at most one button going down or up.
         private sealed class PointerFrame
@@ -64,6 +66,20 @@ namespace UnityEngine
         internal static void Press(KeyCode key)
         {
             s_Queued.Add(key);
+        }
+
+        // A held key goes down as a pressed one and stays held; let go, it goes up in the next frame.
+        internal static void Hold(KeyCode key, bool held)
+        {
+            if (held)
+            {
+                s_Queued.Add(key);
+                s_Held.Add(key);
+            }
+            else if (s_Held.Remove(key))
+            {
+                s_LetGo.Add(key);
+            }
         }
 
         // The pointer moves in the next frame that has no button change queued before it.
@@ -93,8 +109,8 @@ namespace UnityEngine
             last.Then = then;
         }
 
-        // At the start of a frame: the queued keys go down (and are held) for this frame; last frame's go up. The
-        // pointer takes its next queued frame.
+        // At the start of a frame: the queued keys go down (and are held) for this frame; last frame's go up, but for
+        // those held on, and those let go. The pointer takes its next queued frame.
         internal static void BeginFrame()
         {
             System.Array.Clear(s_MouseDown, 0, s_MouseDown.Length);
@@ -114,7 +130,10 @@ namespace UnityEngine
 
             s_Up.Clear();
             s_Up.UnionWith(s_Down);
+            s_Up.ExceptWith(s_Held);
+            s_Up.UnionWith(s_LetGo);
             s_Up.ExceptWith(s_Queued);
+            s_LetGo.Clear();
             s_Down.Clear();
             s_Down.UnionWith(s_Queued);
             s_Queued.Clear();
@@ -135,6 +154,8 @@ namespace UnityEngine
             s_Queued.Clear();
             s_Down.Clear();
             s_Up.Clear();
+            s_Held.Clear();
+            s_LetGo.Clear();
             s_PointerQueue.Clear();
             s_MousePosition = Vector3.zero;
             System.Array.Clear(s_MouseHeld, 0, s_MouseHeld.Length);
@@ -151,7 +172,7 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key)
         {
-            return s_Down.Contains(key);
+            return s_Down.Contains(key) || s_Held.Contains(key);
         }
 
         public static bool GetKeyDown(KeyCode key)
