@@ -47,12 +47,19 @@ namespace Tests
             PlayerStart.RunUntil(() => Fields.Get<GUIButton>(UnityEngine.Object.FindObjectOfType<CrafterPanel>(), "_craftButton").interactable);
             PlayerStart.Type(">_amountSlider/_slider", "<RightArrow>", "<RightArrow>", "<RightArrow>", ">_craftButton");
             PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, bench, 1).ContentMaterialAmount == 4);
-            // Two more would not fit the output's stack of five: that craft is refused, and its wood stays (8 left).
-            PlayerStart.Type(">_amountSlider/_slider", "<RightArrow>", ">_craftButton", ">_outputInventory/_inventorySlotPrefab(Clone)");
+            // Idle again, its slider tops out at the one case the output's stack of five still takes.
+            var panel = UnityEngine.Object.FindObjectOfType<CrafterPanel>();
+            PlayerStart.RunUntil(() => Fields.Get<GUIButton>(panel, "_craftButton").gameObject.activeSelf);
+            PlayerStart.Type(">_amountSlider/_slider", "<RightArrow>", "<RightArrow>");
+            Assert.Equal("1", Fields.Get<TMPro.TMP_Text>(Fields.Get<SettingSlider>(panel, "_amountSlider"), "_valueText").text);
+            PlayerStart.Type(">_outputInventory/_inventorySlotPrefab(Clone)");
             PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, bench, 1).ContentMaterialAmount == 0);
             PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#3");
             PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, player, 2).ContentMaterialAmount == 4);
             Assert.Equal(8, WorldObjectJobTests.Slot(session, player, 0).ContentMaterialAmount);
+            // Emptied, the output takes five again: the slider goes up to the four cases the eight wood make.
+            PlayerStart.Type(">_amountSlider/_slider", "<RightArrow>", "<RightArrow>", "<RightArrow>", "<RightArrow>");
+            Assert.Equal("4", Fields.Get<TMPro.TMP_Text>(Fields.Get<SettingSlider>(panel, "_amountSlider"), "_valueText").text);
             WorldObjectJobTests.Place(_server, session, 1, "Designer", "5.9,10.5");
             WorldObjectJobTests.Place(_server, session, 1, "Assembly", "9.9,10.5");
 

@@ -25,6 +25,7 @@ namespace Tests
         private const ushort Workbench = 100;
         private const ushort Shelf = 101;
         private const ushort Conveyor = 108;
+        private const ushort Pallet = 106;
         private const ushort Wood = 1, Metal = 2;
 
         /// <summary>
@@ -184,6 +185,21 @@ namespace Tests
             PlayerStart.RunUntil(() => Object.FindObjectsOfType<ConveyorSegment>().Length == 6);
             Assert.Equal(100000 - 20, engineflats.AccountState.GetRootAsAccountState(session.StateSync.GetStateOfObject(session.Player.CompanyID, StateType.Account)).Balance);
             Assert.Equal(2, engineflats.InventoryState.GetRootAsInventoryState(session.StateSync.GetStateOfObject(session.Player.ID, StateType.Inventory)).Slots(0).Value.ContentMaterialAmount);
+
+            // The line turned from +y (three tiles allowed) back over the belt: a click before the answer lays nothing.
+            PlayerStart.Type("@8.5,7.5");
+            PlayerStart.RunUntil(() => session.ConveyorHologram.CurrentTargetPosition == new Coordinate2(8, 7));
+            PlayerStart.Type("@5.5,4.5 click", "@8.5,7.5");
+            PlayerStart.RunUntil(() => session.ConveyorHologram.CurrentTargetPosition == new Coordinate2(8, 7));
+            Assert.Single(_server.Messages(MessageType.AddConveyorBeltSegmentsMessage));
+            // A pallet built on (8, 6) after the answer: the click's three segments stop before it.
+            Built(session, Pallet, 8, 6, 0);
+            PlayerStart.Type("@8.5,7.5 click");
+            PlayerStart.RunUntil(() => Object.FindObjectsOfType<ConveyorSegment>().Length != 6);
+            Assert.Equal(7, Object.FindObjectsOfType<ConveyorSegment>().Length);
+            // The belt covers its tiles: a pallet pointed at one is blocked.
+            PlayerStart.Type(">_toggleCategoriesPrefab(Clone)#2", ">_searchField", "Pallet", ">ConstructionPanel_Item_Prefab(Clone)", "@5.5,4.5");
+            PlayerStart.RunUntil(() => Fields.Get<BuildableRequestResult>(session.BuilderHologram, "_currentRequestResult") == BuildableRequestResult.TileIsBlocked);
         }
     }
 }

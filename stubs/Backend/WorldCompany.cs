@@ -608,6 +608,7 @@ namespace BackendStandIn
                 SetSlots(inventory, slots);
                 Publish(inventory, StateType.Inventory);
                 SetHand(player, hand);
+                SetCraftingCapabilities(player);
                 return 1;
             }
         }

@@ -616,6 +616,11 @@ namespace BackendStandIn
         }
 
         /// <summary>
+        /// The crafter each player last chose a module at or crafted at, whose output slot its crafting capabilities count.
+        /// </summary>
+        Dictionary<uint, uint> _crafters = new Dictionary<uint, uint>();
+
+        /// <summary>
         /// The crafter's module for the next crafting, while it is idle.
         /// </summary>
         public void SelectCraftingModule(uint player, uint crafter, ushort module)
@@ -627,6 +632,7 @@ namespace BackendStandIn
                 {
                     return;
                 }
+                _crafters[player] = crafter;
                 SetState(crafter, StateType.Crafter, Crafter(crafter, module, 0f, 0f, CrafterMode.Idle, BuildableOf(crafter)));
                 Publish(crafter, StateType.Crafter);
                 SetCraftingCapabilities(player);
@@ -675,6 +681,7 @@ namespace BackendStandIn
                     Take(inventory, input.GetProperty("MaterialID").GetUInt16(), input.GetProperty("Amount").GetInt32() * batches);
                 }
                 SetSlots(player, inventory);
+                _crafters[player] = crafter;
                 SetState(crafter, StateType.Crafter, Crafter(crafter, module, Time, duration * batches, CrafterMode.Crafting, BuildableOf(crafter)));
                 Publish(crafter, StateType.Crafter);
                 Publish(player, StateType.Inventory);
@@ -696,7 +703,8 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// The player's crafting capabilities: of each module, how many its inventory has the materials for.
+        /// The player's crafting capabilities: of each module, how many its inventory has the materials for, at most what
+        /// the output slot of its crafter (_crafters) takes.
         /// </summary>
         void SetCraftingCapabilities(uint player)
         {
@@ -709,6 +717,11 @@ namespace BackendStandIn
             foreach (JsonProperty module in Data.Root.GetProperty("Modules").EnumerateObject())
             {
                 int amount = Craftable(inventory, module.Value) * module.Value.GetProperty("OutputAmount").GetInt32();
+                List<Slot> output = Slots(_crafters.TryGetValue(player, out uint crafter) ? crafter : 0);
+                if (output != null)
+                {
+                    amount -= Put(output.Skip(output.Count - 1).ToList(), module.Value.GetProperty("MaterialID").GetUInt16(), amount);
+                }
                 if (amount > 0)
                 {
                     craftable.Add((ushort.Parse(module.Name), (ushort)Math.Min(amount, ushort.MaxValue)));
@@ -1203,14 +1216,15 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// The conveyor goes on from its last point the distance in the direction (0 +x, 1 +y, 2 -x, 3 -y); its end
-        /// moves there.
+        /// The conveyor goes on from its last point the distance in the direction (0 +x, 1 +y, 2 -x, 3 -y), as far as its
+        /// tiles are free (FreeConveyorTiles); its end moves there.
         /// </summary>
         public void AddConveyorSegments(uint conveyor, byte direction, ushort distance)
         {
             lock (this)
             {
                 List<(int X, int Y)> points = ConveyorPoints(conveyor);
+                distance = FreeConveyorTiles(conveyor, direction, Math.Min(distance, (ushort)byte.MaxValue));
                 if (points == null || distance == 0)
                 {
                     return;

@@ -122,7 +122,7 @@ namespace BackendStandIn
                     manifest.GetProperty("OutputAmount").GetInt32() * Times(state.Duration, each));
                 SetSlots(owner, slots);
                 Publish(owner, StateType.Inventory);
-                SetCraftingCapabilities(owner);
+                SetCraftingCapabilities(PlayerOf(CompanyOf(crafter)));
             }
             StopCrafting(crafter);
         }

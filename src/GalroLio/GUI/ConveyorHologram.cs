@@ -200,6 +200,7 @@ namespace GalroLio.GUI
 
             int dx = _followTransform.X - _lineStart.Value.X;
             int dy = _followTransform.Y - _lineStart.Value.Y;
+            LineDirection previous = _direction;
             ushort distance;
             if (Mathf.Abs(dx) >= Mathf.Abs(dy))
             {
@@ -210,6 +211,13 @@ namespace GalroLio.GUI
             {
                 _direction = dy >= 0 ? LineDirection.PositiveY : LineDirection.NegativeY;
                 distance = (ushort)Mathf.Abs(dy);
+            }
+
+            // The old direction's length does not hold along a new one: the line waits for the answer.
+            if (_direction != previous)
+            {
+                CurrentTargetPosition = _lineStart.Value;
+                UpdateLineVisual();
             }
 
             if (distance == 0)
