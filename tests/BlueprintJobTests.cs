@@ -165,6 +165,16 @@ namespace Tests
                 == 228.ToMonetaryString());
             PlayerStart.Type("<Escape>", ">ButtonOpenSuccessWindow");
             PlayerStart.RunUntil(() => Fields.Get<TMPro.TMP_Text>(UnityEngine.Object.FindObjectOfType<SuccessDossier>(), "_totalSuccessPoints").text == "10");
+            // The market window opened again shows the two sold and their revenue; its graph's one bar, the week's, the
+            // share of that week's toy cars, and on the units' toggle the units.
+            PlayerStart.Type("<Escape>", ">ButtonOpenMarketWindow");
+            var overview = UnityEngine.Object.FindObjectOfType<MarketPanel_ProductOverview>();
+            PlayerStart.RunUntil(() => Fields.Get<TMPro.TextMeshProUGUI>(overview, "_soldUnits").text == "2" && Fields.Get<TMPro.TextMeshProUGUI>(overview, "_revenue").text == 228.ToMonetaryString());
+            var bars = Fields.Get<MarketGraphBar[]>(Fields.Get<MarketPanel_ProductGraph>(overview, "_productGraph"), "_marketGraphBars");
+            Func<string> shown = () => string.Join(" ", bars.Select(bar => Fields.Get<TMPro.TextMeshProUGUI>(bar, "_valueLabel").text).Where(value => !value.StartsWith("0")));
+            PlayerStart.RunUntil(() => shown() == "100%");
+            PlayerStart.Type(">_graph1Toggle");
+            PlayerStart.RunUntil(() => shown() == "2");
         }
     }
 }

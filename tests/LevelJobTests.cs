@@ -201,8 +201,10 @@ namespace Tests
             // Its end, with days of two seconds: the player builds a pallet (3 000 less 150), the test puts a blueprint and
             // 24 products of it into the world, on the pallet, and the player switches the pallet to selling at its tab;
             // on its next sell day they go for 120 each, which is the goal. The news room tells of it; the player's score,
-            // its balance, replaces its earlier row: back on the map it is the first of 25.
+            // its balance, replaces its earlier row: back on the map it is the first of 25. The profile's better progress
+            // stays.
             ChangeGameData(data => data["TuningValues"]["SecondsPerDay"] = 2);
+            ProfileHelper.SetValue(ChallengeOne + "_progress", 9000);
             PlayerStart.Type(">BtnBack");
             SessionManager session = Start(3);
             BuildPallets(session, 2);
@@ -227,6 +229,18 @@ namespace Tests
             PlayerStart.RunUntil(() => shown().Length == 20 && shown()[0] == "1 Ada 5730");
             PlayerStart.Type(">BtnPageNext");
             PlayerStart.RunUntil(() => shown().SequenceEqual(new[] { "21 Player 20 600", "22 Player 21 500", "23 Player 22 400", "24 Player 24 200", "25 Player 25 100" }));
+            Assert.Equal(9000, ProfileHelper.GetIntValue(ChallengeOne + "_progress"));
+        }
+
+        [Fact]
+        public void RushOrderStartedFromTheMapCountsTheDaysItHasRunInItsPanel()
+        {
+            // Days of a second; its metric, the days needed (lower is better), counts them.
+            ChangeGameData(data => data["TuningValues"]["SecondsPerDay"] = 1);
+            Start(4);
+            Assert.Equal("base/challenges/challenge02", _server.Starts.Single().Mod);
+            var days = Fields.Get<TMP_Text>(Fields.Get<ChallengeProgressWidget>(Object.FindObjectOfType<ChallengePanel>(), "_progress"), "_currentValue");
+            PlayerStart.RunUntil(() => days.text == "2 days");
         }
 
         [Fact]

@@ -232,21 +232,21 @@ namespace BackendStandIn
             // A campaign level's progress is its goals reached in order, a challenge's its metric; a metric where lower
             // is better goes to the client as its gap to the first tier, as the client reads it.
             float reached = _level.Type == LevelType.Campaign ? Reached(company, _level.Goals) : Count(company, _level.Metrics.Unit);
-            SetState(GlobalObject, StateType.ProgressStateType, Progress(LowerIsBetter ? _level.Metrics.Tiers[0] - reached : reached,
-                success ? ChallengeState.Success : ChallengeState.Pending));
+            float sent = LowerIsBetter ? _level.Metrics.Tiers[0] - reached : reached;
+            SetState(GlobalObject, StateType.ProgressStateType, Progress(sent, success ? ChallengeState.Success : ChallengeState.Pending));
             Publish(GlobalObject, StateType.ProgressStateType);
             if (success)
             {
-                EndLevel(company, reached);
+                EndLevel(company, reached, sent);
             }
         }
 
         /// <summary>
         /// The news room's event: a campaign level may be played on, a challenge is over and the company's player gets
-        /// its metric as a score in the challenge's highscore table. The progress goes into the active profile, where the
-        /// map reads it, unless an earlier end's was better, as in the highscore table.
+        /// its metric as a score in the challenge's highscore table. The progress, as the client got it, goes into the
+        /// active profile, where the map reads it, unless an earlier end's was higher.
         /// </summary>
-        void EndLevel(uint company, float progress)
+        void EndLevel(uint company, float score, float progress)
         {
             NoddyEventFlags flags = NoddyEventFlags.Success | NoddyEventFlags.BackToMapButton |
                 (_level.Type == LevelType.Campaign ? NoddyEventFlags.ContinueButton : NoddyEventFlags.MainMenuButton);
@@ -256,11 +256,11 @@ namespace BackendStandIn
             Publish(Frames.Frame(MessageType.EventMessage, content));
             if (_level.Type == LevelType.Challenge)
             {
-                Highscores.Add(_level.ScriptName, _players.First(player => CompanyOf(player.Value) == company).Key, (int)progress, LowerIsBetter);
+                Highscores.Add(_level.ScriptName, _players.First(player => CompanyOf(player.Value) == company).Key, (int)score, LowerIsBetter);
             }
             float earlier;
             if (!float.TryParse(Profiles.GetValue(_level.ScriptName + "_progress", null), NumberStyles.Float, CultureInfo.InvariantCulture, out earlier)
-                || (LowerIsBetter ? progress < earlier : progress > earlier))
+                || progress > earlier)
             {
                 Profiles.SetValue(_level.ScriptName + "_progress", progress.ToString(CultureInfo.InvariantCulture));
                 Profiles.SaveActive();

@@ -8,15 +8,15 @@ namespace BackendStandIn
 {
     /// <summary>
     /// Answers each statistics path with JSON of the shape its caller deserializes: the net worth and transaction paths
-    /// from the figures the world keeps per day; the world keeps no products, functions or market demand, so those
-    /// answers are empty (a graph over days has every day of the asked window, with zero values).
+    /// from the figures the world keeps per day, a product's weeks from its units sold per week; the world keeps no other
+    /// product figures, functions or market demand, so those answers are empty (a graph over days has every day of the
+    /// asked window, with zero values).
     /// </summary>
     static class Statistics
     {
         static readonly Dictionary<string, string> _empty = new Dictionary<string, string>
         {
             { "/database/productgraph", "{{\"days\":{0},\"unitssold\":{1},\"marketshare\":{1},\"revenue\":{1},\"supply\":{1}}}" },
-            { "/database/productmonthgraph", "{\"months\":[],\"unitssold\":[],\"marketshare\":[]}" },
             { "/database/productquarter", "{}" },
             { "/database/functionquarter", "{}" },
             { "/database/functionshares", "{\"products\":[]}" },
@@ -47,6 +47,8 @@ namespace BackendStandIn
                     return world.TransactionGraph((uint)parameters[0], parameters[1], parameters[2]);
                 case "/database/transactionquarter":
                     return world.TransactionMonth((uint)parameters[0], parameters[1]);
+                case "/database/productmonthgraph":
+                    return world.ProductWeekGraph((uint)parameters[0], parameters[1], parameters[2] - 1);
                 case "/database/productgraph":
                     int[] days = Window(parameters[1], parameters[2]);
                     return string.Format(_empty[path], JsonSerializer.Serialize(days), JsonSerializer.Serialize(new int[days.Length]));
@@ -72,7 +74,7 @@ namespace BackendStandIn
     public partial class World
     {
         public const string FacilityPurchases = "FacilityPurchases", MaterialPurchases = "MaterialPurchases", Wages = "Wages", ProductSales = "ProductSales";
-        const int DaysPerMonth = 30;
+        const int DaysPerMonth = 30, DaysPerWeek = 7;
 
         public class DayFigures
         {
@@ -92,6 +94,11 @@ namespace BackendStandIn
         }
 
         Dictionary<uint, SortedDictionary<int, DayFigures>> _days = new Dictionary<uint, SortedDictionary<int, DayFigures>>();
+
+        /// <summary>
+        /// Each blueprint's units sold per week.
+        /// </summary>
+        Dictionary<uint, Dictionary<int, int>> _weeks = new Dictionary<uint, Dictionary<int, int>>();
 
         /// <summary>
         /// The company's figures of the current day.
@@ -137,6 +144,29 @@ namespace BackendStandIn
                 {
                     days,
                     companies = _days.Keys.Select(company => new { companyID = company, networths = days.Select(day => At(company, day)?.NetWorth ?? 0).ToArray() })
+                });
+            }
+        }
+
+        /// <summary>
+        /// The blueprint's units sold in each week from the first to the last, and its share of its product type's units
+        /// sold that week (in percent; 0 in a week without any).
+        /// </summary>
+        public string ProductWeekGraph(uint blueprint, int first, int last)
+        {
+            lock (this)
+            {
+                int[] weeks = Statistics.Window(first, last);
+                engineflats.BlueprintDefinitionState definition;
+                bool known = TryGetBlueprint(blueprint, out definition);
+                Func<uint, int, int> sold = (product, week) => _weeks.TryGetValue(product, out var units) ? units.GetValueOrDefault(week) : 0;
+                Func<int, int> ofType = week => _weeks.Keys.Where(product => known && TryGetBlueprint(product, out var other) && other.ProductType == definition.ProductType)
+                    .Sum(product => sold(product, week));
+                return JsonSerializer.Serialize(new
+                {
+                    months = weeks,
+                    unitssold = weeks.Select(week => sold(blueprint, week)).ToArray(),
+                    marketshare = weeks.Select(week => ofType(week) == 0 ? 0 : sold(blueprint, week) * 100 / ofType(week)).ToArray()
                 });
             }
         }

@@ -79,7 +79,8 @@ namespace BackendStandIn
                 _nextID = saved.NextID,
                 _timeBase = saved.Time,
                 _players = saved.Players,
-                _days = saved.Days ?? new Dictionary<uint, SortedDictionary<int, DayFigures>>()
+                _days = saved.Days ?? new Dictionary<uint, SortedDictionary<int, DayFigures>>(),
+                _weeks = saved.Weeks ?? new Dictionary<uint, Dictionary<int, int>>()
             };
             world.Data = GameData.Read(modsFolder, world.Mod);
             world._level = Level.Read(modsFolder, world.Mod);
@@ -108,6 +109,7 @@ namespace BackendStandIn
                     NextID = _nextID,
                     Players = _players,
                     Days = _days,
+                    Weeks = _weeks,
                     Entities = _entities.ToDictionary(
                         entity => entity.Key,
                         entity => entity.Value.ToDictionary(state => state.Key, state => Convert.ToBase64String(state.Value)))
@@ -646,6 +648,7 @@ namespace BackendStandIn
             public uint NextID { get; set; }
             public Dictionary<string, uint> Players { get; set; }
             public Dictionary<uint, SortedDictionary<int, DayFigures>> Days { get; set; }
+            public Dictionary<uint, Dictionary<int, int>> Weeks { get; set; }
             public Dictionary<uint, Dictionary<ushort, string>> Entities { get; set; }
         }
     }

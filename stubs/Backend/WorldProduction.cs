@@ -279,11 +279,18 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// A product of the blueprint sold for the price: its market data gets the unit and the revenue, and each
-        /// blueprint of its product type its part of the type's units sold as its share (in percent).
+        /// A product of the blueprint sold for the price: its market data gets the unit and the revenue, and its week's
+        /// units sold the unit; each blueprint of its product type gets its part of the type's units sold as its share
+        /// (in percent).
         /// </summary>
         void AddSale(uint blueprint, long price)
         {
+            if (!_weeks.TryGetValue(blueprint, out Dictionary<int, int> weeks))
+            {
+                _weeks[blueprint] = weeks = new Dictionary<int, int>();
+            }
+            int week = (int)Day / DaysPerWeek;
+            weeks[week] = weeks.GetValueOrDefault(week) + 1;
             BlueprintDefinitionState definition;
             TryGetBlueprint(blueprint, out definition);
             (int units, long revenue, float release) = MarketData(blueprint);
