@@ -1,5 +1,6 @@
-// Stand-in for Unity's Input: the keys the host presses or holds (EngineHost.PressKey, HoldKey), and the mouse's position and buttons as
-// the host moves and presses them (EngineHost.MovePointer, PressMouseButton, ReleaseMouseButton); no wheel.
+// Stand-in for Unity's Input: the keys the host presses or holds (EngineHost.PressKey, HoldKey), and the mouse's
+// position and buttons as the host moves and presses them (EngineHost.MovePointer, PressMouseButton,
+// ReleaseMouseButton); no wheel.
 using System.Collections.Generic;
 
 namespace UnityEngine
