@@ -70,7 +70,7 @@ namespace Tests
             Assert.True(root.MainCamera.gameObject.activeSelf);
             Assert.NotNull(session.Player.Object.GetComponent<MovementStateRepresentation>());
 
-            PlayerStart.Type("<Escape>", "<Escape>", "<Escape>", ">_quitSessionBtn");
+            PlayerStart.Type("<Escape>", ">_quitSessionBtn");
             Assert.Null(root.SessionState);
             Assert.Null(session.GameState.CurrentState);
             Assert.True(root.MainMenu.gameObject.activeSelf);
@@ -225,7 +225,7 @@ namespace Tests
             PlayerStart.RunUntil(() => Running(root) && !root.MainMenu.gameObject.activeSelf);
             SessionManager first = root.CurrentSession;
 
-            PlayerStart.Type("<Escape>", "<Escape>", "<Escape>", ">_loadBtn");
+            PlayerStart.Type("<Escape>", ">_loadBtn");
             PlayerStart.Click(Listed(Fields.Get<ChooseSaveLoadFile>(root.MainMenu, "_chooseLoad"))[0].Button);
             PlayerStart.Type(">_chooseLoad/_saveLoadButton");
             PlayerStart.RunUntil(() => root.CurrentSession != null && root.CurrentSession != first && Running(root));
@@ -335,7 +335,7 @@ namespace Tests
             // A session's end loads the menu's environment again, and the map takes its levels then.
             PlayerStart.Type(">_singleBtn", ">_startNewGame");
             PlayerStart.RunUntil(() => Running(root) && !root.MainMenu.gameObject.activeSelf);
-            PlayerStart.Type("<Escape>", "<Escape>", "<Escape>", ">_quitSessionBtn");
+            PlayerStart.Type("<Escape>", ">_quitSessionBtn");
             PlayerStart.RunUntil(() => Fields.Get<CampaignMap_Level[]>(Fields.Get<MenuMapManager>(root.MainMenu, "_menuMapManager"), "_levels").Length > 0);
 
             // No level was played: the first is selected, its details and goals show.
@@ -450,9 +450,12 @@ namespace Tests
             Func<byte[]> timescales = () => _server.Received.Where(frame => frame.Type == MessageType.SetTimescaleMessage).Select(frame => frame.Content[0]).ToArray();
             Assert.Empty(timescales());
 
-            // The first two close the windows the game opens at the start (inventory bar, notifications).
-            PlayerStart.Type("<Escape>", "<Escape>", "<Escape>");
+            // The HUD's windows the game opens at the start stay: the first Escape opens the menu, the inventory bar
+            // still there.
+            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<InventoryPanel>() != null);
+            PlayerStart.Type("<Escape>");
             Assert.True(root.MainMenu.gameObject.activeSelf);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<InventoryPanel>());
             Assert.Equal(new byte[] { 0 }, timescales());
 
             PlayerStart.Type(">_resumeBtn");

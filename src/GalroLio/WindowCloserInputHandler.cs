@@ -3,8 +3,9 @@ using GalroLio.GUI;
 namespace GalroLio
 {
     /// <summary>
-    /// Closes the frontmost open window of a window group on Cancel. With no window open, Cancel
-    /// falls through to the receivers below.
+    /// Closes the frontmost open window of a window group on Cancel. The windows the session keeps
+    /// for its HUD (the player's inventory bar, the notifications, the milestone or challenge bar)
+    /// stay. With no other window open, Cancel falls through to the receivers below.
     /// </summary>
     public class WindowCloserInputHandler : IInputReceiver
     {
@@ -33,7 +34,7 @@ namespace GalroLio
                 }
 
                 var window = child.GetComponent<ICloseableWindow>();
-                if (window != null)
+                if (window != null && !IsHudWindow(window))
                 {
                     window.Close();
                     return true;
@@ -41,6 +42,13 @@ namespace GalroLio
             }
 
             return false;
+        }
+
+        // The HUD's windows are plain windows; an object's inventory opens in an interaction window.
+        private static bool IsHudWindow(ICloseableWindow window)
+        {
+            return window is GUIWindow guiWindow && !(window is InteractionWindow)
+                && guiWindow.Panel is InventoryPanel or NotificationPanel or MilestonesPanel or ChallengePanel;
         }
 
         void IInputReceiver.HandleStateChange(InputStateData state)

@@ -255,7 +255,7 @@ namespace PlayerStandIn
         // the drag where it went down, with the pressed button.
         private static void Drag(GameObject target, string action, PointerEventData pointer)
         {
-            if (s_Pressed != null)
+            if (s_Pressed != null && action != "press")
             {
                 pointer.button = s_PressedButton;
             }

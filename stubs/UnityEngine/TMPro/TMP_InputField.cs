@@ -1,6 +1,7 @@
 // Stand-in for TextMeshPro's TMP_InputField (namespace TMPro): text with its events, focus through
 // EventSystem.current as in Unity. Typing: whoever types sets `text` while the field is focused; Return
-// (or keypad Enter) pressed in that frame submits: onSubmit, then onEndEdit as the field loses focus.
+// (or keypad Enter) pressed in that frame submits: onSubmit, then onEndEdit as the field loses focus;
+// Escape ends the edit and deselects the field.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -225,6 +226,12 @@ namespace TMPro
             {
                 m_OnSubmit.Invoke(m_Text);
                 DeactivateInputField();
+            }
+            else if (Input.GetKeyDown(KeyCode.Escape))
+            {
+                // As in TextMeshPro, Escape ends the edit and lets the field go.
+                DeactivateInputField();
+                EventSystem.current.SetSelectedGameObject(null);
             }
 
             eventData.Use();
