@@ -28,10 +28,12 @@ namespace Tests
         [Fact]
         public void ABlueprintDesignedAtTheDeskGoesToProductionIsAssembledAtTheTableListedInTheMarketAndSoldAtAPallet()
         {
-            // Days of two seconds; a wooden case crafted, and a module assembled, in half a second.
+            // Days of two seconds; a wooden case crafted, and a module assembled, in half a second; the assembly table takes
+            // only its metal.
             ChangeGameData(data =>
             {
                 data["TuningValues"]["SecondsPerDay"] = 2;
+                data["BuildableProperties"]["102"]["NeededMaterials"].AsArray().RemoveAt(0);
                 data["CrafterProperties"]["100"]["PossibleModules"][0]["Duration"] = 0.5;
                 data["Modules"]["1"]["AssemblyTime"] = 0.5;
             });
@@ -52,20 +54,46 @@ namespace Tests
             PlayerStart.RunUntil(() => Fields.Get<GUIButton>(panel, "_craftButton").gameObject.activeSelf);
             PlayerStart.Type(">_amountSlider/_slider", "<RightArrow>", "<RightArrow>");
             Assert.Equal("1", Fields.Get<TMPro.TMP_Text>(Fields.Get<SettingSlider>(panel, "_amountSlider"), "_valueText").text);
+            // Two cases crafted at a second workbench, out of its reach: back at the first one, its slider still tops out at
+            // the one case its own output takes.
+            uint second = _game.World.Build(player, 12, 7, 0, 100);
+            Func<uint, CrafterPanel> opened = crafter =>
+            {
+                WorldObjectJobTests.Clicked(session, crafter);
+                PlayerStart.RunUntil(() => session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(crafter).transform) != null);
+                return session.WindowManager.GetInteractionWindow(session.IDManager.GetObject(crafter).transform).GetComponentInChildren<CrafterPanel>();
+            };
+            panel = opened(second);
+            PlayerStart.Type(">_crafterModuleListParent/_crafterModuleListItemPrefab(Clone)#1");
+            PlayerStart.RunUntil(() => Fields.Get<GUIButton>(panel, "_craftButton").interactable);
+            PlayerStart.Type(">_amountSlider/_slider", "<RightArrow>", ">_craftButton");
+            PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, second, 1).ContentMaterialAmount == 2);
+            panel = opened(bench);
+            PlayerStart.RunUntil(() => Fields.Get<GUIButton>(panel, "_craftButton").interactable);
+            PlayerStart.Type(">_amountSlider/_slider", "<RightArrow>", "<RightArrow>");
+            Assert.Equal("1", Fields.Get<TMPro.TMP_Text>(Fields.Get<SettingSlider>(panel, "_amountSlider"), "_valueText").text);
             PlayerStart.Type(">_outputInventory/_inventorySlotPrefab(Clone)");
             PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, bench, 1).ContentMaterialAmount == 0);
             PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#3");
             PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, player, 2).ContentMaterialAmount == 4);
-            Assert.Equal(8, WorldObjectJobTests.Slot(session, player, 0).ContentMaterialAmount);
-            // Emptied, the output takes five again: the slider goes up to the four cases the eight wood make.
+            Assert.Equal(4, WorldObjectJobTests.Slot(session, player, 0).ContentMaterialAmount);
+            // Emptied, the output takes five again: the slider goes up to the two cases the four wood make. The second
+            // workbench's two cases are carried to the inventory bar too.
             PlayerStart.Type(">_amountSlider/_slider", "<RightArrow>", "<RightArrow>", "<RightArrow>", "<RightArrow>");
-            Assert.Equal("4", Fields.Get<TMPro.TMP_Text>(Fields.Get<SettingSlider>(panel, "_amountSlider"), "_valueText").text);
+            Assert.Equal("2", Fields.Get<TMPro.TMP_Text>(Fields.Get<SettingSlider>(panel, "_amountSlider"), "_valueText").text);
+            opened(second);
+            PlayerStart.Type(">_outputInventory/_inventorySlotPrefab(Clone)");
+            PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, second, 1).ContentMaterialAmount == 0);
+            PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#4");
+            PlayerStart.RunUntil(() => WorldObjectJobTests.Slot(session, player, 3).ContentMaterialAmount == 2);
             WorldObjectJobTests.Place(_server, session, 1, "Designer", "5.9,10.5");
             WorldObjectJobTests.Place(_server, session, 1, "Assembly", "9.9,10.5");
 
             // A click on the desk opens the designer; a new blueprint for the toy car comes from the server in design,
             // its grid in edit.
-            PlayerStart.Type("@6,10.5", "@6,10.5 click", ">_blueprintList/_newButton", ">_productTypeList/_contentRect/Toy Car", ">_blueprintCreationArea/_createButton");
+            PlayerStart.Type("@6,10.5", "@6,10.5 click");
+            PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<BlueprintDesigner>() != null);
+            PlayerStart.Type(">_blueprintList/_newButton", ">_productTypeList/_contentRect/Toy Car", ">_blueprintCreationArea/_createButton");
             Assert.Equal(ToyCar, engineflats.NewBlueprintMessage.GetRootAsNewBlueprintMessage(_server.Messages(MessageType.NewBlueprintMessage).Single()).ProductTypeID);
             PlayerStart.RunUntil(() => session.StateSync.GetStatesOfType(StateType.BlueprintDefinition).States.Count == 1);
             uint blueprint = session.StateSync.GetStatesOfType(StateType.BlueprintDefinition).States.Keys.Single();
@@ -117,29 +145,44 @@ namespace Tests
             Assert.Equal(blueprint, advance.GetUint(advance.Position));
             PlayerStart.RunUntil(() => Definition(session, blueprint).Phase == engineflats.BlueprintDefinitionPhase.ProductionPhase);
             PlayerStart.RunUntil(() => !editBar.gameObject.activeSelf);
+            // Its copy, picked in the list, renamed and finished too, is a second toy car in production.
+            PlayerStart.Type(">_blueprintList/_duplicateButton");
+            PlayerStart.RunUntil(() => session.StateSync.GetStatesOfType(StateType.BlueprintDefinition).States.Count == 2);
+            uint copy = session.StateSync.GetStatesOfType(StateType.BlueprintDefinition).States.Keys.Single(key => key != blueprint);
+            PlayerStart.Type(">_blueprintList/_content/Racer#2");
+            PlayerStart.RunUntil(() => Fields.Get<BlueprintDesigner.IControl>(designer, "_control").GetCurrentBlueprint().ID == copy);
+            PlayerStart.Type(">_blueprintNamingArea/_nameInput", "Rocket");
+            PlayerStart.RunUntil(() => Definition(session, copy).Name == "Rocket"
+                && Fields.Get<GUIButton>(Fields.Get<FinishDesignChecklist>(designer, "_finishChecklist"), "_finishButton").interactable);
+            PlayerStart.Type(">_finishChecklist/_finishButton");
+            PlayerStart.RunUntil(() => Definition(session, copy).Phase == engineflats.BlueprintDefinitionPhase.ProductionPhase);
 
-            // The assembly table lists it: selected, two are assembled from the four wooden cases, and once the time is up
-            // the table is idle and the player holds two products of it.
+            // The assembly table lists them: the first selected, two are assembled from four wooden cases, and once the time
+            // is up the table is idle and the player holds two products of it; then one of the copy from the other two.
             uint table = session.StateSync.GetStatesOfType(StateType.Assembly).States.Keys.Single();
             Func<engineflats.AssemblyState> assembly = () => engineflats.AssemblyState.GetRootAsAssemblyState(session.StateSync.GetStateOfObject(table, StateType.Assembly));
             PlayerStart.Type("@10,10.5 click");
             PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<AssemblyPanel>() != null);
-            PlayerStart.Type(">m_Content/_blueprintItemViewPrefab(Clone)");
+            PlayerStart.Type(">m_Content/_blueprintItemViewPrefab(Clone)#1");
             PlayerStart.RunUntil(() => assembly().CurrentBlueprint == blueprint);
             PlayerStart.RunUntil(() => Fields.Get<GUIButton>(UnityEngine.Object.FindObjectOfType<AssemblyPanel>(), "_assembleButton").interactable);
             // The idle table's button shows the two products' time (a second each).
             PlayerStart.Type(">AssemblyPanel(Clone)/_amountSlider/_slider", "<RightArrow>");
             Assert.EndsWith(">02s", Fields.Get<TMPro.TextMeshProUGUI>(UnityEngine.Object.FindObjectOfType<AssemblyPanel>(), "_assembleTimeButtonLabel").text);
             PlayerStart.Type(">_assembleButton");
-            Func<int[]> held = () => Enumerable.Range(0, 8).Where(i => session.StateSync.TryGetStateOfObject(WorldObjectJobTests.Slot(session, player, i).ContentEntity, StateType.Product, out var product)
-                && engineflats.ProductState.GetRootAsProductState(product).BlueprintID == blueprint).ToArray();
-            PlayerStart.RunUntil(() => assembly().CurrentMode == engineflats.AssemblyMode.Idle && held().Length == 2);
+            Func<uint, int[]> held = of => Enumerable.Range(0, 8).Where(i => session.StateSync.TryGetStateOfObject(WorldObjectJobTests.Slot(session, player, i).ContentEntity, StateType.Product, out var product)
+                && engineflats.ProductState.GetRootAsProductState(product).BlueprintID == of).ToArray();
+            PlayerStart.RunUntil(() => assembly().CurrentMode == engineflats.AssemblyMode.Idle && held(blueprint).Length == 2);
+            PlayerStart.Type(">m_Content/_blueprintItemViewPrefab(Clone)#2");
+            PlayerStart.RunUntil(() => assembly().CurrentBlueprint == copy && Fields.Get<GUIButton>(UnityEngine.Object.FindObjectOfType<AssemblyPanel>(), "_assembleButton").interactable);
+            PlayerStart.Type(">_assembleButton");
+            PlayerStart.RunUntil(() => assembly().CurrentMode == engineflats.AssemblyMode.Idle && held(copy).Length == 1);
 
-            // The market window lists it among the company's products, at the market's 120; five percent off on its price
-            // slider (a 76th of a percent a key) is its price when the window is opened again.
+            // The market window lists them among the company's products, the first at the market's 120; five percent off on
+            // its price slider (a 76th of a percent a key) is its price when the window is opened again.
             PlayerStart.Type("<Escape>", ">ButtonOpenMarketWindow");
             var products = Fields.Get<GUIList<ProductSelectionItem>>(UnityEngine.Object.FindObjectOfType<MarketPanel>(), "_productList");
-            PlayerStart.RunUntil(() => products.Count == 1 && products[0].CustomID == blueprint);
+            PlayerStart.RunUntil(() => products.Count == 2 && products[0].CustomID == blueprint);
             Func<string> price = () => Fields.Get<TMPro.TextMeshProUGUI>(UnityEngine.Object.FindObjectOfType<MarketPanel_ProductOverview>(), "_marketPrice").text;
             PlayerStart.RunUntil(() => price() == 120.ToMonetaryString());
             PlayerStart.Type(new[] { ">_priceAdjustment/_slider" }.Concat(Enumerable.Repeat("<LeftArrow>", 380)).ToArray());
@@ -147,41 +190,45 @@ namespace Tests
             PlayerStart.Type("<Escape>", ">ButtonOpenMarketWindow");
             PlayerStart.RunUntil(() => price() == 114.ToMonetaryString());
 
-            // The two put on the pallet, switched to selling at its tab, are sold on its next sell day for that price: the
-            // account gets 228, which the balance window shows as this month's revenue, and the success dossier the first
-            // sale's points.
+            // The three put on the pallet, switched to selling at its tab, are sold on its next sell day, the two for that
+            // price and the copy's for 120: the account gets 348, which the balance window shows as this month's revenue,
+            // and the success dossier the first sale's points.
             Func<long> balance = () => engineflats.AccountState.GetRootAsAccountState(session.StateSync.GetStateOfObject(session.Player.CompanyID, StateType.Account)).Balance;
             long before = balance();
-            PlayerStart.Type("<Escape>", "@6,6 click");
+            PlayerStart.Type("<Escape>", "@6.5,6.5 click");
             PlayerStart.RunUntil(() => (session.IDManager.GetObject(player).transform.position - new UnityEngine.Vector3(6.5f, 0f, 6.5f)).magnitude < 0.1f);
             WorldObjectJobTests.Clicked(session, pallet);
             PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<CommercePanel>() != null);
-            PlayerStart.Type(">_buyTabs/SellTab");
-            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(pallet, StateType.SellTimeStateType));
-            foreach (int slot in held())
+            foreach (int slot in held(blueprint).Concat(held(copy)))
             {
                 PlayerStart.Type(">InventoryPanel(Clone)/_inventoryBag/InventorySlot(Clone)#" + (slot + 1));
-                PlayerStart.RunUntil(() => !held().Contains(slot));
+                PlayerStart.RunUntil(() => !held(blueprint).Concat(held(copy)).Contains(slot));
                 PlayerStart.Type(">CommercePanel(Clone)/_inventory/InventorySlot(Clone)#" + (slot + 1));
                 PlayerStart.RunUntil(() => engineflats.PlayerHandState.GetRootAsPlayerHandState(session.StateSync.GetStateOfObject(player, StateType.PlayerHandState)).Slot.Value.ContentType
                     == engineflats.InventorySlotContentType.Empty);
             }
-            PlayerStart.RunUntil(() => balance() == before + 228);
+            PlayerStart.Type(">_buyTabs/SellTab");
+            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(pallet, StateType.SellTimeStateType));
+            PlayerStart.RunUntil(() => balance() == before + 348);
             PlayerStart.Type("<Escape>", ">ButtonOpenBalanceWindow");
             PlayerStart.RunUntil(() => Fields.Get<TMPro.TMP_Text>(Fields.Get<BalanceQuarterCashflowWidget>(UnityEngine.Object.FindObjectOfType<BalancePanel>(), "_cashFlowCurrent"), "_totalRevenue").text
-                == 228.ToMonetaryString());
+                == 348.ToMonetaryString());
             PlayerStart.Type("<Escape>", ">ButtonOpenSuccessWindow");
             PlayerStart.RunUntil(() => Fields.Get<TMPro.TMP_Text>(UnityEngine.Object.FindObjectOfType<SuccessDossier>(), "_totalSuccessPoints").text == "10");
             // The market window opened again shows the two sold and their revenue; its graph's one bar, the week's, the
-            // share of that week's toy cars, and on the units' toggle the units.
+            // share of that week's toy cars (two of three), and on the units' toggle the units; the copy's, its one of three.
             PlayerStart.Type("<Escape>", ">ButtonOpenMarketWindow");
             var overview = UnityEngine.Object.FindObjectOfType<MarketPanel_ProductOverview>();
             PlayerStart.RunUntil(() => Fields.Get<TMPro.TextMeshProUGUI>(overview, "_soldUnits").text == "2" && Fields.Get<TMPro.TextMeshProUGUI>(overview, "_revenue").text == 228.ToMonetaryString());
             var bars = Fields.Get<MarketGraphBar[]>(Fields.Get<MarketPanel_ProductGraph>(overview, "_productGraph"), "_marketGraphBars");
             Func<string> shown = () => string.Join(" ", bars.Select(bar => Fields.Get<TMPro.TextMeshProUGUI>(bar, "_valueLabel").text).Where(value => !value.StartsWith("0")));
-            PlayerStart.RunUntil(() => shown() == "100%");
+            PlayerStart.RunUntil(() => shown() == "66%");
             PlayerStart.Type(">_graph1Toggle");
             PlayerStart.RunUntil(() => shown() == "2");
+            PlayerStart.Type(">_productSelectionItemPrefab(Clone)#2");
+            PlayerStart.RunUntil(() => shown() == "1");
+            PlayerStart.Type(">_graph2Toggle");
+            PlayerStart.RunUntil(() => shown() == "33%");
         }
     }
 }

@@ -56,8 +56,22 @@ namespace Tests
             PlayerStart.RunUntil(() => _server.Requests(RequestType.CreateBatchedLogisticsConnection).Count == 4);
             Assert.Equal(2, Logistics(session, bench).SlotsLength);
 
-            // Once the new links' lines have flashed, a link's delete button breaks it in the world.
+            // Once the new links' lines have flashed, the wood link's bandwidth is raised at the pallet's selected wood slot;
+            // a Ctrl+right drag (an add) from there onto the workbench's wood slot, where the link is already, keeps it.
             PlayerStart.RunUntil(() => UnityEngine.Object.FindObjectsOfType<LogisticsConnectionLine>().All(line => !line.IsFlashing));
+            LogisticsWidget palletWidget = session.LogisticsWidgets.FindWidget(pallet);
+            PlayerStart.Click(palletWidget.GetSlotWithSlotIndex(0));
+            PlayerStart.Click(Fields.Get<UnityEngine.UI.Button>(Fields.Get<LogisticsBandwidthWidget>(palletWidget, "_bandwidthWidget"), "_increaseButton"));
+            PlayerStart.RunUntil(() => Logistics(session, pallet).Slots(0).Value.OutputConnections(0).Value.SplitValue == 2);
+            PlayerStart.Type("<LeftControl down>");
+            PlayerStart.Click(palletWidget.GetSlotWithSlotIndex(0), "press right");
+            PlayerStart.Click(session.LogisticsWidgets.FindWidget(bench).GetSlotWithSlotIndex(0), "move");
+            PlayerStart.Click(session.LogisticsWidgets.FindWidget(bench).GetSlotWithSlotIndex(0), "release");
+            PlayerStart.Type("<LeftControl up>");
+            var connect = session.GameState.MainGame.InteractionState.EditLogistics.ConnectInteraction;
+            PlayerStart.RunUntil(() => _server.Requests(RequestType.CreateBatchedLogisticsConnection).Count == 5 && Fields.Get<object>(connect, "_requestedEnd") == null);
+            Assert.Equal(2u, Logistics(session, pallet).Slots(0).Value.OutputConnections(0).Value.SplitValue);
+            // Then a link's delete button breaks it in the world.
             PlayerStart.Type(">_connectionOptions/_deleteButton#1");
             PlayerStart.RunUntil(() => Enumerable.Range(0, 2).Sum(i => Logistics(session, bench).Slots(i).Value.InputConnectionsLength) == 1);
         }

@@ -305,7 +305,8 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// The player stands at once on the object's tile, and the session is told to interact with it as asked.
+        /// The player stands at once on the object's tile, and the session is told to interact with it as asked; at a
+        /// crafter, its crafting capabilities count that crafter's output.
         /// </summary>
         public void WalkToInteractable(ClientSession session, uint player, uint target, byte interaction)
         {
@@ -318,6 +319,11 @@ namespace BackendStandIn
                 }
                 engineflats.Coordinate2 tile = TileTransformState.GetRootAsTileTransformState(state).Position.Value;
                 WalkTo(player, tile.X, tile.Y);
+                if (State(target, StateType.Crafter) != null)
+                {
+                    _crafters[player] = target;
+                    SetCraftingCapabilities(player);
+                }
                 var builder = new FlatBufferBuilder(16);
                 session.Queue(Event(EventType.OpenInteractable, Frames.Finished(builder, UIntAndByteMessage.CreateUIntAndByteMessage(builder, target, interaction).Value)));
             }
@@ -647,6 +653,7 @@ namespace BackendStandIn
                 {
                     SetSlots(inventory, slots);
                     Publish(inventory, StateType.Inventory);
+                    SetCraftingCapabilities(PlayerOf(CompanyOf(inventory)));
                 }
                 return (ushort)moved;
             }

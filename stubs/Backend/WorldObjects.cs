@@ -167,6 +167,7 @@ namespace BackendStandIn
                     needed.ForEach(material => Take(inventory, material.Material, material.Amount));
                     SetSlots(builder, inventory);
                     Publish(builder, StateType.Inventory);
+                    SetCraftingCapabilities(builder);
                 }
                 return true;
             }
@@ -616,7 +617,8 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// The crafter each player last chose a module at or crafted at, whose output slot its crafting capabilities count.
+        /// The crafter each player is at (the one it last walked to, chose a module at or crafted at), whose output slot its
+        /// crafting capabilities count.
         /// </summary>
         Dictionary<uint, uint> _crafters = new Dictionary<uint, uint>();
 
@@ -1434,8 +1436,9 @@ namespace BackendStandIn
 
         /// <summary>
         /// Connects the output of the one slot to the input of the other (replacing the slot's other outputs, adding,
-        /// or removing): 1 when done, 0 when Resolve refuses it. A new slot (or a collapsed object) of an object that
-        /// takes reservations gets one for the source's item.
+        /// or removing): 1 when done, 0 when Resolve refuses it or it changes nothing (an add onto a link already there, a
+        /// remove where there is none). A new slot (or a collapsed object) of an object that takes reservations gets one
+        /// for the source's item.
         /// </summary>
         public byte Connect(uint fromEntity, int fromSlot, uint toEntity, int toSlot, LogisticsConnectionMode mode)
         {
@@ -1443,7 +1446,8 @@ namespace BackendStandIn
             {
                 LogisticsSlotData source;
                 bool newSlot;
-                if (Resolve(fromEntity, fromSlot, toEntity, ref toSlot, mode, out source, out newSlot) != BatchedConnectionError.None)
+                if (Resolve(fromEntity, fromSlot, toEntity, ref toSlot, mode, out source, out newSlot) != BatchedConnectionError.None
+                    || mode != LogisticsConnectionMode.Replace && source.Outputs.Exists(output => output.Entity == toEntity && output.Slot == toSlot) == (mode == LogisticsConnectionMode.Add))
                 {
                     return 0;
                 }
