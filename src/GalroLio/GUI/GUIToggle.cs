@@ -42,9 +42,9 @@ namespace GalroLio.GUI
         /// </summary>
         [SerializeField] private GameObject _onStateObject;
         /// <summary>
-        /// Given at run time through Group; a toggle on its own has none.
+        /// Given in the prefab, or at run time through Group; a toggle on its own has none.
         /// </summary>
-        private GUIToggleGroup _group;
+        [SerializeField] private GUIToggleGroup _group;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
@@ -139,6 +139,10 @@ namespace GalroLio.GUI
         protected override void Awake()
         {
             base.Awake();
+            if (_group != null)
+            {
+                _group.RegisterToggle(this);
+            }
             UpdateOnState();
         }
 
