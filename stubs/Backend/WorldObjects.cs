@@ -644,7 +644,7 @@ namespace BackendStandIn
         /// <summary>
         /// Crafts as many of the selected module as asked and as the player's inventory has the materials for: the
         /// materials go from the player's inventory; the modules come when the crafting ends. Refused when the crafter's
-        /// output slot cannot take them.
+        /// output slot cannot take them. Refused or not, the crafter is then the player's crafter.
         /// </summary>
         public void StartCrafting(uint player, uint crafter, byte amount)
         {
@@ -673,9 +673,12 @@ namespace BackendStandIn
                 }
                 int batches = Math.Min(amount, Craftable(inventory, manifest));
                 List<Slot> output = Slots(crafter);
+                _crafters[player] = crafter;
                 if (batches == 0 || output != null && Put(output.Skip(output.Count - 1).ToList(), manifest.GetProperty("MaterialID").GetUInt16(),
                     manifest.GetProperty("OutputAmount").GetInt32() * batches) > 0)
                 {
+                    // Refused: the capabilities now count this crafter's output.
+                    SetCraftingCapabilities(player);
                     return;
                 }
                 foreach (JsonElement input in manifest.GetProperty("InputMaterials").EnumerateArray())
@@ -683,7 +686,6 @@ namespace BackendStandIn
                     Take(inventory, input.GetProperty("MaterialID").GetUInt16(), input.GetProperty("Amount").GetInt32() * batches);
                 }
                 SetSlots(player, inventory);
-                _crafters[player] = crafter;
                 SetState(crafter, StateType.Crafter, Crafter(crafter, module, Time, duration * batches, CrafterMode.Crafting, BuildableOf(crafter)));
                 Publish(crafter, StateType.Crafter);
                 Publish(player, StateType.Inventory);

@@ -102,7 +102,15 @@ namespace PlayerStandIn
             {
                 return false;
             }
-            Type(line);
+            // As in Unity, a script's exception is logged and the player goes on with the next frame.
+            try
+            {
+                Type(line);
+            }
+            catch (Exception e)
+            {
+                UnityEngine.Debug.LogException(e);
+            }
             return true;
         }
 
@@ -208,6 +216,11 @@ namespace PlayerStandIn
             if (target == null)
             {
                 Console.WriteLine("Player: nothing to click at " + path + " (\"?\" lists what can be clicked)");
+                if (word == 5)
+                {
+                    // A button goes up wherever the pointer is: the drag pressed ends there, with no drop.
+                    Drag(null, "release", new PointerEventData(EventSystem.current) { position = Input.mousePosition, button = (PointerEventData.InputButton)button });
+                }
                 return;
             }
             // On an overlay canvas a world point is a screen point; the GraphicRaycaster above the object finds it there.
@@ -251,15 +264,15 @@ namespace PlayerStandIn
 
         // A button dragging over the UI, as the input module sends it: the pointer leaves what it was over and enters
         // the target (and their parents up to the one they share); a press of the pointer's button goes down on the
-        // target and begins to drag it; while pressed a move drags; a release goes up, drops on the target and ends
-        // the drag where it went down, with the pressed button.
+        // target and begins to drag it; while pressed a move drags; a release goes up, drops on the target (none where
+        // the path matched nothing) and ends the drag where it went down, with the pressed button.
         private static void Drag(GameObject target, string action, PointerEventData pointer)
         {
             if (s_Pressed != null && action != "press")
             {
                 pointer.button = s_PressedButton;
             }
-            if (target != s_Over)
+            if (target != null && target != s_Over)
             {
                 for (Transform left = s_Over == null ? null : s_Over.transform; left != null && !target.transform.IsChildOf(left); left = left.parent)
                 {
@@ -289,7 +302,10 @@ namespace PlayerStandIn
                 if (s_Pressed != null)
                 {
                     Send<IPointerUpHandler>(s_Pressed, handler => handler.OnPointerUp(pointer));
-                    Send<IDropHandler>(target, handler => handler.OnDrop(pointer));
+                    if (target != null)
+                    {
+                        Send<IDropHandler>(target, handler => handler.OnDrop(pointer));
+                    }
                     Send<IEndDragHandler>(s_Pressed, handler => handler.OnEndDrag(pointer));
                     s_Pressed = null;
                 }

@@ -16,7 +16,7 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IMoveHandler> moveHandler { get; } = (handler, eventData) => handler.OnMove((AxisEventData)eventData);
 
         // As in Unity: every enabled component of the active target that implements T gets the event, in
-        // component order; returns whether any did.
+        // component order, a handler's exception logged; returns whether any did.
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor)
             where T : IEventSystemHandler
         {
@@ -40,7 +40,14 @@ namespace UnityEngine.EventSystems
 
             foreach (T handler in handlers)
             {
-                functor(handler, eventData);
+                try
+                {
+                    functor(handler, eventData);
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
 
             return handlers.Count > 0;
