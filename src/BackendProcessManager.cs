@@ -11,6 +11,7 @@ public class BackendProcessManager
     private Process _backend;
     private int _currentPID;
     private bool _outputToConsole;
+    private bool _streamsRedirected;
 
     const string relativeBackendPath = "/../backend";
 
@@ -62,6 +63,7 @@ public class BackendProcessManager
             // for the hidden process.
             _backend.StartInfo.RedirectStandardOutput = !showWindow && _outputToConsole;
             _backend.StartInfo.RedirectStandardError = !showWindow && _outputToConsole;
+            _streamsRedirected = _backend.StartInfo.RedirectStandardOutput;
             // Without this, Exited never fires and OnExited never clears _backend.
             _backend.EnableRaisingEvents = true;
 
@@ -143,6 +145,11 @@ public class BackendProcessManager
             }
             else
             {
+                if(!_streamsRedirected)
+                {
+                    ConsoleGUI.Output("Server output was not redirected at start; restart the server to mirror it.", ConsoleMsgType.Warning);
+                    return;
+                }
                 _backend.StartInfo.RedirectStandardOutput = true;
                 _backend.StartInfo.RedirectStandardError = true;
                 _backend.OutputDataReceived += LogOutput;
@@ -161,12 +168,13 @@ public class BackendProcessManager
         // back to it, which lets a later start proceed.
         Task.RunInMainThread(() =>
         {
-            if(_backend != null)
+            if(_backend != null && _backend == sender)
                 ConsoleGUI.Output($"Server process exited with exit code: {_backend.ExitCode}", ConsoleMsgType.Warning);
             else
                 ConsoleGUI.Output($"Failed to start backend", ConsoleMsgType.Warning);
             backendExited?.Invoke();
-            _backend = null;
+            if(_backend == sender)
+                _backend = null;
         });
     }
 
