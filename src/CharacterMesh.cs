@@ -43,6 +43,8 @@ public class CharacterMesh
     public ushort ColorPalette { get; private set; }
 
     private Transform _baseTransform;
+    // The hair UV shift applied since the look was built; a new look starts unshifted.
+    private Vector2 _hairUVShift;
 
     /// <summary>
     /// Updates the UVs of this character to show new colors (skin color, hair color, and color palette)
@@ -80,6 +82,7 @@ public class CharacterMesh
         int currentPaletteCol = ColorPalette % 6;
         int newPaletteRow = newColorPalette / 6;
         int newPaletteCol = newColorPalette % 6;
+        Vector2 hairShift = (((float)(newHairColor - 4)) * hairUVOffset) - (((float)(newSkinColor - 1)) * skinOffset);
 
         // Submesh order follows the renderer's material slots: 0 is the palette texture, 1 hair, 2
         // the skin-coloured hand part; any further slot is left as it is.
@@ -105,18 +108,20 @@ public class CharacterMesh
                 }
                 else if (subMeshIndex == 1) //Hair
                 {
-                    // Hair UVs move by both hair and skin index: hair 6 with skin 3 moves U by 2 *
-                    // 0.0625 = 0.125 and V by -2 * 0.125 = -0.25.
-                    newUVs[v] += (((float)(newHairColor - 4)) * hairUVOffset) - (((float)(newSkinColor - 1)) * skinOffset);
+                    // Hair UVs move by both hair and skin index from hair 4 and skin 1: hair 6 with
+                    // skin 3 moves U by 2 * 0.0625 = 0.125 and V by -2 * 0.125 = -0.25. Only the
+                    // part not applied yet is added.
+                    newUVs[v] += hairShift - _hairUVShift;
                 }
                 else if (subMeshIndex == 2)
                 {
-                    // Shifts by the absolute skin index, not by the difference from the current
-                    // one, so this relies on the UVs still being at skin 0.
-                    newUVs[v] += (float)newSkinColor * facewardHandOffset;
+                    // Shifts by the difference between the new skin index and the current one.
+                    newUVs[v] += (float)(newSkinColor - SkinColor) * facewardHandOffset;
                 }
             }
         }
+
+        _hairUVShift = hairShift;
 
         //Write the uvs back to the shared mesh per reference
         //https://docs.unity3d.com/6000.0/Documentation/ScriptReference/Mesh-uv.html
@@ -185,6 +190,11 @@ public class CharacterMesh
             {
                 finalList.Add(CombineSkinnedMeshes(subMeshList[i], true));
             }
+            else
+            {
+                // An empty placeholder keeps later groups on their own material slot.
+                finalList.Add(new SkinnedMesh { Name = string.Empty });
+            }
         }
 
         //Combine the per-material meshes into one mesh with a submesh per material
@@ -215,6 +225,7 @@ public class CharacterMesh
         SkinColor = (ushort)0;
         HairColor = (ushort)0;
         ColorPalette = (ushort)0;
+        _hairUVShift = Vector2.zero;
 
         //Find various transforms/slots within the character model that the game can use
         BoxSlot = newArmature.transform.Find("Root/Box");
