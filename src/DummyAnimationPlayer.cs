@@ -42,6 +42,7 @@ public class DummyAnimationPlayer : MonoBehaviour
 
     private void Start()
     {
+        AnimationName = _animationName;
         if (playOnAwake)
         {
             PlayAnimation();
