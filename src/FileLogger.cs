@@ -139,8 +139,9 @@ public class FileLogger
       public LogFile(string fileName) {
         this.FileName = fileName;
         // FileShare.Read lets other programs read the log while it is open for writing.
-        this._stream = File.Open(fileName, FileMode.OpenOrCreate, FileAccess.Write, FileShare.Read);
+        this._stream = File.Open(fileName, FileMode.Create, FileAccess.Write, FileShare.Read);
         this.Writer = new StreamWriter(this._stream);
+        this.Writer.AutoFlush = true;
       }
 
       public StreamWriter Writer { get; private set; }
