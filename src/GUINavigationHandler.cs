@@ -60,20 +60,26 @@ public class GUINavigationHandler : MonoBehaviour
 
     public void Next()
     {
-        if (_currentSelection == NavigationPath.Length - 1)
+        int start = _currentSelection;
+        for (int attempts = 0; attempts < NavigationPath.Length; attempts++)
         {
-            // Without circular navigation the last index stays put. If that element is not
-            // selectable, Next calls itself without end.
-            if (CircularNavigation)
-                _currentSelection = 0;
-        }
-        else
-            _currentSelection++;
+            if (_currentSelection == NavigationPath.Length - 1)
+            {
+                // Without circular navigation the last index stays put. If no selectable element
+                // is found after one pass, the earlier selection is kept.
+                if (CircularNavigation)
+                    _currentSelection = 0;
+            }
+            else
+                _currentSelection++;
 
-        if (NavigationPath[_currentSelection].IsSelectable())
-            NavigationPath[_currentSelection].Select();
-        else
-            Next();
+            if (NavigationPath[_currentSelection].IsSelectable())
+            {
+                NavigationPath[_currentSelection].Select();
+                return;
+            }
+        }
+        _currentSelection = start;
     }
 
     public void Previous()
