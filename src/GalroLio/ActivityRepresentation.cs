@@ -82,6 +82,7 @@ namespace GalroLio
 		private void PlayActivitySound(ActivityCategory newActivity)
 		{
 			MasterAudio.StopAllSoundsOfTransform(transform);
+			_walking = false;
 
 			switch (newActivity)
 			{
@@ -109,6 +110,10 @@ namespace GalroLio
 					transform.LookAt(transform.position + new Vector3(x, 0, y));
 				}
 				SetWalkingSpeed(Mathf.Sqrt(x * x + y * y));
+			}
+			else
+			{
+				_currentSpeed = Mathf.Sqrt(x * x + y * y);
 			}
 		}
 
