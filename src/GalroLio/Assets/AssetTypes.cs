@@ -47,7 +47,7 @@ namespace GalroLio.Assets
         /// </summary>
         public T OrDefault<V>(V value) where V : class, T
         {
-            if (value == null) return DefaultValue;
+            if (value == null || (value is UnityEngine.Object obj && obj == null)) return DefaultValue;
             return value;
         }
 
