@@ -75,7 +75,7 @@ namespace Tests
 
                 Assert.Contains("exception while handling an http request", error.ToString());
                 manager.DoUpdate();
-                Assert.False(answered);
+                Assert.True(answered);
             }
             finally
             {

@@ -129,8 +129,13 @@ namespace GalroLio.Backend
                     catch(Exception e)
                     {
                         // Logging is pushed to the next frame because this catch runs on the
-                        // worker thread; a failed request never reaches _finishedRequests, so its
-                        // receiver is not called.
+                        // worker thread; a failed request still reaches _finishedRequests with its
+                        // Error set, so its receiver is called.
+                        request.Error = e.Message;
+                        lock (_finishedRequests)
+                        {
+                            _finishedRequests.Add(request);
+                        }
                         GenericSingletonBehaviour<ExecutionDelayer>.Instance.ExecuteNextFrame(() =>
                         {
                             UnityEngine.Debug.LogError("exception while handling an http request: " + e);
