@@ -95,7 +95,7 @@ namespace GalroLio
         private void SetCameraHeight(float localCamHeight)
         {
             _cam.transform.localPosition = new Vector3(_cam.transform.localPosition.x, localCamHeight, _cam.transform.localPosition.z);
-            _cam.transform.LookAt(_cam.transform.parent.position + new Vector3(0f, 1f, 0f), Vector3.one);
+            _cam.transform.LookAt(_cam.transform.parent.position + new Vector3(0f, 1f, 0f), Vector3.up);
         }
 
         /// <summary>
