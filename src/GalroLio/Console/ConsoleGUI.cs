@@ -394,7 +394,7 @@ namespace GalroLio.Console
             Rect r = s.rect;
             {
             
-                newText = new Texture2D((int)r.width, (int)s.rect.height);
+                newText = new Texture2D((int)s.textureRect.width, (int)s.textureRect.height);
                 Color[] pixels = s.texture.GetPixels((int)s.textureRect.x, (int)s.textureRect.y, (int)s.textureRect.width, (int)s.textureRect.height);
                 newText.SetPixels(pixels);
                 newText.Apply();
