@@ -79,7 +79,11 @@ namespace GalroLio.Dummy
                 return true;
             }
 
-            seekTime.Mod(WaypointsDuration);
+            // A zero-length timeline would give NaN here, which no waypoint ever claims.
+            if (WaypointsDuration > 0f)
+            {
+                seekTime.Mod(WaypointsDuration);
+            }
             Progress = seekTime;
 
             int selectedWaypoint = Waypoints.Count - 1;
@@ -134,6 +138,10 @@ namespace GalroLio.Dummy
                     {
                         CurrentWaypoint -= Waypoints.Count;
                         Progress -= WaypointsDuration;
+                        if (WaypointsDuration <= 0f)
+                        {
+                            break;
+                        }
                     }
                 }
             } while (!result);
@@ -447,6 +455,10 @@ namespace GalroLio.Dummy
 
             private bool SeekWalkRandom(float time, DummyMovement parent)
             {
+                if (SubWaypoints.Length == 0)
+                {
+                    return time >= MetaStartTime && time < MetaStartTime + MetaDuration;
+                }
                 //find applicable subwaypoint
                 _lastUsedSubWaypoint = _lastUsedSubWaypoint % SubWaypoints.Length;
                 bool result;
