@@ -203,7 +203,7 @@ namespace GalroLio.EditorUtil
             int yMin = this.MinY;
             int yMax = this.MaxY;
 
-            Texture2D blueprint = new Texture2D(xMax - xMin, yMax - yMin);
+            Texture2D blueprint = new Texture2D(xMax - xMin + 1, yMax - yMin + 1);
             blueprint.filterMode = FilterMode.Point;
             blueprint.wrapMode = TextureWrapMode.Clamp;
 
