@@ -267,10 +267,17 @@ namespace GalroLio.GUI
         }
         public void OnBlueprintUpdated( ModelContainer<BlueprintModel> container, BlueprintModel model )
         {
+            _blueprintList.UpdateBlueprintModel( model );
+
+            BlueprintModel current = _control?.GetCurrentBlueprint();
+            if ( current == null || current.ID != model.ID )
+            {
+                return;
+            }
+
             _blueprintNamingArea.SetBlueprintModel( model );
             _productOverview.SetBlueprintModel( model );
             _productDesignArea.UpdateBlueprintModel( model );
-            _blueprintList.UpdateBlueprintModel( model );
             _productPriceAndMaterials.SetBlueprintModel( model );
             _blueprintList.UpdateButtonStates( model );
 
