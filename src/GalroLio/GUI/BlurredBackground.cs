@@ -19,8 +19,11 @@ public static class BlurredBackground {
             return;
         }
 
-        // The instant path sets interpolation without enabling the component.
+        // The instant path enables the component and stops running tweens before setting
+        // interpolation.
         if (blurInstantly) {
+            blureffect.enabled = true;
+            blureffect.DOKill();
             blureffect.interpolation = 1;
         }
         else {
@@ -56,7 +59,7 @@ public static class BlurredBackground {
         else {
             blureffect.interpolation = 1;
             blureffect.DOKill();
-            DOTween.To(() => blureffect.interpolation, x => blureffect.interpolation = x, 0, BLUR_DURATION).SetUpdate(true);
+            DOTween.To(() => blureffect.interpolation, x => blureffect.interpolation = x, 0, BLUR_DURATION).SetTarget(blureffect).SetUpdate(true);
         }
     }
 

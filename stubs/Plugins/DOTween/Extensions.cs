@@ -38,6 +38,13 @@ namespace DG.Tweening
             return t;
         }
 
+        // The object the tween is kept under: DOKill and DOComplete on it reach the tween.
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            t.m_Target = target;
+            return t;
+        }
+
         // true: the tween runs on unscaled time, so it goes on while Time.timeScale is 0.
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
         {
