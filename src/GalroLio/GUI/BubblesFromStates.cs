@@ -294,16 +294,18 @@ namespace GalroLio.GUI
             
             bubble.gameObject.SetActive(_generalBubbleVisibility);
 
-            int bubbleIndex = 0;
+            int bubbleIndex = _activeBubbles.Count;
             // Scans from the back, so after the loop bubbleIndex is the lowest index with expiry ≥
-            // the new one. If none qualifies it stays 0, which puts the latest-expiring bubble at
-            // the front.
+            // the new one. If none qualifies it stays at the end, which puts the latest-expiring
+            // bubble at the back.
             for (int i = _activeBubbles.Count - 1; i >= 0; i--)
             {
                 var activeBubble = _activeBubbles[i];
                 if (activeBubble.BubbleOwnerID == objectID)
                 {
                     _activeBubbles.RemoveAt(i);
+                    if (bubbleIndex > i)
+                        bubbleIndex--;
                 }
                 else if (_activeBubbles[i].ExpirationTime >= expirationTime)
                 {
