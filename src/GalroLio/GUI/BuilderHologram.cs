@@ -147,10 +147,9 @@ namespace GalroLio.GUI
                         renderer.sharedMaterials = Enumerable.Repeat(_blockedMaterial, renderer.sharedMaterials.Length).ToArray();
                     }
                 }
-                // This request is sent before _currentBuildableID is updated, so it still carries
-                // the previous id. The request made on the next move or rotation carries the new
-                // one.
-                _controller.RequestCanPlaceAt(_currentBuildableID, _followTransform.X, _followTransform.Y, (byte)CurrentRotation);
+                // This request is sent before _currentBuildableID is updated, so it passes the new
+                // id directly.
+                _controller.RequestCanPlaceAt(buildableId, _followTransform.X, _followTransform.Y, (byte)CurrentRotation);
             }
             _currentBuildableID = buildableId;
 
