@@ -34,6 +34,7 @@ namespace GalroLio.GUI
         private GUIList<ChallengeGoalItem> _goalsList;
         private global::engineflats.ChallengeState _challengeState;
         private InputHandler _inptuHandler;
+        private readonly HashSet<int> _completedGoals = new HashSet<int>();
 
         public void Initialize(Dictionary<string, LevelData> challengeData, InputHandler inputHandler)
         {
@@ -146,10 +147,14 @@ namespace GalroLio.GUI
                 goalItem
                     .WithText(goalsData[i].Description)
                     .WithProgressLabel($"{currentGoal.Value.Current.ToSpaceSeparatedValue()} / {currentGoal.Value.Value.ToSpaceSeparatedValue()} {goalsData[i].Unit}");
-                // Plays every update while the values are equal, not only when the goal first
-                // completes.
+                // Plays only when the goal first becomes complete.
                 if (currentGoal.Value.Current == currentGoal.Value.Value) {
-                    MasterAudio.PlaySoundAndForget(isChallengeGoal ? "UI_Goal_Challenge" : "UI_Goal_Tutorial");
+                    if (_completedGoals.Add(i)) {
+                        MasterAudio.PlaySoundAndForget(isChallengeGoal ? "UI_Goal_Challenge" : "UI_Goal_Tutorial");
+                    }
+                }
+                else {
+                    _completedGoals.Remove(i);
                 }
             }
 
