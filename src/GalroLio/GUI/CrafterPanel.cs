@@ -187,8 +187,8 @@ namespace GalroLio.GUI
 
         private void StartCrafting()
         {
-            // The slider is capped by maxBatches, which is derived from a ushort, so the byte cast
-            // can wrap above 255.
+            // The slider is capped by maxBatches, which is limited to byte.MaxValue, so the byte
+            // cast does not wrap.
             _controller.StartCrafting((byte)_amountSlider.IntSliderValue);
         }
 
@@ -324,7 +324,7 @@ namespace GalroLio.GUI
             {
                 // Integer division. For example, 10 craftable with an OutputAmount of 3 gives 3
                 // batches.
-                maxBatches = _craftingCapabilities[selectedModule.ID] / selectedModule.OutputAmount;
+                maxBatches = Math.Min(_craftingCapabilities[selectedModule.ID] / selectedModule.OutputAmount, byte.MaxValue);
             }
             else
             {
