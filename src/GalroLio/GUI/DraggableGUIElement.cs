@@ -185,9 +185,16 @@ namespace GalroLio.GUI
             Dragging = false;
             if (IsDraggable)
             {
-                // Uses raw screen coordinates even in camera mode, so the reported offset is in
-                // pixels, not world units.
-                var diff = (Vector2)Input.mousePosition - _startMousePos;
+                // In camera mode the end point is projected like the start point, so the reported
+                // offset is in world units.
+                Vector2 endPos = Input.mousePosition;
+                if (ScreenSpaceCameraMode)
+                {
+                    Vector3 mouse;
+                    RectTransformUtility.ScreenPointToWorldPointInRectangle(ConstraintRect, Input.mousePosition, _cam, out mouse);
+                    endPos = mouse;
+                }
+                var diff = endPos - _startMousePos;
                 ElementDragged.Invoke(_rt, diff);
             }
         }
