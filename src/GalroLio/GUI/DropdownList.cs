@@ -32,6 +32,7 @@ namespace GalroLio.GUI
                 _initFlag.Set();
                 _button.OnClick.AddListener(ToggleExpand);
                 _contentLayout = _contentGroup.GetComponent<LayoutElement>();
+                Expanded = expanded;
                 
                 if (expanded)
                 {
