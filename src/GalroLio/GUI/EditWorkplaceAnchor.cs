@@ -3,8 +3,8 @@ using UnityEngine;
 namespace GalroLio.GUI
 {
 	/// <summary>
-	/// Lets the player drag a workplace's anchor; the drag only starts if the anchor was hovered
-	/// when the last drag ended.
+	/// Lets the player drag a workplace's anchor; the drag only starts if the anchor is hovered
+	/// when the button is pressed.
 	/// </summary>
 	public class EditWorkplaceAnchor
 	{
@@ -44,8 +44,9 @@ namespace GalroLio.GUI
 				return;
 			}
 
-			// _hovering is only refreshed in StopDrag, so the first press after editing starts
-			// cannot begin a drag.
+			// The drag only begins when the press lands on the anchor.
+			var hoverObject = _session.MouseInput.Hover.Current.Object;
+			_hovering = hoverObject != null && hoverObject.transform.IsChildOf(_workplaceToEdit.Area.Anchor.transform);
 			if (!_hovering)
 			{
 				return;
