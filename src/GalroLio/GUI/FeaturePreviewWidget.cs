@@ -81,6 +81,7 @@ namespace GalroLio.GUI
         void ICollectionObserver<FeatureState>.OnAdded(IObservedCollection<FeatureState> collection, FeatureState value)
         {
             var featureWidget = _list.AddNew(_listItemPrefab);
+            featureWidget.Initialize();
             if(_displayWithoutRanges)
             {
                 featureWidget.SetDataWithoutRanges(value, value.Feature.IsDrawback);
