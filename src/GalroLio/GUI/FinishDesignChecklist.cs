@@ -25,6 +25,8 @@ namespace GalroLio.GUI
 
         private GridDesigner _gridDesigner = default;
         private BlueprintDesigner.IControl _control = default;
+        private bool _gridValid = true;
+        private bool _blueprintChecksPassed = false;
 
         public void Initialize(UnityEngine.Events.UnityAction finishProductCallback, GridDesigner gridDesigner, BlueprintDesigner.IControl control)
         {
@@ -79,9 +81,9 @@ namespace GalroLio.GUI
                 finshButtonInteractable = false;
             }
 
-            // Overwrites the button state without reading the grid entry, so a failed grid check
-            // can be re-enabled here until the next grid update.
-            _finishButton.interactable = finshButtonInteractable;
+            // Combines the blueprint checks with the last reported grid validity.
+            _blueprintChecksPassed = finshButtonInteractable;
+            _finishButton.interactable = finshButtonInteractable && _gridValid;
         }
 
         public void GridValidityUpdated(bool gridValid)
@@ -98,9 +100,9 @@ namespace GalroLio.GUI
                 finshButtonInteractable = false;
             }
 
-            // Can only switch the button off: a valid grid keeps whatever state the blueprint
-            // checks left.
-            _finishButton.interactable = _finishButton.interactable ? finshButtonInteractable : false;
+            // Combines the grid check with the last blueprint check result.
+            _gridValid = gridValid;
+            _finishButton.interactable = _blueprintChecksPassed && finshButtonInteractable;
         }
     }
 }
