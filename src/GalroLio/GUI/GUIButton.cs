@@ -109,9 +109,16 @@ namespace GalroLio.GUI
         {
             if (_icon == null)
             {
-                _icon = GetComponentInChildren<Image>();
+                foreach (Image img in GetComponentsInChildren<Image>())
+                {
+                    if (img.gameObject != gameObject)
+                    {
+                        _icon = img;
+                        break;
+                    }
+                }
             }
-            _icon.sprite = pIcon;
+            if (_icon != null) _icon.sprite = pIcon;
         }
 
         public void SetButtonLabel(string text)
