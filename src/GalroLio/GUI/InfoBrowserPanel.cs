@@ -91,16 +91,23 @@ namespace GalroLio.GUI
             }
             else if (id.Type == InfoItemIdentifier.ItemType.Blueprint)
             {
-                // Assumes the blueprint is still in AvailableBlueprints; the lookup result is used
-                // as an index without a check.
+                // A blueprint no longer in AvailableBlueprints is shown like an invalid selection.
                 var index = _control.AvailableBlueprints.FindIndexByID(id.BlueprintID);
-                var bp = _control.AvailableBlueprints[index];
-                _blueprintArea.Activate(this, bp);
-                _materialArea.Deactivate();
-
-                if (recordHistory)
+                if (index < 0 || index >= _control.AvailableBlueprints.Count)
                 {
-                    _history.Push(InfoItem.MakeBlueprint(bp));
+                    _blueprintArea.Deactivate();
+                    _materialArea.Deactivate();
+                }
+                else
+                {
+                    var bp = _control.AvailableBlueprints[index];
+                    _blueprintArea.Activate(this, bp);
+                    _materialArea.Deactivate();
+
+                    if (recordHistory)
+                    {
+                        _history.Push(InfoItem.MakeBlueprint(bp));
+                    }
                 }
             }
             else if (id.Type == InfoItemIdentifier.ItemType.Material)
@@ -420,13 +427,13 @@ namespace GalroLio.GUI
                 _selectionList.RemoveItem(InfoItemIdentifier.MakeBlueprint(bp.ID));
                 _blueprintItems.RemoveAll(item => item.Id.Equals(InfoItemIdentifier.MakeBlueprint(bp.ID)));
                 AddBlueprint(bp);
-                _blueprintItems.OrderBy(item => item.Name);
+                _blueprintItems.Sort((a, b) => string.Compare(a.Name, b.Name));
             }
 
             private void OnBlueprintAdded(ModelContainer<BlueprintModel> blueprints, BlueprintModel bp)
             {
                 AddBlueprint(bp);
-                _blueprintItems.OrderBy(item => item.Name);
+                _blueprintItems.Sort((a, b) => string.Compare(a.Name, b.Name));
             }
 
             private void OnBlueprintRemoved(ModelContainer<BlueprintModel> blueprints, BlueprintModel bp)
@@ -450,7 +457,7 @@ namespace GalroLio.GUI
 
                 foreach (var list in _materialItems)
                 {
-                    list.OrderBy(item => item.Name);
+                    list.Sort((a, b) => string.Compare(a.Name, b.Name));
                 }
 
                 _blueprintItems.Clear();
@@ -460,13 +467,13 @@ namespace GalroLio.GUI
                     AddBlueprint(_blueprints[i]);
                 }
 
-                _blueprintItems.OrderBy(item => item.Name);
+                _blueprintItems.Sort((a, b) => string.Compare(a.Name, b.Name));
             }
 
             void ICollectionObserver<CraftingMaterial>.OnAdded(IObservedCollection<CraftingMaterial> collection, CraftingMaterial mat)
             {
                 AddMaterial(mat);
-                _materialItems[(uint)mat.Category].OrderBy(item => item.Name);
+                _materialItems[(uint)mat.Category].Sort((a, b) => string.Compare(a.Name, b.Name));
             }
 
             void ICollectionObserver<CraftingMaterial>.OnCleared(IObservedCollection<CraftingMaterial> collection)
