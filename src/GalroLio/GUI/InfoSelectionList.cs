@@ -89,7 +89,7 @@ namespace GalroLio.GUI
 
         /// <summary>
         /// Binary search over rows kept sorted by ItemName with ordinal CompareTo. Returns where
-        /// name would go; on an equal name it returns low, which is no later than the match.
+        /// name would go; on an equal name it returns the index of the matching row.
         /// </summary>
         private int FindIndexFor(string name)
         {
@@ -102,7 +102,7 @@ namespace GalroLio.GUI
                 var comp = name.CompareTo(_list[mid].ItemName);
                 if (comp == 0)
                 {
-                    return low;
+                    return mid;
                 }
                 else if(comp < 0)
                 {
