@@ -155,7 +155,7 @@ namespace GalroLio.GUI
                     var rawImageData = new byte[4096];
                     Marshal.Copy(profileImage, rawImageData, 0, 4096);
     
-                    var saveData = new Texture2D(32, 32, TextureFormat.RGB24, false);
+                    var saveData = new Texture2D(32, 32, TextureFormat.RGBA32, false);
                     saveData.LoadRawTextureData(rawImageData);
                     saveData.Apply();
 
