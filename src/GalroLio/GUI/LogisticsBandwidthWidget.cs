@@ -55,9 +55,9 @@ namespace GalroLio.GUI
 
             for (int i = 0; i < InventoryRestrictions.Count; i++)
             {
-                // Stops at the first hidden cell, so a list longer than _slots never indexes past
-                // its end.
-                if (!_slots[i].gameObject.activeSelf)
+                // Stops at the end of _slots or at the first hidden cell, so a list longer than
+                // _slots never indexes past its end.
+                if (i >= _slots.Length || !_slots[i].gameObject.activeSelf)
                 {
                     break;
                 }
