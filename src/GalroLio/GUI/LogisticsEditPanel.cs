@@ -419,7 +419,8 @@ namespace GalroLio.GUI {
                 element.SetConnectionStatus(ConnectionResultElement.Status.None);
                 element.ShowTo(false);
                 element.HideToStateDirectionIcon();
-                element.SetFromStateDirectionIcon(false, (fromModel.Slots[i].InputConnections.Count > 0), (fromModel.Slots[i].OutputConnections.Count > 0));
+                int slotIndex = fromSlot >= 0 ? fromModel.ReservationToRepresentation[fromSlot] : i;
+                element.SetFromStateDirectionIcon(false, (fromModel.Slots[slotIndex].InputConnections.Count > 0), (fromModel.Slots[slotIndex].OutputConnections.Count > 0));
             }
 
             _elementsContentRect.gameObject.SetActive(_resultElements.Count > 0);
