@@ -135,28 +135,32 @@ namespace GalroLio.GUI {
 		public LogisticsWidgetSlot WithOutputConnections(List<OutputConnectionEntity> outputConnections) {
 			OutputConnections.Clear();
 			OutputConnections.InsertRange(0, outputConnections);
-			for (int i = 0; i < outputConnections.Count; i++) {
-				OutputConnectionEntity oc = outputConnections[i];
-				// LineOccupancy is not cleared here, so calling this again keeps lines from
-				// earlier calls. EntityID must be set before this call or the line IDs use the
-				// default value.
-				LineOccupancy.Add(new LineID(EntityID, oc.CEntity.EntityID));
-			}
+			// LineOccupancy is rebuilt from both connection lists, so lines from earlier calls
+			// are dropped. EntityID must be set before this call or the line IDs use the
+			// default value.
+			RebuildLineOccupancy();
 
 			return this;
 		}
 		public LogisticsWidgetSlot WithInputConnections(List<ConnectionEntity> inputConnections) {
 			InputConnections.Clear();
 			InputConnections.InsertRange(0, inputConnections);
-			for (int i = 0; i < inputConnections.Count; i++) {
-				ConnectionEntity ic = inputConnections[i];
-				// The same accumulation applies to input lines. A line is keyed by this slot's
-				// EntityID plus the connected entity ID, so an input and an output to the same
-				// entity share one entry.
-				LineOccupancy.Add(new LineID(EntityID, ic.EntityID));
-			}
+			// The same rebuild applies to input lines. A line is keyed by this slot's EntityID
+			// plus the connected entity ID, so an input and an output to the same entity share
+			// one entry.
+			RebuildLineOccupancy();
 
 			return this;
+		}
+
+		private void RebuildLineOccupancy() {
+			LineOccupancy.Clear();
+			foreach (OutputConnectionEntity oc in OutputConnections) {
+				LineOccupancy.Add(new LineID(EntityID, oc.CEntity.EntityID));
+			}
+			foreach (ConnectionEntity ic in InputConnections) {
+				LineOccupancy.Add(new LineID(EntityID, ic.EntityID));
+			}
 		}
 
 		public LogisticsWidgetSlot WithCapacity(uint capacity) {
