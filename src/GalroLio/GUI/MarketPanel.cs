@@ -125,7 +125,7 @@ namespace GalroLio.GUI
         {
             for (int i = 0; i < _marketList.Count; i++)
             {
-                if (_marketList[i].ProductType.ID == id)
+                if (_marketList[i] != _discoveryItem && _marketList[i].ProductType.ID == id)
                 {
                     return true;
                 }
@@ -241,7 +241,7 @@ namespace GalroLio.GUI
         {
             // Products that are already listed are ignored, so repeated add notifications create
             // no duplicates.
-            if(!ProductListContainsItemWithID(model.ID))
+            if(_marketSelection.Current != null && _marketSelection.Current.ProductType.ID == prodcutTypeID && !ProductListContainsItemWithID(model.ID))
             {
                 var productSelectionItem = _productList.Add();
                 {
@@ -364,7 +364,7 @@ namespace GalroLio.GUI
         {
             for (int i = 0; i < _marketList.Count; i++)
             {
-                if (_marketList[i].ProductType.ID == id)
+                if (_marketList[i] != _discoveryItem && _marketList[i].ProductType.ID == id)
                 {
                     return _marketList[i];
                 }
