@@ -75,7 +75,7 @@ namespace GalroLio.GUI {
         private void ShowGraph(MarketPanel_ProductGraphData productGraphData, Color graphColor, string valueLabelSuffix) {
             // Empty data leaves the bars as they were. Values and Labels must have at least as
             // many entries as there are bars.
-            if (productGraphData.Values.Length == 0) {
+            if (productGraphData.Values == null || productGraphData.Values.Length == 0) {
                 Debug.LogWarning("MarketPanel_ProductGrap: No Data received");
                 return;
             }
