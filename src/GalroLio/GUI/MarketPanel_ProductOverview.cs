@@ -82,6 +82,7 @@ namespace GalroLio.GUI
         {
             if (blueprint == null)
             {
+                _currentBlueprint = null;
                 ClearPanelContents();
             }
             else
@@ -155,7 +156,13 @@ namespace GalroLio.GUI
         /// <summary>
         /// Uses _currentBlueprint, so this needs a product to have been selected first.
         /// </summary>
-        private void OnPriceSliderChanged(int value) => _control.SetProductDiscount(_currentBlueprint.ID, value);
+        private void OnPriceSliderChanged(int value)
+        {
+            if (_currentBlueprint != null)
+            {
+                _control.SetProductDiscount(_currentBlueprint.ID, value);
+            }
+        }
 
         public void ClearPanelContents()
         {
