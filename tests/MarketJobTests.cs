@@ -32,6 +32,8 @@ namespace Tests
         [Fact]
         public void APalletsOrderRaisedAndLoweredInItsPanelIsTheWorldsOrder()
         {
+            // Days of ten minutes, a delivery a day.
+            ChangeGameData(data => data["TuningValues"]["SecondsPerDay"] = 600);
             _root = PlayerStart.ToMainMenu();
             SessionManager session = PlayerStart.ToMainGame(_root);
             uint pallet = _game.World.Build(session.Player.ID, 1, 1, 0, Pallet);
@@ -41,6 +43,8 @@ namespace Tests
             PlayerStart.Type("@1.5,1.5 click");
             var cart = Fields.Get<MarketShoppingCartDisplay>(Object.FindObjectOfType<CommercePanel>(), "_shoppingCart");
             Assert.True(cart.gameObject.activeSelf);
+            // The next delivery counts down in minutes and seconds.
+            Assert.Matches("^(09:[0-5][0-9]|10:00)$", Fields.Get<TMPro.TextMeshProUGUI>(cart, "_deliveryTime").text);
             var rows = Fields.Get<GUIList<MarketShoppingRow>>(cart, "_materialList");
             string[] names = Enumerable.Range(0, rows.Count).Select(i => Fields.Get<TMPro.TextMeshProUGUI>(rows[i], "_itemName").text).ToArray();
             Assert.Contains("Wood", names);

@@ -70,7 +70,8 @@ namespace GalroLio.GUI
             _deliveryProgress.SetProgress(currentProgress);
 
             var remainingTime = _orderArriveInterval - timeSinceRestock;
-            _deliveryTime.text = remainingTime.ToString("00:##");
+            int remainingSeconds = Mathf.RoundToInt(remainingTime);
+            _deliveryTime.text = (remainingSeconds / 60).ToString("00") + ":" + (remainingSeconds % 60).ToString("00");
         }
 
         void AddTableEntry(CraftingMaterial material, ushort amount, float price)
