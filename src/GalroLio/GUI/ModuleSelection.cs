@@ -122,7 +122,7 @@ namespace GalroLio.GUI
             // chosen; if the previous category vanished, no toggle is activated and the old filter
             // stays.
             if (selectedToggleFound && _lastUsedCategory != -1
-                || _lastUsedCategory == -1)
+                || _lastUsedCategory == -1 && categoryList.Count > 0)
             {
                 _categoryToggles [selectedToggleIndex].SetActiveState(true);
                 CategoryChanged (categoryList [selectedToggleIndex]);
