@@ -42,19 +42,19 @@ namespace GalroLio.GUI
             session.StateSync.RegisterStateUpdateCallback(StateType.Account, OnAccountUpdate);
             session.StateSync.RegisterStateUpdateCallback(StateType.TendencyStateType, OnTendencyUpdate);
 
-            // Only the first stored account state is replayed; if it belongs to another entity,
-            // the money display stays unset until an update for the player's company comes in.
+            // Stored account states are replayed until the one for the player's company is found;
+            // states of other entities are ignored by the callback.
             foreach (var item in session.StateSync.GetStatesOfType(StateType.Account).States)
             {
                 OnAccountUpdate(item.Key, item.Value);
 
-                break;
+                if (item.Key == _companyId) break;
             }
             foreach (var item in session.StateSync.GetStatesOfType(StateType.TendencyStateType).States)
             {
                 OnTendencyUpdate(item.Key, item.Value);
 
-                break;
+                if (item.Key == _companyId) break;
             }
         }
 
