@@ -44,9 +44,10 @@ namespace GalroLio.GUI
             }
             else
             {
-                // Only the description is hidden here; the trophy and empty icons keep whatever
-                // state they already had.
+                // The description, trophy and empty icons of the missing goal are all hidden.
                 _goal1Description.gameObject.SetActive(false);
+                _goal1Empty.SetActive(false);
+                _goal1Trophy.SetActive(false);
             }
 
             if (levelData.Goals.Length > 1)
@@ -60,6 +61,8 @@ namespace GalroLio.GUI
             else
             {
                 _goal2Description.gameObject.SetActive(false);
+                _goal2Empty.SetActive(false);
+                _goal2Trophy.SetActive(false);
             }
 
             if (levelData.Goals.Length > 2)
@@ -73,6 +76,8 @@ namespace GalroLio.GUI
             else
             {
                 _goal3Description.gameObject.SetActive(false);
+                _goal3Empty.SetActive(false);
+                _goal3Trophy.SetActive(false);
             }
         }
     }
