@@ -59,7 +59,9 @@ namespace GalroLio.GUI
         private void UpdatePetModel(uint entity)
         {
             // Set raises ValueChanged, which calls _panel.UpdatePetModel with the rebuilt model.
-            _currentPet.Set(PetModelBuilder.CreatePetModel(entity, _session));
+            var model = PetModelBuilder.CreatePetModel(entity, _session);
+            if (model != null)
+                _currentPet.Set(model);
         }
 
         private void UpdateInventory(OpenInventoryController inv)
