@@ -75,8 +75,7 @@ namespace GalroLio.GUI
             ItemDataComponent<uint>.DelegateConnections<ProjectSelectionItem>(this, _id)
                 .ConnectWithValueDelegate(ref WithID);
 
-            // The background is optional for hover and init, but OnSelect and OnDeselect use it
-            // without a null check.
+            // The background is optional; every use of it checks for null first.
             if(_background != null)
             {
                 _background.color = Color.clear;
@@ -130,7 +129,10 @@ namespace GalroLio.GUI
         void IGUISelectable<ProjectSelectionItem>.OnSelect()
         {
             _isSelected = true;
-            _background.color = _theme.Selection;
+            if(_background != null)
+            {
+                _background.color = _theme.Selection;
+            }
             MasterAudio.PlaySoundAndForget(_onClickSound);
         }
 
@@ -139,7 +141,10 @@ namespace GalroLio.GUI
             _isSelected = false;
             // Restores whichever look applies without selection: highlight while hovered,
             // otherwise clear.
-            _background.color = _hover ? _theme.Highlight : Color.clear;
+            if(_background != null)
+            {
+                _background.color = _hover ? _theme.Highlight : Color.clear;
+            }
         }
 
         public void FadeIn(float pDelay)
