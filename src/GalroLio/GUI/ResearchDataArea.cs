@@ -110,10 +110,10 @@ namespace GalroLio.GUI
             var currentStorageModel = _currentStorageModel.DataAmounts[storageIndex];
             if (currentStorageModel.Amount > 0)
             {
-                // The slider cap is the smaller of stock and remainder. Example: 5 stored with 3
-                // remaining caps it at 3.
+                // The slider cap is the smaller of stock and remainder, at most 255 (the message
+                // sends a byte). Example: 5 stored with 3 remaining caps it at 3.
                 var max = Math.Min(currentStorageModel.Amount, currentRemainingSample.Amount);
-                InteractableResearchOptions(true, max);
+                InteractableResearchOptions(true, Math.Min((uint)max, byte.MaxValue));
                 return;
             }
             
@@ -252,7 +252,7 @@ namespace GalroLio.GUI
 
         private void StartResearch()
         {
-            // The amount is cast to byte, so values above 255 wrap.
+            // The slider never goes above 255, so the cast to byte keeps the amount.
             this._control.StartResearch(_currentDataType, (byte)_currentDataAmount);
         }
 
