@@ -313,6 +313,6 @@ namespace GalroLio.GUI
             return (refTransform.InverseTransformPoint(Rt.position) - new Vector3(0f, Rt.rect.height * 0.5f, 0f)).y;
         }
 
-        public Vector2 WorldCenter => Rt.TransformPoint(Rt.position);
+        public Vector2 WorldCenter => Rt.position;
     }
 }
