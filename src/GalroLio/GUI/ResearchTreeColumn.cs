@@ -113,7 +113,7 @@ namespace GalroLio.GUI
                 }
             }
 
-            gaps = _gaps[closestIndex].SplitAtPosition(yPos);
+            gaps = _gaps[closestIndex].SplitAtPosition(closestPos);
             _gaps.RemoveAt(closestIndex);
             _gaps.InsertRange(closestIndex, gaps);
 
