@@ -16,11 +16,19 @@ namespace GalroLio.GUI
         [SerializeField] private UITheme _theme;
 
         /// <summary>
-        /// The module is read before the null check below, so a null module can never get past
-        /// these lines; the background toggle only matters for non-null modules.
+        /// A null module clears the labels and hides the data yield background; otherwise the
+        /// panel shows the given module.
         /// </summary>
         public void SetToModule(Module module)
         {
+            if (module == null)
+            {
+                _dataYieldBackground.SetActive(false);
+                _moduleNameLabel.text = string.Empty;
+                _dataYieldLabel.text = string.Empty;
+                return;
+            }
+
             // The icon colour is reset to white, which undoes any tint the icon had before a
             // module was shown.
             _moduleIcon.color = Color.white;
