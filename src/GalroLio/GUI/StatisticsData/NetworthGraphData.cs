@@ -35,12 +35,15 @@ namespace GalroLio.GUI.StatisticsData
                     if (currentWeekSpot == Weeks.Length)
                     {
                         // Gaps between day numbers can produce more distinct weeks than slots;
-                        // days after the last slot are dropped.
-                        return;
+                        // days after the last slot are added to the last element.
+                        currentWeekSpot--;
                     }
-                    lastWeek = currentWeek;
-                    Weeks[currentWeekSpot] = lastWeek;
-                    daysOfWeek = 1;
+                    else
+                    {
+                        lastWeek = currentWeek;
+                        Weeks[currentWeekSpot] = lastWeek;
+                        daysOfWeek = 1;
+                    }
                 }
 
                 PlayerNetworthWeekly[currentWeekSpot] += networth[i];
