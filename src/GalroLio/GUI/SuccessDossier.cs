@@ -179,6 +179,7 @@ namespace GalroLio.GUI {
 			// The total is recomputed from all models on every change rather than adjusted
 			// incrementally.
 			_totalSuccessPoints.text = _control.GetTotalSuccessPoints().ToString();
+			UpdateCategoryTendencies();
 		}
 
 		/// <summary>
@@ -224,6 +225,7 @@ namespace GalroLio.GUI {
 			}
 
 			_totalSuccessPoints.text = _control.GetTotalSuccessPoints().ToString();
+			UpdateCategoryTendencies();
 		}
 
 		//
