@@ -48,6 +48,9 @@ namespace GalroLio.GUI {
 		void OnSuccessTokenUpdated(uint entityID, FlatBuffers.ByteBuffer buffer) {
 			// The builder can return null when the token state or category is missing.
 			SuccessTokenModel model = SuccessTokenModelBuilder.CreateSuccessTokenModel(entityID, _session);
+			if (model == null) {
+				return;
+			}
 			if (_successTokens.ContainsModelWithID(entityID)) {
 				_successTokens.UpdateModel(entityID, model);
 			} else {
