@@ -164,13 +164,13 @@ namespace GalroLio.GUI
             if (id == 0) 
             {
                 // Pre-increments, so a new ID is always above every ID handed out before.
-                // LargestWindowID is a byte and wraps from 255 to 0, and the loop skips IDs that
-                // are open or reserved.
+                // LargestWindowID is a byte and wraps from 255 to 0, and the loop skips 0 and IDs
+                // that are open or reserved.
                 do
                 {
                     localID = ++LargestWindowID;
                 }
-                while(_windows.ContainsKey(localID) || _resevedIDs.Contains(localID));
+                while(localID == 0 || _windows.ContainsKey(localID) || _resevedIDs.Contains(localID));
             }
             else
             {
@@ -194,7 +194,7 @@ namespace GalroLio.GUI
 
                 if (positionSlot != SpecialPosition.None)
                 {
-                    if (_windowSlots.ContainsKey(positionSlot))
+                    if (_windowSlots.TryGetValue(positionSlot, out var slotWindow) && !(slotWindow is UnityEngine.Object slotObject && slotObject == null))
                     {
                         // Each slot holds one window; opening into an occupied slot closes the
                         // window already there.
@@ -338,7 +338,7 @@ namespace GalroLio.GUI
 
                 if (positionSlot != SpecialPosition.None)
                 {
-                    if (_windowSlots.ContainsKey(positionSlot))
+                    if (_windowSlots.TryGetValue(positionSlot, out var slotWindow) && !(slotWindow is UnityEngine.Object slotObject && slotObject == null))
                     {
                         _windowSlots[positionSlot].Close();
                     }
