@@ -57,6 +57,7 @@ namespace GalroLio
             _stateSync = stateSync;
 
             _stateSync.RegisterStateUpdateCallback(StateType.GameTime, GameTimeStateChanged);
+            AcquireTime();
         }
         
         /// <summary>
