@@ -8,6 +8,7 @@ namespace GalroLio.GoodCompanion
     {
         private RawImage _image;
         private float _imageRatio;
+        private Texture2D _texture;
 
         protected override void InitializeImpl()
         {
@@ -15,6 +16,7 @@ namespace GalroLio.GoodCompanion
 
             //load the image
             Texture2D texture = new Texture2D(1, 1);
+            _texture = texture;
             // The path was already made absolute in DisplayPage.
             byte[] bytes = File.ReadAllBytes(_elementData.File);
 
@@ -31,6 +33,14 @@ namespace GalroLio.GoodCompanion
         public override void SetWidth(float width)
         {
             _rectTransform.sizeDelta = new Vector2(width, width * _imageRatio);
+        }
+
+        private void OnDestroy()
+        {
+            if (_texture != null)
+            {
+                Destroy(_texture);
+            }
         }
     }
 }
