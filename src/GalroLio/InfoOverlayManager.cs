@@ -108,9 +108,10 @@ namespace GalroLio
                 hasEmployee = resWorkplace.AssignedEmployee != 0;
             }
             
-            // This returns null when the entity object is not known, and the calls below use the
-            // result.
+            // This returns null when the entity object is not known; then there is nothing to
+            // show.
             var infoRep = GetOrCreateRepresentation(entityId);
+            if (infoRep == null) return;
             // The missing connections warning appears only once an employee is assigned; otherwise
             // any problem icon is cleared.
             if (hasEmployee)
@@ -163,6 +164,7 @@ namespace GalroLio
         private void OnAssemblyStateUpdate(uint entityId, FlatBuffers.ByteBuffer stateBuf)
         {
             var infoRep = GetOrCreateRepresentation(entityId);
+            if (infoRep == null) return;
             
             var assembly = AssemblyState.GetRootAsAssemblyState(stateBuf);
             // A blueprint id of 0 means no blueprint is set, so the setting icon is cleared.
@@ -190,6 +192,7 @@ namespace GalroLio
         private void OnCrafterStateUpdate(uint entityId, FlatBuffers.ByteBuffer stateBuf)
         {
             var infoRep = GetOrCreateRepresentation(entityId);
+            if (infoRep == null) return;
             
             var crafter = CrafterState.GetRootAsCrafterState(stateBuf);
             
