@@ -97,8 +97,8 @@ namespace GalroLio
                 else if (_slotMotions[i].Direction == 2)
                 {
                     // Direction 2 moves from x=0 to x=-1; at fraction 0.25 the x position is
-                    // -0.75, and it holds at -1 afterwards.
-                    Slots[i].localPosition = Vector3.right * Mathf.Clamp(moveFraction - 1, -1f, 0f);
+                    // -0.25, and it holds at -1 afterwards.
+                    Slots[i].localPosition = Vector3.right * Mathf.Clamp(-moveFraction, -1f, 0f);
                 }
             }
         }
