@@ -272,8 +272,8 @@ namespace GalroLio
                 
                 model.transform.localScale = Vector3.one;
 
-                // Returns the prefab, not the spawned instance.
-                return modelPrefab.gameObject;
+                // Returns the spawned instance.
+                return model;
             }
 
             return null;
@@ -329,7 +329,7 @@ namespace GalroLio
                 
                 model.transform.localScale = Vector3.one;
                 
-                return modelPrefab.gameObject;
+                return model;
             }
 
             return null;
