@@ -144,7 +144,7 @@ namespace GalroLio
         private void HandleSwapAnswer(ushort requestID, byte[] content, int offset) 
         {
             // The swap answer counts as success when its first byte is nonzero.
-            if(content[0] != 0) 
+            if(content[offset] != 0) 
             {
                 InventoryTransferSuccessful();
             }
@@ -152,8 +152,8 @@ namespace GalroLio
 
         private void HandleOtherAnswer(ushort requestID, byte[] content, int offset) 
         {
-            // Success when either of the first two bytes is nonzero.
-            if(content[0] != 0 || content[1] != 0) 
+            // The answer is one byte, nonzero when something moved.
+            if(content[offset] != 0) 
             {
                 InventoryTransferSuccessful();
             }
