@@ -80,7 +80,7 @@ namespace GalroLio
 					// update our results
 					bestPriority = interaction.GetPriority();
 					bestIndex = i;
-					bestScore = float.MaxValue;
+					bestScore = (raycasts[i].worldPosition - collider.bounds.center).magnitude;
 				}
 				else if (interaction.GetPriority() == bestPriority)
 				{
