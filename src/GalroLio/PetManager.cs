@@ -43,8 +43,8 @@ namespace GalroLio
         /// </summary>
         void OnPetStateUpdate(uint objectId, ByteBuffer stateBuf)
         {
-            // A missing id throws here and again inside the catch, since the log also indexes the
-            // dictionary.
+            // A missing id throws here; the log inside the catch looks the id up without indexing
+            // the dictionary.
             try 
             { 
                 var petDataState = PetState.GetRootAsPetState(stateBuf);
@@ -52,7 +52,9 @@ namespace GalroLio
             }
             catch (System.Exception e) 
             { 
-                UnityEngine.Debug.LogError("[PetManager.OnPetStateUpdate] threw an exception: " + e, _petStates[objectId].gameObject); 
+                PetStateRepresentation rep;
+                _petStates.TryGetValue(objectId, out rep);
+                UnityEngine.Debug.LogError("[PetManager.OnPetStateUpdate] threw an exception: " + e, rep != null ? rep.gameObject : null); 
             }
         }
 
