@@ -40,13 +40,18 @@ namespace GalroLio.Utilities
             if (!_cachedComponents.TryGetValue(key, out V component))
             {
                 component = _finder(key);
+
+                if (component != null)
+                {
+                    _cachedComponents[key] = component;
+                }
             }
 
             return component;
         }
 
         /// <summary>
-        /// Enumerates only dictionary entries, not results returned by the finder.
+        /// Enumerates only dictionary entries, i.e. non-null results already returned by the finder.
         /// </summary>
         public IEnumerable<V> CachedComponents
         {
