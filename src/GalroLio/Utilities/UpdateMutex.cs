@@ -21,7 +21,7 @@ namespace GalroLio.Utilities
         }
 
         public void EnsureTaken() {
-            if (_isUpdating) {
+            if (!_isUpdating) {
                 throw new InvalidOperationException(
                     "Cannot perform operation because lock is not taken. Acquire the update lock beforehand.");
             }
