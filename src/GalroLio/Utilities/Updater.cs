@@ -3,7 +3,7 @@ namespace GalroLio.Utilities {
     /// Pairs a value with an update lock; the EndUpdate callbacks receive that value.
     /// </summary>
     public struct Updater<T> where T : class {
-        private readonly UpdateMutex _mutex;
+        private UpdateMutex _mutex;
         private readonly T _value;
 
         public Updater(T value) {
