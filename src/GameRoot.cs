@@ -271,6 +271,7 @@ public class GameRoot : MonoBehaviour
 
         EnvironmentVisuals.LoadMenuEnvironment(MainMenu.OnMainMenuEnvironmentLoaded);
         this.MainCamera.gameObject.SetActive(false);
+        _loadingPanel.SetActive(false);
 
         // A pending post-session action replaces the return to the main menu.
         if(PostSessionActions.IsActionSet)
