@@ -102,7 +102,7 @@ public class GameSettings
 
         for (int i = 0; i < arguments.Count; i++)
         {
-            string[] flipped = arguments[i].ToLower().Split('=');
+            string[] flipped = arguments[i].ToLower().Split(new char[] { '=' }, 2);
             if (flipped.Length > 1)
             {
                 _data[flipped[0]] = flipped[1];
