@@ -20,7 +20,11 @@ public class InputRestrictorMinMaxInt : MonoBehaviour
     {
         // The value is clamped and the text rewritten as "value/max": 12 with the range 1..10
         // becomes "10/10".
-        int currentCount = int.Parse(arg0);
+        int currentCount;
+        if (!int.TryParse(arg0.Split('/')[0], out currentCount))
+        {
+            currentCount = _inputField.MinValue.Value;
+        }
 
         int newCount = Mathf.Clamp(currentCount, _inputField.MinValue.Value, _inputField.MaxValue.Value);
 

@@ -194,6 +194,9 @@ namespace Tests
             PlayerStart.Type(">BtnPageNext");
             PlayerStart.RunUntil(() => shown().SequenceEqual(new[] { "21 Player 21 500", "22 Player 22 400", "23 Ada 300", "24 Player 24 200", "25 Player 25 100" }));
             Assert.Equal(new[] { false, false, true, false, false }, rows.Take(5).Select(row => Fields.Get<GameObject>(row, "_isPlayerMarker").activeSelf));
+            // A page typed over the field's "page/pages": its number before the slash.
+            PlayerStart.Type(">InputFieldPageNumber", "1/2");
+            PlayerStart.RunUntil(() => shown().Length == 20 && shown()[0] == "1 Player 1 2500");
             // "Show rank": the rows around the player's, on its page as the dialer counts them, from 1.
             PlayerStart.Type(">BtnShowRank");
             PlayerStart.RunUntil(() => Fields.Get<ChallengeHighscores>(overview, "_highscores").InputFieldPageNumber.text == "2/2" && shown()[9] == "23 Ada 300");

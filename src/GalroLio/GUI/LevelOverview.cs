@@ -81,9 +81,14 @@ namespace GalroLio.GUI
 
         private void OnInputHighscorePage(string arg0)
         {
-            // The typed number is the page as the dialer counts it, from 1.
-            _currentHighscorePage = int.Parse(arg0);
-            SetHighscorePage(_currentHighscorePage);
+            // The typed number is the page as the dialer counts it, from 1; the field shows
+            // "page/pages", so only the part before the slash is read.
+            int page;
+            if (!int.TryParse(arg0.Split('/')[0], out page))
+            {
+                return;
+            }
+            SetHighscorePage(page);
         }
 
         public void DisplayHighscores(ChallengeHighscoreData[] pHighscoreData)
