@@ -139,8 +139,8 @@ public class RemoteConnection : Connection {
 
 		// Runs on both the normal and the error path, so the client is cleared and listeners hear
 		// of the disconnect once per run.
-		PerformDisconnect();
 		Task.RunInMainThread(() => { RaiseOnDisconnected(); });
+		PerformDisconnect();
 	}
 
 	public override void Disconnect() {
