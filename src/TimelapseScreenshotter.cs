@@ -22,12 +22,11 @@ public class TimelapseScreenshotter : MonoBehaviour
     /// </summary>
     private void OpenDir()
     {
-        _dirName = DateTime.Now.ToString(@"yyyy-MM-dd_HH-mm");
+        _dirName = Application.dataPath + "/../" + DateTime.Now.ToString(@"yyyy-MM-dd_HH-mm");
         if (!File.Exists(_dirName))
         {
             Directory.CreateDirectory(_dirName);
         }
-        _dirName = Application.dataPath + "/../" + _dirName;
     }
 
     private void Update()
