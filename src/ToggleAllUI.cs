@@ -34,7 +34,7 @@ public class ToggleAllUI : MonoBehaviour
                 {
                     // Only canvases on active objects are hidden, so already inactive ones are not
                     // added to the restore list.
-                    if (canvas.gameObject.activeSelf)
+                    if (canvas.gameObject.activeSelf && canvas.enabled)
                     {
                         canvas.enabled = false;
                         _hiddenCanvasses.Add(canvas);
