@@ -87,7 +87,7 @@ public class __ConsoleLogPanel : MonoBehaviour
             }
             else
             {
-                _endMessage = _messages.Count - 1;
+                _endMessage = _messages.Count;
                 SetLogTextVerticalOffset(0f);
             }
             UpdateMessageText();
