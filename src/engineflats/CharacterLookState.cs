@@ -17,7 +17,7 @@ public struct CharacterLookState : IFlatbufferObject
   public ushort CharacterLookParts(int j) { int o = __p.__offset(6); return o != 0 ? __p.bb.GetUshort(__p.__vector(o) + j * 2) : (ushort)0; }
   public int CharacterLookPartsLength { get { int o = __p.__offset(6); return o != 0 ? __p.__vector_len(o) : 0; } }
 #if ENABLE_SPAN_T
-  public Span<ushort> GetCharacterLookPartsBytes() { int o = __p.__offset(6); return o != 0 ? __p.__vector_as_span<ushort>(o, 2) : new Span<ushort>(); }
+  public Span<ushort> GetCharacterLookPartsBytes() { int o = __p.__offset(6); return o != 0 ? __p.__vector_as_span<ushort>(6, 2) : new Span<ushort>(); }
 #else
   public ArraySegment<byte>? GetCharacterLookPartsBytes() { return __p.__vector_as_arraysegment(6); }
 #endif
