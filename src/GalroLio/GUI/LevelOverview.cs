@@ -81,9 +81,14 @@ namespace GalroLio.GUI
 
         private void OnInputHighscorePage(string arg0)
         {
-            // The typed number is the page as the dialer counts it, from 1.
-            _currentHighscorePage = int.Parse(arg0);
-            SetHighscorePage(_currentHighscorePage);
+            // The typed number is the page as the dialer counts it, from 1; the field shows
+            // "page/pages", so only the part before the slash is read.
+            int page;
+            if (!int.TryParse(arg0.Split('/')[0], out page))
+            {
+                return;
+            }
+            SetHighscorePage(page);
         }
 
         public void DisplayHighscores(ChallengeHighscoreData[] pHighscoreData)
@@ -155,7 +160,7 @@ namespace GalroLio.GUI
                     var rawImageData = new byte[4096];
                     Marshal.Copy(profileImage, rawImageData, 0, 4096);
     
-                    var saveData = new Texture2D(32, 32, TextureFormat.RGB24, false);
+                    var saveData = new Texture2D(32, 32, TextureFormat.RGBA32, false);
                     saveData.LoadRawTextureData(rawImageData);
                     saveData.Apply();
 
