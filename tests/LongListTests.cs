@@ -16,7 +16,7 @@ namespace Tests
     /// as the player starts it.
     /// </summary>
     [Collection("Engine")]
-    public class Gui2LongListTests : PlayerRun
+    public class LongListTests : PlayerRun
     {
         [Fact]
         public void TheAssemblyStationsSearchShowsOnlyTheMatchingBlueprintsAndAClickSelectsTheOneFound()
