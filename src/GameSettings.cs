@@ -102,14 +102,14 @@ public class GameSettings
 
         for (int i = 0; i < arguments.Count; i++)
         {
-            string[] flipped = arguments[i].ToLower().Split(new char[] { '=' }, 2);
-            if (flipped.Length > 1)
+            string[] keyValue = arguments[i].ToLower().Split(new char[] { '=' }, 2);
+            if (keyValue.Length > 1)
             {
-                _data[flipped[0]] = flipped[1];
+                _data[keyValue[0]] = keyValue[1];
             }
             else
             {
-                _data[flipped[0]] = string.Empty;
+                _data[keyValue[0]] = string.Empty;
             }
         }
     }

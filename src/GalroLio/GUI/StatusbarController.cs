@@ -186,8 +186,8 @@ namespace GalroLio.GUI
                 // The mode bar is told about the panel only on first open; a reopen keeps the
                 // panel it already knows.
                 GUI.ModeBar.SetCurrentPanel(panel);
-                ConstructionModeData constructionModeUI = _session.GameState.MainGame.InteractionState.Construction.ConstructionModeData;
-                new ConstructionPanelController(constructionModeUI, panel, _session.StateSync, _session);
+                ConstructionModeData constructionModeData = _session.GameState.MainGame.InteractionState.Construction.ConstructionModeData;
+                new ConstructionPanelController(constructionModeData, panel, _session.StateSync, _session);
             }
         }
 
