@@ -344,7 +344,7 @@ namespace GalroLio.GUI
             }
             else
             {
-                _session.MsgSender.SendFastForwardMessage((byte)FF_TIMESCALE_1);
+                _session.MsgSender.SendFastForwardMessage(FF_TIMESCALE_1);
             }
         }
 
