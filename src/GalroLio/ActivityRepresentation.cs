@@ -178,7 +178,7 @@ namespace GalroLio
 					if (_currentSpeed > 0)
 					{
 						// Walk takes half the speed: a speed of 4 plays at 2.
-						_base.Walk(_currentSpeed / 2f, tool, itemSprite);
+						_base.Walk(_currentSpeed / REFERENCE_WALKINGSPEED, tool, itemSprite);
 					}
 					else
 					{

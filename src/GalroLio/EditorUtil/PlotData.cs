@@ -308,7 +308,7 @@ namespace GalroLio.EditorUtil
         /// </summary>
         public static Coordinate2 GetCoordinateFromIndex(int index)
         {
-            return new Coordinate2((index % PLOT_GRID_SIZE) - HALF_PLOT_SIZE, Mathf.FloorToInt(index / 100f) - 50);
+            return new Coordinate2((index % PLOT_GRID_SIZE) - HALF_PLOT_SIZE, Mathf.FloorToInt(index / 100f) - HALF_PLOT_SIZE);
         }
         #endregion
     }
