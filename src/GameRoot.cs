@@ -217,8 +217,8 @@ public class GameRoot : MonoBehaviour
     private void LoadLocalManifestFiles()
     {
         string localManifest = File.ReadAllText(Path.Combine(Application.dataPath, @"../manifest/CharacterData.json"));
-        var chracterData = CharacterDataManifest.Deserialize(localManifest);
-        this.AssetDB.SetManifest(chracterData);
+        var characterData = CharacterDataManifest.Deserialize(localManifest);
+        this.AssetDB.SetManifest(characterData);
 
         localManifest = File.ReadAllText(Path.Combine(Application.dataPath, @"../manifest/PetData.json"));
         var petData = PetDataManifest.Deserialize(localManifest);

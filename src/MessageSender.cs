@@ -528,9 +528,9 @@ public class MessageSender {
     /// <summary>
     /// The amount is a ushort, so it is limited to 0..65535.
     /// </summary>
-    public void SendSetAILogisitcsAction(uint aiEntityID, byte slotIndex, byte waypointIndex, AILogisticsWaypointItemActionType actionType, ushort amaount) {
+    public void SendSetAILogisitcsAction(uint aiEntityID, byte slotIndex, byte waypointIndex, AILogisticsWaypointItemActionType actionType, ushort amount) {
         this._flatbuilder.Clear();
-        var res = SetAILogisticsActionMessage.CreateSetAILogisticsActionMessage(this._flatbuilder, aiEntityID, slotIndex, waypointIndex, actionType, amaount);
+        var res = SetAILogisticsActionMessage.CreateSetAILogisticsActionMessage(this._flatbuilder, aiEntityID, slotIndex, waypointIndex, actionType, amount);
         this._flatbuilder.Finish(res.Value);
 
         this._connection.SendFinishedFlatbuffer(MessageType.SetAILogisticsAction, this._flatbuilder);

@@ -32,9 +32,9 @@ public class RequestSender {
 	/// Sends the four bytes of a uint from BitConverter in machine byte order, without a FlatBuffer
 	/// around them.
 	/// </summary>
-	private ushort SendUIntRequest(ResponseReceiver.Receiver receiver, GalroLio.Backend.RequestType requestType, uint reuqestData) {
+	private ushort SendUIntRequest(ResponseReceiver.Receiver receiver, GalroLio.Backend.RequestType requestType, uint requestData) {
 		ushort id = _responses.RegisterListener(receiver);
-		_connection.SendRequestPackage(requestType, id, System.BitConverter.GetBytes(reuqestData), 0,4);
+		_connection.SendRequestPackage(requestType, id, System.BitConverter.GetBytes(requestData), 0,4);
 		return id;
 	}
 
@@ -239,8 +239,8 @@ public class RequestSender {
 		return SendFlatbuffer(receiver, GalroLio.Backend.RequestType.SetLogisticsRule);
 	}
 
-	public ushort SendHireEmployeeRequest(uint applicantID, ResponseReceiver.Receiver reciever) {
-		return SendUIntRequest(reciever, GalroLio.Backend.RequestType.HireEmployeeRequest, applicantID);
+	public ushort SendHireEmployeeRequest(uint applicantID, ResponseReceiver.Receiver receiver) {
+		return SendUIntRequest(receiver, GalroLio.Backend.RequestType.HireEmployeeRequest, applicantID);
 	}
 	/// <summary>
 	/// Leaves the finished request in the shared builder; one of the two senders below must send it

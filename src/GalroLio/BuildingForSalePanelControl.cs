@@ -32,10 +32,10 @@ namespace GalroLio
             PanelStateDependency.Declare(_panel, _signEntityID, _session.StateSync, StateType.BuildingForSalePointStateType);
             // Updates come from the building entity, not from the sign, so price and zones follow
             // the building's state.
-            PanelStateWatcher.WatchUpdates(_panel, _buildingEntityID, _session.StateSync, OnBuilidngStateUpdate, StateType.BuildingStateType);
+            PanelStateWatcher.WatchUpdates(_panel, _buildingEntityID, _session.StateSync, OnBuildingStateUpdate, StateType.BuildingStateType);
         }
 
-        private void OnBuilidngStateUpdate(uint entityID, ByteBuffer buffer)
+        private void OnBuildingStateUpdate(uint entityID, ByteBuffer buffer)
         {
             var state = global::engineflats.BuildingState.GetRootAsBuildingState(buffer);
 

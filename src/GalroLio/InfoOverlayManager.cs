@@ -333,10 +333,10 @@ namespace GalroLio
         /// Hides the overlay without deactivating it, so the overlay keeps updating and can be
         /// shown again right away.
         /// </summary>
-        public void SetVisibility(bool visisble)
+        public void SetVisibility(bool visible)
         {
-            _infoDisplay.Alpha = visisble ? 1f : 0f;
-            _infoDisplay.Interactable = visisble;
+            _infoDisplay.Alpha = visible ? 1f : 0f;
+            _infoDisplay.Interactable = visible;
         }
 
         public void Hide()

@@ -47,8 +47,8 @@ namespace GalroLio
             {
                 // The building index is looked up inside the callback, so it uses the building
                 // state stored at the time the plot becomes available.
-                var buidingIndex = GetBuildingIndex(entityID);
-                var buildingRep = plotRep.GetFacility(buidingIndex);
+                var buildingIndex = GetBuildingIndex(entityID);
+                var buildingRep = plotRep.GetFacility(buildingIndex);
 
                 if (buildingRep != null)
                     buildingRep.SetUnlocked(buildingFlat.Unlocked);

@@ -24,10 +24,10 @@ namespace GalroLio
 		/// <summary>
 		/// A later registration replaces any earlier action and its parameters.
 		/// </summary>
-		public void RegisterPostSessionAction(ActionType action, BackendThreadManager.StartParams actionParamter)
+		public void RegisterPostSessionAction(ActionType action, BackendThreadManager.StartParams actionParameter)
 		{
 			_postSessionAction = action;
-			_actionParamter = actionParamter;
+			_actionParameter = actionParameter;
 		}
 
 		/// <summary>
@@ -43,7 +43,7 @@ namespace GalroLio
 
 				break;
 			case ActionType.LoadSaveGame:
-				LoadSavegame(_actionParamter);
+				LoadSavegame(_actionParameter);
 				break;
 			}
 
@@ -75,7 +75,7 @@ namespace GalroLio
 		}
 
 		private ActionType _postSessionAction = ActionType.None;
-		private BackendThreadManager.StartParams _actionParamter;
+		private BackendThreadManager.StartParams _actionParameter;
 		private GameRoot _root;
 		private Dictionary<string, GUI.LevelData> _levelData;
 	}

@@ -306,7 +306,7 @@ namespace GalroLio.GUI
             engineflats.BlueprintDefinitionState blueprintFlat,
             GameDB gameDB,
             ProductMarketModel marketModel,
-            ref List<FeatureState> featrues,
+            ref List<FeatureState> features,
             ref List<FeatureState> drawbacks,
 
             ref List<FeatureState> remainingFeatures,
@@ -316,7 +316,7 @@ namespace GalroLio.GUI
             // with a null blueprint value, so they can still be compared against the market.
             for (int i = 0; i < marketModel.ExpectedFeatures.Length; ++i)
             {
-                featrues.Add(new FeatureState(null, marketModel.ExpectedFeatures[i]));
+                features.Add(new FeatureState(null, marketModel.ExpectedFeatures[i]));
             }
 
             for (int i = 0; i < marketModel.Drawbacks.Length; ++i)
@@ -346,14 +346,14 @@ namespace GalroLio.GUI
 
                         // An entry seeded from the market is replaced in place, which keeps market
                         // order. An entry only gets appended when no seeded entry has the ID.
-                        idx = featrues.FindIndex((f) => { return f.Feature.ID == featureState.Feature.ID; });
+                        idx = features.FindIndex((f) => { return f.Feature.ID == featureState.Feature.ID; });
                         if (idx >= 0)
                         {
-                            featrues[idx] = featureState;
+                            features[idx] = featureState;
                         }
                         else
                         {
-                            featrues.Add(featureState);
+                            features.Add(featureState);
                         }
 
                         break;

@@ -155,11 +155,11 @@ namespace GalroLio.GUI
 
             // A reach of 0 means the buildable has no logistics range, and the range indicator is
             // then hidden.
-            int logsticsRange = _controller.GetLogisticsRange(buildableId);
-            if (logsticsRange > 0)
+            int logisticsRange = _controller.GetLogisticsRange(buildableId);
+            if (logisticsRange > 0)
             {
                 _logisticsRangeIndicator.gameObject.SetActive(true);
-                _logisticsRangeIndicator.sharedMaterial.SetFloat("_range", logsticsRange);
+                _logisticsRangeIndicator.sharedMaterial.SetFloat("_range", logisticsRange);
             }
             else
             {

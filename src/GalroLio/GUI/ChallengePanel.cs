@@ -33,13 +33,13 @@ namespace GalroLio.GUI
         private Future<string>.Setter _scriptNameSetter;
         private GUIList<ChallengeGoalItem> _goalsList;
         private global::engineflats.ChallengeState _challengeState;
-        private InputHandler _inptuHandler;
+        private InputHandler _inputHandler;
         private readonly HashSet<int> _completedGoals = new HashSet<int>();
 
         public void Initialize(Dictionary<string, LevelData> challengeData, InputHandler inputHandler)
         {
             _challengeData = challengeData;
-            _inptuHandler = inputHandler;
+            _inputHandler = inputHandler;
 
             // The script name is a future so goal updates that come before the challenge is known
             // wait for it.
@@ -175,11 +175,11 @@ namespace GalroLio.GUI
 
             if (toggled)
             {
-                _inptuHandler.PushReceiver(this);
+                _inputHandler.PushReceiver(this);
             }
             else
             {
-                _inptuHandler.PopReceiver(this);
+                _inputHandler.PopReceiver(this);
             }
         }
 
@@ -244,7 +244,7 @@ namespace GalroLio.GUI
                 // OnFlyoutToggled.
                 _mainBar.SetFlyoutToggleState(false);
                 _detailPanel.SetActive(false);
-                _inptuHandler.PopReceiver(this);
+                _inputHandler.PopReceiver(this);
                 return true;
             }
 
@@ -278,7 +278,7 @@ namespace GalroLio.GUI
             // panel closes.
             if (_detailPanel.activeSelf)
             {
-                _inptuHandler.PopReceiver(this);
+                _inputHandler.PopReceiver(this);
             }
         }
     }

@@ -134,9 +134,9 @@ namespace GalroLio.GUI
             _stateTypeFilter.SetExcludedEntities(excludedEntities);
         }
 
-        public void SetCancelOnInvalidChoice(bool cancelOnInvelidChoice)
+        public void SetCancelOnInvalidChoice(bool cancelOnInvalidChoice)
         {
-            _cancelOnInvalidChoice = cancelOnInvelidChoice;
+            _cancelOnInvalidChoice = cancelOnInvalidChoice;
         }
 
         private void StartOutliningSelectables(Color col)

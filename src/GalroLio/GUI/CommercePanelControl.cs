@@ -152,10 +152,10 @@ namespace GalroLio.GUI
 
         void CommercePanel.IControl.SwitchPalletModeSend()
         {
-            _switchPanelModeRequestID = _msgSender.Requests.SendSwitchPalletModeRequest(SwitchPalletModeRecieve, _entity);
+            _switchPanelModeRequestID = _msgSender.Requests.SendSwitchPalletModeRequest(SwitchPalletModeReceive, _entity);
         }
 
-        void SwitchPalletModeRecieve(ushort requestID, byte[] content, int offset)
+        void SwitchPalletModeReceive(ushort requestID, byte[] content, int offset)
         {
             // Replies to an older request are dropped; a reply that matches currently triggers
             // nothing here.

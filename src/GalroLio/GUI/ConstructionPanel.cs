@@ -102,7 +102,7 @@ namespace GalroLio.GUI
         }
 
 
-        public void UpdateConstructionPossibilities(engineflats.ConstructionPossibilitiesState constructionPossiblities)
+        public void UpdateConstructionPossibilities(engineflats.ConstructionPossibilitiesState constructionPossibilities)
         {
             // Zero means "nothing selected"; an item with construction ID 0 is therefore never
             // reselected after a rebuild.
@@ -123,9 +123,9 @@ namespace GalroLio.GUI
             HashSet<int> availableCategories = new HashSet<int>();
 
             // add every possible building to the construction mode data panel
-            for (int i = 0; i < constructionPossiblities.PossibleBuildablesLength; i++)
+            for (int i = 0; i < constructionPossibilities.PossibleBuildablesLength; i++)
             {
-                ushort objectID = constructionPossiblities.PossibleBuildables(i);
+                ushort objectID = constructionPossibilities.PossibleBuildables(i);
 
                 // Buildables gated behind an unowned pre-order add-on are left out entirely, so
                 // their category is not added either.

@@ -111,9 +111,9 @@ namespace GalroLio.GUI
         }
 
 
-        private void PlayerInventoryChanged(uint entityID, FlatBuffers.ByteBuffer inventroyBuf)
+        private void PlayerInventoryChanged(uint entityID, FlatBuffers.ByteBuffer inventoryBuf)
         {
-            _currentPlayerInventory = engineflats.InventoryState.GetRootAsInventoryState(inventroyBuf);
+            _currentPlayerInventory = engineflats.InventoryState.GetRootAsInventoryState(inventoryBuf);
             
             // A default FlatBuffers struct has no buffer; this skips the rebuild until
             // possibilities have arrived once.

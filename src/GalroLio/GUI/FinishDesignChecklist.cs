@@ -47,7 +47,7 @@ namespace GalroLio.GUI
             // Hidden outside the design phase, but the checks below still run and set the button.
             gameObject.SetActive(blueprint.Phase == BlueprintDefinitionPhase.DesignPhase);
 
-            bool finshButtonInteractable = true;
+            bool finishButtonInteractable = true;
 
             // An empty name, or one already used by a different blueprint ID, fails the name
             // check.
@@ -58,7 +58,7 @@ namespace GalroLio.GUI
             else
             {
                 _checklistEntries[(int)Checks.Name].WidgetState = SuccessIndicatorWidget.State.Failure;
-                finshButtonInteractable = false;
+                finishButtonInteractable = false;
             }
 
             if (blueprint.FullfillsMandatoryFeatures())
@@ -68,7 +68,7 @@ namespace GalroLio.GUI
             else
             {
                 _checklistEntries[(int)Checks.MandatoryFeatures].WidgetState = SuccessIndicatorWidget.State.Failure;
-                finshButtonInteractable = false;
+                finishButtonInteractable = false;
             }
 
             if (blueprint.HasNoNegativeFeatures())
@@ -78,17 +78,17 @@ namespace GalroLio.GUI
             else
             {
                 _checklistEntries[(int)Checks.AllFeatures].WidgetState = SuccessIndicatorWidget.State.Failure;
-                finshButtonInteractable = false;
+                finishButtonInteractable = false;
             }
 
             // Combines the blueprint checks with the last reported grid validity.
-            _blueprintChecksPassed = finshButtonInteractable;
-            _finishButton.interactable = finshButtonInteractable && _gridValid;
+            _blueprintChecksPassed = finishButtonInteractable;
+            _finishButton.interactable = finishButtonInteractable && _gridValid;
         }
 
         public void GridValidityUpdated(bool gridValid)
         {
-            bool finshButtonInteractable = true;
+            bool finishButtonInteractable = true;
 
             if (gridValid)
             {
@@ -97,12 +97,12 @@ namespace GalroLio.GUI
             else
             {
                 _checklistEntries[(int)Checks.Grid].WidgetState = SuccessIndicatorWidget.State.Failure;
-                finshButtonInteractable = false;
+                finishButtonInteractable = false;
             }
 
             // Combines the grid check with the last blueprint check result.
             _gridValid = gridValid;
-            _finishButton.interactable = _blueprintChecksPassed && finshButtonInteractable;
+            _finishButton.interactable = _blueprintChecksPassed && finishButtonInteractable;
         }
     }
 }

@@ -330,7 +330,7 @@ namespace GalroLio.GUI
             for (int i = 0; i < _shape.Length; i++)
             {
                 Neighbour data = neighbourData[i];
-                var neighbourCount = GetNeighboutCount(data);
+                var neighbourCount = GetNeighbourCount(data);
                 switch (neighbourCount)
                 {
                     case 0:
@@ -669,7 +669,7 @@ namespace GalroLio.GUI
         /// Counts set bits by clearing the lowest one each pass; for example 0b01011010 takes four
         /// passes, so the result is 4.
         /// </summary>
-        private static int GetNeighboutCount(Neighbour n)
+        private static int GetNeighbourCount(Neighbour n)
         {
             int x = 0;
             while (n > 0)

@@ -89,9 +89,9 @@ namespace GalroLio.GUI
             }
         }
 
-        void OnBlueprintDefinitionRemoved(uint enitity)
+        void OnBlueprintDefinitionRemoved(uint entity)
         {
-            _allBlueprints.RemoveModelByID(enitity);
+            _allBlueprints.RemoveModelByID(entity);
         }
 
         GameDB InfoBrowserPanel.IControl.GetGameDB()

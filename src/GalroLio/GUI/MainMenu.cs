@@ -1033,7 +1033,7 @@ namespace GalroLio.GUI
 
             bool DeleteSaveGame(string savegame);
 
-            void SetPostSessionAction(PostSessionActionManager.ActionType action, BackendThreadManager.StartParams actionParamter);
+            void SetPostSessionAction(PostSessionActionManager.ActionType action, BackendThreadManager.StartParams actionParameter);
 
             void QuitSession();
 

@@ -108,11 +108,11 @@ namespace GalroLio.GUI
             return DLLInterface.DeleteSavegame(savegame);
         }
 
-        void MainMenu.IControl.SetPostSessionAction(PostSessionActionManager.ActionType action, BackendThreadManager.StartParams actionParamter)
+        void MainMenu.IControl.SetPostSessionAction(PostSessionActionManager.ActionType action, BackendThreadManager.StartParams actionParameter)
         {
             if (_root.CurrentSession != null)
             {
-                _root.CurrentSession.PostSessionActions.RegisterPostSessionAction(action, actionParamter);
+                _root.CurrentSession.PostSessionActions.RegisterPostSessionAction(action, actionParameter);
             }
         }
 
@@ -158,7 +158,7 @@ namespace GalroLio.GUI
             {
                 // Only the latest request id is kept, so answers to earlier requests are ignored
                 // on arrival.
-                _getSavegamesRequestId = _root.CurrentSession.MsgSender.Requests.SendGetSavegamesRequest(RecieveGetRemoteSavegames);
+                _getSavegamesRequestId = _root.CurrentSession.MsgSender.Requests.SendGetSavegamesRequest(ReceiveGetRemoteSavegames);
             }
         }
 
@@ -176,7 +176,7 @@ namespace GalroLio.GUI
         /// Decodes a FlatBuffers savegame answer starting at offset and passes the list to the
         /// menu.
         /// </summary>
-        void RecieveGetRemoteSavegames(UInt16 requestID, byte[] content, int offset)
+        void ReceiveGetRemoteSavegames(UInt16 requestID, byte[] content, int offset)
         {
             if(requestID != _getSavegamesRequestId)
             {

@@ -237,11 +237,11 @@ namespace GalroLio.GUI
             }
         }
 
-        public void OnPlayerProductAdded(ushort prodcutTypeID, ModelContainer<BlueprintModel> modelContainer, BlueprintModel model)
+        public void OnPlayerProductAdded(ushort productTypeID, ModelContainer<BlueprintModel> modelContainer, BlueprintModel model)
         {
             // Products that are already listed are ignored, so repeated add notifications create
             // no duplicates.
-            if(_marketSelection.Current != null && _marketSelection.Current.ProductType.ID == prodcutTypeID && !ProductListContainsItemWithID(model.ID))
+            if(_marketSelection.Current != null && _marketSelection.Current.ProductType.ID == productTypeID && !ProductListContainsItemWithID(model.ID))
             {
                 var productSelectionItem = _productList.Add();
                 {
@@ -256,7 +256,7 @@ namespace GalroLio.GUI
             return;
         }
 
-        public void OnPlayerProductUpdated(ushort prodcutTypeID, ModelContainer<BlueprintModel> modelContainer, BlueprintModel model)
+        public void OnPlayerProductUpdated(ushort productTypeID, ModelContainer<BlueprintModel> modelContainer, BlueprintModel model)
         {
             var productSelectionItem = FindProductSelectionWithID(model.ID);
             if (productSelectionItem != null)
@@ -275,7 +275,7 @@ namespace GalroLio.GUI
             return;
         }
 
-        public void OnPlayerProductRemoved(ushort prodcutTypeID, ModelContainer<BlueprintModel> modelContainer, BlueprintModel model)
+        public void OnPlayerProductRemoved(ushort productTypeID, ModelContainer<BlueprintModel> modelContainer, BlueprintModel model)
         {
             var productSelectionItem = FindProductSelectionWithID(model.ID);
             if (productSelectionItem != null)
@@ -401,7 +401,7 @@ namespace GalroLio.GUI
             CompanyModel GetCompanyModel(uint companyID);
 
             void RequestProductGraph(HttpRequestManager.Receiver receiver, uint blueprintID);
-            void RequestProductWeekGraph(HttpRequestManager.Receiver reciever, uint blueprintID);
+            void RequestProductWeekGraph(HttpRequestManager.Receiver receiver, uint blueprintID);
             void RequestProductMonth(HttpRequestManager.Receiver receiver, uint blueprintID, int month);
             void RequestFunctionShares(HttpRequestManager.Receiver receiver, uint functionID);
             void RequestFunctionMonth(HttpRequestManager.Receiver receiver, uint functionID, int month);

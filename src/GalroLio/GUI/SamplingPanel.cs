@@ -111,7 +111,7 @@ namespace GalroLio.GUI
                 }));
 
             _selection = new GUISelection<ModuleSamplingListItem>(false, false);
-            _selection.SelectionChangedByUserInput += OnModuelSelectionChanged;
+            _selection.SelectionChangedByUserInput += OnModuleSelectionChanged;
 
             _sampleButton.OnClick.AddListener(StartSampling);
             _cancelButton.OnClick.AddListener(_control.StopSampling);
@@ -208,7 +208,7 @@ namespace GalroLio.GUI
 
         private void SliderAmountChanged(float amount) => UpdateButtonText();
 
-        private void OnModuelSelectionChanged(ModuleSamplingListItem oldSel, ModuleSamplingListItem newSel)
+        private void OnModuleSelectionChanged(ModuleSamplingListItem oldSel, ModuleSamplingListItem newSel)
         {
             _currentSelection.SetToModule(newSel.Module);
             UpdateManualSampling();

@@ -24,7 +24,7 @@ namespace GalroLio.GUI
         /// IDs handed out by ReserveWindowID; OpenWindow never auto-assigns these, so a caller can
         /// open its reserved ID later.
         /// </summary>
-        private List<byte> _resevedIDs;
+        private List<byte> _reservedIDs;
         private Camera _mainCamera;
 
         public enum SpecialPosition
@@ -84,7 +84,7 @@ namespace GalroLio.GUI
             _windows = new Dictionary<byte, GUIWindow>();
             _windowSlots = new Dictionary<SpecialPosition, ICloseableWindow>();
 
-            _resevedIDs = new List<byte>();
+            _reservedIDs = new List<byte>();
 
             // Starts at 1, so the first auto-assigned ID is 2; ID 0 is the "pick one for me"
             // request and the error return of OpenWindow.
@@ -119,9 +119,9 @@ namespace GalroLio.GUI
         public byte ReserveWindowID()
         {
             byte freeID = 1;
-            while (_windows.ContainsKey(freeID) || _resevedIDs.Contains(freeID)) freeID++;
+            while (_windows.ContainsKey(freeID) || _reservedIDs.Contains(freeID)) freeID++;
 
-            _resevedIDs.Add(freeID);
+            _reservedIDs.Add(freeID);
             // Keeps LargestWindowID at or above every reserved ID so later auto-assigned IDs start
             // past it.
             LargestWindowID = (byte)Mathf.Max(LargestWindowID, freeID);
@@ -131,13 +131,13 @@ namespace GalroLio.GUI
 
         public void ReleaseWindowID(byte id)
         {
-            if (_resevedIDs.Contains(id))
-                _resevedIDs.Remove(id);
+            if (_reservedIDs.Contains(id))
+                _reservedIDs.Remove(id);
         }
 
         public bool IsIdReserved(byte id)
         {
-            return _resevedIDs.Contains(id);
+            return _reservedIDs.Contains(id);
         }
 
         public byte OpenWindow(SpecialPosition positionSlot = SpecialPosition.None)
@@ -170,7 +170,7 @@ namespace GalroLio.GUI
                 {
                     localID = ++LargestWindowID;
                 }
-                while(localID == 0 || _windows.ContainsKey(localID) || _resevedIDs.Contains(localID));
+                while(localID == 0 || _windows.ContainsKey(localID) || _reservedIDs.Contains(localID));
             }
             else
             {
