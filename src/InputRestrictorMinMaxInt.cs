@@ -16,12 +16,12 @@ public class InputRestrictorMinMaxInt : MonoBehaviour
     }
 
 
-    private void ValidateInput(string arg0)
+    private void ValidateInput(string text)
     {
         // The value is clamped and the text rewritten as "value/max": 12 with the range 1..10
         // becomes "10/10".
         int currentCount;
-        if (!int.TryParse(arg0.Split('/')[0], out currentCount))
+        if (!int.TryParse(text.Split('/')[0], out currentCount))
         {
             currentCount = _inputField.MinValue.Value;
         }

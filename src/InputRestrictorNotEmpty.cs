@@ -19,17 +19,17 @@ public class InputRestrictorNotEmpty : MonoBehaviour
     }
 
 
-    private void ValidateInput(string arg0)
+    private void ValidateInput(string text)
     {
         // An empty entry is reverted to the last non-empty text, which is all that gets
         // remembered.
-        if (arg0 == string.Empty)
+        if (text == string.Empty)
         {
             _inputField.text = _oldString;
         }
         else
         {
-            _oldString = arg0;
+            _oldString = text;
         }
 
         if (!EventSystem.current.alreadySelecting)

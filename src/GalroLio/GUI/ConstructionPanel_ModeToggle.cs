@@ -53,12 +53,12 @@ namespace GalroLio.GUI
             _toggleMove.onValueChanged.RemoveAllListeners();
         }
 
-        private void OnTogglePlacePressed(bool arg0, GUIToggle.ToggleReason arg1)
+        private void OnTogglePlacePressed(bool isOn, GUIToggle.ToggleReason reason)
         {
             // Toggle changes that are not Direct, such as turning a toggle on from SwitchModeTo,
             // are ignored so the mode switch does not run again. Pressing the current mode does
             // nothing.
-            if (arg1 == GUIToggle.ToggleReason.ButtonClick && _currentMode != ConstructionModes.place)
+            if (reason == GUIToggle.ToggleReason.ButtonClick && _currentMode != ConstructionModes.place)
             {
                 SwitchModeTo(ConstructionModes.place);
                 // This throws if nothing has subscribed to OnToggleConstructionMode.
@@ -66,18 +66,18 @@ namespace GalroLio.GUI
             }
         }
 
-        private void OnToggleDemolishPressed(bool arg0, GUIToggle.ToggleReason arg1)
+        private void OnToggleDemolishPressed(bool isOn, GUIToggle.ToggleReason reason)
         {
-            if (arg1 == GUIToggle.ToggleReason.ButtonClick && _currentMode != ConstructionModes.demolish)
+            if (reason == GUIToggle.ToggleReason.ButtonClick && _currentMode != ConstructionModes.demolish)
             {
                 SwitchModeTo(ConstructionModes.demolish);
                 OnToggleConstructionMode(ConstructionModes.demolish);
             }
         }
 
-        private void OnToggleMovePressed(bool arg0, GUIToggle.ToggleReason arg1)
+        private void OnToggleMovePressed(bool isOn, GUIToggle.ToggleReason reason)
         {
-            if (arg1 == GUIToggle.ToggleReason.ButtonClick && _currentMode != ConstructionModes.move)
+            if (reason == GUIToggle.ToggleReason.ButtonClick && _currentMode != ConstructionModes.move)
             {
                 SwitchModeTo(ConstructionModes.move);
                 OnToggleConstructionMode(ConstructionModes.move);

@@ -142,7 +142,7 @@ namespace GalroLio.GUI
             _progressBar = _craftingProgress.GetComponentInChildrenWithInactive<ProgressBar>();
         }
 
-        private void MaterialFilterToggled(bool arg0, GUIToggle.ToggleReason arg1)
+        private void MaterialFilterToggled(bool isOn, GUIToggle.ToggleReason reason)
         {
             // Assumes list items and _moduleDurations have the same order and count, which
             // updateModuleList keeps true.

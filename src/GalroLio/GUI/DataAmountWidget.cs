@@ -71,12 +71,12 @@ namespace GalroLio.GUI
             _toggle.isOn = pState;
         }
 
-        private void ToggleChanged(bool arg0, GUIToggle.ToggleReason arg1)
+        private void ToggleChanged(bool isOn, GUIToggle.ToggleReason reason)
         {
             // This fires on both checking and unchecking, so listeners get the ID even when the
             // toggle is deselected.
             DataWidgetSelected?.Invoke(_dataTypeID);
-            _progressBar.SetLabelColor(arg0 ? _theme.White : _theme.Dark);
+            _progressBar.SetLabelColor(isOn ? _theme.White : _theme.Dark);
         }
 
         public void OnPointerEnter(PointerEventData eventData)

@@ -129,15 +129,15 @@ namespace GalroLio.GUI {
 			_init.Set();
 		}
 		
-		private void ToggleSortByNamePressed(bool arg0, GUIToggle.ToggleReason arg1) {
-			if (arg0) {
+		private void ToggleSortByNamePressed(bool isOn, GUIToggle.ToggleReason reason) {
+			if (isOn) {
 				_sortBy = SortBy.Name;
 				SortEmployeeList();
 			}
 		}
 		
-		private void ToggleSortByStatePressed(bool arg0, GUIToggle.ToggleReason arg1) {
-			if (arg0) {
+		private void ToggleSortByStatePressed(bool isOn, GUIToggle.ToggleReason reason) {
+			if (isOn) {
 				_sortBy = SortBy.State;
 				SortEmployeeList();
 			}

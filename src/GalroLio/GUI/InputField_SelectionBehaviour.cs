@@ -108,14 +108,14 @@ namespace GalroLio.GUI
             }
         }
 
-        private void OnSubmit(string arg0)
+        private void OnSubmit(string text)
         {
             // Navigation moves on only when the submit ends an edit that is active.
             if (_isBeingEdited && _guiNavigation != null)
             { _guiNavigation.NextAfterSubmit(); }
         }
 
-        private void OnEndEdit(string arg0)
+        private void OnEndEdit(string text)
         {
             if (_isBeingEdited)
             {

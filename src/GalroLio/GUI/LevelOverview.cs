@@ -79,12 +79,12 @@ namespace GalroLio.GUI
             FetchingHighscoresCoroutine = _parent.StartCoroutine(FetchHighscores(-9, 10));
         }
 
-        private void OnInputHighscorePage(string arg0)
+        private void OnInputHighscorePage(string text)
         {
             // The typed number is the page as the dialer counts it, from 1; the field shows
             // "page/pages", so only the part before the slash is read.
             int page;
-            if (!int.TryParse(arg0.Split('/')[0], out page))
+            if (!int.TryParse(text.Split('/')[0], out page))
             {
                 return;
             }

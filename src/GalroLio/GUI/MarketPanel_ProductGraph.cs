@@ -59,15 +59,15 @@ namespace GalroLio.GUI {
             }
         }
 
-        void OnGraphUnitsTogglePressed(bool arg0, GUIToggle.ToggleReason arg1) {
+        void OnGraphUnitsTogglePressed(bool isOn, GUIToggle.ToggleReason reason) {
             // Only the toggle that turns on redraws, so one change never draws twice.
-            if (arg0) {
+            if (isOn) {
                 ShowGraph(_valuesSoldUnits, _theme.Highlight, string.Empty);
             }
         }
 
-        private void OnGraphMarketShareTogglePressed(bool arg0, GUIToggle.ToggleReason arg1) {
-            if (arg0) {
+        private void OnGraphMarketShareTogglePressed(bool isOn, GUIToggle.ToggleReason reason) {
+            if (isOn) {
                 ShowGraph(_valuesMarketShare, _theme.Selection, "%");
             }
         }

@@ -188,7 +188,7 @@ namespace GalroLio.GUI
 			_list.Activate(materials);
 		}
 
-		private void OnItemClicked(PointerEventData arg1, MaterialPreviewSelectionItem clickedItem)
+		private void OnItemClicked(PointerEventData eventData, MaterialPreviewSelectionItem clickedItem)
 		{
 			MaterialClicked?.Invoke(clickedItem.MaterialPreview.Material);
 		}

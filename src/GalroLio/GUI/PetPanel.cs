@@ -58,10 +58,10 @@ namespace GalroLio.GUI
         /// Only user changes are sent to the server. Programmatic changes, such as in
         /// UpdatePetModel, don't echo back.
         /// </summary>
-        private void FollowSwitchChanged(bool arg0, GUIToggle.ToggleReason reason)
+        private void FollowSwitchChanged(bool isOn, GUIToggle.ToggleReason reason)
         {
             if( reason == GUIToggle.ToggleReason.ButtonClick ) {
-                _control.SetPetBehaviour( arg0 ?
+                _control.SetPetBehaviour( isOn ?
                     engineflats.PetBehaviourState.FollowOwner :
                     engineflats.PetBehaviourState.StayPut );
             }

@@ -78,7 +78,7 @@ namespace GalroLio.GUI
         /// When shown, exactly one of the two panels is active, chosen by _hasData. When hidden,
         /// both are off.
         /// </summary>
-        private void ToggleFlyoutChanged(bool show, GUIToggle.ToggleReason arg1)
+        private void ToggleFlyoutChanged(bool show, GUIToggle.ToggleReason reason)
         {
             if (show)
             {

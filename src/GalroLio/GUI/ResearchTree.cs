@@ -110,7 +110,7 @@ namespace GalroLio.GUI
             _scrollRect.horizontalScrollbar.onValueChanged.AddListener(scrollColumnsBG);
         }
 
-        void scrollColumnsBG(float arg0)
+        void scrollColumnsBG(float value)
         {
             Vector2 newPos = _scrollRect.content.anchoredPosition;
             newPos.y = 0;
