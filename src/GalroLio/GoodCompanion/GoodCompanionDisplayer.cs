@@ -156,8 +156,8 @@ namespace GalroLio.GoodCompanion
                         if (!string.IsNullOrEmpty(elementData.File) && !string.IsNullOrEmpty(_directory) )
                         {
                             // Turns a relative file name into a path under the content directory.
-                            // It edits the shared element data, so each call adds another
-                            // directory prefix.
+                            // elementData is a copy of the page's struct, so the stored name stays
+                            // relative and each display adds the prefix once.
                             elementData.File = string.Format("{0}/{1}", _directory, elementData.File);
                         }
                         var element = Instantiate(elem.ElementPrefab);
