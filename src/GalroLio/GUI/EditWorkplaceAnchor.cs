@@ -45,8 +45,7 @@ namespace GalroLio.GUI
 			}
 
 			// The drag only begins when the press lands on the anchor.
-			var hoverObject = _session.MouseInput.Hover.Current.Object;
-			_hovering = hoverObject != null && hoverObject.transform.IsChildOf(_workplaceToEdit.Area.Anchor.transform);
+			_hovering = IsAnchorHovered();
 			if (!_hovering)
 			{
 				return;
@@ -84,12 +83,17 @@ namespace GalroLio.GUI
 				return;
 			}
 
-			var hoverObject = _session.MouseInput.Hover.Current.Object;
 			// The anchor outline shows whether the cursor is still over the anchor when the button
 			// is released.
-			_hovering = hoverObject != null && hoverObject.transform.IsChildOf(_workplaceToEdit.Area.Anchor.transform);
+			_hovering = IsAnchorHovered();
 			_workplaceToEdit.Area.SetAnchorOutline(_hovering);
 			_dragging = false;
+		}
+
+		private bool IsAnchorHovered()
+		{
+			var hoverObject = _session.MouseInput.Hover.Current.Object;
+			return hoverObject != null && hoverObject.transform.IsChildOf(_workplaceToEdit.Area.Anchor.transform);
 		}
 
 		public void SetWorkplaceToEdit(WorkplaceStateRepresentation workplace)

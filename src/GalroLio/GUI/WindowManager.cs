@@ -194,7 +194,7 @@ namespace GalroLio.GUI
 
                 if (positionSlot != SpecialPosition.None)
                 {
-                    if (_windowSlots.TryGetValue(positionSlot, out var slotWindow) && !(slotWindow is UnityEngine.Object slotObject && slotObject == null))
+                    if (IsSlotTaken(positionSlot))
                     {
                         // Each slot holds one window; opening into an occupied slot closes the
                         // window already there.
@@ -289,6 +289,14 @@ namespace GalroLio.GUI
                 MonoBehaviour.Destroy(panel.gameObject);
         }
 
+        /// <summary>
+        /// Whether the slot holds a window that is still there; a destroyed one leaves it free.
+        /// </summary>
+        private bool IsSlotTaken(SpecialPosition positionSlot)
+        {
+            return _windowSlots.TryGetValue(positionSlot, out var slotWindow) && !(slotWindow is UnityEngine.Object slotObject && slotObject == null);
+        }
+
         private void OnWindowClosed(GUIWindow window, byte id)
         {
             _windows.Remove(id);
@@ -338,7 +346,7 @@ namespace GalroLio.GUI
 
                 if (positionSlot != SpecialPosition.None)
                 {
-                    if (_windowSlots.TryGetValue(positionSlot, out var slotWindow) && !(slotWindow is UnityEngine.Object slotObject && slotObject == null))
+                    if (IsSlotTaken(positionSlot))
                     {
                         _windowSlots[positionSlot].Close();
                     }
