@@ -25,9 +25,9 @@ namespace GalroLio
             _session = session;
             _environments = enviroments;
 
-            _session.PlayerData.WhenAvailable(OnPlayerAvailable);
-            
+            // The future comes first: a player that is there already is handed on at once, and needs it.
             _plotRepresentation = Future<PlotRepresentation>.Create(out _plotSetter);    
+            _session.PlayerData.WhenAvailable(OnPlayerAvailable);
             
             _session.StateSync.RegisterStateUpdateCallback(StateType.PlotStateType, OnPlotStateUpdate);
             _session.StateSync.RegisterStateUpdateCallback(StateType.BuildingStateType, OnBuildingStateUpdate);
