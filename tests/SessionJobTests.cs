@@ -51,6 +51,16 @@ namespace Tests
             world.Publish(token);
             PlayerStart.RunUntil(() => total.text == "10");
             Assert.Equal(1f, item.Progress);
+
+            // A second part of it comes and the first goes: its item stays for the part that remains.
+            uint part = world.NewEntity();
+            world.SetState(part, StateType.SuccessTokenStateType,
+                Table(b => engineflats.SuccessTokenState.CreateSuccessTokenState(b, b.CreateString("first_sale"), 10, 0f, 0f)));
+            world.Publish(part);
+            PlayerStart.RunUntil(() => session.StateSync.HasObjectState(part, StateType.SuccessTokenStateType));
+            world.Delete(token);
+            PlayerStart.RunUntil(() => total.text == "0");
+            Assert.Equal("first_sale", Fields.Get<RectTransform>(dossier, "_successTokenContentRect").GetComponentsInChildren<SuccessToken>().Single().SuccessTokenIdentifier);
         }
 
         [Fact]

@@ -213,8 +213,14 @@ namespace GalroLio.GUI {
 		}
 
 		public void OnSuccessTokenRemoved(ModelContainer<SuccessTokenModel> container, SuccessTokenModel model) {
-			// Removes the item for the whole identifier even if other parts with the same
-			// identifier remain.
+			// Other parts with the same identifier keep the item, which then shows what remains.
+			for (int index = 0; index < container.Count; index++) {
+				if (container[index].Identifier == model.Identifier) {
+					OnSuccessTokenUpdated(container, container[index]);
+					return;
+				}
+			}
+
 			SuccessToken item = FindSuccessTokenItemWithIdentifier(model.Identifier);
 			if (item != null) {
 				_categoryFilter.Unregister(item);
