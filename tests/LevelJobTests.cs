@@ -102,6 +102,11 @@ namespace Tests
             PlayerStart.Type(">_buttonBubble");
             Assert.False(dialog.gameObject.activeSelf);
             Assert.Empty(_server.Messages(GalroLio.Backend.MessageType.WalkToPositionMessage));
+            // The flyout's detail view logs the message read.
+            PlayerStart.Type(">_toggleFlyout");
+            Assert.True(Fields.Get<GameObject>(panel, "_messageLog").activeSelf);
+            Assert.Equal(1, Fields.Get<GUIList<MilestoneLogBubble>>(panel, "_messageList").Count);
+            PlayerStart.Type(">_toggleFlyout");
 
             // The first building reaches the level's first goal, and the next milestone's message comes up. The news
             // room shows the result, a success that may be played on: its continue goes on with the game.
@@ -121,8 +126,14 @@ namespace Tests
             PlayerStart.RunUntil(() => Timescales().Contains((byte)1));
             Assert.Same(_root.SessionState.RunningState, _root.SessionState.State);
 
+            // A second building is the upcoming milestone's progress.
+            BuildPallets(session, 4);
+            var progress = Fields.Get<ProgressBar>(panel, "_selectedMilestoneProgressBar");
+            PlayerStart.RunUntil(() => Fields.Get<TMP_Text>(bar, "_mainBarProgressText").text == "2/3 buildings");
+            Assert.Equal(("2/3 buildings", ""), (Fields.Get<TMP_Text>(progress, "_progressText").text, Fields.Get<TMP_Text>(progress, "_label").text));
+
             // Three buildings reach the last milestone: the complete bar replaces the progress bar, which keeps the count.
-            BuildPallets(session, 4, 6);
+            BuildPallets(session, 6);
             PlayerStart.RunUntil(() => Fields.Get<GameObject>(panel, "_completeBar").activeSelf);
             Assert.False(Fields.Get<GameObject>(panel, "_progressBar").activeSelf);
             Assert.Equal("3/3 buildings", Fields.Get<TMP_Text>(bar, "_mainBarProgressText").text);

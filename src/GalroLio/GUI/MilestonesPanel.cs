@@ -146,7 +146,7 @@ namespace GalroLio.GUI
                 _completeBar.SetActive(true);
             }
 
-            // This runs first because it clears the last-read index and selects the upcoming
+            // This runs first because it clears the last-read index and sets the upcoming
             // milestone. TriggerDialog reads both of these.
             SetUpcomingMilestone(milestoneFlat.CurrentMilestoneIndex);
             SetCurrentProgress(milestoneFlat.ProgressToNextMilestone);
@@ -337,7 +337,7 @@ namespace GalroLio.GUI
                 _selectedMilestoneProgressBar.SetProgress(_currentProgress, _selectedMilestone.Goal.Target, false);
                 _selectedMilestoneProgressBar.SetProgressText(string.Format("{0}/{1} {2}", _currentProgress.ToString(), _selectedMilestone.Goal.Target, _selectedMilestone.Goal.Unit));
 
-                if (_lastReadMessageIndex > 0)
+                if (_lastReadMessageIndex >= 0)
                 {
                     // Covers indices 0 through the last read one, inclusive. A last-read index of
                     // 2 gives three entries.
@@ -434,15 +434,15 @@ namespace GalroLio.GUI
             // A highlight entry stays null when MessageHighlights is missing or too short for that
             // index.
             string[] highlights = new string[messageIndicesToDisplay.Length];
+            // The messages are the upcoming milestone's, whichever one the player is viewing.
+            MilestoneData upcomingMilestone = _milestones.Data[Mathf.Clamp(_upcomingMilestoneIndex, 0, _milestones.Data.Length - 1)];
             for (int i = 0; i < messageIndicesToDisplay.Length; i++)
             {
                 int index = messageIndicesToDisplay[i];
-                // Messages are read from the selected milestone. After a change of upcoming
-                // milestone, this is the upcoming one, because it was just selected.
-                if ( _selectedMilestone.MessageTexts.Length > index)
+                if ( upcomingMilestone.MessageTexts.Length > index)
                 {
-                    messages[i] = _selectedMilestone.MessageTexts[index];
-                    portraitSprites[i] =  _selectedMilestone.MessagePortraits[index];
+                    messages[i] = upcomingMilestone.MessageTexts[index];
+                    portraitSprites[i] =  upcomingMilestone.MessagePortraits[index];
                 }
                 else
                 {
@@ -450,9 +450,9 @@ namespace GalroLio.GUI
                     portraitSprites[i] = _assetCollection.Sprites.Find("portraits/kerry_default");
                 }
                 // Add text highlights
-                if (_selectedMilestone.MessageHighlights != null && _selectedMilestone.MessageHighlights.Length > index)
+                if (upcomingMilestone.MessageHighlights != null && upcomingMilestone.MessageHighlights.Length > index)
                 {
-                    highlights[i] = _selectedMilestone.MessageHighlights[index];
+                    highlights[i] = upcomingMilestone.MessageHighlights[index];
                 }
             }
 
@@ -494,11 +494,11 @@ namespace GalroLio.GUI
             }
             _currentProgress = current;
 
-            // The label is only drawn when the upcoming milestone is the one on screen. The main
-            // bar always updates.
+            // The progress text is only drawn when the upcoming milestone is the one on screen. The
+            // main bar always updates.
             if (_selectedMilestoneIndex == _upcomingMilestoneIndex)
             {
-                _selectedMilestoneProgressBar.SetLabel(string.Format("{0} {1}", _currentProgress.ToString(), _selectedMilestone.Goal.Unit));
+                _selectedMilestoneProgressBar.SetProgressText(string.Format("{0}/{1} {2}", _currentProgress.ToString(), _selectedMilestone.Goal.Target, _selectedMilestone.Goal.Unit));
                 _selectedMilestoneProgressBar.SetProgress(_currentProgress, _selectedMilestone.Goal.Target, false);
             }
             _mainBar.UpdateMainBar(_milestones, _currentProgress, _upcomingMilestoneIndex);
