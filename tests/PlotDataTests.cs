@@ -30,7 +30,7 @@ namespace Tests
             PlotSerializableData data = new PlotDataSerializer(plot).ToSerializableData();
             Assert.Equal(new[] { new Coordinate2(-3, -3), new Coordinate2(-2, -3) }, data.BlockingTiles);
             Building building = data.Buildings.Single();
-            Assert.Equal((2, 900, 2), (building.Index, building.Price, building.Size));
+            Assert.Equal((2, 900, 3), (building.Index, building.Price, building.Size));
             Assert.Equal(new[] { new Coordinate2(0, 0), new Coordinate2(1, 0), new Coordinate2(0, 1) }, building.Area);
             Assert.Equal(new[] { new Coordinate2(1, 1) }, building.BlockingTiles);
             Assert.Equal(new[] { new Coordinate2(0, 2), new Coordinate2(1, 2) }, building.UnblockTilesWhenUnlocked);

@@ -108,9 +108,9 @@ namespace GalroLio.EditorUtil
             //post-process
             foreach (var b in buildings)
             {
-                // Size counts only usable floor: Area holds area tiles and BlockingTiles holds
-                // blocked ones, so 20 area tiles and 4 blocked tiles give 16.
-                b.Value.Size = b.Value.Area.Count - b.Value.BlockingTiles.Count;
+                // Size counts only usable floor, the area tiles: blocked ones are kept apart in
+                // BlockingTiles, so 20 area tiles and 4 blocked tiles give 20.
+                b.Value.Size = b.Value.Area.Count;
 
                 // Building keys are one-based, so key 3 reads _data.Buildings[2]; every key must
                 // have a matching entry.
