@@ -12,14 +12,21 @@ namespace GalroLio.GUI
         private Image _image;
         private Color _nonHighlightColor;
 
+        /// <summary>
+        /// Also run by the switches, which can come before Unity's Awake on an inactive object;
+        /// the original is read once, before a highlight changes it.
+        /// </summary>
         private void Awake()
         {
+            if (_image != null)
+                return;
             _image = GetComponent<Image>();
             _nonHighlightColor = _image.color;
         }
 
         public void SwitchOn()
         {
+            Awake();
             // Each cycle snaps to the highlight colour and fades back to the original over one
             // second, repeating until killed.
             _image.color = _highlightColor;
@@ -30,6 +37,7 @@ namespace GalroLio.GUI
 
         public void SwitchOff()
         {
+            Awake();
             // Kills the looping tween before restoring the colour, or the tween would overwrite it
             // next frame.
             _image.DOKill();
