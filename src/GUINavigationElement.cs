@@ -36,6 +36,7 @@ public class GUINavigationElement : MonoBehaviour
     public void NextAfterSubmit()
     {
         // Submitting moves to the jump target if one is set, otherwise to the next element.
+        _navHandler.SetCurrentSelection(NavID);
         if (_jumpTargetOnEnter != null)
             _navHandler.Jump();
         else

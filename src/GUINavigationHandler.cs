@@ -46,6 +46,14 @@ public class GUINavigationHandler : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Makes the element the current one, as one selected by the mouse is not yet.
+    /// </summary>
+    public void SetCurrentSelection(int navID)
+    {
+        _currentSelection = navID;
+    }
+
     public void Jump()
     {
         // The jump only happens when the target is interactable. NavID is valid only if the target
