@@ -12,6 +12,7 @@ namespace GalroLio
         
         private string _currentEnvironment = string.Empty;
         private string _loadingEnvironment = string.Empty;
+        private string _supersededEnvironment = string.Empty;
 
         private System.Action<string> _doneCallback = null;
 
@@ -35,16 +36,25 @@ namespace GalroLio
             }
 
             // Only one callback is held, so a second load started before the first finishes
-            // replaces the first caller's callback.
+            // replaces the first caller's callback, and the first scene is unloaded once it is in.
             _doneCallback = doneCallback;
+            if (_loadingEnvironment.Length > 0)
+                _supersededEnvironment = _loadingEnvironment;
+            else
+                SceneManager.sceneLoaded += OnSceneLoaded;
             _loadingEnvironment = environmentName;
 
-            SceneManager.sceneLoaded += OnSceneLoaded;
             SceneManager.LoadSceneAsync(_loadingEnvironment, LoadSceneMode.Additive);
         }
 
         private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
+            if (scene.name == _supersededEnvironment)
+            {
+                _supersededEnvironment = string.Empty;
+                SceneManager.UnloadSceneAsync(scene.name);
+            }
+
             // Other additive scenes loading at the same time are ignored; the handler is removed
             // only once the requested scene arrives.
             if (scene.name != _loadingEnvironment)
