@@ -86,8 +86,8 @@ namespace GalroLio
                 {
                     _nearestOutline.SetOutlineActive(false);
                     _nearestOutline = null;
-                    _nearestInteractable = null;
                 }
+                _nearestInteractable = null;
 
                 return;
             }
