@@ -499,7 +499,8 @@ namespace GalroLio.GUI
         /// </summary>
         private GameObject GetTileWithFourNeighbours(Coordinate2 position, Neighbour neighbours)
         {
-            if ((neighbours & Neighbour.Bot) > 0)
+            // The cross has all four sides, which the branch below takes.
+            if ((neighbours & Neighbour.Bot) > 0 && neighbours != (Neighbour.Bot | Neighbour.Left | Neighbour.Top | Neighbour.Right))
             {
                 if ((neighbours & Neighbour.Left) > 0 && (neighbours & Neighbour.Top) > 0)
                 {
@@ -529,11 +530,11 @@ namespace GalroLio.GUI
                 {
                     if ((neighbours & Neighbour.BotRight) > 0)
                     {
-                        return _tile_EdgebendTop.Spawn(transform, position, Quaternion.Euler(0, 0, 180));
+                        return _tile_EdgebendBot.Spawn(transform, position, Quaternion.Euler(0, 0, 180));
                     }
                     else if ((neighbours & Neighbour.TopRight) > 0)
                     {
-                        return _tile_EdgebendBot.Spawn(transform, position, Quaternion.Euler(0, 0, 180));
+                        return _tile_EdgebendTop.Spawn(transform, position, Quaternion.Euler(0, 0, 180));
                     }
                     return GetTileWithThreeNeighbours(position, neighbours);
                 }
