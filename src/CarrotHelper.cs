@@ -42,8 +42,8 @@ public static class CarrotHelper
         Vector2 target = new Vector2(vectorIn.x, vectorIn.z);
         Vector2 moveSpeed = target - currentVector;
         float sizeDiff = moveSpeed.magnitude;
-        //return zero if they are the identical vectors
-        if (sizeDiff == 0f) return Vector2.zero;
+        //return the current vector if it is on the target already
+        if (sizeDiff == 0f) return currentVector;
         //normalize movement direction
         moveSpeed /= sizeDiff;
 
@@ -332,7 +332,7 @@ public static class CarrotHelper
         var bytes = new byte[4];
         // Consumes exactly four bytes; ReadByte throws EndOfStreamException if fewer remain.
         for (var i = 0; i < 4; i++)
-            bytes[4 - i - 1] = binaryReader.ReadByte();
+            bytes[i] = binaryReader.ReadByte();
         return BitConverter.ToInt32(bytes, 0);
     }
 
@@ -610,7 +610,7 @@ public static class CarrotHelper
         float steps = value / increment;
         float up = Mathf.Ceil(steps);
         float down = Mathf.Floor(steps);
-        if (value - down > increment * 0.5f)
+        if (up * increment - value > increment * 0.5f)
         {
             return down * increment;
         }
