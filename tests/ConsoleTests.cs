@@ -151,6 +151,18 @@ namespace Tests
         }
 
         [Fact]
+        public void TheModulesForProductsAreThoseThatGoOnAProductsGrid()
+        {
+            PlayerStart.ToMainGame(_root);
+            PlayerStart.Type(">Console(Clone)/Panel/Input");
+            Assert.Empty(Enter("import 'GalroLio.Console'"));
+
+            // The game data's two modules each take a cell of the grid.
+            var rows = Enter("GameObject.FindObjectOfType(luanet.ctype(ConsoleGUI)).ListOut:ListModules(root.CurrentSession.GameDB, true)");
+            Assert.Equal(new[] { "1     Wooden Case", "2     Motor" }, rows.Skip(2).Select(row => row.Text.TrimEnd()));
+        }
+
+        [Fact]
         public void AnUnknownCommandIsReported()
         {
             Assert.Equal(new[] { (ConsoleMsgType.Error, "No such command found: 'nosuch'") }, Enter("!nosuch 1 2"));

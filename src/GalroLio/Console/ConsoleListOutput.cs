@@ -33,15 +33,15 @@ namespace GalroLio.Console
         }
 
         /// <summary>
-        /// Every module is listed only when forProductsOnly is false; when it is true the list
-        /// stays empty and only the header is printed.
+        /// Every module is listed when forProductsOnly is false; when it is true only the modules
+        /// with grid dimensions, which alone go on a product's grid.
         /// </summary>
         public void ListModules(GameDB gameDB, bool forProductsOnly)
         {
             var moduleList = new List<Module>();
             foreach(var module in gameDB.Modules.Values)
             {
-                if(!forProductsOnly)
+                if(!forProductsOnly || module.GridDimensions.Length > 0)
                 {
                     moduleList.Add(module);
                 }
