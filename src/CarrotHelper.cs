@@ -332,7 +332,7 @@ public static class CarrotHelper
         var bytes = new byte[4];
         // Consumes exactly four bytes; ReadByte throws EndOfStreamException if fewer remain.
         for (var i = 0; i < 4; i++)
-            bytes[i] = binaryReader.ReadByte();
+            bytes[BitConverter.IsLittleEndian ? i : 4 - i - 1] = binaryReader.ReadByte();
         return BitConverter.ToInt32(bytes, 0);
     }
 
